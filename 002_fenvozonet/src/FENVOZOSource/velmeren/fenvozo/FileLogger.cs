@@ -1,0 +1,203 @@
+using System;
+using com.ms.vjsharp.cor;
+namespace velmeren.fenvozo{
+	public sealed partial class FileLogger:OutputStreamLogger	{
+		private const string DEFAULT_LOGGER_DIR = "./logs";
+		private int rolloverInterval;
+		private string basedir;
+		private java.util.Calendar accessLogCalendar;
+		private java.util.Calendar errorLogCalendar;
+		private java.util.Calendar eventLogCalendar;
+		[JavaFlags(0x12)]
+		private string getBaseFileName(java.util.Calendar cal)
+		{
+			string name;
+			if (rolloverInterval == 0)
+			{
+				name = "";
+			}
+			else
+			{
+				java.text.SimpleDateFormat format = new java.text.SimpleDateFormat("yyyyMMdd", java.util.Locale.US);
+				name = new java.lang.StringBuffer().append(format.format(cal.getTime())).append("_").ToString();
+			}
+			return name;
+		}
+		[JavaThrownExceptions("1;java/io/IOException;")]
+		[JavaFlags(0x12)]
+		private void  openAccessLog(java.util.Calendar cal)
+		{
+			FileLogger self = this;
+			if (fenvozo.logAccess)
+			{
+				accessLogCalendar = cal;
+				string prefix = self.getBaseFileName(accessLogCalendar);
+				if (accesslog != null)
+				{
+					try
+					{
+						accesslog.close();
+					}
+					finally
+					{
+						accesslog = null;
+					}
+				}
+				accesslog = new java.io.PrintStream(new java.io.BufferedOutputStream(new java.io.FileOutputStream(Utils.getCanonicalPath(Utils.concatPaths(basedir, new java.lang.StringBuffer().append(prefix).append("access.log").ToString())), true)));
+				if (accessLogHeaderTemplate != null)
+				{
+					accesslog.println(((OutputStreamLogger)this).convertHeaderToString());
+					accesslog.flush();
+				}
+			}
+		}
+		[JavaFlags(0x12)]
+		[JavaThrownExceptions("1;java/io/IOException;")]
+		private void  openErrorsLog(java.util.Calendar cal)
+		{
+			FileLogger self = this;
+			if (fenvozo.logErrors)
+			{
+				errorLogCalendar = cal;
+				string prefix = self.getBaseFileName(errorLogCalendar);
+				if (errorslog != null)
+				{
+					try
+					{
+						errorslog.close();
+					}
+					finally
+					{
+						errorslog = null;
+					}
+				}
+				errorslog = new java.io.PrintStream(new java.io.BufferedOutputStream(new java.io.FileOutputStream(Utils.getCanonicalPath(Utils.concatPaths(basedir, new java.lang.StringBuffer().append(prefix).append("errors.log").ToString())), true)));
+			}
+		}
+		[JavaThrownExceptions("1;java/io/IOException;")]
+		[JavaFlags(0x12)]
+		private void  openEventsLog(java.util.Calendar cal)
+		{
+			FileLogger self = this;
+			if (fenvozo.logEvents)
+			{
+				eventLogCalendar = cal;
+				string prefix = self.getBaseFileName(eventLogCalendar);
+				if (eventslog != null)
+				{
+					try
+					{
+						eventslog.close();
+					}
+					finally
+					{
+						eventslog = null;
+					}
+				}
+				eventslog = new java.io.PrintStream(new java.io.BufferedOutputStream(new java.io.FileOutputStream(Utils.getCanonicalPath(Utils.concatPaths(basedir, new java.lang.StringBuffer().append(prefix).append("events.log").ToString())), true)));
+			}
+		}
+		[JavaFlags(0x12)]
+		private java.util.Calendar getCalendar()
+		{
+			java.util.Calendar cal = java.util.Calendar.getInstance();
+			if (rolloverInterval == 1)
+			{
+				cal.set(cal.get(1), cal.get(2), cal.get(5), 0, 0, 0);
+			}
+			else if (rolloverInterval == 3)
+			{
+				cal.set(cal.get(1), cal.get(2), 1, 0, 0, 0);
+			}
+			else
+			{
+				cal.set(cal.get(1), cal.get(2), cal.get(5) - cal.get(7) + 1, 0, 0, 0);
+			}
+			return cal;
+		}
+		[JavaFlags(0x12)]
+		private bool rollover(java.util.Calendar ocal, java.util.Calendar ncal)
+		{
+			if (ncal.get(1) != ocal.get(1))
+			{
+				return true;
+			}
+			if (ncal.get(2) != ocal.get(2))
+			{
+				return true;
+			}
+			if (ncal.get(5) != ocal.get(5))
+			{
+				return true;
+			}
+			return false;
+		}
+		[JavaFlags(0x11)]
+		[JavaThrownExceptions("1;java/lang/Exception;")]
+		public sealed override void  output(AccessLogEntry entry)
+		{
+			FileLogger self = this;
+			java.util.Calendar cal = self.getCalendar();
+			if (self.rollover(accessLogCalendar, cal))
+			{
+				self.openAccessLog(cal);
+			}
+			accesslog.println(((OutputStreamLogger)this).convertToString(entry));
+			accesslog.flush();
+		}
+		[JavaFlags(0x11)]
+		[JavaThrownExceptions("1;java/lang/Exception;")]
+		public sealed override void  output(EventLogEntry entry)
+		{
+			FileLogger self = this;
+			java.util.Calendar cal = self.getCalendar();
+			if (self.rollover(eventLogCalendar, cal))
+			{
+				self.openEventsLog(cal);
+			}
+			eventslog.print("[");
+			eventslog.print(new java.util.Date(entry.timestamp).ToString());
+			eventslog.print("] ");
+			eventslog.println(entry.message);
+			eventslog.flush();
+		}
+		[JavaThrownExceptions("1;java/lang/Exception;")]
+		[JavaFlags(0x11)]
+		public sealed override void  output(ErrorLogEntry entry)
+		{
+			FileLogger self = this;
+			java.lang.System.err.println(entry.message);
+			Utils.printStackTrace(java.lang.System.err, entry.error);
+			java.util.Calendar cal = self.getCalendar();
+			if (self.rollover(errorLogCalendar, cal))
+			{
+				self.openErrorsLog(cal);
+			}
+			errorslog.print("[");
+			errorslog.print(new java.util.Date(entry.timestamp).ToString());
+			errorslog.print("] ");
+			errorslog.println(entry.message);
+			java.io.CharArrayWriter writer = new java.io.CharArrayWriter();
+			java.io.PrintWriter printer = new java.io.PrintWriter(writer);
+			Utils.printStackTrace(printer, entry.error);
+			errorslog.println(writer.ToString());
+			errorslog.flush();
+		}
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
+		[JavaFlags(0x31)]
+		public sealed override void  destroy()
+		{
+			try
+			{
+				base.destroy();
+			}
+			finally
+			{
+				_destroy();
+			}
+		}
+		public FileLogger()
+		{
+		}
+	}
+}

@@ -1,0 +1,329 @@
+using System;
+
+using System.IO;
+using System.Collections;
+using com.ms.vjsharp.cor;
+using com.ms.vjsharp.lang;
+using javax.servlet;
+using java.net;
+using java.util;
+using java.io;
+
+namespace velmeren.fenvozo
+{
+	[JavaInterfaces("1;javax/servlet/ServletContext;")]
+
+
+	public sealed partial class ServletContextImpl: ServletContext
+	{
+		[JavaFlags(4)]
+
+
+		public java.util.Hashtable sessions;
+
+
+		[JavaFlags(4)]
+
+
+		public string name;
+
+
+		[JavaFlags(4)]
+
+
+		public string uri;
+
+
+		[JavaFlags(4)]
+
+
+		public java.util.Hashtable args;
+
+
+		[JavaFlags(4)]
+
+
+		public java.util.Hashtable attributes;
+
+		private const string DEFAULT_TEMP_DIR = "./temp";
+
+	   	[JavaThrownExceptions("1;java/lang/Exception;")]
+
+
+		[JavaFlags(0)]
+
+
+		public ServletContextImpl(string _name, string _uri, java.util.Hashtable _args)
+		{
+			name = _name;
+			uri = _uri;
+			args = _args;
+			sessions = new java.util.Hashtable();
+			attributes = new java.util.Hashtable();
+
+			// First get the webserver root.
+			// then add the context dir.
+			// then add the default. temp dir
+			string path = Utils.concatPaths(Utils.concatPaths(fenvozo.contextdir, _name), Utils.normalizeURI(DEFAULT_TEMP_DIR));
+			java.io.File file = new java.io.File(new java.io.File(path).getCanonicalPath());
+
+			if (!file.exists())
+
+				file.mkdirs();
+
+			attributes.put("javax.servlet.context.tempdir", file);
+			
+			fenvozo.sessionStore.load(this);
+		}
+
+
+		[JavaFlags(0x11)]
+
+
+		public object getAttribute(string name)
+		{
+			return attributes.get(name);
+		}
+
+
+		[JavaFlags(0x11)]
+
+
+		public java.util.Enumeration getAttributeNames()
+		{
+			return attributes.keys();
+		}
+
+
+		[JavaFlags(0x11)]
+
+
+		public void removeAttribute(string name)
+		{
+			attributes.remove(name);
+		}
+
+
+		[JavaFlags(0x11)]
+
+
+		public void setAttribute(string name, object obj)
+		{
+			attributes.put(name, obj);
+		}
+
+
+		[JavaFlags(0x11)]
+
+
+		public string getInitParameter(string name)
+		{
+			object obj = args.get(name);
+
+			return (obj != null ? ((string[])obj)[0] : null);
+		}
+
+
+		[JavaFlags(0x11)]
+
+
+		public string[] getInitParameterValues(string name)
+		{
+			return (string[])args.get(name);
+		}
+
+
+		[JavaFlags(0x11)]
+
+
+		public java.util.Enumeration getInitParameterNames()
+		{
+			return args.keys();
+		}
+
+
+		[JavaFlags(0x11)]
+
+
+		public int getMajorVersion()
+		{
+			return 2;
+		}
+
+
+		[JavaFlags(0x11)]
+
+
+		public int getMinorVersion()
+		{
+			return 2;
+		}
+
+
+		[JavaFlags(0x11)]
+
+
+		public string getMimeType(string filename)
+		{
+			return (string)fenvozo.getMimeType(filename);
+		}
+
+
+		[JavaFlags(0x11)]
+
+
+		public string getRealPath(string path)
+		{
+			try
+			{
+				return Utils.translatePath("*", Utils.concatURIs(uri, Utils.normalizeURI(path)));
+			}
+			catch(java.io.IOException)
+			{
+				return null;
+			}
+		}
+
+
+		[JavaFlags(0x11)]
+
+
+		public RequestDispatcher getRequestDispatcher(string request_uri)
+		{
+			return getRequestDispatcher("*", request_uri);
+		}
+
+
+		[JavaFlags(0x11)]
+
+
+		public RequestDispatcher getNamedDispatcher(string servlet_name)
+		{
+			return getNamedDispatcher("*", servlet_name);
+		}
+
+
+		[JavaThrownExceptions("1;java/net/MalformedURLException;")]
+
+
+		[JavaFlags(0x11)]
+
+
+		public URL getResource(string uri)
+		{
+			return new URL("file", null, -1, getRealPath(uri));
+		}
+
+
+		[JavaFlags(0x11)]
+
+
+		public string getServerInfo()
+		{
+			return fenvozo.SERVER_SOFTWARE;
+		}
+
+
+		[JavaThrownExceptions("1;javax/servlet/ServletException;")]
+
+
+		[JavaFlags(0x11)]
+
+
+		public Servlet getServlet(string name)
+		{		
+			return null;
+		}
+
+
+		[JavaFlags(0x11)]
+
+
+		public Enumeration getServletNames()
+		{
+			return new Vector(0).elements();
+		}
+
+
+		[JavaFlags(0x11)]
+
+
+		public Enumeration getServlets()
+		{
+			return new Vector(0).elements();
+		}
+
+
+		[JavaFlags(0x11)]
+
+
+		public void log(java.lang.Exception ex, string msg)
+		{
+			fenvozo.logger.log(ex, msg);
+		}
+
+
+		[JavaFlags(0x11)]
+
+
+		public void log(string msg, java.lang.Throwable ex)
+		{
+			fenvozo.logger.log(ex, msg);
+		}
+
+
+		[JavaFlags(0x11)]
+
+
+		public void log(string msg)
+		{
+			fenvozo.logger.log(msg);
+		}
+
+
+		[JavaFlags(0x11)]
+
+
+		public java.util.Enumeration getSessions()
+		{
+			return sessions.elements();
+		}
+
+		[JavaFlags(0x11)]
+		public string getName()
+		{
+			return name;
+		}
+
+
+		[JavaFlags(0x11)]
+
+
+		public string getURI()
+		{
+			return uri;
+		}
+
+
+		[JavaThrownExceptions("1;java/lang/CloneNotSupportedException;")]
+
+
+		[JavaFlags(4227076)]
+
+
+		public new object MemberwiseClone()
+		{
+            ObjectImpl.clone(this);
+			return base.MemberwiseClone();
+		}
+
+
+		[JavaFlags(4227073)]
+
+
+		public override string ToString()
+		{
+			return ObjectImpl.jloToString(this);
+		}
+	}
+}

@@ -1,0 +1,873 @@
+using System;
+using System.Runtime.CompilerServices;
+using System.Threading;
+using com.ms.vjsharp.cor;
+using com.ms.vjsharp.lang;
+using java.lang;
+using velmeren.lang;
+
+namespace velmeren.fenvozo
+{
+	public sealed partial class RequestHandler : java.lang.Runnable
+	{
+		private static readonly sbyte[] ACK;
+		[JavaFlags(0)]
+		public java.io.BufferedOutputStream debug_log_request_os;
+		[JavaFlags(0)]
+		public java.io.BufferedOutputStream debug_log_response_os;
+		[JavaFlags(0)]
+		public java.net.ServerSocket server_socket;
+		[JavaFlags(0x4)]
+		public java.net.Socket socket;
+		[JavaFlags(0x4)]
+		public long startTime;
+		[JavaFlags(0x4)]
+		public Request request;
+		[JavaFlags(0x4)]
+		public Response response;
+		[JavaFlags(0x4)]
+		public ServletImpl servlet_instance;
+		[JavaFlags(0x4)]
+		public bool in_servlet_chain;
+		[JavaFlags(0x4)]
+		public int servlet_chain_index;
+		[JavaFlags(0x4)]
+		public bool isAuthenticated;
+		[JavaFlags(0x4)]
+		public Realm realm_instance;
+		[JavaFlags(0x4)]
+		public ServletContextImpl servlet_context;
+		[JavaFlags(0x4)]
+		public bool keepAlive;
+		[JavaFlags(0x4)]
+		public long keepAliveTimeout;
+		[JavaFlags(0x4)]
+		public int keepAliveRequests;
+
+		[JavaFlags(0x4)]
+		public RequestHandler(): this(null)
+		{
+		}
+
+		[JavaFlags(0x4)]
+		public RequestHandler(java.net.ServerSocket _server_socket)
+		{
+			RequestHandler _this = this;
+			this.request = new Request(this);
+			this.response = new Response(this);
+			_this.reset_keep_alive();
+			this.server_socket = _server_socket;
+		}
+
+		[MethodImpl(MethodImplOptions.Synchronized)]
+		[JavaFlags(0x34)]
+		public void setSocket(java.net.Socket _socket)
+		{
+			this.socket = _socket;
+			Monitor.Pulse(this);
+		}
+
+		[JavaFlags(0x12), JavaThrownExceptions("1;java/lang/Exception;")]
+		private void processRequest()
+		{
+			RequestHandler _this = this;
+			if (_this.canKeepAlive())
+			{
+				if (fenvozo.keepAliveTimeoutMillis == -1)
+				{
+					this.keepAliveTimeout = -1;
+				}
+				else
+				{
+					this.keepAliveTimeout = java.lang.System.currentTimeMillis() + fenvozo.keepAliveTimeoutMillis;
+				}
+				this.keepAliveRequests = fenvozo.keepAliveRequests;
+			}
+			_this.init();
+			while (!fenvozo.stop_request_processor)
+			{
+				if (!_this.nextRequest())
+				{
+					break;
+				}
+				if (!_this.canKeepAlive() || !this.keepAlive)
+				{
+					break;
+				}
+			}
+		}
+
+		[JavaFlags(0x12), JavaThrownExceptions("1;java/lang/Exception;")]
+		private bool process_servlet(string path_info, string script_name, string servlet)
+		{
+			RequestHandler _this = this;
+			this.request.path_info = path_info;
+			this.request.script_name = script_name;
+			if (servlet == null)
+			{
+				this.response.sendError(404);
+				return false;
+			}
+			try
+			{
+				this.servlet_instance = ServletManager.loadServlet(this.servlet_context, servlet);
+			}
+			catch (ClassNotFoundException)
+			{
+				this.response.sendError(404, fenvozo.local_strings.getLocalString("err.was_not_found", fenvozo.local_strings.getLocalString("Servlet"), servlet));
+				return false;
+			}
+			catch (javax.servlet.UnavailableException x)
+			{
+				this.response.iStatus = 503;
+				int unavailable_seconds = x.getUnavailableSeconds();
+				if (unavailable_seconds >= 0)
+				{
+					this.response.setIntHeader("Retry-After", unavailable_seconds);
+				}
+				throw;
+			}
+			if (this.servlet_instance == null)
+			{
+				this.response.sendError(404, fenvozo.local_strings.getLocalString("err.was_not_found", fenvozo.local_strings.getLocalString("Servlet"), servlet));
+				return false;
+			}
+			_this.processExpect();
+			this.response.setStatus(200);
+			try
+			{
+				object servlet_lock = this.servlet_instance.servlet;
+				if (this.servlet_instance.servlet is javax.servlet.SingleThreadModel)
+				{
+					Monitor.Enter(servlet_lock);
+					try
+					{
+						this.servlet_instance.servlet.service(this.request, this.response);
+					}
+					finally
+					{
+						Monitor.Exit(servlet_lock);
+					}
+				}
+				else
+				{
+					this.servlet_instance.servlet.service(this.request, this.response);
+				}
+			}
+			catch (javax.servlet.UnavailableException ex)
+			{
+				string servlet_name = this.servlet_instance.config.name;
+				int unavailable_seconds2 = ex.getUnavailableSeconds();
+				ServletManager.unavailable_servlets.put(servlet_name, new Delay(unavailable_seconds2));
+				this.response.iStatus = 503;
+				if (ex.isPermanent())
+				{
+					ServletManager.unloadServlet(this.servlet_context, servlet_name);
+				}
+				if (unavailable_seconds2 >= 0)
+				{
+					this.response.setIntHeader("Retry-After", unavailable_seconds2);
+				}
+				throw;
+			}
+			this.response.sendHeaders();
+			return true;
+		}
+
+		[JavaFlags(0x12), JavaThrownExceptions("1;java/lang/Exception;")]
+		private bool process_servlet(string uri)
+		{
+			RequestHandler _this = this;
+			string filter_uri = ServletManager.findFilter(uri);
+			if (filter_uri != null)
+			{
+				string filter_servlet = ServletManager.getFilter(filter_uri);
+				if (StringImpl.length(uri) == StringImpl.length(filter_uri))
+				{
+					uri = null;
+				}
+				else
+				{
+					uri = StringImpl.substring(uri, StringImpl.length(filter_uri));
+					if (StringImpl.charAt(uri, 0) != '/')
+					{
+						uri = new StringBuffer().append("/").append(uri).ToString();
+					}
+				}
+				if (StringImpl.startsWith(filter_uri, this.servlet_context.uri))
+				{
+					filter_uri = Utils.concatURIs("/", StringImpl.substring(filter_uri, StringImpl.length(this.servlet_context.uri)));
+				}
+				return _this.process_servlet(uri, filter_uri, filter_servlet);
+			}
+			string servlet_uri = ServletManager.findServlet(uri);
+			if (servlet_uri != null)
+			{
+				if (StringImpl.length(uri) == StringImpl.length(servlet_uri))
+				{
+					uri = null;
+				}
+				else
+				{
+					uri = StringImpl.substring(uri, StringImpl.length(servlet_uri));
+					if (StringImpl.charAt(uri, 0) != '/')
+					{
+						uri = new StringBuffer().append("/").append(uri).ToString();
+					}
+				}
+				string servlet = ServletManager.getServlet(servlet_uri);
+				if (StringImpl.startsWith(servlet_uri, this.servlet_context.uri))
+				{
+					servlet_uri = Utils.concatURIs("/", StringImpl.substring(servlet_uri, StringImpl.length(this.servlet_context.uri)));
+				}
+				return _this.process_servlet(uri, servlet_uri, servlet);
+			}
+			this.response.sendError(501);
+			return false;
+		}
+
+		[JavaFlags(0x12), JavaThrownExceptions("1;java/lang/Exception;")]
+		private bool process_servlet_chain(string path_info, string script_name, string servlets)
+		{
+			RequestHandler _this = this;
+			_this.processExpect();
+			java.io.InputStream inputStream = this.request.requestInputStream.getInputStream();
+			java.io.OutputStream outputStream = this.response.responseOutputStream.getOutputStream();
+			long bytesAvailable = this.request.requestInputStream.getBytesAvailable();
+			try
+			{
+				this.request.path_info = path_info;
+				this.request.script_name = script_name;
+				if (servlets == null)
+				{
+					this.response.sendError(404);
+					return false;
+				}
+				servlets = StringImpl.trim(servlets);
+				if (StringImpl.length(servlets) == 0)
+				{
+					this.response.sendError(404);
+					return false;
+				}
+				int servlet_count = global::velmeren.lang.DString.dcount(servlets, ',');
+				this.in_servlet_chain = true;
+				java.io.ByteArrayOutputStream byteArrayOutputStream = new java.io.ByteArrayOutputStream();
+				this.response.responseOutputStream._init(byteArrayOutputStream);
+				this.servlet_chain_index = 0;
+				while (this.servlet_chain_index < servlet_count)
+				{
+					string servlet_name = StringImpl.trim(global::velmeren.lang.DString.extract(servlets, ',', this.servlet_chain_index));
+					try
+					{
+						this.servlet_instance = ServletManager.loadServlet(this.servlet_context, servlet_name);
+					}
+					catch (ClassNotFoundException)
+					{
+						this.response.sendError(404, fenvozo.local_strings.getLocalString("err.was_not_found", fenvozo.local_strings.getLocalString("Servlet"), servlet_name));
+						return false;
+					}
+					catch (javax.servlet.UnavailableException x)
+					{
+						this.response.iStatus = 503;
+						int unavailable_seconds = x.getUnavailableSeconds();
+						if (unavailable_seconds >= 0)
+						{
+							this.response.setIntHeader("Retry-After", unavailable_seconds);
+						}
+						throw;
+					}
+					if (this.servlet_instance == null)
+					{
+						this.response.sendError(404, fenvozo.local_strings.getLocalString("err.was_not_found", fenvozo.local_strings.getLocalString("Servlet"), servlet_name));
+						return false;
+					}
+					this.response.setStatus(200);
+					if (this.servlet_chain_index != 0)
+					{
+						sbyte[] data = byteArrayOutputStream.toByteArray();
+						this.request.requestInputStream._init(new java.io.ByteArrayInputStream(data));
+						this.request.requestInputStream.setBytesAvailable(data.Length);
+						this.request.headers.clear();
+						java.util.Enumeration enumeration = this.response.headers.keys();
+						while (enumeration.hasMoreElements())
+						{
+							string header_name = (string)enumeration.nextElement();
+							object value = this.response.headers.@get(header_name);
+							this.request.headers.put(Request.normalizeName(header_name), value);
+						}
+					}
+					byteArrayOutputStream.reset();
+					this.response.responseOutputStream._init(byteArrayOutputStream);
+					this.request.whichInputStream = 0;
+					this.response.whichOutputStream = 0;
+					try
+					{
+						object servlet_lock = this.servlet_instance.servlet;
+						if (this.servlet_instance.servlet is javax.servlet.SingleThreadModel)
+						{
+							Monitor.Enter(servlet_lock);
+							try
+							{
+								this.servlet_instance.servlet.service(this.request, this.response);
+							}
+							finally
+							{
+								Monitor.Exit(servlet_lock);
+							}
+						}
+						else
+						{
+							this.servlet_instance.servlet.service(this.request, this.response);
+						}
+					}
+					catch (javax.servlet.UnavailableException ex)
+					{
+						string unavailable_name = this.servlet_instance.config.name;
+						int unavailable_seconds2 = ex.getUnavailableSeconds();
+						ServletManager.unavailable_servlets.put(unavailable_name, new Delay(unavailable_seconds2));
+						this.response.iStatus = 503;
+						if (ex.isPermanent())
+						{
+							ServletManager.unloadServlet(this.servlet_context, unavailable_name);
+						}
+						if (unavailable_seconds2 >= 0)
+						{
+							this.response.setIntHeader("Retry-After", unavailable_seconds2);
+						}
+						throw;
+					}
+					this.response.flush();
+					this.response.responseWriter = null;
+					if (this.servlet_chain_index == 0)
+					{
+						bytesAvailable = this.request.requestInputStream.getBytesAvailable();
+					}
+					if (!this.in_servlet_chain)
+					{
+						break;
+					}
+					this.servlet_chain_index++;
+				}
+				if (this.in_servlet_chain)
+				{
+					_this.process_mime_chain(byteArrayOutputStream);
+				}
+				this.response.responseOutputStream._init(outputStream);
+				this.in_servlet_chain = false;
+				this.response.setContentLength(byteArrayOutputStream.size());
+				this.response.sendHeaders();
+				this.response.responseOutputStream.write(byteArrayOutputStream.toByteArray());
+				return true;
+			}
+			finally
+			{
+				this.response.responseWriter = null;
+				if (this.in_servlet_chain)
+				{
+					this.in_servlet_chain = false;
+					this.response.responseOutputStream._init(outputStream);
+				}
+				this.request.whichInputStream = 0;
+				this.response.whichOutputStream = 0;
+				this.request.requestInputStream._init(inputStream);
+				this.request.requestInputStream.setBytesAvailable(bytesAvailable);
+			}
+		}
+
+		[JavaFlags(0x12), JavaThrownExceptions("1;java/lang/Exception;")]
+		private bool process_servlet_chain(string uri)
+		{
+			RequestHandler _this = this;
+			string filter_uri = ServletManager.findFilter(uri);
+			if (filter_uri != null)
+			{
+				string filter_servlets = ServletManager.getFilter(filter_uri);
+				if (StringImpl.length(uri) == StringImpl.length(filter_uri))
+				{
+					uri = null;
+				}
+				else
+				{
+					uri = StringImpl.substring(uri, StringImpl.length(filter_uri));
+					if (StringImpl.charAt(uri, 0) != '/')
+					{
+						uri = new StringBuffer().append("/").append(uri).ToString();
+					}
+				}
+				if (StringImpl.startsWith(filter_uri, this.servlet_context.uri))
+				{
+					filter_uri = Utils.concatURIs("/", StringImpl.substring(filter_uri, StringImpl.length(this.servlet_context.uri)));
+				}
+				return _this.process_servlet_chain(uri, filter_uri, filter_servlets);
+			}
+			string servlet_uri = ServletManager.findServlet(uri);
+			if (servlet_uri != null)
+			{
+				if (StringImpl.length(uri) == StringImpl.length(servlet_uri))
+				{
+					uri = null;
+				}
+				else
+				{
+					uri = StringImpl.substring(uri, StringImpl.length(servlet_uri));
+					if (StringImpl.charAt(uri, 0) != '/')
+					{
+						uri = new StringBuffer().append("/").append(uri).ToString();
+					}
+				}
+				string servlets = ServletManager.getServlet(servlet_uri);
+				if (StringImpl.startsWith(servlet_uri, this.servlet_context.uri))
+				{
+					servlet_uri = Utils.concatURIs("/", StringImpl.substring(servlet_uri, StringImpl.length(this.servlet_context.uri)));
+				}
+				return _this.process_servlet_chain(uri, servlet_uri, servlets);
+			}
+			this.response.sendError(501);
+			return false;
+		}
+
+		[JavaFlags(0x12), JavaThrownExceptions("1;java/lang/Exception;")]
+		private void process_mime_chain(java.io.ByteArrayOutputStream bos)
+		{
+			string content_type = this.response.getContentType();
+			if (content_type == null)
+			{
+				return;
+			}
+			string previous_content_type;
+			do
+			{
+				previous_content_type = content_type;
+				string mime_servlet = ServletManager.getMime(content_type);
+				if (mime_servlet != null)
+				{
+					try
+					{
+						this.servlet_instance = ServletManager.loadServlet(this.servlet_context, mime_servlet);
+					}
+					catch (ClassNotFoundException)
+					{
+						this.response.sendError(404, fenvozo.local_strings.getLocalString("err.was_not_found", fenvozo.local_strings.getLocalString("Servlet"), mime_servlet));
+						break;
+					}
+					catch (javax.servlet.UnavailableException x)
+					{
+						this.response.iStatus = 503;
+						int unavailable_seconds = x.getUnavailableSeconds();
+						if (unavailable_seconds >= 0)
+						{
+							this.response.setIntHeader("Retry-After", unavailable_seconds);
+						}
+						throw;
+					}
+					if (this.servlet_instance == null)
+					{
+						this.response.sendError(404, fenvozo.local_strings.getLocalString("err.was_not_found", fenvozo.local_strings.getLocalString("Servlet"), mime_servlet));
+						break;
+					}
+					this.response.setStatus(200);
+					sbyte[] data = bos.toByteArray();
+					this.request.requestInputStream._init(new java.io.ByteArrayInputStream(data));
+					this.request.requestInputStream.setBytesAvailable(data.Length);
+					this.request.headers.clear();
+					java.util.Enumeration enumeration = this.response.headers.keys();
+					while (enumeration.hasMoreElements())
+					{
+						string header_name = (string)enumeration.nextElement();
+						object value = this.response.headers.@get(header_name);
+						this.request.headers.put(Request.normalizeName(header_name), value);
+					}
+					bos.reset();
+					this.response.responseOutputStream._init(bos);
+					this.request.whichInputStream = 0;
+					this.response.whichOutputStream = 0;
+					try
+					{
+						object servlet_lock = this.servlet_instance.servlet;
+						if (this.servlet_instance.servlet is javax.servlet.SingleThreadModel)
+						{
+							Monitor.Enter(servlet_lock);
+							try
+							{
+								this.servlet_instance.servlet.service(this.request, this.response);
+							}
+							finally
+							{
+								Monitor.Exit(servlet_lock);
+							}
+						}
+						else
+						{
+							this.servlet_instance.servlet.service(this.request, this.response);
+						}
+					}
+					catch (javax.servlet.UnavailableException ex)
+					{
+						string servlet_name = this.servlet_instance.config.name;
+						int unavailable_seconds2 = ex.getUnavailableSeconds();
+						ServletManager.unavailable_servlets.put(servlet_name, new Delay(unavailable_seconds2));
+						this.response.iStatus = 503;
+						if (ex.isPermanent())
+						{
+							ServletManager.unloadServlet(this.servlet_context, servlet_name);
+						}
+						if (unavailable_seconds2 >= 0)
+						{
+							this.response.setIntHeader("Retry-After", unavailable_seconds2);
+						}
+						throw;
+					}
+					this.response.flush();
+					this.response.responseWriter = null;
+					if (!this.in_servlet_chain)
+					{
+						break;
+					}
+				}
+				content_type = this.response.getContentType();
+			}
+			while (content_type != null && !StringImpl.equalsIgnoreCase(previous_content_type, content_type));
+		}
+
+		[JavaFlags(0x12), JavaThrownExceptions("1;java/lang/Exception;")]
+		private bool canAccess(string uri)
+		{
+			string realm_entry = RealmManager.getRealm(uri);
+			if (realm_entry == null)
+			{
+				return true;
+			}
+			realm_entry = StringImpl.trim(realm_entry);
+			if (StringImpl.length(realm_entry) == 0)
+			{
+				this.response.sendError(401);
+				return false;
+			}
+			int separator_index = StringImpl.indexOf(realm_entry, '&');
+			if (separator_index == -1)
+			{
+				this.response.sendError(401, fenvozo.local_strings.getLocalString("err.was_not_found", fenvozo.local_strings.getLocalString("Realm"), realm_entry));
+				return false;
+			}
+			string realm_name = StringImpl.substring(realm_entry, 0, separator_index);
+			string acls = StringImpl.substring(realm_entry, separator_index + 1);
+			bool has_computers = RequestHandler.containsComputers(acls);
+			bool has_users = RequestHandler.containsUsers(acls);
+			if (!has_computers && !has_users)
+			{
+				this.response.sendError(401);
+				return false;
+			}
+			try
+			{
+				this.realm_instance = RealmManager.loadRealm(realm_name);
+			}
+			catch (ClassNotFoundException)
+			{
+				this.response.sendError(401, fenvozo.local_strings.getLocalString("err.was_not_found", fenvozo.local_strings.getLocalString("Realm"), realm_name));
+				return false;
+			}
+			if (this.realm_instance == null)
+			{
+				this.response.sendError(401, fenvozo.local_strings.getLocalString("err.was_not_found", fenvozo.local_strings.getLocalString("Realm"), realm_name));
+				return false;
+			}
+			bool authenticated = false;
+			string requestMethod = this.request.getMethod();
+			if (has_computers)
+			{
+				string remote_host;
+				if (fenvozo.dns_lookup)
+				{
+					remote_host = this.request.getRemoteHost();
+				}
+				else
+				{
+					remote_host = this.socket.getInetAddress().getHostName();
+				}
+				string remoteAddr = this.request.getRemoteAddr();
+				object realm_lock = this.realm_instance;
+				if (this.realm_instance is javax.servlet.SingleThreadModel)
+				{
+					Monitor.Enter(realm_lock);
+					try
+					{
+						authenticated = this.realm_instance.authenticateComputer(acls, remote_host, remoteAddr, requestMethod);
+					}
+					finally
+					{
+						Monitor.Exit(realm_lock);
+					}
+				}
+				else
+				{
+					authenticated = this.realm_instance.authenticateComputer(acls, remote_host, remoteAddr, requestMethod);
+				}
+				if (!authenticated)
+				{
+					this.response.sendError(401);
+					return false;
+				}
+			}
+			if (has_users)
+			{
+				authenticated = false;
+				string header = this.request.getHeader("Authorization");
+				if (header != null)
+				{
+					string auth_type = global::velmeren.lang.DString.extract(header, ' ', 0);
+					if (StringImpl.equalsIgnoreCase(auth_type, "Basic"))
+					{
+						separator_index = StringImpl.indexOf(header, ' ');
+						string credentials = StringImpl.substring(header, separator_index + 1);
+						sbyte[] decoded = global::velmeren.net.Codecs.base64Decode(StringImpl.getBytes(credentials));
+						string charset = this.request.getCharset();
+						if (charset == null)
+						{
+							charset = fenvozo.default_charset;
+						}
+						if (charset == null)
+						{
+							credentials = StringImpl.createString(decoded);
+						}
+						else
+						{
+							credentials = StringImpl.createString(decoded, charset);
+						}
+						string user = global::velmeren.lang.DString.extract(credentials, ':', 0);
+						if (user == null)
+						{
+							user = "";
+						}
+						string password = global::velmeren.lang.DString.extract(credentials, ':', 1);
+						if (password == null)
+						{
+							password = "";
+						}
+						this.request.setHeader("Remote-User", user);
+						this.request.auth_user = user;
+						this.request.auth_password = password;
+						this.request.auth_type = auth_type;
+						object realm_lock = this.realm_instance;
+						if (this.realm_instance is javax.servlet.SingleThreadModel)
+						{
+							Monitor.Enter(realm_lock);
+							try
+							{
+								authenticated = this.realm_instance.authenticateUser(acls, user, password, requestMethod);
+							}
+							finally
+							{
+								Monitor.Exit(realm_lock);
+							}
+						}
+						else
+						{
+							authenticated = this.realm_instance.authenticateUser(acls, user, password, requestMethod);
+						}
+					}
+				}
+				if (!authenticated)
+				{
+					java.lang.StringBuffer challenge = new java.lang.StringBuffer("Basic");
+					challenge.append(" realm=\"");
+					challenge.append(realm_name);
+					challenge.append("\"");
+					this.response.setHeader("WWW-Authenticate", challenge.ToString());
+					this.response.sendError(401);
+					return false;
+				}
+			}
+			return true;
+		}
+
+		[JavaFlags(0x12), JavaThrownExceptions("1;java/lang/Exception;")]
+		private void init()
+		{
+			this.request.init(this.socket);
+			this.response.init(this.socket);
+		}
+
+		[JavaFlags(0x12)]
+		private void _wrapup()
+		{
+			this.in_servlet_chain = false;
+			this.isAuthenticated = false;
+			this.realm_instance = null;
+			this.servlet_context = null;
+			this.request._wrapup();
+			this.response._wrapup();
+		}
+
+		[JavaFlags(0x12)]
+		private void log()
+		{
+			if (fenvozo.logAccess && this.request != null)
+			{
+				AccessLogEntry entry = new AccessLogEntry();
+				entry.remoteAddress = this.request.getRemoteAddr();
+				entry.remoteHost = this.request.getRemoteHost();
+				entry.timestamp = java.lang.System.currentTimeMillis();
+				entry.remoteUser = this.request.getRemoteUser();
+				entry.host = this.request.getServerName();
+				entry.port = this.request.getServerPort();
+				entry.localAddress = this.request.getLocalAddr();
+				entry.contentLength = this.response.responseOutputStream.getBytesWritten();
+				entry.requestLength = this.request.requestInputStream.getBytesRead();
+				entry.responseTime = entry.timestamp - this.startTime;
+				entry.statusCode = this.response.iStatus;
+				entry.errorCode = 0;
+				entry.requestMethod = this.request.getMethod();
+				entry.baseURI = this.request.getRequestURI();
+				entry.requestURI = this.request.raw_request_uri;
+				entry.queryString = this.request.getQueryString();
+				entry.userAgent = this.request.getHeader("User-Agent");
+				entry.referer = this.request.getHeader("Referer");
+				entry.protocol = this.request.getProtocol();
+				entry.serverService = "W3SVC";
+				fenvozo.logger.log(entry);
+			}
+		}
+
+		[JavaFlags(0x12)]
+		private bool isSessionValid(string session_id, Session session, int session_source)
+		{
+			if (!StringImpl.equals(session_id, session.id))
+			{
+				return false;
+			}
+			if (!fenvozo.sessionStore.isDistributed() && fenvozo.sessionCheckIpAddress && !session.remote_address.Equals(this.socket.getInetAddress()))
+			{
+				return false;
+			}
+			if (fenvozo.sessionCheckSessionSource && session_source != session.session_source)
+			{
+				return false;
+			}
+			return session.isValid();
+		}
+
+		[JavaFlags(0x12), JavaThrownExceptions("1;java/lang/Exception;")]
+		private Session getCookieSession()
+		{
+			RequestHandler _this = this;
+			javax.servlet.http.Cookie[] cookies = this.request.cookies;
+			if (cookies == null || cookies.Length == 0)
+			{
+				return null;
+			}
+			int count = cookies.Length;
+			for (int i = 0; i < count; i++)
+			{
+				javax.servlet.http.Cookie cookie = cookies[i];
+				string value = cookie.getValue();
+				Session session = fenvozo.sessionStore.getSession(this.servlet_context, value);
+				if (session != null)
+				{
+					if (_this.isSessionValid(value, session, 2))
+					{
+						return session;
+					}
+					session._invalidate();
+				}
+			}
+			return null;
+		}
+
+		[JavaFlags(0x12), JavaThrownExceptions("1;java/lang/Exception;")]
+		private void setSession()
+		{
+			RequestHandler _this = this;
+			this.request.session = _this.getCookieSession();
+			if (this.request.session == null)
+			{
+				this.request.session = _this.getUrlSession();
+				if (this.request.session == null)
+				{
+					this.request.session_source = 0;
+				}
+				else
+				{
+					this.request.session_source = 1;
+					this.request.session.access();
+				}
+			}
+			else
+			{
+				this.request.session_source = 2;
+				this.request.session.access();
+			}
+		}
+
+		[JavaFlags(0x12)]
+		private void reset_keep_alive()
+		{
+			if (this.canKeepAlive())
+			{
+				this.keepAlive = true;
+			}
+			else
+			{
+				this.keepAlive = false;
+			}
+		}
+
+		[JavaFlags(0x14)]
+		public bool canKeepAlive()
+		{
+			int result;
+			if (!fenvozo.keepAlive || fenvozo.server_protocol_version == 0)
+			{
+				result = 0;
+			}
+			else
+			{
+				result = 1;
+			}
+			return result != 0;
+		}
+
+		[JavaFlags(0x12), JavaThrownExceptions("1;java/io/IOException;")]
+		private void processExpect()
+		{
+			if (fenvozo.server_protocol_version != 0 && this.request.server_protocol_version > 0)
+			{
+				string header = this.request.getHeader("Expect");
+				if (header != null && StringImpl.equalsIgnoreCase(header, "100-continue"))
+				{
+					this.response.responseOutputStream.write(RequestHandler.ACK);
+				}
+			}
+		}
+
+		[JavaFlags(0x1a)]
+		private static bool containsComputers(string acls)
+		{
+			int count = global::velmeren.lang.DString.dcount(acls, ',');
+			for (int i = 0; i < count; i++)
+			{
+				string acl = StringImpl.toLowerCase(StringImpl.trim(global::velmeren.lang.DString.extract(acls, ',', i)));
+				if (StringImpl.startsWith(acl, "hostname.") || StringImpl.startsWith(acl, "ip_address.") || StringImpl.startsWith(acl, "ip_range."))
+				{
+					return true;
+				}
+			}
+			return false;
+		}
+
+		[JavaFlags(0x1a)]
+		private static bool containsUsers(string acls)
+		{
+			int count = global::velmeren.lang.DString.dcount(acls, ',');
+			for (int i = 0; i < count; i++)
+			{
+				string acl = StringImpl.toLowerCase(StringImpl.trim(global::velmeren.lang.DString.extract(acls, ',', i)));
+				if (StringImpl.startsWith(acl, "user.") || StringImpl.startsWith(acl, "group."))
+				{
+					return true;
+				}
+			}
+			return false;
+		}
+	}
+}

@@ -1,0 +1,7 @@
+namespace velmeren.fenvozo
+{
+  public class ClientAddress
+  {
+    public int count;
+  }
+}

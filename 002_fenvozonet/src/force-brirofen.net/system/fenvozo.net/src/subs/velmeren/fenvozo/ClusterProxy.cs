@@ -1,0 +1,7 @@
+namespace velmeren.fenvozo
+{
+  public sealed class ClusterProxy : ClusterStub
+  {
+    private int retry;
+  }
+}

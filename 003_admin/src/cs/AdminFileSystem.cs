@@ -1,0 +1,1290 @@
+using velmeren.fenvozo;
+using System;
+using System.Collections;
+using System.IO;
+using System.Text;
+
+namespace velmeren.fenvozo.admin
+{
+	public sealed partial class AdminFileSystem
+	{
+		private const string TAG = "%list%";
+
+		private const int ITEMLEN = 40;
+
+		public static void displayDirectoryForm(AdminContext context)
+		{
+			context.setForm("filesys");
+			java.util.Hashtable sessionData = AdminUtils.getSessionData(context);
+			sessionData.remove("overwrite");
+			sessionData.remove("subdirectories");
+			string template = AdminUtils.getTemplate(context.template);
+			template = velmeren.lang.DString.replace(template, "%error_message%", context.error_message.ToString());
+			object obj = sessionData.get("basedir");
+			if (obj == null)
+			{
+				obj = fenvozo.getBaseDirectory();
+			}
+			string text = (string)obj;
+			if (text.Length > 1 && text.EndsWith("/"))
+			{
+				text = text.Substring(0, text.Length - 1);
+			}
+			java.io.File fileInfo = new java.io.File(text);
+			string fullName = fileInfo.getCanonicalPath();
+			template = velmeren.lang.DString.replace(template, "%basedir%", fullName);
+			fullName = AdminFileSystem.getShortName(fullName);
+			template = velmeren.lang.DString.replace(template, "%name%", fullName);
+			obj = sessionData.get("filename");
+			if (obj != null)
+			{
+				string template2 = AdminUtils.getTemplate("./filesys_open.tf");
+				string text2 = (string)obj;
+				template2 = velmeren.lang.DString.replace(template2, "%filename%", text2);
+				template2 = velmeren.lang.DString.replace(template2, "%basedir%", Utils.encodeURL(text));
+				template2 = velmeren.lang.DString.replace(template2, "%key%", text2);
+				obj = template2;
+				sessionData.remove("filename");
+			}
+			else
+			{
+				obj = "";
+			}
+			template = velmeren.lang.DString.replace(template, "%open_item%", (string)obj);
+			context.response.setStatus(200);
+			string text3 = "text/html";
+			string defaultCharset = fenvozo.getDefaultCharset();
+			if (defaultCharset != null)
+			{
+				text3 = text3 + "; charset=" + defaultCharset;
+			}
+			context.response.setContentType(text3);
+			string defaultLanguage = fenvozo.getDefaultLanguage();
+			if (defaultLanguage != null)
+			{
+				context.response.setHeader("Content-Language", defaultLanguage);
+			}
+			context.response.setDateHeader("Date", java.lang.System.currentTimeMillis());
+			java.io.PrintWriter writer = context.response.getWriter();
+			int num = template.IndexOf("%list%");
+			if (num == -1)
+			{
+				writer.print(template);
+			}
+			else
+			{
+				writer.print(template.Substring(0, num));
+			}
+			writer.flush();
+			string template3 = AdminUtils.getTemplate("./filesys_item.tf");
+			obj = sessionData.get("items");
+			string[] array;
+			if (obj != null)
+			{
+				array = (string[])obj;
+			}
+			else
+			{
+				array = null;
+			}
+			string text4 = "..";
+			string item = velmeren.lang.DString.replace(template3, "%key%", text4);
+			item = velmeren.lang.DString.replace(item, "%basedir%", text);
+			item = velmeren.lang.DString.replace(item, "%name%", "..");
+			item = velmeren.lang.DString.replace(item, "%size%", "&nbsp;");
+			item = velmeren.lang.DString.replace(item, "%type%", "DIR");
+			item = velmeren.lang.DString.replace(item, "%modified%", "&nbsp;");
+			item = velmeren.lang.DString.replace(item, "%link%", "");
+			if (AdminFileSystem.contains(array, text4))
+			{
+				item = velmeren.lang.DString.replace(item, "%checked%", "CHECKED");
+			}
+			else
+			{
+				item = velmeren.lang.DString.replace(item, "%checked%", "");
+			}
+			writer.print(item);
+			string[] files = fileInfo.list();
+			if (files != null && files.Length > 0)
+			{
+				java.text.DateFormat dateTimeInstance = java.text.DateFormat.getDateTimeInstance(java.text.DateFormat.SHORT, java.text.DateFormat.SHORT, context.request.getLocale());
+				velmeren.lang.QuickSortStringArray quickSortStringArray = new velmeren.lang.QuickSortStringArray();
+				files = quickSortStringArray.sortIgnoreCase(files);
+				StringBuilder stringBuilder = new StringBuilder();
+				int num2 = files.Length;
+				for (int i = 0; i < num2; i++)
+				{
+					fullName = files[i];
+					stringBuilder.Append('I');
+					stringBuilder.Append(fullName);
+					text4 = stringBuilder.ToString();
+					stringBuilder.Length = 0;
+					item = velmeren.lang.DString.replace(template3, "%key%", text4);
+					item = velmeren.lang.DString.replace(item, "%basedir%", text);
+					fullName = AdminFileSystem.getShortName(fullName);
+					item = velmeren.lang.DString.replace(item, "%name%", fullName);
+					java.io.File fileInfo2 = new java.io.File(fileInfo, files[i]);
+					if (fileInfo2.isDirectory())
+					{
+						item = velmeren.lang.DString.replace(item, "%size%", "&nbsp;");
+						item = velmeren.lang.DString.replace(item, "%type%", "DIR");
+						item = velmeren.lang.DString.replace(item, "%link%", "");
+					}
+					else
+					{
+						item = velmeren.lang.DString.replace(item, "%size%", fileInfo2.length().ToString());
+						item = velmeren.lang.DString.replace(item, "%type%", "&nbsp;");
+						item = velmeren.lang.DString.replace(item, "%link%", fullName);
+					}
+					item = velmeren.lang.DString.replace(item, "%modified%", dateTimeInstance.format(new java.util.Date(fileInfo2.lastModified())));
+					if (AdminFileSystem.contains(array, text4))
+					{
+						item = velmeren.lang.DString.replace(item, "%checked%", "CHECKED");
+					}
+					else
+					{
+						item = velmeren.lang.DString.replace(item, "%checked%", "");
+					}
+					writer.print(item);
+				}
+			}
+			if (Path.DirectorySeparatorChar == '\\')
+			{
+				string[] logicalDrives = Environment.GetLogicalDrives();
+				if (logicalDrives != null)
+				{
+					StringBuilder stringBuilder2 = new StringBuilder();
+					int num3 = logicalDrives.Length;
+					for (int j = 0; j < num3; j++)
+					{
+						fullName = logicalDrives[j];
+						stringBuilder2.Append('D');
+						stringBuilder2.Append(fullName);
+						text4 = stringBuilder2.ToString();
+						stringBuilder2.Length = 0;
+						item = velmeren.lang.DString.replace(template3, "%key%", text4);
+						item = velmeren.lang.DString.replace(item, "%basedir%", text);
+						item = velmeren.lang.DString.replace(item, "%name%", fullName);
+						item = velmeren.lang.DString.replace(item, "%size%", "&nbsp;");
+						item = velmeren.lang.DString.replace(item, "%type%", "DRV");
+						item = velmeren.lang.DString.replace(item, "%modified%", "&nbsp;");
+						item = velmeren.lang.DString.replace(item, "%link%", "");
+						if (AdminFileSystem.contains(array, text4))
+						{
+							item = velmeren.lang.DString.replace(item, "%checked%", "CHECKED");
+						}
+						else
+						{
+							item = velmeren.lang.DString.replace(item, "%checked%", "");
+						}
+						writer.print(item);
+					}
+				}
+			}
+			writer.print(template.Substring(num + "%list%".Length));
+			sessionData.remove("items");
+			sessionData.remove("nbasedir");
+		}
+
+		public static void doCreateDirectoryForm(AdminContext context)
+		{
+			context.setForm("filesys");
+			context.action = AdminUtils.getAction(context);
+			if (context.action == null)
+			{
+				context.action = "ok";
+			}
+			if (context.action.Equals("help"))
+			{
+				AdminUtils.help(context, "filesys", "#create");
+				return;
+			}
+			if (context.action.Equals("cancel"))
+			{
+				AdminFileSystem.returnFromSubForm(context);
+				return;
+			}
+			if (context.action.Equals("ok"))
+			{
+				if (AdminFileSystem.createDirectory(context))
+				{
+					AdminFileSystem.returnFromSubForm(context);
+					return;
+				}
+				AdminFileSystem.displayCreateDirectoryForm(context);
+				return;
+			}
+			else
+			{
+				AdminFileSystem.displayCreateDirectoryForm(context);
+			}
+		}
+
+		public static void doUploadFileForm(AdminContext context)
+		{
+			context.setForm("filesys");
+			context.action = AdminUtils.getAction(context);
+			if (context.action == null)
+			{
+				context.action = "ok";
+			}
+			if (context.action.Equals("help"))
+			{
+				AdminUtils.help(context, "filesys", "#upload");
+				return;
+			}
+			if (context.action.Equals("cancel"))
+			{
+				AdminFileSystem.returnFromSubForm(context);
+				return;
+			}
+			if (context.action.Equals("ok"))
+			{
+				if (AdminFileSystem.uploadFile(context))
+				{
+					AdminFileSystem.returnFromSubForm(context);
+					return;
+				}
+				AdminFileSystem.displayFileUploadForm(context);
+				return;
+			}
+			else
+			{
+				AdminFileSystem.displayFileUploadForm(context);
+			}
+		}
+
+		public static void doDeleteItemsForm(AdminContext context)
+		{
+			context.setForm("filesys");
+			context.action = AdminUtils.getAction(context);
+			if (context.action == null)
+			{
+				context.action = "yes";
+			}
+			if (context.action.Equals("help"))
+			{
+				AdminUtils.help(context, "filesys", "#delete");
+				return;
+			}
+			if (context.action.Equals("no"))
+			{
+				AdminFileSystem.returnFromSubForm(context);
+				return;
+			}
+			if (context.action.Equals("yes"))
+			{
+				if (AdminFileSystem.deleteItems(context))
+				{
+					AdminFileSystem.returnFromSubForm(context);
+					return;
+				}
+				AdminFileSystem.displayDeleteItemsForm(context);
+				return;
+			}
+			else
+			{
+				AdminFileSystem.displayDeleteItemsForm(context);
+			}
+		}
+
+		public static void doCopyItemsForm(AdminContext context)
+		{
+			context.setForm("filesys");
+			context.action = AdminUtils.getAction(context);
+			if (context.action == null)
+			{
+				context.action = "refresh";
+			}
+			if (context.action.Equals("refresh"))
+			{
+				AdminFileSystem.preserveValues(context, "copy");
+				AdminFileSystem.displayCopyItemsForm(context);
+				return;
+			}
+			if (context.action.Equals("open"))
+			{
+				AdminFileSystem.openDirectory(context);
+				AdminFileSystem.displayCopyItemsForm(context);
+				return;
+			}
+			if (context.action.Equals("help"))
+			{
+				AdminUtils.help(context, "filesys", "#copy");
+				return;
+			}
+			if (context.action.Equals("cancel"))
+			{
+				AdminFileSystem.returnFromSubForm(context);
+				return;
+			}
+			if (context.action.Equals("ok"))
+			{
+				if (AdminFileSystem.copyItems(context))
+				{
+					AdminFileSystem.returnFromSubForm(context);
+					return;
+				}
+				AdminFileSystem.displayCopyItemsForm(context);
+				return;
+			}
+			else
+			{
+				AdminFileSystem.displayCopyItemsForm(context);
+			}
+		}
+
+		public static void doMoveItemsForm(AdminContext context)
+		{
+			context.setForm("filesys");
+			context.action = AdminUtils.getAction(context);
+			if (context.action == null)
+			{
+				context.action = "refresh";
+			}
+			if (context.action.Equals("refresh"))
+			{
+				AdminFileSystem.preserveValues(context, "move");
+				AdminFileSystem.displayMoveItemsForm(context);
+				return;
+			}
+			if (context.action.Equals("open"))
+			{
+				AdminFileSystem.openDirectory(context);
+				AdminFileSystem.displayMoveItemsForm(context);
+				return;
+			}
+			if (context.action.Equals("help"))
+			{
+				AdminUtils.help(context, "filesys", "#move");
+				return;
+			}
+			if (context.action.Equals("cancel"))
+			{
+				AdminFileSystem.returnFromSubForm(context);
+				return;
+			}
+			if (context.action.Equals("ok"))
+			{
+				if (AdminFileSystem.moveItems(context))
+				{
+					AdminFileSystem.returnFromSubForm(context);
+					return;
+				}
+				AdminFileSystem.displayMoveItemsForm(context);
+				return;
+			}
+			else
+			{
+				AdminFileSystem.displayMoveItemsForm(context);
+			}
+		}
+
+		public static void doRenameItemForm(AdminContext context)
+		{
+			context.setForm("filesys");
+			context.action = AdminUtils.getAction(context);
+			if (context.action == null)
+			{
+				context.action = "ok";
+			}
+			if (context.action.Equals("help"))
+			{
+				AdminUtils.help(context, "filesys", "#rename");
+				return;
+			}
+			if (context.action.Equals("cancel"))
+			{
+				AdminFileSystem.returnFromSubForm(context);
+				return;
+			}
+			if (context.action.Equals("ok"))
+			{
+				if (AdminFileSystem.renameItem(context))
+				{
+					AdminFileSystem.returnFromSubForm(context);
+					return;
+				}
+				AdminFileSystem.displayRenameItemForm(context);
+				return;
+			}
+			else
+			{
+				AdminFileSystem.displayRenameItemForm(context);
+			}
+		}
+
+		public static void doFileSystemForm(AdminContext context)
+		{
+			context.setForm("filesys");
+			context.action = AdminUtils.getAction(context);
+			if (context.action == null)
+			{
+				context.action = "refresh";
+			}
+			AdminFileSystem.update_selected_items(context);
+			if (context.action.Equals("open"))
+			{
+				if (AdminFileSystem.verifyFileSystemForm(context, 1, true))
+				{
+					AdminFileSystem.openItem(context);
+					AdminFileSystem.displayDirectoryForm(context);
+					AdminUtils.removeSessionData(context);
+					return;
+				}
+				AdminFileSystem.displayDirectoryForm(context);
+				return;
+			}
+			else
+			{
+				if (context.action.Equals("refresh"))
+				{
+					AdminFileSystem.verifyFileSystemForm(context, 0, true);
+					AdminFileSystem.displayDirectoryForm(context);
+					return;
+				}
+				if (context.action.Equals("export"))
+				{
+					AdminFileSystem.exportItem(context);
+					return;
+				}
+				if (context.action.Equals("create"))
+				{
+					if (AdminFileSystem.verifyFileSystemForm(context, 0, true))
+					{
+						AdminFileSystem.displayCreateDirectoryForm(context);
+						return;
+					}
+					AdminFileSystem.displayDirectoryForm(context);
+					return;
+				}
+				else
+				{
+					if (context.action.Equals("delete"))
+					{
+						if (AdminFileSystem.verifyFileSystemForm(context, -1, false))
+						{
+							AdminFileSystem.displayDeleteItemsForm(context);
+							return;
+						}
+						AdminFileSystem.displayDirectoryForm(context);
+						return;
+					}
+					else
+					{
+						if (context.action.Equals("upload"))
+						{
+							if (AdminFileSystem.verifyFileSystemForm(context, 0, true))
+							{
+								AdminFileSystem.displayFileUploadForm(context);
+								return;
+							}
+							AdminFileSystem.displayDirectoryForm(context);
+							return;
+						}
+						else
+						{
+							if (context.action.Equals("rename"))
+							{
+								if (AdminFileSystem.verifyFileSystemForm(context, 1, false))
+								{
+									AdminFileSystem.displayRenameItemForm(context);
+									return;
+								}
+								AdminFileSystem.displayDirectoryForm(context);
+								return;
+							}
+							else
+							{
+								if (context.action.Equals("move"))
+								{
+									if (AdminFileSystem.verifyFileSystemForm(context, -1, false))
+									{
+										AdminFileSystem.displayMoveItemsForm(context);
+										return;
+									}
+									AdminFileSystem.displayDirectoryForm(context);
+									return;
+								}
+								else
+								{
+									if (context.action.Equals("copy"))
+									{
+										if (AdminFileSystem.verifyFileSystemForm(context, -1, false))
+										{
+											AdminFileSystem.displayCopyItemsForm(context);
+											return;
+										}
+										AdminFileSystem.displayDirectoryForm(context);
+										return;
+									}
+									else
+									{
+										if (context.action.Equals("help"))
+										{
+											AdminUtils.help(context);
+											return;
+										}
+										if (context.action.Equals("save"))
+										{
+											AdminUtils.updateAll(context);
+											AdminUtils.removeAll(context.session);
+											AdminCPanel.displayCPanel(context);
+											return;
+										}
+										if (context.action.Equals("cancel"))
+										{
+											AdminUtils.removeAll(context.session);
+											AdminCPanel.displayCPanel(context);
+											return;
+										}
+										AdminFileSystem.displayDirectoryForm(context);
+									}
+								}
+							}
+						}
+					}
+				}
+			}
+		}
+
+		private static void displayCreateDirectoryForm(AdminContext context)
+		{
+			context.setForm("filesys");
+			java.util.Hashtable sessionData = AdminUtils.getSessionData(context);
+			string template = AdminUtils.getTemplate(AdminConstants.FILE_SYSTEM_CREATE_DIRECTORY_TEMPLATE);
+			template = velmeren.lang.DString.replace(template, "%error_message%", context.error_message.ToString());
+			string text = (string)sessionData.get("basedir");
+			template = velmeren.lang.DString.replace(template, "%basedir%", text);
+			template = velmeren.lang.DString.replace(template, "%operation%", "create");
+			template = velmeren.lang.DString.replace(template, "%message%", "");
+			template = velmeren.lang.DString.replace(template, "%field_name%", "Directory Name");
+			object obj = sessionData.get("value");
+			if (obj == null)
+			{
+				obj = "";
+			}
+			template = velmeren.lang.DString.replace(template, "%value%", (string)obj);
+			AdminUtils.sendItem(context, template);
+		}
+
+		private static bool createDirectory(AdminContext context)
+		{
+			context.setForm("filesys");
+			java.util.Hashtable sessionData = AdminUtils.getSessionData(context);
+			string parameter = context.request.getParameter("basedir");
+			string text = context.request.getParameter("value");
+			if (text == null)
+			{
+				context.error_message.append(AdminServlet.local_strings.getLocalString("err.was_not_specified", "Directory Name"));
+				return false;
+			}
+			text = text.Trim();
+			if (text.Length == 0)
+			{
+				context.error_message.append(AdminServlet.local_strings.getLocalString("err.was_not_specified", "Directory Name"));
+				return false;
+			}
+			java.io.File directoryInfo = new java.io.File(new java.io.File(parameter, text).getCanonicalPath());
+			if (directoryInfo.exists())
+			{
+				context.error_message.append(AdminServlet.local_strings.getLocalString("err.directory_already_exists", directoryInfo.getCanonicalPath()));
+				return false;
+			}
+			if (!directoryInfo.mkdirs())
+			{
+				context.error_message.append(AdminServlet.local_strings.getLocalString("err.unable_to_create_directory", text));
+				return false;
+			}
+			return true;
+		}
+
+		private static void displayFileUploadForm(AdminContext context)
+		{
+			context.setForm("filesys");
+			java.util.Hashtable sessionData = AdminUtils.getSessionData(context);
+			string template = AdminUtils.getTemplate(AdminConstants.FILE_SYSTEM_FILE_UPLOAD_TEMPLATE);
+			template = velmeren.lang.DString.replace(template, "%error_message%", context.error_message.ToString());
+			string text = (string)sessionData.get("basedir");
+			template = velmeren.lang.DString.replace(template, "%basedir%", text);
+			object obj = sessionData.get("overwrite");
+			if (obj == null)
+			{
+				obj = "n";
+			}
+			string text2 = (string)obj;
+			if (text2.Equals("y", StringComparison.OrdinalIgnoreCase))
+			{
+				template = velmeren.lang.DString.replace(template, "%overwrite%", "CHECKED");
+			}
+			else
+			{
+				template = velmeren.lang.DString.replace(template, "%overwrite%", "");
+			}
+			AdminUtils.sendItem(context, template);
+		}
+
+		private static void exportItem(AdminContext context)
+		{
+			string parameter = context.request.getParameter("basedir");
+			string path = context.request.getParameter("key");
+			java.io.File fileInfo = new java.io.File(parameter, path);
+			context.response.reset();
+			context.response.setContentType(fenvozo.getMimeType(path));
+			context.response.setContentLength((int)fileInfo.length());
+			java.io.OutputStream outputStream = context.response.getOutputStream();
+			sbyte[] array = new sbyte[8192];
+			java.io.BufferedInputStream bufferedStream = new java.io.BufferedInputStream(new java.io.FileInputStream(fileInfo));
+			try
+			{
+				int num;
+				while ((num = bufferedStream.read(array)) != -1)
+				{
+					outputStream.write(array, 0, num);
+				}
+			}
+			finally
+			{
+				bufferedStream.close();
+			}
+		}
+
+		private static void openItem(AdminContext context)
+		{
+			context.setForm("filesys");
+			java.util.Hashtable sessionData = AdminUtils.getSessionData(context);
+			string text = context.request.getParameter("basedir");
+			string text2 = ((string[])sessionData.remove("items"))[0];
+			if (text2.Equals(".."))
+			{
+				int num = text.LastIndexOf(Path.DirectorySeparatorChar);
+				if (num == -1)
+				{
+					text = Path.DirectorySeparatorChar.ToString();
+				}
+				else if (num > 0)
+				{
+					text = text.Substring(0, num + 1);
+				}
+				else
+				{
+					text = Path.DirectorySeparatorChar.ToString();
+				}
+				java.io.File fileInfo = new java.io.File(text);
+				sessionData.put("basedir", fileInfo.getCanonicalPath());
+				return;
+			}
+			char c = text2[0];
+			text2 = text2.Substring(1);
+			if (c == 'D')
+			{
+				java.io.File fileInfo2 = new java.io.File(text2);
+				if (!fileInfo2.exists())
+				{
+					context.error_message.append(AdminServlet.local_strings.getLocalString("err.item_was_not_found", text2));
+				}
+				else if (fileInfo2.isDirectory())
+				{
+					sessionData.put("basedir", fileInfo2.getCanonicalPath());
+				}
+				return;
+			}
+			java.io.File fileInfo3 = new java.io.File(text, text2);
+			if (!fileInfo3.exists())
+			{
+				context.error_message.append(AdminServlet.local_strings.getLocalString("err.item_was_not_found", text2));
+				return;
+			}
+			if (fileInfo3.isDirectory())
+			{
+				sessionData.put("basedir", fileInfo3.getCanonicalPath());
+				return;
+			}
+			sessionData.put("filename", text2);
+		}
+
+		private static void openDirectory(AdminContext context)
+		{
+			context.setForm("filesys");
+			java.util.Hashtable sessionData = AdminUtils.getSessionData(context);
+			string text = context.request.getParameter("nbasedir");
+			if (text == null)
+			{
+				context.error_message.append(AdminServlet.local_strings.getLocalString("err.basedir_was_not_found"));
+				return;
+			}
+			text = text.Trim();
+			if (text.Length == 0)
+			{
+				context.error_message.append(AdminServlet.local_strings.getLocalString("err.basedir_was_not_found"));
+				return;
+			}
+			string text2 = context.request.getParameter("value");
+			if (text2 == null)
+			{
+				context.error_message.append(AdminServlet.local_strings.getLocalString("err.an_entry_was_not_selected"));
+				return;
+			}
+			text2 = text2.Trim();
+			if (text2.Length == 0)
+			{
+				context.error_message.append(AdminServlet.local_strings.getLocalString("err.an_entry_was_not_selected"));
+				return;
+			}
+			if (text2.Equals(".."))
+			{
+				int num = text.LastIndexOf(Path.DirectorySeparatorChar);
+				if (num == -1)
+				{
+					text = Path.DirectorySeparatorChar.ToString();
+				}
+				else if (num > 0)
+				{
+					text = text.Substring(0, num + 1);
+				}
+				else
+				{
+					text = Path.DirectorySeparatorChar.ToString();
+				}
+				java.io.File fileInfo = new java.io.File(text);
+				sessionData.put("nbasedir", fileInfo.getCanonicalPath());
+				return;
+			}
+			char c = text2[0];
+			text2 = text2.Substring(1);
+			if (c == 'D')
+			{
+				java.io.File fileInfo2 = new java.io.File(text2);
+				if (!fileInfo2.exists())
+				{
+					context.error_message.append(AdminServlet.local_strings.getLocalString("err.item_was_not_found", text2));
+				}
+				else if (fileInfo2.isDirectory())
+				{
+					sessionData.put("nbasedir", fileInfo2.getCanonicalPath());
+				}
+				return;
+			}
+			java.io.File fileInfo3 = new java.io.File(text, text2);
+			if (!fileInfo3.exists())
+			{
+				context.error_message.append(AdminServlet.local_strings.getLocalString("err.item_was_not_found", text2));
+				return;
+			}
+			if (fileInfo3.isDirectory())
+			{
+				sessionData.put("nbasedir", fileInfo3.getCanonicalPath());
+				return;
+			}
+			context.error_message.append(AdminServlet.local_strings.getLocalString("err.unable_to_open_file", text2));
+		}
+
+		private static void displayDeleteItemsForm(AdminContext context)
+		{
+			context.setForm("filesys");
+			java.util.Hashtable sessionData = AdminUtils.getSessionData(context);
+			string template = AdminUtils.getTemplate(AdminConstants.FILE_SYSTEM_DELETE_ITEMS_TEMPLATE);
+			template = velmeren.lang.DString.replace(template, "%error_message%", context.error_message.ToString());
+			string text = (string)sessionData.get("basedir");
+			template = velmeren.lang.DString.replace(template, "%basedir%", text);
+			template = velmeren.lang.DString.replace(template, "%operation%", "delete");
+			StringBuilder stringBuilder = new StringBuilder(AdminServlet.local_strings.getLocalString("html_filesys.delete"));
+			string[] array = (string[])sessionData.get("items");
+			int num = array.Length;
+			for (int i = 0; i < num; i++)
+			{
+				string shortName = AdminFileSystem.getShortName(Utils.concatPaths(text, array[i].Substring(1)));
+				stringBuilder.Append(shortName);
+				stringBuilder.Append("<br>\n");
+			}
+			object obj = sessionData.get("subdirectories");
+			if (obj == null)
+			{
+				obj = "n";
+			}
+			string text2 = (string)obj;
+			if (text2.Equals("y"))
+			{
+				template = velmeren.lang.DString.replace(template, "%subdirectories%", "CHECKED");
+			}
+			else
+			{
+				template = velmeren.lang.DString.replace(template, "%subdirectories%", "");
+			}
+			template = velmeren.lang.DString.replace(template, "%message%", stringBuilder.ToString());
+			AdminUtils.sendItem(context, template);
+		}
+
+		private static bool deleteItems(AdminContext context)
+		{
+			context.setForm("filesys");
+			java.util.Hashtable sessionData = AdminUtils.getSessionData(context);
+			string parameter = context.request.getParameter("basedir");
+			string[] array = (string[])sessionData.get("items");
+			bool flag;
+			string text = context.request.getParameter("subdirectories");
+			if (text == null)
+			{
+				flag = false;
+				text = "n";
+			}
+			else if (text.Equals("y", StringComparison.OrdinalIgnoreCase))
+			{
+				flag = true;
+			}
+			else
+			{
+				flag = false;
+			}
+			sessionData.put("subdirectories", text);
+			ArrayList arrayList = new ArrayList();
+			int num = array.Length;
+			for (int i = 0; i < num; i++)
+			{
+				string text2 = array[i];
+				string path = text2.Substring(1);
+				java.io.File fileInfo = new java.io.File(parameter, path);
+				if (flag && fileInfo.isDirectory())
+				{
+					AdminFileSystem.delete(fileInfo);
+				}
+				fileInfo.delete();
+				if (fileInfo.exists())
+				{
+					arrayList.Add(text2);
+					if (fileInfo.isDirectory())
+					{
+						context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.unable_to_delete_directory", Utils.concatPaths(parameter, path)));
+					}
+					else
+					{
+						context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.unable_to_delete_file", Utils.concatPaths(parameter, path)));
+					}
+				}
+			}
+			if (context.error_message.length() > 0)
+			{
+				if (arrayList.Count > 0)
+				{
+					int num2 = arrayList.Count;
+					array = new string[num2];
+					int num3 = arrayList.Count;
+					for (int i = 0; i < num3; i++)
+					{
+						array[i] = (string)arrayList[i];
+					}
+					sessionData.put("items", array);
+				}
+				return false;
+			}
+			return true;
+		}
+
+		private static void displayRenameItemForm(AdminContext context)
+		{
+			context.setForm("filesys");
+			java.util.Hashtable sessionData = AdminUtils.getSessionData(context);
+			string template = AdminUtils.getTemplate(AdminConstants.FILE_SYSTEM_RENAME_ITEM_TEMPLATE);
+			template = velmeren.lang.DString.replace(template, "%error_message%", context.error_message.ToString());
+			string text = (string)sessionData.get("basedir");
+			template = velmeren.lang.DString.replace(template, "%basedir%", text);
+			template = velmeren.lang.DString.replace(template, "%operation%", "rename");
+			string shortName = AdminFileSystem.getShortName(((string[])sessionData.get("items"))[0].Substring(1));
+			template = velmeren.lang.DString.replace(template, "%message%", AdminServlet.local_strings.getLocalString("html_filesys.rename", shortName));
+			template = velmeren.lang.DString.replace(template, "%field_name%", AdminServlet.local_strings.getLocalString("html_filesys.new_name"));
+			template = velmeren.lang.DString.replace(template, "%value%", "");
+			AdminUtils.sendItem(context, template);
+		}
+
+		private static void displayMoveItemsForm(AdminContext context)
+		{
+			AdminFileSystem.displayItemsForm(context, "move", AdminConstants.FILE_SYSTEM_MOVE_ITEMS_TEMPLATE);
+		}
+
+		private static bool moveItems(AdminContext context)
+		{
+			return AdminFileSystem.doItems(context, "move");
+		}
+
+		private static void displayCopyItemsForm(AdminContext context)
+		{
+			AdminFileSystem.displayItemsForm(context, "copy", AdminConstants.FILE_SYSTEM_COPY_ITEMS_TEMPLATE);
+		}
+
+		private static bool copyItems(AdminContext context)
+		{
+			return AdminFileSystem.doItems(context, "copy");
+		}
+
+		private static void displayItemsForm(AdminContext context, string action, string template_filename)
+		{
+			context.setForm("filesys");
+			java.util.Hashtable sessionData = AdminUtils.getSessionData(context);
+			string template = AdminUtils.getTemplate(template_filename);
+			template = velmeren.lang.DString.replace(template, "%error_message%", context.error_message.ToString());
+			string text = (string)sessionData.get("basedir");
+			template = velmeren.lang.DString.replace(template, "%basedir%", text);
+			object obj = sessionData.get("nbasedir");
+			if (obj == null)
+			{
+				obj = text;
+			}
+			string text2 = (string)obj;
+			template = velmeren.lang.DString.replace(template, "%nbasedir%", text2);
+			string shortName = AdminFileSystem.getShortName(text2);
+			template = velmeren.lang.DString.replace(template, "%name%", shortName);
+			template = velmeren.lang.DString.replace(template, "%operation%", action);
+			obj = sessionData.get("overwrite");
+			if (obj == null)
+			{
+				obj = "n";
+			}
+			string text3 = (string)obj;
+			if (text3.Equals("y"))
+			{
+				template = velmeren.lang.DString.replace(template, "%overwrite%", "CHECKED");
+			}
+			else
+			{
+				template = velmeren.lang.DString.replace(template, "%overwrite%", "");
+			}
+			if (action.Equals("copy"))
+			{
+				obj = sessionData.get("subdirectories");
+				if (obj == null)
+				{
+					obj = "n";
+				}
+				text3 = (string)obj;
+				if (text3.Equals("y"))
+				{
+					template = velmeren.lang.DString.replace(template, "%subdirectories%", "CHECKED");
+				}
+				else
+				{
+					template = velmeren.lang.DString.replace(template, "%subdirectories%", "");
+				}
+			}
+			string[] array = (string[])sessionData.get("items");
+			context.response.setStatus(200);
+			string text4 = "text/html";
+			string defaultCharset = fenvozo.getDefaultCharset();
+			if (defaultCharset != null)
+			{
+				text4 = text4 + "; charset=" + defaultCharset;
+			}
+			context.response.setContentType(text4);
+			string defaultLanguage = fenvozo.getDefaultLanguage();
+			if (defaultLanguage != null)
+			{
+				context.response.setHeader("Content-Language", defaultLanguage);
+			}
+			context.response.setDateHeader("Date", java.lang.System.currentTimeMillis());
+			StringBuilder stringBuilder = new StringBuilder(AdminServlet.local_strings.getLocalString("html_filesys." + action));
+			int num = array.Length;
+			for (int i = 0; i < num; i++)
+			{
+				shortName = AdminFileSystem.getShortName(Utils.concatPaths(text, array[i].Substring(1)));
+				stringBuilder.Append(shortName);
+				stringBuilder.Append("<br>\n");
+			}
+			stringBuilder.Append(AdminServlet.local_strings.getLocalString("html_filesys.to"));
+			template = velmeren.lang.DString.replace(template, "%message%", stringBuilder.ToString());
+			if (action.Equals("copy"))
+			{
+				template = velmeren.lang.DString.replace(template, "%start_option%", "");
+				template = velmeren.lang.DString.replace(template, "%end_option%", "");
+			}
+			else
+			{
+				template = velmeren.lang.DString.replace(template, "%start_option%", "<!--");
+				template = velmeren.lang.DString.replace(template, "%end_option%", "-->");
+			}
+			java.io.PrintWriter writer = context.response.getWriter();
+			int num2 = template.IndexOf("%list%");
+			if (num2 == -1)
+			{
+				writer.print(template);
+			}
+			else
+			{
+				writer.print(template.Substring(0, num2));
+			}
+			writer.flush();
+			string template2 = AdminUtils.getTemplate("./filesys_diritem.tf");
+			string item = velmeren.lang.DString.replace(template2, "%value%", "..");
+			item = velmeren.lang.DString.replace(item, "%basedir%", text);
+			item = velmeren.lang.DString.replace(item, "%nbasedir%", text2);
+			item = velmeren.lang.DString.replace(item, "%operation%", action);
+			item = velmeren.lang.DString.replace(item, "%name%", "..");
+			writer.print(item);
+			java.io.File fileInfo = new java.io.File(text2);
+			string[] files = fileInfo.list();
+			if (files != null && files.Length > 0)
+			{
+				velmeren.lang.QuickSortStringArray quickSortStringArray = new velmeren.lang.QuickSortStringArray();
+				files = quickSortStringArray.sortIgnoreCase(files);
+				stringBuilder.Length = 0;
+				int num3 = files.Length;
+				for (int i = 0; i < num3; i++)
+				{
+					java.io.File fileInfo2 = new java.io.File(text2, files[i]);
+					if (fileInfo2.isDirectory())
+					{
+						shortName = files[i];
+						stringBuilder.Append('I');
+						stringBuilder.Append(shortName);
+						item = velmeren.lang.DString.replace(template2, "%value%", stringBuilder.ToString());
+						item = velmeren.lang.DString.replace(item, "%basedir%", text);
+						item = velmeren.lang.DString.replace(item, "%nbasedir%", text2);
+						item = velmeren.lang.DString.replace(item, "%operation%", action);
+						shortName = AdminFileSystem.getShortName(shortName);
+						item = velmeren.lang.DString.replace(item, "%name%", shortName);
+						writer.print(item);
+						stringBuilder.Length = 0;
+					}
+				}
+			}
+			if (Path.DirectorySeparatorChar == '\\')
+			{
+				string[] logicalDrives = Environment.GetLogicalDrives();
+				if (logicalDrives != null)
+				{
+					stringBuilder.Length = 0;
+					int num4 = logicalDrives.Length;
+					for (int j = 0; j < num4; j++)
+					{
+						shortName = logicalDrives[j];
+						stringBuilder.Append('D');
+						stringBuilder.Append(shortName);
+						item = velmeren.lang.DString.replace(template2, "%value%", stringBuilder.ToString());
+						item = velmeren.lang.DString.replace(item, "%basedir%", text);
+						item = velmeren.lang.DString.replace(item, "%nbasedir%", text2);
+						item = velmeren.lang.DString.replace(item, "%operation%", action);
+						item = velmeren.lang.DString.replace(item, "%name%", shortName);
+						writer.print(item);
+						stringBuilder.Length = 0;
+					}
+				}
+			}
+			writer.print(template.Substring(num2 + "%list%".Length));
+		}
+
+		private static void preserveValues(AdminContext context, string action)
+		{
+			context.setForm("filesys");
+			java.util.Hashtable sessionData = AdminUtils.getSessionData(context);
+			string text = context.request.getParameter("overwrite");
+			if (text == null)
+			{
+				text = "n";
+			}
+			sessionData.put("overwrite", text);
+			if (action.Equals("copy"))
+			{
+				text = context.request.getParameter("subdirectories");
+				if (text == null)
+				{
+					text = "n";
+				}
+				sessionData.put("subdirectories", text);
+			}
+		}
+
+		public static void copyDirectory(java.io.File from, java.io.File to)
+		{
+			to = new java.io.File(to.getCanonicalPath());
+			to.mkdirs();
+			string[] files = from.list();
+			if (files == null)
+			{
+				return;
+			}
+			int num = files.Length;
+			for (int i = 0; i < num; i++)
+			{
+				string text = files[i];
+				java.io.File fileInfo = new java.io.File(from, text);
+				java.io.File fileInfo2 = new java.io.File(to, text);
+				if (fileInfo.isDirectory())
+				{
+					AdminFileSystem.copyDirectory(fileInfo, fileInfo2);
+				}
+				else
+				{
+					AdminFileSystem.copyFile(fileInfo, fileInfo2);
+				}
+			}
+		}
+
+		public static void delete(java.io.File file)
+		{
+			string[] files = file.list();
+			if (files == null)
+			{
+				return;
+			}
+			int num = files.Length;
+			for (int i = 0; i < num; i++)
+			{
+				string text = files[i];
+				java.io.File fileInfo = new java.io.File(file, text);
+				if (fileInfo.isDirectory())
+				{
+					AdminFileSystem.delete(fileInfo);
+				}
+				fileInfo.delete();
+			}
+		}
+
+		private static void update_selected_items(AdminContext context)
+		{
+			java.util.Hashtable sessionData = AdminUtils.getSessionData(context);
+			string[] parameterValues = context.request.getParameterValues("key");
+			if (parameterValues == null)
+			{
+				return;
+			}
+			if (parameterValues.Length == 0)
+			{
+				return;
+			}
+			sessionData.put("items", parameterValues);
+			AdminUtils.putSessionData(context, sessionData);
+		}
+
+		private static bool contains(string[] items, string item)
+		{
+			if (items == null)
+			{
+				return false;
+			}
+			int num = items.Length;
+			for (int i = 0; i < num; i++)
+			{
+				if (items[i].Equals(item))
+				{
+					return true;
+				}
+			}
+			return false;
+		}
+
+		private static bool verifyFileSystemForm(AdminContext context, int must_have, bool all_items)
+		{
+			context.setForm("filesys");
+			java.util.Hashtable sessionData = AdminUtils.getSessionData(context);
+			string text = context.request.getParameter("basedir");
+			if (text == null)
+			{
+				context.error_message.append(AdminServlet.local_strings.getLocalString("err.basedir_was_not_found"));
+				return false;
+			}
+			text = text.Trim();
+			if (text.Length == 0)
+			{
+				context.error_message.append(AdminServlet.local_strings.getLocalString("err.basedir_was_not_found"));
+				return false;
+			}
+			sessionData.put("basedir", text);
+			int num;
+			string[] array = context.request.getParameterValues("key");
+			if (array == null)
+			{
+				num = 0;
+			}
+			else
+			{
+				num = array.Length;
+			}
+			if (num == 0 && must_have != 0)
+			{
+				context.error_message.append(AdminServlet.local_strings.getLocalString("err.an_item_was_not_selected"));
+				return false;
+			}
+			if (num > 1 && must_have == 1)
+			{
+				context.error_message.append(AdminServlet.local_strings.getLocalString("err.too_many_items_were_selected"));
+				return false;
+			}
+			if (array != null)
+			{
+				ArrayList arrayList = new ArrayList();
+				if (!all_items)
+				{
+					int num2 = array.Length;
+					for (int i = 0; i < num2; i++)
+					{
+						string text2 = array[i];
+						if (text2.Equals(".."))
+						{
+							context.error_message.append(AdminServlet.local_strings.getLocalString("err.unable_to_" + context.action + "_item", text2));
+							context.error_message.append("<br>");
+						}
+						else if (text2[0] == 'D')
+						{
+							context.error_message.append(AdminServlet.local_strings.getLocalString("err.unable_to_" + context.action + "_item", text2));
+							context.error_message.append("<br>");
+						}
+						else
+						{
+							arrayList.Add(text2);
+						}
+					}
+					int num3 = arrayList.Count;
+					array = new string[num3];
+					int num4 = arrayList.Count;
+					for (int i = 0; i < num4; i++)
+					{
+						array[i] = (string)arrayList[i];
+					}
+				}
+				sessionData.put("items", array);
+			}
+			if (context.error_message.length() > 0)
+			{
+				return false;
+			}
+			return true;
+		}
+
+		private static void returnFromSubForm(AdminContext context)
+		{
+			java.util.Hashtable sessionData = AdminUtils.getSessionData(context);
+			sessionData.remove("items");
+			sessionData.put("basedir", context.request.getParameter("basedir"));
+			AdminFileSystem.displayDirectoryForm(context);
+		}
+
+		private static string getShortName(string name)
+		{
+			if (name.Length > 40)
+			{
+				int num = name.LastIndexOf(Path.DirectorySeparatorChar);
+				if (num == -1)
+				{
+					name = name.Substring(0, 38) + "..";
+				}
+				else
+				{
+					string text = name.Substring(0, num);
+					string text2 = name.Substring(num + 1);
+					int num2 = 20;
+					if (text.Length > num2 && text2.Length > num2)
+					{
+						name = text.Substring(0, num2 - 3) + ".." + Path.DirectorySeparatorChar + text2.Substring(0, num2 - 2) + "..";
+					}
+					else if (text.Length > num2)
+					{
+						name = text.Substring(0, 40 - text2.Length - 3) + ".." + Path.DirectorySeparatorChar + text2;
+					}
+					else if (text2.Length > num2)
+					{
+						name = text + Path.DirectorySeparatorChar + text2.Substring(0, 40 - text.Length - 3) + "..";
+					}
+				}
+			}
+			return name;
+		}
+	}
+}

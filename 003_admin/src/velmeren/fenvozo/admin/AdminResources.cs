@@ -1,0 +1,670 @@
+namespace velmeren.fenvozo.admin
+{
+    using System;
+    using velmeren.lang;
+    using com.ms.vjsharp.cor;
+    using com.ms.vjsharp.lang;
+    public sealed class AdminResources
+    {
+        private const int FIELD_COUNT = 3;
+        private const int URI_LENGTH = 128;
+        private const int TYPE_LENGTH = 15;
+        private const int NAME_LENGTH = 15;
+        [JavaThrownExceptions("2;java/io/IOException;javax/servlet/ServletException;")]
+        [JavaFlags(28)]
+        public static void displayResources(AdminContext context)
+        {
+            context.setForm("resources");
+            AdminUtils.displayList(context);
+        }
+
+        [JavaFlags(28)]
+        [JavaThrownExceptions("2;java/io/IOException;javax/servlet/ServletException;")]
+        public static void doResources(AdminContext context)
+        {
+            context.setForm("resources");
+            if (AdminUtils.doListAction(context) != false)
+            {
+                return;
+            }
+            if (StringImpl.equals(context.action, "add") != false)
+            {
+                displayResourceEntry(context);
+            }
+            else
+            {
+                if (StringImpl.equals(context.action, "edit") != false)
+                {
+                    if (AdminUtils.doEdit(context) != false)
+                    {
+                        parseResourceEntry(context);
+                        displayResourceEntry(context);
+                    }
+                }
+                else
+                {
+                    AdminUtils.displayList(context);
+                }
+            }
+        }
+
+        [JavaFlags(28)]
+        [JavaThrownExceptions("2;java/io/IOException;javax/servlet/ServletException;")]
+        public static void displayResourceEntry(AdminContext context)
+        {
+            context.setForm("resource_entry");
+            java.util.Hashtable data = context.data;
+            string text = AdminUtils.getTemplate(context.template);
+            text = DString.replace(text, "%error_message%", context.error_message.ToString());
+            Object obj = data.get("realm");
+            if (obj == null)
+            {
+                obj = AdminUtils.getRealm(context);
+            }
+            string realm = (string)((Object)obj);
+            AdminUtils.putRealm(context, realm);
+            text = DString.replace(text, "%realm%", encodeHtml(realm));
+            java.lang.StringBuffer stringBuffer = new java.lang.StringBuffer();
+            AdminContext adminContext = new AdminContext(context.request
+                                                       , context.response);
+            adminContext.setForm("realms");
+            java.util.Hashtable sessionData = AdminUtils.getSessionData(adminContext);
+            string[] array = new string[sessionData.size()];
+            java.util.Enumeration keys = sessionData.keys();
+            string url;
+            while (keys.hasMoreElements() == true)
+            {
+                url = (string)((Object)keys.nextElement());
+                string message = url;
+                if (StringImpl.length(message) > 50)
+                {
+                    message = StringImpl.substring(message, 0, 50);
+                }
+                stringBuffer.append("<option value = \"");
+                stringBuffer.append(encodeHtml(url));
+                if (StringImpl.equals(url, realm) != false)
+                {
+                    stringBuffer.append("\" SELECTED>");
+                }
+                else
+                {
+                    stringBuffer.append("\">");
+                }
+                stringBuffer.append(encodeHtml(message));
+                array = AdminUtils.insert(array, stringBuffer.ToString());
+                stringBuffer.setLength(0);
+            }
+            int length2 = array.Length;
+            for (int i = 0; i < length2; i++)
+            {
+                stringBuffer.append(array[i]);
+                stringBuffer.append('\n');
+            }
+            text = DString.replace(text, "%realms%", stringBuffer.ToString());
+            obj = data.get("alias");
+            if (obj == null)
+            {
+                obj = "";
+            }
+            text = DString.replace(text, "%alias%", encodeHtml((string)((Object)obj)));
+            obj = data.get("acls");
+            if (obj == null)
+            {
+                obj = "";
+            }
+            string text2 = (string)((Object)obj);
+            adminContext = new AdminContext(context.request, context.response);
+            adminContext.setForm("acls");
+            java.util.Hashtable sessionData2 = AdminUtils.getSessionData(adminContext);
+            string[] array2 = new string[sessionData2.size()];
+            stringBuffer.setLength(0);
+            keys = sessionData2.keys();
+            while (keys.hasMoreElements() == true)
+            {
+                url = (string)((Object)keys.nextElement());
+                string message = url;
+                if (StringImpl.length(message) > 50)
+                {
+                    message = StringImpl.substring(message, 0, 50);
+                }
+                stringBuffer.append("<option value = \"");
+                stringBuffer.append(encodeHtml(url));
+                int num = DString.find(text2, ',', url);
+                if (num == -1)
+                {
+                    stringBuffer.append("\">");
+                }
+                else
+                {
+                    stringBuffer.append("\" SELECTED>");
+                }
+                stringBuffer.append(encodeHtml(message));
+                array2 = AdminUtils.insert(array2, stringBuffer.ToString());
+                stringBuffer.setLength(0);
+            }
+            length2 = array2.Length;
+            for (int i = 0; i < length2; i++)
+            {
+                stringBuffer.append(array2[i]);
+                stringBuffer.append('\n');
+            }
+            text = DString.replace(text, "%acls%", stringBuffer.ToString());
+            obj = data.get("key");
+            if (obj == null)
+            {
+                obj = "";
+            }
+            text = DString.replace(text, "%key%", encodeHtml((string)((Object)obj)));
+            AdminUtils.sendItem(context, text);
+        }
+
+        [JavaThrownExceptions("2;java/io/IOException;javax/servlet/ServletException;")]
+        [JavaFlags(28)]
+        public static void doResourceEntry(AdminContext context)
+        {
+            context.setForm("resource_entry");
+            string text = AdminUtils.getAction(context);
+            if (text == null)
+            {
+                text = "ok";
+            }
+            if (StringImpl.equals(text, "help") != false)
+            {
+                AdminUtils.help(context, "resources", "#entry");
+            }
+            else
+            {
+                if (StringImpl.equals(text, "ok") != false)
+                {
+                    if (verifyResourceEntry(context) != false)
+                    {
+                        updateResourceEntry(context);
+                        displayResources(context);
+                        return;
+                    }
+                }
+                else
+                {
+                    if (StringImpl.equals(text, "cancel") != false)
+                    {
+                        displayResources(context);
+                        return;
+                    }
+                    if (StringImpl.equals(text, "change") != false)
+                    {
+                        changeResourceRealm(context);
+                    }
+                }
+                displayResourceEntry(context);
+            }
+        }
+
+        [JavaThrownExceptions("2;javax/servlet/ServletException;java/io/IOException;")]
+        [JavaFlags(28)]
+        public static void changeResourceRealm(AdminContext context)
+        {
+            java.util.Hashtable data = context.data;
+            string text;
+            java.util.Hashtable entry;
+            string message = "";
+            Object obj = context.request.getParameter("key");
+            if (obj == null)
+            {
+                entry = new java.util.Hashtable();
+            }
+            else
+            {
+                message = (string)((Object)obj);
+                data.put("key", message);
+                if (StringImpl.length(message) > 0)
+                {
+                    entry = getResourceEntry(context, AdminUtils.getFormData(context, "resources"));
+                    context.error_message.setLength(0);
+                }
+                else
+                {
+                    entry = new java.util.Hashtable();
+                }
+            }
+            obj = context.request.getParameter("realms");
+            if (obj == null)
+            {
+                obj = AdminUtils.getRealm(context);
+            }
+            data.put("realm", obj);
+            obj = context.request.getParameter("alias");
+            if (obj == null)
+            {
+                obj = entry.get("alias");
+                if (obj != null)
+                {
+                    data.put("alias", obj);
+                }
+            }
+            else
+            {
+                text = StringImpl.trim((string)obj);
+                if (StringImpl.length(text) == 0)
+                {
+                    obj = entry.get("alias");
+                    if (obj != null)
+                    {
+                        data.put("alias", obj);
+                    }
+                }
+                else
+                {
+                    if (StringImpl.equals(message, text) != false)
+                    {
+                        data.put("alias", text);
+                    }
+                    else
+                    {
+                        if (AdminUtils.getFormEntry(context, "resources", text) != null)
+                        {
+                            obj = entry.get("alias");
+                            if (obj != null)
+                            {
+                                data.put("alias", obj);
+                            }
+                        }
+                        else
+                        {
+                            data.put("alias", text);
+                        }
+                    }
+                }
+            }
+            obj = context.request.getParameterValues("acls");
+            if (obj == null)
+            {
+                obj = entry.get("acls");
+                if (obj != null)
+                {
+                    data.put("acls", obj);
+                }
+            }
+            else
+            {
+                string[] array = (string[])obj;
+                if (array.Length == 0)
+                {
+                    obj = entry.get("acls");
+                    if (obj != null)
+                    {
+                        data.put("acls", obj);
+                    }
+                }
+                else
+                {
+                    text = AdminUtils.array_to_string(array);
+                    data.put("acls", text);
+                }
+            }
+        }
+
+        [JavaThrownExceptions("2;java/io/IOException;javax/servlet/ServletException;")]
+        [JavaFlags(28)]
+        public static bool verifyResourceEntry(AdminContext context)
+        {
+            java.util.Hashtable resourceEntry = getResourceEntry(context, AdminUtils.getFormData(context, "resources"));
+            context.error_message.setLength(0);
+            java.util.Hashtable data = context.data;
+            string text;
+            string text5 = "";
+            Object obj = context.request.getParameter("key");
+            if (obj != null)
+            {
+                text5 = (string)((Object)obj);
+                data.put("key", text5);
+            }
+            data.put("realm", AdminUtils.getRealm(context));
+            obj = context.request.getParameter("alias");
+            if (obj == null)
+            {
+                context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.is_required", "Alias"));
+                obj = resourceEntry.get("alias");
+                if (obj != null)
+                {
+                    data.put("alias", obj);
+                }
+            }
+            else
+            {
+                text = StringImpl.trim((string)obj);
+                if (StringImpl.length(text) == 0)
+                {
+                    context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.is_required", "Alias"));
+                    obj = resourceEntry.get("alias");
+                    if (obj != null)
+                    {
+                        data.put("alias", obj);
+                    }
+                }
+                else
+                {
+                    if (StringImpl.equals(text5, text) != false)
+                    {
+                        data.put("alias", text);
+                    }
+                    else
+                    {
+                        if (AdminUtils.getFormEntry(context, "resources", text) != null)
+                        {
+                            context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.already_exists"
+                                                                                                  , "Resource"
+                                                                                                  , text));
+                            obj = resourceEntry.get("alias");
+                            if (obj != null)
+                            {
+                                data.put("alias", obj);
+                            }
+                        }
+                        else
+                        {
+                            data.put("alias", text);
+                        }
+                    }
+                }
+            }
+            obj = context.request.getParameterValues("acls");
+            if (obj == null)
+            {
+                data.put("acls", "");
+            }
+            else
+            {
+                string[] array = (string[])obj;
+                if (array.Length == 0)
+                {
+                    data.put("acls", "");
+                }
+                else
+                {
+                    text = AdminUtils.array_to_string(array);
+                    data.put("acls", text);
+                }
+            }
+            if (context.error_message.length() > 0)
+            {
+                return false;
+            }
+            return true;
+        }
+
+        [JavaFlags(28)]
+        [JavaThrownExceptions("2;java/io/IOException;javax/servlet/ServletException;")]
+        public static void updateResourceEntry(AdminContext context)
+        {
+            java.util.Hashtable data = context.data;
+            Object obj = data.get("key");
+            string text = (string)((Object)data.get("alias"));
+            string text2 = new java.lang.StringBuffer().append(new java.lang.StringBuffer().append(AdminUtils.getRealm(context)).append('&').ToString()).append((string)((Object)data.get("acls"))).ToString();
+            data = AdminUtils.getSessionData(context, "resources");
+            if (obj != null)
+            {
+                data.remove(obj);
+            }
+            data.put(text, text2);
+            AdminUtils.putSessionData(context, "resources", data);
+        }
+
+        [JavaFlags(28)]
+        public static void parseResourceEntry(AdminContext context)
+        {
+            java.util.Hashtable hashtable = context.data;
+            getResourceEntry(context, hashtable);
+        }
+
+        [JavaFlags(28)]
+        public static java.util.Hashtable getResourceEntry(AdminContext context, java.util.Hashtable ht)
+        {
+            Object obj = ht.get("key");
+            if (obj == null)
+            {
+                return ht;
+            }
+            string text = (string)((Object)obj);
+            ht.put("key", text);
+            ht.put("alias", text);
+            string text2 = (string)((Object)ht.get("entry"));
+            int num = StringImpl.indexOf(text2, '&');
+            string value = StringImpl.substring(text2, 0, num);
+            ht.put("realm", value);
+            value = StringImpl.substring(text2, num + 1);
+            ht.put("acls", value);
+            return ht;
+        }
+
+        [JavaFlags(28)]
+        [JavaThrownExceptions("2;java/io/IOException;javax/servlet/ServletException;")]
+        public static int exportResources(AdminContext context, string file_format
+                                        , bool headers)
+        {
+            context.setForm("resources");
+            string workDir = fenvozo.getWorkDirectory(Utils.concatPaths(AdminServlet.tempdir
+                                                                  , "./exports"));
+            java.io.File file = new java.io.File(new java.io.File(workDir).getCanonicalPath());
+            file.mkdirs();
+            file = new java.io.File(file, "resources.txt");
+            java.io.PrintWriter printWriter = new java.io.PrintWriter(new java.io.OutputStreamWriter(new java.io.BufferedOutputStream(new java.io.FileOutputStream(file))
+                                                       , fenvozo.getFileEncoding()));
+            int result;
+            try
+            {
+                string text8;
+                int num7;
+                int[] array = new int[3];
+                array[0] = URI_LENGTH;
+                array[1] = 15;
+                array[2] = 15;
+                string[] array2 = new string[3];
+                if (headers != false)
+                {
+                    array2[0] = "URI";
+                    array2[1] = "Type";
+                    array2[2] = "Name";
+                    text8 = AdminRealms.buildLine(file_format, array2, array);
+                    printWriter.println(text8);
+                }
+                java.util.Hashtable sessionData = AdminUtils.getSessionData(context
+                                                                          , context.form);
+                java.util.Hashtable entry = new java.util.Hashtable();
+                num7 = 0;
+                java.util.Enumeration keys = sessionData.keys();
+                while (keys.hasMoreElements() == true)
+                {
+                    string text = (string)((Object)keys.nextElement());
+                    entry.put("key", text);
+                    string value = (string)((Object)sessionData.get(text));
+                    entry.put("entry", value);
+                    entry = getResourceEntry(context
+                                           , entry);
+                    array2[0] = (string)((Object)entry.get("alias"));
+                    string text2 = (string)((Object)entry.get("acls"));
+                    int num = DString.dcount(text2, ',');
+                    for (int i = 0; i < num; i++)
+                    {
+                        string text3 = StringImpl.trim(DString.extract(text2, ','
+                                                                     , i));
+                        int num2 = StringImpl.indexOf(text3, '.');
+                        if (num2 != -1)
+                        {
+                            array2[1] = StringImpl.substring(text3, 0, num2);
+                            array2[2] = StringImpl.substring(text3, num2 + 1);
+                            text8 = AdminRealms.buildLine(file_format, array2
+                                                        , array);
+                            printWriter.println(text8);
+                            num7++;
+                        }
+                    }
+                    entry.clear();
+                }
+                result = num7;
+            }
+            finally
+            {
+                printWriter.close();
+            }
+            return result;
+        }
+
+        [JavaThrownExceptions("2;java/io/IOException;javax/servlet/ServletException;")]
+        [JavaFlags(28)]
+        public static bool importResource(AdminContext context, string file_format
+                                        , string line, bool overwrite)
+        {
+            string[] array = new string[3];
+            array[0] = "uri";
+            array[1] = "type";
+            array[2] = "name";
+            int[] array2 = new int[3];
+            array2[0] = URI_LENGTH;
+            array2[1] = 15;
+            array2[2] = 15;
+            if (AdminRealms.parseLine(context, file_format, line, array, array2) == false)
+            {
+                return false;
+            }
+            Object obj = context.data.get("uri");
+            if (obj == null)
+            {
+                context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.was_not_found"
+                                                                                      , "uri"
+                                                                                      , line));
+                return false;
+            }
+            string text = StringImpl.trim((string)obj);
+            if (StringImpl.length(text) == 0)
+            {
+                context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.was_not_found"
+                                                                                      , "uri"
+                                                                                      , line));
+                return false;
+            }
+            obj = context.data.get("type");
+            if (obj == null)
+            {
+                context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.was_not_found"
+                                                                                      , "type"
+                                                                                      , line));
+                return false;
+            }
+            string text2 = StringImpl.trim((string)obj);
+            if (StringImpl.length(text2) == 0)
+            {
+                context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.was_not_found"
+                                                                                      , "type"
+                                                                                      , line));
+                return false;
+            }
+            obj = context.data.get("name");
+            if (obj == null)
+            {
+                context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.was_not_found"
+                                                                                      , "name"
+                                                                                      , line));
+                return false;
+            }
+            string text3 = StringImpl.trim((string)obj);
+            if (StringImpl.length(text3) == 0)
+            {
+                context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.was_not_found"
+                                                                                      , "name"
+                                                                                      , line));
+                return false;
+            }
+            text2 = new java.lang.StringBuffer().append(new java.lang.StringBuffer().append(text2).append(".").ToString()).append(text3).ToString();
+            if (AdminUtils.getFormEntry(context, "resources", text) != null)
+            {
+                if (overwrite == false)
+                {
+                    context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.already_exists"
+                                                                                          , "uri"
+                                                                                          , text));
+                    return false;
+                }
+            }
+            string text4 = (string)((Object)context.data.get("key"));
+            string text5 = (string)((Object)context.data.get("value"));
+            if (StringImpl.equals(text, text4) != false)
+            {
+                text5 = new java.lang.StringBuffer().append(new java.lang.StringBuffer().append(text5).append(",").ToString()).append(text2).ToString();
+                text2 = text5;
+            }
+            else
+            {
+                if (StringImpl.length(text4) > 0)
+                {
+                    context.data.put("alias", text4);
+                    context.data.put("acls", text5);
+                    updateResourceEntry(context);
+                }
+            }
+            context.data.put("key", text);
+            context.data.put("value", text2);
+            return true;
+        }
+
+        [JavaFlags(28)]
+        [JavaThrownExceptions("2;java/io/IOException;javax/servlet/ServletException;")]
+        public static void importLastResource(AdminContext context, string file_format)
+        {
+            Object obj = context.data.get("key");
+            if (obj == null)
+            {
+                return;
+            }
+            string alias = StringImpl.trim((string)obj);
+            if (StringImpl.length(alias) == 0)
+            {
+                return;
+            }
+            context.data.put("alias", alias);
+            context.data.put("acls", context.data.get("value"));
+            updateResourceEntry(context);
+        }
+
+        private static string encodeHtml(string value)
+        {
+            if (value == null)
+            {
+                return null;
+            }
+            java.lang.StringBuffer sb = new java.lang.StringBuffer();
+            int length = StringImpl.length(value);
+            for (int i = 0; i < length; i++)
+            {
+                char c = value[i];
+                switch (c)
+                {
+                    case '&': sb.append("&amp;"); break;
+                    case '<': sb.append("&lt;"); break;
+                    case '>': sb.append("&gt;"); break;
+                    case '"': sb.append("&quot;"); break;
+                    case '\'': sb.append("&#39;"); break;
+                    default: sb.append(c); break;
+                }
+            }
+            return sb.ToString();
+        }
+
+        [JavaFlags(4227073)]
+        public override string ToString()
+        {
+            return ObjectImpl.jloToString(this);
+        }
+
+        [JavaThrownExceptions("1;java/lang/CloneNotSupportedException;")]
+        [JavaFlags(4227076)]
+        public object MemberwiseClone()
+        {
+            ObjectImpl.clone(this);
+            return base.MemberwiseClone();
+        }
+
+        public AdminResources()
+        {
+        }
+    }
+}

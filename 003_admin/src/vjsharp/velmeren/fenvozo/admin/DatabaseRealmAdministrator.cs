@@ -1,0 +1,438 @@
+using System;
+using com.ms.vjsharp.cor;
+using com.ms.vjsharp.lang;
+using velmeren.lang;
+
+namespace velmeren.fenvozo.admin
+{
+    public sealed partial class DatabaseRealmAdministrator : RealmAdministrator
+    {
+        [JavaFlags(4)]
+        public java.sql.Connection connection;
+        [JavaFlags(17)]
+        [JavaThrownExceptions((byte[]) null, false, "1;java/lang/Exception;")]
+        public sealed override java.util.Hashtable load(string _form)
+        {
+            DatabaseRealmAdministrator administrator = this;
+            if (StringImpl.equals(_form, "users"))
+            {
+                return administrator.loadUsers();
+            }
+            if (StringImpl.equals(_form, "computers"))
+            {
+                return administrator.loadComputers();
+            }
+            if (StringImpl.equals(_form, "groups"))
+            {
+                return administrator.loadGroups();
+            }
+            if (StringImpl.equals(_form, "rights"))
+            {
+                return administrator.loadRights();
+            }
+            if (StringImpl.equals(_form, "acls"))
+            {
+                return administrator.loadACLs();
+            }
+            throw new java.lang.Exception(AdminServlet.local_strings.getLocalString("err.invalid_form_name", _form));
+        }
+
+        [JavaThrownExceptions((byte[]) null, false, "1;java/lang/Exception;")]
+        [JavaFlags(17)]
+        public sealed override void save(string _form, java.util.Hashtable _ht)
+        {
+            DatabaseRealmAdministrator administrator = this;
+            if (StringImpl.equals(_form, "users"))
+            {
+                administrator.saveUsers(_ht);
+            }
+            else
+            {
+                if (StringImpl.equals(_form, "computers"))
+                {
+                    administrator.saveComputers(_ht);
+                }
+                else
+                {
+                    if (StringImpl.equals(_form, "groups"))
+                    {
+                        administrator.saveGroups(_ht);
+                    }
+                    else
+                    {
+                        if (StringImpl.equals(_form, "rights"))
+                        {
+                            administrator.saveRights(_ht);
+                        }
+                        else
+                        {
+                            if (StringImpl.equals(_form, "acls"))
+                            {
+                                administrator.saveACLs(_ht);
+                            }
+                            else
+                            {
+                                throw new java.lang.Exception(AdminServlet.local_strings.getLocalString("err.invalid_form_name", _form));
+                            }
+                        }
+                    }
+                }
+            }
+        }
+
+        [JavaFlags(18)]
+        [JavaThrownExceptions((byte[]) null, false, "1;java/lang/Exception;")]
+        private void insertACL(string _key, string _entry)
+        {
+            DatabaseRealmAdministrator administrator = this;
+            int dot = StringImpl.indexOf(_key, 46);
+            string type = StringImpl.substring(_key, 0, dot);
+            string name = StringImpl.substring(_key, dot + 1);
+            java.lang.StringBuffer stringBuffer = new java.lang.StringBuffer("SELECT ID FROM Types WHERE Type = '");
+            stringBuffer.append(escapeSql(type));
+            stringBuffer.append("'");
+            string typeId = administrator.getID(stringBuffer.ToString());
+            if (typeId == null)
+            {
+                throw new java.lang.Exception(AdminServlet.local_strings.getLocalString("err.was_not_found", "Type", type));
+            }
+            stringBuffer.setLength(0);
+            string entityId;
+            string entityLabel;
+            if (StringImpl.equalsIgnoreCase(type, "group"))
+            {
+                stringBuffer.append("SELECT ID FROM Groups WHERE Groupname = '");
+                stringBuffer.append(escapeSql(name));
+                stringBuffer.append("'");
+                entityLabel = "Group";
+                entityId = administrator.getID(stringBuffer.ToString());
+            }
+            else
+            {
+                if (StringImpl.equalsIgnoreCase(type, "user"))
+                {
+                    stringBuffer.append("SELECT ID FROM Users WHERE Username = '");
+                    stringBuffer.append(escapeSql(name));
+                    stringBuffer.append("'");
+                    entityLabel = "User";
+                    entityId = administrator.getID(stringBuffer.ToString());
+                }
+                else
+                {
+                    if (StringImpl.equalsIgnoreCase(type, "hostname") || StringImpl.equalsIgnoreCase(type, "ip_address") || StringImpl.equalsIgnoreCase(type, "ip_range"))
+                    {
+                        stringBuffer.append("SELECT ID FROM Computers WHERE Computer = '");
+                        stringBuffer.append(escapeSql(name));
+                        stringBuffer.append("'");
+                        entityLabel = "Computer";
+                        entityId = administrator.getID(stringBuffer.ToString());
+                    }
+                    else
+                    {
+                        throw new java.lang.Exception(AdminServlet.local_strings.getLocalString("err.is_not_valid", "Type", type));
+                    }
+                }
+            }
+            if (entityId == null)
+            {
+                throw new java.lang.Exception(AdminServlet.local_strings.getLocalString("err.was_not_found", entityLabel, name));
+            }
+            stringBuffer.setLength(0);
+            stringBuffer.append("INSERT INTO ACL (Type_ID, Entity_ID) VALUES (");
+            stringBuffer.append(typeId);
+            stringBuffer.append(", ");
+            stringBuffer.append(entityId);
+            stringBuffer.append(")");
+            administrator.executeUpdate(stringBuffer.ToString());
+            stringBuffer.setLength(0);
+            stringBuffer.append("SELECT ID FROM Select_ACL WHERE ACL = '");
+            stringBuffer.append(escapeSql(_key));
+            stringBuffer.append("'");
+            string aclId = administrator.getID(stringBuffer.ToString());
+            if (aclId == null)
+            {
+                throw new java.lang.Exception(AdminServlet.local_strings.getLocalString("err.was_not_found", "Access Control List", _key));
+            }
+            string right;
+            string rightId;
+            int i;
+            int count = DString.dcount(_entry, ',');
+            for (i = 0; i < count; i++)
+            {
+                right = StringImpl.trim(DString.extract(_entry, ',', i));
+                stringBuffer.setLength(0);
+                stringBuffer.append("SELECT ID FROM AccessRights WHERE Access_Right = '");
+                stringBuffer.append(escapeSql(right));
+                stringBuffer.append("'");
+                rightId = administrator.getID(stringBuffer.ToString());
+                if (rightId == null)
+                {
+                    throw new java.lang.Exception(AdminServlet.local_strings.getLocalString("err.was_not_found", "Access Right", right));
+                }
+                stringBuffer.setLength(0);
+                stringBuffer.append("INSERT INTO ACLRights (ACL_ID, AccessRight_ID) VALUES (");
+                stringBuffer.append(aclId);
+                stringBuffer.append(", ");
+                stringBuffer.append(rightId);
+                stringBuffer.append(")");
+                administrator.executeUpdate(stringBuffer.ToString());
+            }
+        }
+
+        [JavaThrownExceptions((byte[]) null, false, "1;java/lang/Exception;")]
+        [JavaFlags(18)]
+        private void updateACL(string _id, string _entry)
+        {
+            DatabaseRealmAdministrator administrator = this;
+            java.lang.StringBuffer stringBuffer = new java.lang.StringBuffer("DELETE FROM ACLRights WHERE ACL_ID = ");
+            stringBuffer.append(_id);
+            administrator.executeUpdate(stringBuffer.ToString());
+            stringBuffer.setLength(0);
+            string right;
+            string rightId;
+            int i;
+            int count = DString.dcount(_entry, ',');
+            for (i = 0; i < count; i++)
+            {
+                right = StringImpl.trim(DString.extract(_entry, ',', i));
+                stringBuffer.append("SELECT ID FROM AccessRights WHERE Access_Right = '");
+                stringBuffer.append(escapeSql(right));
+                stringBuffer.append("'");
+                rightId = administrator.getID(stringBuffer.ToString());
+                if (rightId == null)
+                {
+                    throw new java.lang.Exception(AdminServlet.local_strings.getLocalString("err.was_not_found", "Access Right", right));
+                }
+                stringBuffer.setLength(0);
+                stringBuffer.append("INSERT INTO ACLRights (ACL_ID, AccessRight_ID) VALUES (");
+                stringBuffer.append(_id);
+                stringBuffer.append(", ");
+                stringBuffer.append(rightId);
+                stringBuffer.append(")");
+                administrator.executeUpdate(stringBuffer.ToString());
+                stringBuffer.setLength(0);
+            }
+        }
+
+        [JavaFlags(18)]
+        [JavaThrownExceptions((byte[]) null, false, "1;java/sql/SQLException;")]
+        private void deleteACL(string _id)
+        {
+            DatabaseRealmAdministrator administrator = this;
+            java.lang.StringBuffer stringBuffer = new java.lang.StringBuffer("DELETE FROM ACLRights WHERE ACL_ID = ");
+            stringBuffer.append(_id);
+            administrator.executeUpdate(stringBuffer.ToString());
+            stringBuffer.setLength(0);
+            stringBuffer.append("DELETE FROM ACL WHERE ID = ");
+            stringBuffer.append(_id);
+            administrator.executeUpdate(stringBuffer.ToString());
+        }
+
+        [JavaThrownExceptions((byte[]) null, false, "1;java/lang/Exception;")]
+        [JavaFlags(18)]
+        private void insertGroup(string _key, string _entry)
+        {
+            DatabaseRealmAdministrator administrator = this;
+            java.lang.StringBuffer stringBuffer = new java.lang.StringBuffer("INSERT INTO Groups (Groupname) VALUES ('");
+            stringBuffer.append(escapeSql(_key));
+            stringBuffer.append("')");
+            administrator.executeUpdate(stringBuffer.ToString());
+            stringBuffer.setLength(0);
+            stringBuffer.append("SELECT ID FROM Groups WHERE Groupname = '");
+            stringBuffer.append(escapeSql(_key));
+            stringBuffer.append("'");
+            string groupId = administrator.getID(stringBuffer.ToString());
+            if (groupId == null)
+            {
+                throw new java.lang.Exception(AdminServlet.local_strings.getLocalString("err.was_not_found", "Group", _key));
+            }
+            stringBuffer.setLength(0);
+            string username;
+            string userId;
+            int i;
+            int count = DString.dcount(_entry, ',');
+            for (i = 0; i < count; i++)
+            {
+                username = StringImpl.trim(DString.extract(_entry, ',', i));
+                stringBuffer.append("SELECT ID FROM Users WHERE Username = '");
+                stringBuffer.append(escapeSql(username));
+                stringBuffer.append("'");
+                userId = administrator.getID(stringBuffer.ToString());
+                if (userId == null)
+                {
+                    throw new java.lang.Exception(AdminServlet.local_strings.getLocalString("err.was_not_found", "User", username));
+                }
+                stringBuffer.setLength(0);
+                stringBuffer.append("INSERT INTO GroupMembers (Group_ID, User_ID) VALUES (");
+                stringBuffer.append(groupId);
+                stringBuffer.append(", ");
+                stringBuffer.append(userId);
+                stringBuffer.append(")");
+                administrator.executeUpdate(stringBuffer.ToString());
+                stringBuffer.setLength(0);
+            }
+        }
+
+        [JavaFlags(18)]
+        [JavaThrownExceptions((byte[]) null, false, "1;java/lang/Exception;")]
+        private void updateGroup(string _id, string _entry)
+        {
+            DatabaseRealmAdministrator administrator = this;
+            java.lang.StringBuffer stringBuffer = new java.lang.StringBuffer("DELETE FROM GroupMembers WHERE Group_ID =");
+            stringBuffer.append(_id);
+            administrator.executeUpdate(stringBuffer.ToString());
+            stringBuffer.setLength(0);
+            string username;
+            string userId;
+            int i;
+            int count = DString.dcount(_entry, ',');
+            for (i = 0; i < count; i++)
+            {
+                username = StringImpl.trim(DString.extract(_entry, ',', i));
+                stringBuffer.append("SELECT ID FROM Users WHERE Username = '");
+                stringBuffer.append(escapeSql(username));
+                stringBuffer.append("'");
+                userId = administrator.getID(stringBuffer.ToString());
+                if (userId == null)
+                {
+                    throw new java.lang.Exception(AdminServlet.local_strings.getLocalString("err.was_not_found", "User", username));
+                }
+                stringBuffer.setLength(0);
+                stringBuffer.append("INSERT INTO GroupMembers (Group_ID, User_ID) VALUES (");
+                stringBuffer.append(_id);
+                stringBuffer.append(", ");
+                stringBuffer.append(userId);
+                stringBuffer.append(")");
+                administrator.executeUpdate(stringBuffer.ToString());
+                stringBuffer.setLength(0);
+            }
+        }
+
+        [JavaThrownExceptions((byte[]) null, false, "1;java/sql/SQLException;")]
+        [JavaFlags(18)]
+        private void deleteGroup(string _id)
+        {
+            DatabaseRealmAdministrator administrator = this;
+            java.lang.StringBuffer stringBuffer = new java.lang.StringBuffer("DELETE FROM GroupMembers WHERE Group_ID = ");
+            stringBuffer.append(_id);
+            administrator.executeUpdate(stringBuffer.ToString());
+            stringBuffer.setLength(0);
+            stringBuffer.append("DELETE FROM Groups WHERE ID = ");
+            stringBuffer.append(_id);
+            administrator.executeUpdate(stringBuffer.ToString());
+        }
+
+        [JavaThrownExceptions((byte[]) null, false, "1;java/sql/SQLException;")]
+        [JavaFlags(18)]
+        private void insertRight(string _key)
+        {
+            java.lang.StringBuffer stringBuffer = new java.lang.StringBuffer("INSERT INTO AccessRights (Access_Right) VALUES ('");
+            stringBuffer.append(escapeSql(_key));
+            stringBuffer.append("')");
+            this.executeUpdate(stringBuffer.ToString());
+        }
+
+        [JavaThrownExceptions((byte[]) null, false, "1;java/sql/SQLException;")]
+        [JavaFlags(18)]
+        private void deleteRight(string _id)
+        {
+            java.lang.StringBuffer stringBuffer = new java.lang.StringBuffer("DELETE FROM AccessRights WHERE ID = ");
+            stringBuffer.append(_id);
+            this.executeUpdate(stringBuffer.ToString());
+        }
+
+        [JavaThrownExceptions((byte[]) null, false, "1;java/sql/SQLException;")]
+        [JavaFlags(18)]
+        private void insertUser(string _key, string _entry)
+        {
+            java.lang.StringBuffer stringBuffer = new java.lang.StringBuffer("INSERT INTO Users (Username, Password) VALUES ('");
+            stringBuffer.append(escapeSql(_key));
+            stringBuffer.append("', '");
+            stringBuffer.append(escapeSql(_entry));
+            stringBuffer.append("')");
+            this.executeUpdate(stringBuffer.ToString());
+        }
+
+        [JavaFlags(18)]
+        [JavaThrownExceptions((byte[]) null, false, "1;java/sql/SQLException;")]
+        private void updateUser(string _id, string _entry)
+        {
+            java.lang.StringBuffer stringBuffer = new java.lang.StringBuffer("UPDATE Users SET Password = '");
+            stringBuffer.append(escapeSql(_entry));
+            stringBuffer.append("' WHERE ID = ");
+            stringBuffer.append(_id);
+            this.executeUpdate(stringBuffer.ToString());
+        }
+
+        [JavaThrownExceptions((byte[]) null, false, "1;java/sql/SQLException;")]
+        [JavaFlags(18)]
+        private void deleteUser(string _id)
+        {
+            java.lang.StringBuffer stringBuffer = new java.lang.StringBuffer("DELETE FROM Users WHERE ID = ");
+            stringBuffer.append(_id);
+            this.executeUpdate(stringBuffer.ToString());
+        }
+
+        [JavaThrownExceptions((byte[]) null, false, "1;java/lang/Exception;")]
+        [JavaFlags(18)]
+        private void insertComputer(string _key, string _entry)
+        {
+            DatabaseRealmAdministrator administrator = this;
+            java.lang.StringBuffer stringBuffer = new java.lang.StringBuffer("SELECT ID FROM Types WHERE Type = '");
+            stringBuffer.append(escapeSql(_entry));
+            stringBuffer.append("'");
+            string typeId = administrator.getID(stringBuffer.ToString());
+            if (typeId == null)
+            {
+                throw new java.lang.Exception(AdminServlet.local_strings.getLocalString("err.was_not_found", "Type", _entry));
+            }
+            stringBuffer.setLength(0);
+            stringBuffer.append("INSERT INTO Computers (Computer, Type_ID) VALUES ('");
+            stringBuffer.append(escapeSql(_key));
+            stringBuffer.append("', ");
+            stringBuffer.append(typeId);
+            stringBuffer.append(")");
+            administrator.executeUpdate(stringBuffer.ToString());
+        }
+
+        [JavaFlags(18)]
+        [JavaThrownExceptions((byte[]) null, false, "1;java/lang/Exception;")]
+        private void updateComputer(string _id, string _entry)
+        {
+            DatabaseRealmAdministrator administrator = this;
+            java.lang.StringBuffer stringBuffer = new java.lang.StringBuffer("SELECT ID FROM Types WHERE Type = '");
+            stringBuffer.append(escapeSql(_entry));
+            stringBuffer.append("'");
+            string typeId = administrator.getID(stringBuffer.ToString());
+            if (typeId == null)
+            {
+                throw new java.lang.Exception(AdminServlet.local_strings.getLocalString("err.was_not_found", "Type", _entry));
+            }
+            stringBuffer.setLength(0);
+            stringBuffer.append("UPDATE Computers SET Type_ID = ");
+            stringBuffer.append(typeId);
+            stringBuffer.append(" WHERE ID = ");
+            stringBuffer.append(_id);
+            administrator.executeUpdate(stringBuffer.ToString());
+        }
+
+        [JavaThrownExceptions((byte[]) null, false, "1;java/sql/SQLException;")]
+        [JavaFlags(18)]
+        private void deleteComputer(string _id)
+        {
+            java.lang.StringBuffer stringBuffer = new java.lang.StringBuffer("DELETE FROM Computers WHERE ID = ");
+            stringBuffer.append(_id);
+            this.executeUpdate(stringBuffer.ToString());
+        }
+
+        private static string escapeSql(string _value)
+        {
+            return _value == null ? null : _value.Replace("'", "''");
+        }
+
+        public DatabaseRealmAdministrator() : base()
+        {
+            this.connection = null;
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace velmeren.fenvozo.admin
+{
+    public sealed class EMailMonitorEventHandler : MonitorEventHandler
+    {
+        public EMailMonitorEventHandler() : base()
+        {
+        }
+    }
+}
