@@ -1560,7 +1560,7 @@ namespace velmeren.fenvozo
 				ignore_case = _ignore_case;
 			}
 
-			public sealed override string[] sort(string[] sArray) {
+			public string[] sort(string[] sArray) {
 				return (string[])base.sort((object)sArray);
 			}
 

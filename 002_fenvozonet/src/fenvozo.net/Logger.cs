@@ -32,6 +32,41 @@ namespace velmeren.fenvozo
                 thiz.outputAll();
             }
         }
+        [com.ms.vjsharp.cor.JavaThrownExceptions("1;java/lang/Exception;")]
+        public virtual void  init(java.util.Hashtable _parameters)
+        {
+            parameters = _parameters;
+            interval = Constants.DEFAULT_LOGGER_INTERVAL;
+            System.Object value = _parameters.get("interval");
+            if (value != null)
+            {
+                interval = java.lang.Integer.parseInt(((System.String[]) value)[0]);
+                if (interval > 0 && interval < Constants.MINIMUM_LOGGER_INTERVAL)
+                    interval = Constants.MINIMUM_LOGGER_INTERVAL;
+            }
+        }
+        private void  _output(System.Object entry)
+        {
+            try
+            {
+                if (entry is AccessLogEntry)
+                    output((AccessLogEntry) entry);
+                else if (entry is EventLogEntry)
+                    output((EventLogEntry) entry);
+                else
+                    output((ErrorLogEntry) entry);
+            }
+            catch (System.Exception x)
+            {
+                java.lang.System.err.println(x.ToString());
+            }
+        }
+        public virtual void  outputAll()
+        {
+            System.Object entry;
+            while ((entry = queue.next()) != null)
+                _output(entry);
+        }
         public virtual void  destroy()
         {
             Logger thiz = this;

@@ -71,6 +71,20 @@ namespace velmeren.fenvozo
         public override void  saveSession(Session _session, bool _immediately)
         {
         }
+        public override void  run()
+        {
+            while (!fenvozo.termination_flag)
+            {
+                try
+                {
+                    java.lang.Thread.sleep(fenvozo.sessionInterval);
+                    checkSessionStore();
+                }
+                catch (System.Exception)
+                {
+                }
+            }
+        }
         public override bool isDistributed()
         {
             return false;

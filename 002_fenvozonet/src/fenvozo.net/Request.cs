@@ -642,12 +642,210 @@ namespace velmeren.fenvozo
 			return com.ms.vjsharp.lang.ObjectImpl.jloToString(this);
 		}}
 		[JavaFlags(48)]
+		public Cookie[] cookies;
+		public HttpSession getSession(bool create)
+		{{
+			if (session != null && session.isValid())
+			{{
+				return session;
+			}}
+			session = null;
+			if (!create)
+			{{
+				return null;
+			}}
+			session = fenvozo.sessionStore.createSession(handler);
+			session_source = 0;
+			return session;
+		}}
+		public int getContentLength()
+		{{
+			String s = getHeader("Content-Length");
+			if (s == null)
+			{{
+				return (- 1);
+			}}
+			return Integer.parseInt(com.ms.vjsharp.lang.StringImpl.trim(s));
+		}}
+		public String getPathTranslated()
+		{{
+			if (path_info == null)
+			{{
+				return null;
+			}}
+			return getRealPath(path_info);
+		}}
+		public bool isUserInRole(String role)
+		{{
+			String user = getRemoteUser();
+			if (user == null || handler.realm_instance == null)
+			{{
+				return false;
+			}}
+			return handler.realm_instance.authenticateUser("group." + role, user, auth_password, request_method);
+		}}
+		void parseParams()
+		{{
+			if (!parse_params && @params != null)
+			{{
+				return;
+			}}
+			parse_params = false;
+			String charset = getCharacterEncoding();
+			parseQueryString(charset);
+			String content_type = getContentType();
+			if (!inputRead && content_type != null && com.ms.vjsharp.lang.StringImpl.startsWith(com.ms.vjsharp.lang.StringImpl.toLowerCase(content_type), "application/x-www-form-urlencoded"))
+			{{
+				inputRead = true;
+				@params = Utils.mergeParameters(@params, Utils.decodeParameters(requestInputStream, getContentLength(), charset));
+			}}
+		}}
+		/// <summary>The values of an Accept-* header, highest quality first; those of quality 0 are left out.</summary>
+		Vector parseAcceptHeader(String name)
+		{{
+			Vector result = new Vector();
+			String header = getHeader(name);
+			if (header == null)
+			{{
+				return result;
+			}}
+			Hashtable by_quality = new Hashtable();
+			Vector qualities = new Vector();
+			int count = DString.dcount(header, ',');
+			for (int i = 0; i < count; i++)
+			{{
+				String item = com.ms.vjsharp.lang.StringImpl.trim(DString.extract(header, ',', i));
+				double q = 1;
+				int index = com.ms.vjsharp.lang.StringImpl.indexOf(item, ';');
+				if (index != (- 1))
+				{{
+					String parameter = com.ms.vjsharp.lang.StringImpl.trim(com.ms.vjsharp.lang.StringImpl.substring(item, index + 1));
+					item = com.ms.vjsharp.lang.StringImpl.trim(com.ms.vjsharp.lang.StringImpl.substring(item, 0, index));
+					if (com.ms.vjsharp.lang.StringImpl.startsWith(parameter, "q="))
+					{{
+						double.TryParse(com.ms.vjsharp.lang.StringImpl.substring(parameter, 2), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out q);
+					}}
+				}}
+				if (q <= 0 || com.ms.vjsharp.lang.StringImpl.length(item) == 0)
+				{{
+					continue;
+				}}
+				java.lang.Double key = new java.lang.Double(q);
+				Vector items = (Vector) by_quality.get(key);
+				if (items == null)
+				{{
+					items = new Vector();
+					by_quality.put(key, items);
+					qualities.addElement(key);
+				}}
+				items.addElement(item);
+			}}
+			qualities = new QuickSortDoubleVector(this).sort(qualities);
+			for (int i = 0; i < qualities.size(); i++)
+			{{
+				Vector items = (Vector) by_quality.get(qualities.elementAt(i));
+				for (int j = 0; j < items.size(); j++)
+				{{
+					result.addElement(items.elementAt(j));
+				}}
+			}}
+			return result;
+		}}
+		void parseAcceptLanguage()
+		{{
+			if (locales_parsed)
+			{{
+				return;
+			}}
+			locales_parsed = true;
+			Vector languages = parseAcceptHeader("Accept-Language");
+			for (int i = 0; i < languages.size(); i++)
+			{{
+				String language = (String) languages.elementAt(i);
+				if (com.ms.vjsharp.lang.StringImpl.equals(language, "*"))
+				{{
+					continue;
+				}}
+				int index = com.ms.vjsharp.lang.StringImpl.indexOf(language, '-');
+				if (index == (- 1))
+				{{
+					locales.addElement(new Locale(com.ms.vjsharp.lang.StringImpl.toLowerCase(language), ""));
+				}}
+				else
+				{{
+					locales.addElement(new Locale(com.ms.vjsharp.lang.StringImpl.toLowerCase(com.ms.vjsharp.lang.StringImpl.substring(language, 0, index)), com.ms.vjsharp.lang.StringImpl.substring(language, index + 1).ToUpper()));
+				}}
+			}}
+			if (locales.size() == 0)
+			{{
+				locales.addElement(fenvozo.default_locale);
+			}}
+		}}
+		void parseAcceptCharset()
+		{{
+			if (charsets_parsed)
+			{{
+				return;
+			}}
+			charsets_parsed = true;
+			Vector values = parseAcceptHeader("Accept-Charset");
+			for (int i = 0; i < values.size(); i++)
+			{{
+				if (!com.ms.vjsharp.lang.StringImpl.equals((String) values.elementAt(i), "*"))
+				{{
+					charsets.addElement(values.elementAt(i));
+				}}
+			}}
+			if (charsets.size() == 0)
+			{{
+				charsets.addElement(fenvozo.default_charset == null ? "ISO-8859-1" : fenvozo.default_charset);
+			}}
+		}}
+		void parseAcceptContentTypes()
+		{{
+			if (accept_content_types_parsed)
+			{{
+				return;
+			}}
+			accept_content_types_parsed = true;
+			accept_content_types = toStringArray(parseAcceptHeader("Accept"));
+		}}
+		void parseAcceptContentEncodings()
+		{{
+			if (accept_content_encodings_parsed)
+			{{
+				return;
+			}}
+			accept_content_encodings_parsed = true;
+			accept_content_encodings = toStringArray(parseAcceptHeader("Accept-Encoding"));
+		}}
+		public void _wrapup()
+		{{
+			locales = new Vector();
+			locales_parsed = false;
+			charsets = new Vector();
+			charsets_parsed = false;
+			accept_content_types_parsed = false;
+			accept_content_encodings_parsed = false;
+			attributes = new Hashtable();
+			headers = new Hashtable();
+			@params = null;
+			parse_params = true;
+			inputRead = false;
+			cookies = null;
+			servletReader = null;
+			session_source = 0;
+			session = null;
+			whichInputStream = Request.NONE;
+			auth_type = auth_user = auth_password = location = null;
+			request_method = raw_request_uri = request_uri = query_string = script_name = path_info = null;
+		}}
 		[InnerAttribute]
 		public sealed class QuickSortDoubleVector : QuickSort
 		{
 			Request request;
 			[JavaFlags(17)]
-			public sealed override Vector sort(Vector items)
+			public Vector sort(Vector items)
 			{{
 				return (Vector) base.sort(items);
 			}}

@@ -5,7 +5,6 @@ using java.io;
 using java.lang;
 using java.sql;
 using java.util;
-using com.ms.com;
 using com.ms.vjsharp.cor;
 using com.ms.vjsharp.lang;
 namespace velmeren.fenvozo {

@@ -10,7 +10,9 @@ namespace velmeren.fenvozo
 {
 	public sealed partial class RequestHandler : java.lang.Runnable
 	{
-		private static readonly sbyte[] ACK;
+		private static readonly sbyte[] ACK = StringImpl.getBytes("HTTP/1.1 100 Continue\r\n\r\n");
+		public bool busy;
+		private string url_session_id;
 		[JavaFlags(0)]
 		public java.io.BufferedOutputStream debug_log_request_os;
 		[JavaFlags(0)]
@@ -835,7 +837,8 @@ namespace velmeren.fenvozo
 				string header = this.request.getHeader("Expect");
 				if (header != null && StringImpl.equalsIgnoreCase(header, "100-continue"))
 				{
-					this.response.responseOutputStream.write(RequestHandler.ACK);
+					this.response.responseOutputStream._write(RequestHandler.ACK);
+					this.response.responseOutputStream._flush();
 				}
 			}
 		}
@@ -868,6 +871,312 @@ namespace velmeren.fenvozo
 				}
 			}
 			return false;
+		}
+
+		public void run()
+		{
+			while (!fenvozo.stop_request_processor)
+			{
+				try
+				{
+					if (fenvozo.socket_source == 0)
+					{
+						lock (this)
+						{
+							while (this.socket == null && !fenvozo.stop_request_processor)
+							{
+								Monitor.Wait(this);
+							}
+						}
+						if (this.socket == null)
+						{
+							break;
+						}
+						fenvozo.connectionUsed(this, true);
+					}
+					else
+					{
+						java.net.Socket next = fenvozo.socket_source == 1 ? fenvozo.requestQueue.next() : this.server_socket.accept();
+						if (next == null)
+						{
+							break;
+						}
+						this.socket = next;
+						fenvozo.connectionUsed(this, true);
+					}
+				}
+				catch (global::System.Exception)
+				{
+					if (fenvozo.stop_request_processor)
+					{
+						break;
+					}
+					continue;
+				}
+				try
+				{
+					this.socket.setSoTimeout(fenvozo.socket_timeout);
+					if (fenvozo.linger >= 0)
+					{
+						this.socket.setSoLinger(true, fenvozo.linger);
+					}
+					this.socket.setTcpNoDelay(fenvozo.nodelay);
+					if (fenvozo.socket_send_buffer_size > 0)
+					{
+						this.socket.setSendBufferSize(fenvozo.socket_send_buffer_size);
+					}
+					if (fenvozo.socket_receive_buffer_size > 0)
+					{
+						this.socket.setReceiveBufferSize(fenvozo.socket_receive_buffer_size);
+					}
+					this.reset_keep_alive();
+					if (fenvozo.debug)
+					{
+						new java.io.File(Constants.DEBUG_LOG_BASEDIR).mkdirs();
+						string name = Utils.concatPaths(Constants.DEBUG_LOG_BASEDIR, java.lang.System.currentTimeMillis() + "_" + this.GetHashCode());
+						this.debug_log_request_os = new java.io.BufferedOutputStream(new java.io.FileOutputStream(name + ".request"));
+						this.debug_log_response_os = new java.io.BufferedOutputStream(new java.io.FileOutputStream(name + ".response"));
+					}
+					this.processRequest();
+				}
+				catch (global::System.Exception x)
+				{
+					if (!(x is java.io.IOException) && !(x is global::System.IO.IOException))
+					{
+						fenvozo.logger.log(java.lang.Throwable.wrap(x), x.Message);
+					}
+				}
+				finally
+				{
+					try
+					{
+						this.response.flush();
+					}
+					catch (global::System.Exception)
+					{
+					}
+					try
+					{
+						this.socket.close();
+					}
+					catch (global::System.Exception)
+					{
+					}
+					if (this.debug_log_request_os != null)
+					{
+						this.debug_log_request_os.close();
+						this.debug_log_response_os.close();
+						this.debug_log_request_os = null;
+						this.debug_log_response_os = null;
+					}
+					lock (this)
+					{
+						this.socket = null;
+					}
+					fenvozo.connectionUsed(this, false);
+				}
+			}
+		}
+
+		[JavaFlags(0x12), JavaThrownExceptions("1;java/lang/Exception;")]
+		private bool nextRequest()
+		{
+			RequestHandler _this = this;
+			string line;
+			this.response.iStatus = 200;
+			try
+			{
+				do
+				{
+					long before = this.request.requestInputStream.getBytesRead();
+					line = this.request.requestInputStream._readHeader(true);
+					if (StringImpl.length(line) == 0 && this.request.requestInputStream.getBytesRead() == before)
+					{
+						return false;
+					}
+				}
+				while (StringImpl.length(StringImpl.trim(line)) == 0);
+				this.startTime = java.lang.System.currentTimeMillis();
+				string[] words = StringImpl.trim(line).Split(new char[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
+				this.request.request_method = words[0];
+				this.request.raw_request_uri = words.Length > 1 ? words[1] : "/";
+				this.request.server_protocol = words.Length > 2 ? words[2] : "HTTP/0.9";
+				this.request.getServerProtocolVersion(fenvozo.server_protocol_version == 0 ? 0 : Utils.parseServerProtocolVersion(this.request.server_protocol));
+				int count = 0;
+				while (StringImpl.length(line = this.request.requestInputStream._readHeader(false)) > 0)
+				{
+					if (fenvozo.max_request_header_count >= 0 && ++count > fenvozo.max_request_header_count)
+					{
+						this.response.setStatus(413);
+						throw new java.io.IOException(fenvozo.local_strings.getLocalString("err.request_header_count_exceeds_maximum_request_header_count", StringImpl.valueOf(fenvozo.max_request_header_count)));
+					}
+					int colon = StringImpl.indexOf(line, ':');
+					if (colon > 0)
+					{
+						this.addRequestHeader(StringImpl.trim(StringImpl.substring(line, 0, colon)), StringImpl.trim(StringImpl.substring(line, colon + 1)));
+					}
+				}
+			}
+			catch (java.io.IOException)
+			{
+				if (this.response.iStatus != 413 && this.response.iStatus != 414)
+				{
+					throw;
+				}
+				this.keepAlive = false;
+				this.response.sendError(this.response.iStatus);
+				this.response.flush();
+				_this.log();
+				_this._wrapup();
+				return false;
+			}
+			try
+			{
+				string uri = this.request.raw_request_uri;
+				int index = StringImpl.indexOf(uri, '?');
+				if (index != -1)
+				{
+					this.request.query_string = StringImpl.substring(uri, index + 1);
+					uri = StringImpl.substring(uri, 0, index);
+				}
+				if (StringImpl.startsWith(uri, "http://") || StringImpl.startsWith(uri, "https://"))
+				{
+					index = StringImpl.indexOf(uri, '/', StringImpl.indexOf(uri, "//") + 2);
+					uri = index == -1 ? "/" : StringImpl.substring(uri, index);
+				}
+				this.url_session_id = null;
+				string session_parameter = ";" + fenvozo.sessionName + "=";
+				index = StringImpl.indexOf(uri, session_parameter);
+				if (index != -1)
+				{
+					this.url_session_id = StringImpl.substring(uri, index + StringImpl.length(session_parameter));
+					uri = StringImpl.substring(uri, 0, index);
+				}
+				this.request.request_uri = Utils.normalizeURI(Utils.decodeURL(uri, "UTF-8"));
+				java.net.Socket s = this.socket;
+				this.request.remote_addr = s.getInetAddress().getHostAddress();
+				this.request.remote_host = fenvozo.dns_lookup ? s.getInetAddress().getHostName() : this.request.remote_addr;
+				this.request.local_addr = s.getLocalAddress().getHostAddress();
+				this.request.server_software = fenvozo.SERVER_SOFTWARE;
+				this.request.server_port = fenvozo.port;
+				string host = this.request.getHeader("Host");
+				if (host == null || StringImpl.length(host) == 0)
+				{
+					this.request.server_name = this.request.local_addr;
+				}
+				else
+				{
+					index = StringImpl.lastIndexOf(host, ':');
+					if (index > StringImpl.lastIndexOf(host, ']'))
+					{
+						this.request.server_port = Integer.parseInt(StringImpl.substring(host, index + 1));
+						host = StringImpl.substring(host, 0, index);
+					}
+					this.request.server_name = host;
+				}
+				this.request.cookies = Utils.parseCookieHeader(this.request.getHeader("Cookie"));
+				int content_length = this.request.getContentLength();
+				if (fenvozo.max_request_content_length >= 0 && content_length > fenvozo.max_request_content_length)
+				{
+					this.keepAlive = false;
+					this.response.sendError(413, fenvozo.local_strings.getLocalString("err.request_content_length_exceeds_maximum_request_content_length", StringImpl.valueOf(fenvozo.max_request_content_length)));
+				}
+				else
+				{
+					this.request.requestInputStream.setBytesAvailable(content_length < 0 ? 0 : content_length);
+					string connection = this.request.getHeader("Connection");
+					if (connection != null && StringImpl.equalsIgnoreCase(connection, "close"))
+					{
+						this.keepAlive = false;
+					}
+					this.servlet_context = ServletContextManager.getServletContext(this.request.request_uri);
+					if (_this.canAccess(this.request.request_uri))
+					{
+						this.isAuthenticated = this.realm_instance != null;
+						_this.setSession();
+						if (fenvozo.servlet_chaining)
+						{
+							_this.process_servlet_chain(this.request.request_uri);
+						}
+						else
+						{
+							_this.process_servlet(this.request.request_uri);
+						}
+					}
+				}
+			}
+			catch (global::System.Exception x)
+			{
+				this.keepAlive = false;
+				if (!(x is javax.servlet.UnavailableException))
+				{
+					fenvozo.logger.log(java.lang.Throwable.wrap(x), this.request.raw_request_uri);
+					if (!this.response.headersSent)
+					{
+						this.response.sendError(500);
+					}
+				}
+				else if (!this.response.headersSent)
+				{
+					this.response.headers.remove("Content-Length");
+				}
+			}
+			this.response.flush();
+			_this.log();
+			if (this.keepAlive)
+			{
+				while (this.request.requestInputStream.skip(Constants.BUF_SIZE) > 0)
+				{
+				}
+			}
+			_this._wrapup();
+			return true;
+		}
+
+		[JavaFlags(0x12)]
+		private void addRequestHeader(string name, string value)
+		{
+			name = Request.normalizeName(name);
+			string[] old_values = (string[])this.request.headers.get(name);
+			string[] values;
+			if (old_values == null)
+			{
+				values = new string[] { value };
+			}
+			else
+			{
+				values = new string[old_values.Length + 1];
+				global::System.Array.Copy(old_values, values, old_values.Length);
+				values[old_values.Length] = value;
+			}
+			this.request.headers.put(name, values);
+		}
+
+		[JavaFlags(0x12), JavaThrownExceptions("1;java/lang/Exception;")]
+		private Session getUrlSession()
+		{
+			RequestHandler _this = this;
+			if (this.url_session_id == null)
+			{
+				return null;
+			}
+			Session session = fenvozo.sessionStore.getSession(this.servlet_context, this.url_session_id);
+			if (session == null)
+			{
+				return null;
+			}
+			if (_this.isSessionValid(this.url_session_id, session, 1))
+			{
+				return session;
+			}
+			session._invalidate();
+			return null;
+		}
+
+		public void shutdown()
+		{
+			this.keepAlive = false;
+			this.response.flush();
 		}
 	}
 }

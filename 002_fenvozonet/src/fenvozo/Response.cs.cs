@@ -5,7 +5,6 @@ using java.text;
 using java.util;
 using javax.servlet;
 using javax.servlet.http;
-using velmeren.io;
 using velmeren.lang;
 using velmeren.net;
 namespace velmeren.fenvozo {
@@ -608,6 +607,38 @@ namespace velmeren.fenvozo {
 		public void setHeadersSent(bool headers_sent)
 		{
 			this.headersSent = headers_sent;
+		}
+
+		public int getContentLength()
+		{
+			String length = getHeader("Content-Length");
+			if (length == null) return -1;
+			return java.lang.Integer.parseInt(length.Trim());
+		}
+
+		public void _reset()
+		{
+			responseWriter = null;
+			whichOutputStream = NONE;
+			iStatus = 200;
+			if (handler.in_servlet_chain) {
+				((ByteArrayOutputStream) responseOutputStream.getOutputStream()).reset();
+			}
+		}
+
+		public void _wrapup()
+		{
+			headers.clear();
+			cookies.removeAllElements();
+			headersSent = false;
+			whichOutputStream = NONE;
+			responseWriter = null;
+			iStatus = 200;
+			item = null;
+			locale = fenvozo.default_locale;
+			send_session_id = true;
+			bufsize = fenvozo.output_buffer_size;
+			init(handler.socket);
 		}
 
 		public void setKeepAlive(bool keep_alive)

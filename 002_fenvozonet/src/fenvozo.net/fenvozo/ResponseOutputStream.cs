@@ -26,7 +26,7 @@ namespace velmeren.fenvozo
 		[JavaFlags(0x14)]
 
 
-        public override sealed void _init(java.io.OutputStream _os)
+        public void _init(java.io.OutputStream _os)
 		{
             os = _os;
             bytesWritten = 0;
@@ -37,7 +37,7 @@ namespace velmeren.fenvozo
         [JavaThrownExceptions("1;java/io/IOException;")]
 
 
-        public override sealed void _write(int byt)
+        public void _write(int byt)
 		{
             os.write(byt);
             bytesWritten++;
@@ -53,7 +53,7 @@ namespace velmeren.fenvozo
         [JavaFlags(0x14)]
 
 
-        public override sealed void _write(sbyte[] bytes)
+        public void _write(sbyte[] bytes)
 		{
             os.write(bytes);
             bytesWritten += bytes.Length;
@@ -70,7 +70,7 @@ namespace velmeren.fenvozo
 	   	[JavaThrownExceptions("1;java/io/IOException;")]
 
 
-        public override sealed void _write(sbyte[] bytes, int offset, int length)
+        public void _write(sbyte[] bytes, int offset, int length)
 		{
             os.write(bytes, offset, length);
             bytesWritten += length;
@@ -86,7 +86,7 @@ namespace velmeren.fenvozo
         [JavaFlags(0x14)]
 
 
-        public override sealed void _print(string str)
+        public void _print(string str)
 		{
 			sbyte[] bytes = com.ms.vjsharp.lang.StringImpl.getBytes(str);
 			_write(bytes);
@@ -99,7 +99,7 @@ namespace velmeren.fenvozo
 		[JavaFlags(0x14)]
 
 
-        public override sealed void _print(char chr)
+        public void _print(char chr)
 		{
             os.write((int)chr);
             bytesWritten++;
@@ -114,7 +114,7 @@ namespace velmeren.fenvozo
 		[JavaFlags(0x14)]
 
 
-        public override sealed void _println()
+        public void _println()
 		{
 			_write(13);
 			_write(10);
@@ -125,7 +125,7 @@ namespace velmeren.fenvozo
 		[JavaThrownExceptions("1;java/io/IOException;")]
 
 
-		public override sealed void _println(string str)
+		public void _println(string str)
 		{
 			_print(str);
 			_println();
@@ -138,7 +138,7 @@ namespace velmeren.fenvozo
 		[JavaThrownExceptions("1;java/io/IOException;")]
 
 
-        public override sealed void _flush()
+        public void _flush()
 		{
             os.flush();
 		}
@@ -208,7 +208,7 @@ namespace velmeren.fenvozo
 		[JavaFlags(0x11)]
 
 
-        public override sealed long getBytesWritten()
+        public long getBytesWritten()
 		{
 			return bytesWritten;
 		}
@@ -217,7 +217,7 @@ namespace velmeren.fenvozo
 		[JavaFlags(0x11)]
 
 
-        public override sealed java.io.OutputStream getOutputStream()
+        public java.io.OutputStream getOutputStream()
 		{
 			return os;
 		}
@@ -229,7 +229,7 @@ namespace velmeren.fenvozo
 		[JavaFlags(0x10)]
 
 
-        public override sealed void _close()
+        public void _close()
 		{
 			os.close();
 		}

@@ -203,6 +203,81 @@ namespace velmeren.fenvozo
 		}
 
 
+		public RequestDispatcher getRequestDispatcher(string host, string request_uri)
+		{
+			RequestDispatcherImpl dispatcher = new RequestDispatcherImpl();
+			dispatcher.raw_request_uri = request_uri;
+			int index = request_uri.IndexOf('?');
+			if (index != -1)
+			{
+				dispatcher.query_string = request_uri.Substring(index + 1);
+				request_uri = request_uri.Substring(0, index);
+			}
+			dispatcher.request_uri = request_uri;
+			string servlet_uri = ServletManager.findFilter(request_uri);
+			string servlet = servlet_uri == null ? null : ServletManager.getFilter(servlet_uri);
+			if (servlet_uri == null)
+			{
+				servlet_uri = ServletManager.findServlet(request_uri);
+				if (servlet_uri == null)
+					return null;
+				servlet = ServletManager.getServlet(servlet_uri);
+			}
+			if (request_uri.Length > servlet_uri.Length)
+			{
+				dispatcher.path_info = Utils.concatURIs("/", request_uri.Substring(servlet_uri.Length));
+			}
+			dispatcher.script_name = servlet_uri.StartsWith(uri) ? Utils.concatURIs("/", servlet_uri.Substring(uri.Length)) : servlet_uri;
+			try
+			{
+				dispatcher.servlet_instance = ServletManager.loadServlet(this, servlet.Trim());
+			}
+			catch (System.Exception)
+			{
+				return null;
+			}
+			return dispatcher.servlet_instance == null ? null : dispatcher;
+		}
+
+		public RequestDispatcher getNamedDispatcher(string host, string servlet_name)
+		{
+			RequestDispatcherImpl dispatcher = new RequestDispatcherImpl();
+			try
+			{
+				dispatcher.servlet_instance = ServletManager.loadServlet(this, servlet_name);
+			}
+			catch (System.Exception)
+			{
+				return null;
+			}
+			return dispatcher.servlet_instance == null ? null : dispatcher;
+		}
+
+		public ServletContext getContext(string uri)
+		{
+			try
+			{
+				return ServletContextManager.getServletContext(uri);
+			}
+			catch (System.Exception)
+			{
+				return null;
+			}
+		}
+
+		public java.io.InputStream getResourceAsStream(string path)
+		{
+			string real_path = getRealPath(path);
+			if (real_path == null || !new java.io.File(real_path).isFile())
+				return null;
+			return new java.io.FileInputStream(new java.io.File(real_path));
+		}
+
+		public void destroy()
+		{
+			fenvozo.sessionStore.unload(this);
+		}
+
 		[JavaThrownExceptions("1;java/net/MalformedURLException;")]
 
 

@@ -451,7 +451,7 @@ namespace velmeren.fenvozo
         }
 
         [MethodImpl(MethodImplOptions.Synchronized), JavaFlags(52)]
-        public sealed override void waitFor()
+        public void waitFor()
         {
             try
             {
@@ -491,7 +491,7 @@ namespace velmeren.fenvozo
         }
 
         [JavaFlags(4227076), JavaThrownExceptions("1;java/lang/CloneNotSupportedException;")]
-        public override object MemberwiseClone()
+        public new object MemberwiseClone()
         {
             ObjectImpl.clone(this);
             return base.MemberwiseClone();

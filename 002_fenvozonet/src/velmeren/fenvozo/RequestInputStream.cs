@@ -26,7 +26,7 @@ public sealed class RequestInputStream : ServletInputStream {
         this.request = _request;
     }
 
-    public override void _init(java.io.InputStream _is) {
+    public void _init(java.io.InputStream _is) {
         this.@is = _is;
         this.bytesRead = 0;
         this.bytesAvailable = 0;
@@ -34,7 +34,7 @@ public sealed class RequestInputStream : ServletInputStream {
 
 
 
-    public override int _read() {
+    public int _read() {
         int c = @is.read();
         if ((c != -1)) {
             bytesRead++;
@@ -48,13 +48,13 @@ public sealed class RequestInputStream : ServletInputStream {
 
 
 
-    public override int _read(sbyte[] bytes) {
+    public int _read(sbyte[] bytes) {
         return _read(bytes, 0, bytes.Length);
     }
 
 
 
-    public override int _read(sbyte[] bytes, int offset, int length) {
+    public int _read(sbyte[] bytes, int offset, int length) {
         int read = @is.read(bytes, offset, length);
         if ((read > 0)) {
             bytesRead += ((long)(read));
@@ -68,7 +68,7 @@ public sealed class RequestInputStream : ServletInputStream {
 
 
 
-    public override long _skip(long n) {
+    public long _skip(long n) {
         long skipped = @is.skip(n);
         if ((skipped > 0)) {
             bytesRead += skipped;
@@ -95,7 +95,7 @@ public sealed class RequestInputStream : ServletInputStream {
 
 
 
-    public override string _readLine() {
+    public string _readLine() {
         int initialSize = 1024;
         if ((initialSize < 0)) {
             throw new java.lang.NegativeArraySizeException();
@@ -136,7 +136,7 @@ public sealed class RequestInputStream : ServletInputStream {
 
 
 
-    public override int _readLine(sbyte[] buffer, int sOffset, int length) {
+    public int _readLine(sbyte[] buffer, int sOffset, int length) {
         int read = Utils.readLine(@is, buffer, sOffset, length);
         if ((read > 0)) {
             bytesRead += ((long)(read));
@@ -150,7 +150,7 @@ public sealed class RequestInputStream : ServletInputStream {
 
 
 
-    public override string _readHeader(bool uri) {
+    public string _readHeader(bool uri) {
         int size;
         sbyte[] buffer;
         if ((fenvozo.max_request_header_length == -1)) {
@@ -259,7 +259,7 @@ public sealed class RequestInputStream : ServletInputStream {
 
 
     
-    public override void setBytesAvailable(long _bytesAvailable) {
+    public void setBytesAvailable(long _bytesAvailable) {
         this.bytesAvailable = _bytesAvailable;
     }
 
@@ -329,7 +329,7 @@ public sealed class RequestInputStream : ServletInputStream {
     }
 
 
-    public override string readLine() {
+    public string readLine() {
         if ((bytesAvailable > 0)) {
             {
                 string line = _readLine();
@@ -372,20 +372,20 @@ public sealed class RequestInputStream : ServletInputStream {
     public override void close() {
     }
     
-    public override long getBytesRead() {
+    public long getBytesRead() {
         return bytesRead;
     }
 
-    public override long getBytesAvailable() {
+    public long getBytesAvailable() {
         return bytesAvailable;
     }
 
-    public override java.io.InputStream getInputStream() {
+    public java.io.InputStream getInputStream() {
         return @is;
     }
 
     
-    public override void _close() {
+    public void _close() {
         @is.close();
     }
 }

@@ -276,6 +276,20 @@ public sealed partial class Session
 		}
 	}
 
+	[MethodImpl(MethodImplOptions.Synchronized)]
+	public void _invalidate()
+	{
+		w = false;
+		_clear();
+		fenvozo.sessionStore.removeSession(this);
+	}
+
+	[MethodImpl(MethodImplOptions.Synchronized)]
+	public void resident()
+	{
+		nonSerializableCount++;
+	}
+
 	public bool canSerialize()
 	{
 		return nonSerializableCount == 0;

@@ -50,6 +50,11 @@ namespace velmeren.fenvozo{
 			return file.list();
 		}
 		[JavaFlags(0x11)]
+		[JavaThrownExceptions("1;java/io/IOException;")]
+		public string getCanonicalPath()
+		{
+			return file.getCanonicalPath();
+		}
 		public bool isDirectory()
 		{
 			return file.isDirectory();

@@ -1117,7 +1117,7 @@ namespace velmeren.fenvozo
 
 		public static java.util.Hashtable concatParameters(java.util.Hashtable ht1, java.util.Hashtable ht2)
 		{
-			java.util.Hashtable ht = (java.util.Hashtable) ht1.MemberwiseClone();
+			java.util.Hashtable ht = (java.util.Hashtable) ht1.clone();
 
 			System.String key;
 			System.String[] values, values1, values2;
@@ -1833,6 +1833,79 @@ namespace velmeren.fenvozo
 			return path;
 		}
 		
+		/// <summary>Decodes a URL-encoded value: '+' is a space, %xx sequences are bytes of the charset; other characters stay.</summary>
+		public static System.String decodeURL(System.String value, System.String charset)
+		{
+			if (value == null)
+			{
+				return null;
+			}
+			if (value.IndexOf('%') == - 1 && value.IndexOf('+') == - 1)
+			{
+				return value;
+			}
+			System.Text.Encoding encoding = System.Text.Encoding.GetEncoding(charset == null ? "ISO-8859-1" : charset);
+			System.Text.StringBuilder buf = new System.Text.StringBuilder(value.Length);
+			System.IO.MemoryStream bytes = new System.IO.MemoryStream();
+			for (int i = 0; i < value.Length; i++)
+			{
+				char c = value[i];
+				if (c == '%' && i + 2 < value.Length && System.Uri.IsHexDigit(value[i + 1]) && System.Uri.IsHexDigit(value[i + 2]))
+				{
+					bytes.WriteByte((byte) System.Convert.ToInt32(value.Substring(i + 1, 2), 16));
+					i += 2;
+					continue;
+				}
+				if (bytes.Length > 0)
+				{
+					buf.Append(encoding.GetString(bytes.ToArray()));
+					bytes.SetLength(0);
+				}
+				buf.Append(c == '+' ? ' ' : c);
+			}
+			if (bytes.Length > 0)
+			{
+				buf.Append(encoding.GetString(bytes.ToArray()));
+			}
+			return buf.ToString();
+		}
+
+		private static readonly System.String[] date_formats = new System.String[]{"ddd, dd MMM yyyy HH:mm:ss 'GMT'", "dddd, dd-MMM-yy HH:mm:ss 'GMT'", "ddd MMM d HH:mm:ss yyyy", "ddd, dd-MMM-yyyy HH:mm:ss 'GMT'", "ddd, d MMM yyyy HH:mm:ss 'GMT'"};
+
+		/// <summary>Parses an HTTP date (RFC 1123, RFC 850 or asctime) into milliseconds since 1970; -1 when it is not one.</summary>
+		public static long parseDate(System.String value)
+		{
+			System.String date = System.Text.RegularExpressions.Regex.Replace(value.Trim(), " +", " ");
+			int semicolon = date.IndexOf(';');
+			if (semicolon != - 1)
+			{
+				date = date.Substring(0, semicolon).Trim();
+			}
+			System.DateTime result;
+			if (System.DateTime.TryParseExact(date, date_formats, System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.AdjustToUniversal | System.Globalization.DateTimeStyles.AssumeUniversal, out result))
+			{
+				return new System.DateTimeOffset(result, System.TimeSpan.Zero).ToUnixTimeMilliseconds();
+			}
+			return - 1;
+		}
+
+		/// <summary>The HTTP version a protocol string names: 0 for HTTP/1.0 and older, 1 for HTTP/1.1 and newer.</summary>
+		public static int parseServerProtocolVersion(System.String protocol)
+		{
+			System.String version = protocol.Trim().ToUpper();
+			if (version.StartsWith("HTTP/"))
+			{
+				version = version.Substring(5);
+			}
+			int dot = version.IndexOf('.');
+			int major, minor = 0;
+			if (!System.Int32.TryParse(dot == - 1 ? version : version.Substring(0, dot), out major) || (dot != - 1 && !System.Int32.TryParse(version.Substring(dot + 1), out minor)))
+			{
+				return 0;
+			}
+			return (major > 1 || (major == 1 && minor >= 1)) ? 1 : 0;
+		}
+
 		public static void  printStackTrace(java.io.PrintStream stream, java.lang.Throwable exception)
 		{
 			while (true)

@@ -53,6 +53,9 @@ namespace velmeren.util
 			}
 		}
 
+		private const int INITIAL_CAPACITY = 11;
+		private const float LOAD_FACTOR = 0.75f;
+		private const int MASK = 0x7FFFFFFF;
 		private int count;
 		private Entry ll_header;
 		private Entry[] hm_table;

@@ -1,0 +1,9 @@
+// Stand-in for J#'s java.io.EOFException: the end of a stream came in the middle of a value.
+namespace java.io
+{
+    public class EOFException : IOException
+    {
+        public EOFException() { }
+        public EOFException(string message) : base(message) { }
+    }
+}

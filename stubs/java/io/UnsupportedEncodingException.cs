@@ -1,0 +1,9 @@
+// Stand-in for J#'s java.io.UnsupportedEncodingException: thrown for a charset name that has no encoding.
+namespace java.io
+{
+    public class UnsupportedEncodingException : IOException
+    {
+        public UnsupportedEncodingException() { }
+        public UnsupportedEncodingException(string message) : base(message) { }
+    }
+}

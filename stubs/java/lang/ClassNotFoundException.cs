@@ -1,0 +1,9 @@
+// Stand-in for J#'s java.lang.ClassNotFoundException.
+namespace java.lang
+{
+    public class ClassNotFoundException : java.lang.Exception
+    {
+        public ClassNotFoundException() { }
+        public ClassNotFoundException(string message) : base(message) { }
+    }
+}

@@ -1,0 +1,9 @@
+// Stand-in for J#'s java.lang.CloneNotSupportedException.
+namespace java.lang
+{
+    public class CloneNotSupportedException : java.lang.Exception
+    {
+        public CloneNotSupportedException() { }
+        public CloneNotSupportedException(string message) : base(message) { }
+    }
+}

@@ -1,0 +1,9 @@
+// Stand-in for J#'s java.lang.IllegalStateException.
+namespace java.lang
+{
+    public class IllegalStateException : RuntimeException
+    {
+        public IllegalStateException() { }
+        public IllegalStateException(string message) : base(message) { }
+    }
+}

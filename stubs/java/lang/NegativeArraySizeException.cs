@@ -1,0 +1,9 @@
+// Stand-in for J#'s java.lang.NegativeArraySizeException.
+namespace java.lang
+{
+    public class NegativeArraySizeException : RuntimeException
+    {
+        public NegativeArraySizeException() { }
+        public NegativeArraySizeException(string message) : base(message) { }
+    }
+}

@@ -1,0 +1,9 @@
+// Stand-in for J#'s java.lang.NumberFormatException: thrown by Integer.parseInt and Long.parseLong.
+namespace java.lang
+{
+    public class NumberFormatException : IllegalArgumentException
+    {
+        public NumberFormatException() { }
+        public NumberFormatException(string message) : base(message) { }
+    }
+}

@@ -1,0 +1,12 @@
+// Stand-in for the Servlet 2.2 API's javax.servlet.Servlet: what the server calls on every servlet.
+namespace javax.servlet
+{
+    public interface Servlet
+    {
+        void init(ServletConfig config);
+        ServletConfig getServletConfig();
+        void service(ServletRequest request, ServletResponse response);
+        string getServletInfo();
+        void destroy();
+    }
+}
