@@ -1,5 +1,10 @@
 public class JspPrecompiler
 {
+    public static void Main(System.String[] args)
+    {
+        main(args);
+    }
+
     public static void main(System.String[] args)
     {
         System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(com.ms.vjsharp.lang.ObjectImpl).TypeHandle);

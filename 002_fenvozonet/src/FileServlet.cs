@@ -43,6 +43,59 @@ namespace velmeren.fenvozo
         private string default_folder_type;
 
 
+		public sealed override void init(ServletConfig config) {
+			base.init(config);
+
+			int cache_size = getIntParameter(config, "cache_size", Constants.DEFAULT_FILE_CACHE_SIZE);
+			if (cache_size > 0) {
+				fileCache = new FileCache(cache_size * Constants.MB);
+			}
+			read_buffer_size = getIntParameter(config, "read_buffer_size", Constants.BUF_SIZE);
+			if (read_buffer_size <= 0) {
+				read_buffer_size = Constants.BUF_SIZE;
+			}
+
+			directory_access = getFlagParameter(config, "directory_access", directory_access);
+			display_icons = getFlagParameter(config, "display_icons", display_icons);
+			include_hidden = getFlagParameter(config, "include_hidden", include_hidden);
+			use_redirect = getFlagParameter(config, "use_redirect", use_redirect);
+			sort_directory_listing = getFlagParameter(config, "sort_directory_listing", sort_directory_listing);
+			sort_descending = getFlagParameter(config, "sort_descending", sort_descending);
+			sort_ignore_case = getFlagParameter(config, "sort_ignore_case", sort_ignore_case);
+			sort_field_name = getParameter(config, "sort_field_name", sort_field_name);
+			parent_folder_icon = getParameter(config, "parent_folder_icon", null);
+			default_folder_icon = getParameter(config, "default_folder_icon", null);
+			default_folder_type = getParameter(config, "default_folder_type", "Folder");
+			default_language = getParameter(config, "default_language", fenvozo.default_language == null ? Constants.DEFAULT_LANGUAGE : fenvozo.default_language);
+			default_charset = getParameter(config, "default_charset", fenvozo.default_charset == null ? Constants.DEFAULT_CHARSET : fenvozo.default_charset);
+
+			directoryItemTemplate = Utils.getTemplate(DIRECTORY_ITEM_TEMPLATE);
+		}
+
+		private static string getParameter(ServletConfig config, string name, string default_value) {
+			string value = config.getInitParameter(name);
+			if (value == null || value.Trim().Length == 0) {
+				return default_value;
+			}
+			return value.Trim();
+		}
+
+		private static bool getFlagParameter(ServletConfig config, string name, bool default_value) {
+			string value = getParameter(config, name, null);
+			if (value == null) {
+				return default_value;
+			}
+			return string.Equals(value, "y", StringComparison.OrdinalIgnoreCase);
+		}
+
+		private static int getIntParameter(ServletConfig config, string name, int default_value) {
+			string value = getParameter(config, name, null);
+			if (value == null) {
+				return default_value;
+			}
+			return Integer.parseInt(value);
+		}
+
 		public sealed override void service(HttpServletRequest _request, HttpServletResponse _response)
 		{
 			bool headersOnly;
@@ -91,7 +144,7 @@ namespace velmeren.fenvozo
 			if (ifModifiedSince != null) {
 				long ifModifiedSinceLong = Utils.parseDate(ifModifiedSince);
 				
-			    if (io_handler.lastModified() <= ifModifiedSinceLong) {
+			    if (io_handler.lastModified() / 1000 * 1000 <= ifModifiedSinceLong) {
 					headersOnly = true;
 					lastModifiedFailed = true;
 				}
@@ -105,7 +158,7 @@ namespace velmeren.fenvozo
 				if (ifUnmodifiedSince != null) {
 					long ifUnmodifiedSinceLong = Utils.parseDate(ifUnmodifiedSince);
 
-					if (io_handler.lastModified() > ifUnmodifiedSinceLong) {
+					if (io_handler.lastModified() / 1000 * 1000 > ifUnmodifiedSinceLong) {
 						headersOnly = true;
 						lastModifiedFailed = true;
 					}
@@ -139,6 +192,7 @@ namespace velmeren.fenvozo
 							_response.sendRedirect(buf.ToString());
 							return;
 						}
+						break;
 					}
 				}
 			}
@@ -1180,6 +1234,104 @@ namespace velmeren.fenvozo
 			}
 
 			return null;
+		}
+
+		private void sendFile_1_1(HttpServletRequest _request, HttpServletResponse _response, IOHandler _handler, bool _headersOnly) {
+			_response.setStatus(HttpServletResponse.SC_OK);
+			long length = _handler.length();
+
+			_response.setDateHeader("Date", java.lang.System.currentTimeMillis());
+			_response.setDateHeader("Last-Modified", _handler.lastModified());
+			_response.setHeader("Accept-Ranges", "bytes");
+
+			long first = 0;
+			long last = length - 1;
+			string range = _headersOnly || !_request.getMethod().Equals("GET") ? null : _request.getHeader("Range");
+
+			if (range != null) {
+				range = range.Trim();
+				if (range.StartsWith("bytes=", StringComparison.OrdinalIgnoreCase) && range.IndexOf(',') == -1) {
+					string spec = range.Substring(6).Trim();
+					int dash = spec.IndexOf('-');
+					long a, b = -1;
+					if (dash == 0) {
+						if (long.TryParse(spec.Substring(1), out b) && b >= 0) {
+							if (b == 0 || length == 0) {
+								sendRangeNotSatisfiable(_response, length);
+								return;
+							}
+							first = b >= length ? 0 : length - b;
+							_response.setStatus(HttpServletResponse.SC_PARTIAL_CONTENT);
+						}
+					} else if (dash > 0 && long.TryParse(spec.Substring(0, dash), out a) && a >= 0) {
+						string end = spec.Substring(dash + 1).Trim();
+						if (end.Length == 0 || (long.TryParse(end, out b) && b >= a)) {
+							if (a >= length) {
+								sendRangeNotSatisfiable(_response, length);
+								return;
+							}
+							first = a;
+							if (end.Length > 0 && b < last) {
+								last = b;
+							}
+							_response.setStatus(HttpServletResponse.SC_PARTIAL_CONTENT);
+						}
+					}
+				}
+			}
+
+			int count = (int)(last - first + 1);
+			if (first > 0 || last < length - 1) {
+				_response.setHeader("Content-Range", "bytes " + first + "-" + last + "/" + length);
+			}
+			_response.setContentLength(count);
+
+			if (_headersOnly) {
+				return;
+			}
+
+			ServletOutputStream servlet_stream = _response.getOutputStream();
+			sbyte[] buf = null;
+
+			if (fileCache != null) {
+				buf = fileCache.get(_handler);
+			}
+
+			if (buf == null) {
+				buf = new sbyte[read_buffer_size];
+
+				BufferedInputStream input_stream = new BufferedInputStream(_handler.getInputStream());
+				try {
+					long skip = first;
+					while (skip > 0) {
+						long skipped = input_stream.skip(skip);
+						if (skipped <= 0) {
+							break;
+						}
+						skip -= skipped;
+					}
+					int numRead;
+					while (count > 0 && (numRead = input_stream.read(buf, 0, System.Math.Min(count, read_buffer_size))) != -1) {
+						servlet_stream.write(buf, 0, numRead);
+						count -= numRead;
+					}
+				} finally {
+					input_stream.close();
+				}
+			} else {
+				int offset = (int)first;
+				int end = offset + System.Math.Min(count, buf.Length - offset);
+				while (offset < end) {
+					int n = System.Math.Min(read_buffer_size, end - offset);
+					servlet_stream.write(buf, offset, n);
+					offset += n;
+				}
+			}
+		}
+
+		private void sendRangeNotSatisfiable(HttpServletResponse _response, long length) {
+			_response.sendError(416);
+			_response.setHeader("Content-Range", "bytes */" + length);
 		}
 
 		private void sendFile_1_0(HttpServletRequest _request, HttpServletResponse _response, IOHandler _handler, bool _headersOnly) {

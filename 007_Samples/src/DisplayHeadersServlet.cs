@@ -1,6 +1,7 @@
 using System;
 using java.io;
 using velmeren.fenvozo;
+using com.ms.iis.fenvozo_net.samples.servlets;
 using javax.servlet;
 using javax.servlet.http;
 using System.Runtime.CompilerServices;

@@ -3,6 +3,7 @@ using java.io;
 using javax.servlet;
 using javax.servlet.http;
 using velmeren.fenvozo;
+using com.ms.iis.fenvozo_net.samples.servlets;
 using velmeren.lang;
 
 public class HelloServlet: BaseServlet

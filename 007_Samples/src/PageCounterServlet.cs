@@ -1,11 +1,29 @@
 using System;
 using java.io;
 using velmeren.fenvozo;
+using com.ms.iis.fenvozo_net.samples.servlets;
 using javax.servlet;
 using javax.servlet.http;
 
 public class PageCounterServlet: BaseServlet
 {
+   public override void service(
+                 velmeren.fenvozo.Request _request,
+                 velmeren.fenvozo.Response _response)
+   {
+      int counter;
+      lock (typeof(PageCounterServlet))
+         counter = pageCounter(_request);
+
+      PrintWriter writer = _response.getWriter();
+      writer.println("<html>");
+      writer.println("<head><title>Page Counter Servlet</title></head>");
+      writer.println("<body>");
+      writer.println("This page has been accessed <b>" + counter + "</b> times.");
+      writer.println("</body>");
+      writer.println("</html>");
+   }  // The service() method.
+
    private int pageCounter(velmeren.fenvozo.Request _request)
    {
       String url    = _request.getServletPath();

@@ -1,5 +1,6 @@
 using java.io;
 using velmeren.fenvozo;
+using com.ms.iis.fenvozo_net.samples.servlets;
 using javax.servlet;
 using javax.servlet.http;
 

@@ -1,6 +1,7 @@
 using java.io;
 using System;
 using velmeren.fenvozo;
+using com.ms.iis.fenvozo_net.samples.servlets;
 using javax.servlet;
 using javax.servlet.http;
 

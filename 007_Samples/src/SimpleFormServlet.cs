@@ -2,6 +2,7 @@ using System;
 using java.io;
 using javax.servlet;
 using velmeren.fenvozo;
+using com.ms.iis.fenvozo_net.samples.servlets;
 
 public class SimpleFormServlet: BaseServlet
 {

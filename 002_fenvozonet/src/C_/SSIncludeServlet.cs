@@ -13,6 +13,12 @@ namespace velmeren.fenvozo
 		static readonly int BOS_LENGTH;
 		static readonly int EOS_LENGTH;
 
+		static SSIncludeServlet()
+		{
+			BOS_LENGTH = BOS.Length;
+			EOS_LENGTH = EOS.Length;
+		}
+
 		const int TRUE = 1;
 		const int FALSE = 0;
 		const int ERROR = -1;
@@ -320,6 +326,73 @@ namespace velmeren.fenvozo
 				return true;
 			}
 			return false;
+		}
+
+		private void processCgi(ServletContext context)
+		{
+			context.var = "virtual";
+			if (getPath(context) != TRUE)
+				return;
+
+			java.util.Hashtable env = (java.util.Hashtable) context.vars.clone();
+			env.put("SCRIPT_NAME", context.value);
+			env.put("SCRIPT_FILENAME", context.path);
+			System.Diagnostics.Process process = exec(context, context.path, null, System.IO.Path.GetDirectoryName(context.path), env);
+			if (process == null)
+				return;
+
+			System.IO.Stream output = process.StandardOutput.BaseStream;
+			String location = null;
+			String line;
+			while (((line = CgiServlet.readLine(output)) != null) && (line.Length > 0))
+			{
+				if (line.StartsWith("Location:", StringComparison.OrdinalIgnoreCase))
+					location = line.Substring("Location:".Length).Trim();
+			}
+			if (location != null)
+				context.writer.print("<a href=\"" + location + "\">" + location + "</a>");
+			else
+				printOutput(context, output);
+			process.WaitForExit();
+			process.Dispose();
+		}
+
+		private void processCmd(ServletContext context)
+		{
+			String document = (String) context.vars.get("DOCUMENT_NAME");
+			System.Diagnostics.Process process;
+			if (java.io.File.separatorChar == '\\')
+				process = exec(context, "cmd.exe", new String[] { "/c", context.value }, System.IO.Path.GetDirectoryName(document), context.vars);
+			else
+				process = exec(context, "/bin/sh", new String[] { "-c", context.value }, System.IO.Path.GetDirectoryName(document), context.vars);
+			if (process == null)
+				return;
+
+			printOutput(context, process.StandardOutput.BaseStream);
+			process.WaitForExit();
+			process.Dispose();
+		}
+
+		private System.Diagnostics.Process exec(ServletContext context, String program, String[] arguments, String directory, java.util.Hashtable env)
+		{
+			try
+			{
+				System.Diagnostics.Process process = CgiServlet.exec(program, arguments, directory, env);
+				process.StandardInput.Close();
+				return process;
+			}
+			catch (System.ComponentModel.Win32Exception)
+			{
+				outputError(context, fenvozo.local_strings.getLocalString("err.unable_to_execute", context.value));
+				return null;
+			}
+		}
+
+		private void printOutput(ServletContext context, System.IO.Stream output)
+		{
+			System.IO.MemoryStream bytes = new System.IO.MemoryStream();
+			output.CopyTo(bytes);
+			context.writer.print(System.Text.Encoding.GetEncoding(context.charset).GetString(bytes.ToArray()));
 		}
 
 		private bool processConfig(ServletContext context)

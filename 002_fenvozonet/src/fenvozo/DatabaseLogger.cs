@@ -113,6 +113,46 @@ namespace velmeren.fenvozo {
             }
         }
         
+        [JavaFlags(17)]
+        [JavaThrownExceptions("1;java/lang/Exception;")]
+        public sealed override void  init(Hashtable _parameters) {
+            base.init(_parameters);
+            object value = _parameters.get("connection_pool");
+            System.String pool_name = (value != null ? ((System.String[])value)[0] : Constants.DEFAULT_DATABASE_SESSION_STORE_CONNECTION_POOL);
+            velmeren.sql.ConnectionPool pool = fenvozo.getConnectionPool(pool_name);
+            if (pool == null)
+                throw new java.lang.Exception(fenvozo.local_strings.getLocalString("err.was_not_found", "connection_pool", pool_name));
+            connection = pool.getConnection();
+            if (connection == null)
+                throw new SQLException("connection pool " + pool_name + " is exhausted");
+            insertErrorStatement = connection.prepareStatement("INSERT INTO ErrorLog (Time_Stamp, Error, Message) VALUES (?, ?, ?)");
+            insertEventStatement = connection.prepareStatement("INSERT INTO EventLog (Time_Stamp, Message) VALUES (?, ?)");
+            insertAccessStatement = connection.prepareStatement("INSERT INTO AccessLog (Time_Stamp, Remote_Address, Remote_Host, Remote_User, Host, Port, Local_Address, Content_Length, Request_Length, Response_Time, Status_Code, Error_Code, Request_Method, Request_URI, User_Agent, Referer, Protocol, Server_Service) VALUES (?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?)");
+        }
+        
+        [JavaFlags(18)]
+        [JavaThrownExceptions("1;java/sql/SQLException;")]
+        private void  _destroy() {
+            try  {
+                if (insertErrorStatement != null)
+                    insertErrorStatement.close();
+                if (insertEventStatement != null)
+                    insertEventStatement.close();
+                if (insertAccessStatement != null)
+                    insertAccessStatement.close();
+            }
+            finally {
+                insertErrorStatement = insertEventStatement = insertAccessStatement = null;
+                if (connection != null)
+                    connection.close();
+                connection = null;
+            }
+        }
+        
+        static DatabaseLogger() {
+            NONE = "-";
+        }
+        
         public DatabaseLogger() {
             connection = null;
             insertErrorStatement = null;

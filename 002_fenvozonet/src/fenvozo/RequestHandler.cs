@@ -950,7 +950,7 @@ namespace velmeren.fenvozo
 				{
 					try
 					{
-						this.response.flush();
+						this.response.responseOutputStream._flush();
 					}
 					catch (global::System.Exception)
 					{

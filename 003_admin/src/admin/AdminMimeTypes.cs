@@ -1,5 +1,5 @@
 using System;
-using System.Collections;
+using Hashtable = java.util.Hashtable;
 using System.Text;
 using velmeren.lang;
 
@@ -41,27 +41,27 @@ namespace velmeren.fenvozo.admin
 			String sHtml = AdminUtils.getTemplate(context.template);
 			sHtml = DString.replace(sHtml, "%error_message%", context.error_message.ToString());
 
-			Object o = ht["extension"];
+			Object o = ht.get("extension");
 			if (o == null)
 				o = "";
 			sHtml = DString.replace(sHtml, "%extension%", htmlEncodeValue((String)o));
 
-			o = ht["content_type"];
+			o = ht.get("content_type");
 			if (o == null)
 				o = "";
 			sHtml = DString.replace(sHtml, "%content_type%", htmlEncodeValue((String)o));
 
-			o = ht["icon"];
+			o = ht.get("icon");
 			if (o == null)
 				o = "";
 			sHtml = DString.replace(sHtml, "%icon%", htmlEncodeValue((String)o));
 
-			o = ht["type"];
+			o = ht.get("type");
 			if (o == null)
 				o = "";
 			sHtml = DString.replace(sHtml, "%type%", htmlEncodeValue((String)o));
 
-			o = ht["key"];
+			o = ht.get("key");
 			if (o == null)
 				o = "";
 			sHtml = DString.replace(sHtml, "%key%", htmlEncodeValue((String)o));
@@ -119,37 +119,37 @@ namespace velmeren.fenvozo.admin
 			Object o = context.request.getParameter("key");
 			if (o != null) {
 				old_extension = (String)o;
-				ht["key"] = old_extension;
+				ht.put("key", old_extension);
 			}
 			String extension = context.request.getParameter("extension");
 			if (extension == null) {
 				context.error_message.Append(AdminServlet.local_strings.getLocalString(
 						"html_err.is_required", "Extension"));
-				o = db["extension"];
+				o = db.get("extension");
 				if (o != null)
-					ht["extension"] = extension;
+					ht.put("extension", extension);
 			}
 			else {
 				extension = extension.Trim();
 				if (extension.Length == 0) {
 					context.error_message.Append(AdminServlet.local_strings.getLocalString(
 							"html_err.is_required", "Extension"));
-					o = db["extension"];
+					o = db.get("extension");
 					if (o != null)
-						ht["extension"] = extension;
+						ht.put("extension", extension);
 				}
 				else if (old_extension.Equals(extension)) {
-					ht["extension"] = extension;
+					ht.put("extension", extension);
 				}
 				else if (AdminUtils.getFormEntry(context, "mimetypes", extension) != null) {
 					context.error_message.Append(AdminServlet.local_strings.getLocalString(
 							"html_err.already_exists", "Mime Type", extension));
-					o = db["extension"];
+					o = db.get("extension");
 					if (o != null)
-						ht["extension"] = extension;
+						ht.put("extension", extension);
 				}
 				else {
-					ht["extension"] = extension;
+					ht.put("extension", extension);
 				}
 			}
 			if (!(extension.Length > 0 && extension[0] == '_')) {
@@ -158,28 +158,28 @@ namespace velmeren.fenvozo.admin
 				if (o == null) {
 					context.error_message.Append(AdminServlet.local_strings.getLocalString(
 							"html_err.is_required", "Content Type"));
-					o = db["content_type"];
+					o = db.get("content_type");
 					if (o != null)
-						ht["content_type"] = o;
+						ht.put("content_type", o);
 				}
 				else {
 					s = ((String)o).Trim();
 					if (s.Length == 0) {
 						context.error_message.Append(AdminServlet.local_strings.getLocalString(
 								"html_err.is_required", "Content Type"));
-						o = db["content_type"];
+						o = db.get("content_type");
 						if (o != null)
-							ht["content_type"] = o;
+							ht.put("content_type", o);
 					}
 					else
-						ht["content_type"] = (String)o;
+						ht.put("content_type", (String)o);
 				}
 			}
 			else {
 				// rule entry, the content type is optional
 				o = context.request.getParameter("content_type");
 				if (o != null)
-					ht["content_type"] = o;
+					ht.put("content_type", o);
 			}
 
 			o = context.request.getParameter("icon");
@@ -194,12 +194,12 @@ namespace velmeren.fenvozo.admin
 							"html_err.is_required", "Icon"));
 				}
 				else
-					ht["icon"] = (String)o;
+					ht.put("icon", (String)o);
 			}
 			else {
 				// not a rule entry and the icon is not required
 				if (o != null)
-					ht["icon"] = (String)o;
+					ht.put("icon", (String)o);
 			}
 
 			o = context.request.getParameter("type");
@@ -214,12 +214,12 @@ namespace velmeren.fenvozo.admin
 							"html_err.is_required", "Type"));
 				}
 				else
-					ht["type"] = (String)o;
+					ht.put("type", (String)o);
 			}
 			else {
 				// not a rule entry and the type is not required
 				if (o != null)
-					ht["type"] = (String)o;
+					ht.put("type", (String)o);
 			}
 
 			if (context.error_message.Length > 0)
@@ -231,19 +231,19 @@ namespace velmeren.fenvozo.admin
 		{
 			Hashtable ht = context.data;
 
-			Object key = ht["key"];
+			Object key = ht.get("key");
 
-			String extension = (String)ht["extension"];
+			String extension = (String)ht.get("extension");
 
 			StringBuilder bhtml = new StringBuilder();
-			bhtml.Append((String)ht["content_type"]);
+			bhtml.Append((String)ht.get("content_type"));
 			bhtml.Append('&');
-			Object o = ht["icon"];
+			Object o = ht.get("icon");
 			if (o != null) {
 				bhtml.Append(((String)o).Trim());
 			}
 			bhtml.Append('&');
-			o = ht["type"];
+			o = ht.get("type");
 			if (o != null) {
 				bhtml.Append(((String)o).Trim());
 			}
@@ -255,9 +255,9 @@ namespace velmeren.fenvozo.admin
 
 			ht = AdminUtils.getSessionData(context, "mimetypes");
 			if (key != null) {
-				ht.Remove(key);
+				ht.remove(key);
 			}
-			ht[extension] = bhtml.ToString();
+			ht.put(extension, bhtml.ToString());
 			AdminUtils.putSessionData(context, "mimetypes", ht);
 		}
 		public static void parseMimeTypeEntry(AdminContext context)
@@ -268,34 +268,34 @@ namespace velmeren.fenvozo.admin
 
 		public static Hashtable getMimeTypeEntry(AdminContext context, Hashtable ht)
 		{
-			Object o =  ht["key"];
+			Object o =  ht.get("key");
 			if (o == null)
 				return ht;
 			String s = (String)o;
-			ht["key"] = s;
-			ht["extension"] = s;
+			ht.put("key", s);
+			ht.put("extension", s);
 
-			String entry = (String)ht["entry"];
+			String entry = (String)ht.get("entry");
 
 			s = DString.extract(entry, '&', 0);
 			if (s != null) {
 				s = s.Trim();
 				if (s.Length > 0) {
-					ht["content_type"] = s.Trim();
+					ht.put("content_type", s.Trim());
 				}
 			}
 			s = DString.extract(entry, '&', 1);
 			if (s != null) {
 				s = s.Trim();
 				if (s.Length > 0) {
-					ht["icon"] = s;
+					ht.put("icon", s);
 				}
 			}
 			s = DString.extract(entry, '&', 2);
 			if (s != null) {
 				s = s.Trim();
 				if (s.Length > 0) {
-					ht["type"] = s;
+					ht.put("type", s);
 				}
 			}
 			return ht;

@@ -54,5 +54,31 @@ namespace velmeren.fenvozo.admin
 			ret.Append(seconds);
 			return ret.ToString();
 		}
+
+		public static void displayMonitor(AdminContext context)
+		{
+			refresh(context);
+		}
+		public static void refresh(AdminContext context)
+		{
+			context.setForm("monitor");
+			String text = AdminUtils.getTemplate(context.template);
+			text = velmeren.lang.DString.replace(text, "%error_message%", context.error_message.ToString());
+			int length = AdminConstants.STATUS_DELIMITER.Length;
+			int start = text.IndexOf(AdminConstants.STATUS_DELIMITER);
+			int end = start == -1 ? -1 : text.IndexOf(AdminConstants.STATUS_DELIMITER, start + length);
+			if (end != -1) {
+				String row = text.Substring(start + length, end - start - length);
+				row = velmeren.lang.DString.replace(row, "%server%", "local");
+				row = velmeren.lang.DString.replace(row, "%state%", "running");
+				row = velmeren.lang.DString.replace(row, "%connections%", iw.fenvozo.connections.ToString());
+				row = velmeren.lang.DString.replace(row, "%max_connections%", iw.fenvozo.maxConnections.ToString());
+				row = velmeren.lang.DString.replace(row, "%actual_connections%", iw.fenvozo.actualConnections.ToString());
+				row = velmeren.lang.DString.replace(row, "%used_connections%", iw.fenvozo.usedConnections.ToString());
+				row = velmeren.lang.DString.replace(row, "%start_time%", get_start_time(iw.fenvozo.start_time));
+				text = text.Substring(0, start) + row + text.Substring(end + length);
+			}
+			AdminUtils.sendItem(context, text);
+		}
 	}
 }

@@ -1,5 +1,5 @@
 using System;
-using System.Collections;
+using Hashtable = java.util.Hashtable;
 using System.Text;
 using velmeren.lang;
 
@@ -41,53 +41,53 @@ namespace velmeren.fenvozo.admin
 			sHtml = DString.replace(sHtml, "%error_message%",
 				context.error_message.ToString());
 
-			Object o = ht["pool"];
+			Object o = ht.get("pool");
 			if (o == null)
 				o = "";
 			sHtml = DString.replace(sHtml, "%pool%", htmlEncodeValue((String)o));
 
-			o = ht["driver"];
+			o = ht.get("driver");
 			if (o == null)
 				o = "";
 			sHtml = DString.replace(sHtml, "%driver%", htmlEncodeValue((String)o));
 
-			o = ht["url"];
+			o = ht.get("url");
 			if (o == null)
 				o = "";
 			sHtml = DString.replace(sHtml, "%url%", htmlEncodeValue((String)o));
 
-			o = ht["username"];
+			o = ht.get("username");
 			if (o == null)
 				o = "";
 			sHtml = DString.replace(sHtml, "%username%", htmlEncodeValue((String)o));
 
-			o = ht["password"];
+			o = ht.get("password");
 			if (o == null)
 				o = "";
 			sHtml = DString.replace(sHtml, "%password%", htmlEncodeValue((String)o));
 			sHtml = DString.replace(sHtml, "%vpassword%", htmlEncodeValue((String)o));
 
-			o = ht["init_size"];
+			o = ht.get("init_size");
 			if (o == null)
 				o = (10).ToString();
 			sHtml = DString.replace(sHtml, "%init_size%", htmlEncodeValue((String)o));
 
-			o = ht["max_size"];
+			o = ht.get("max_size");
 			if (o == null)
 				o = (20).ToString();
 			sHtml = DString.replace(sHtml, "%max_size%", htmlEncodeValue((String)o));
 
-			o = ht["timeout"];
+			o = ht.get("timeout");
 			if (o == null)
 				o = (30).ToString();
 			sHtml = DString.replace(sHtml, "%timeout%", htmlEncodeValue((String)o));
 
-			o = ht["parameters"];
+			o = ht.get("parameters");
 			if (o == null)
 				o = "";
 			sHtml = DString.replace(sHtml, "%parameters%", htmlEncodeValue((String)o));
 
-			o = ht["key"];
+			o = ht.get("key");
 			if (o == null)
 				o = "";
 			sHtml = DString.replace(sHtml, "%key%", htmlEncodeValue((String)o));
@@ -139,42 +139,42 @@ namespace velmeren.fenvozo.admin
 		{
 			Hashtable ht = context.data;
 
-			Object key = ht["key"];
+			Object key = ht.get("key");
 
-			String pool = (String)ht["pool"];
+			String pool = (String)ht.get("pool");
 
 			StringBuilder bhtml = new StringBuilder();
 			bhtml.Append("driver=");
-			bhtml.Append((String)ht["driver"]);
+			bhtml.Append((String)ht.get("driver"));
 			bhtml.Append("&url=");
-			bhtml.Append((String)ht["url"]);
+			bhtml.Append((String)ht.get("url"));
 
-			Object o = ht["username"];
+			Object o = ht.get("username");
 			if (o != null) {
 				bhtml.Append("&user=");
 				bhtml.Append((String)o);
 			}
-			o = ht["password"];
+			o = ht.get("password");
 			if (o != null) {
 				bhtml.Append("&password=");
 				bhtml.Append((String)o);
 			}
-			o = ht["init_size"];
+			o = ht.get("init_size");
 			if (o != null) {
 				bhtml.Append("&init_size=");
 				bhtml.Append((String)o);
 			}
-			o = ht["max_size"];
+			o = ht.get("max_size");
 			if (o != null) {
 				bhtml.Append("&max_size=");
 				bhtml.Append((String)o);
 			}
-			o = ht["timeout"];
+			o = ht.get("timeout");
 			if (o != null) {
 				bhtml.Append("&timeout=");
 				bhtml.Append((String)o);
 			}
-			o = ht["parameters"];
+			o = ht.get("parameters");
 			if (o != null) {
 				String parameters = ((String)o).Trim();
 				if (parameters.Length > 0) {
@@ -187,9 +187,9 @@ namespace velmeren.fenvozo.admin
 
 			ht = AdminUtils.getSessionData(context, "pools");
 			if (key != null) {
-				ht.Remove(key);
+				ht.remove(key);
 			}
-			ht[pool] = bhtml.ToString();
+			ht.put(pool, bhtml.ToString());
 			AdminUtils.putSessionData(context, "pools", ht);
 		}
 		public static void parsePoolEntry(AdminContext context)
@@ -199,58 +199,58 @@ namespace velmeren.fenvozo.admin
 		}
 		private static Object removeParameter(Hashtable parms, String name)
 		{
-			Object o = parms[name];
-			parms.Remove(name);
+			Object o = parms.get(name);
+			parms.remove(name);
 			return o;
 		}
 		public static Hashtable getPoolEntry(AdminContext context, Hashtable ht)
 		{
-			Object o =  ht["key"];
+			Object o =  ht.get("key");
 			if (o == null)
 				return ht;
 			String key = (String)o;
-			ht["key"] = key;
-			ht["pool"] = key;
+			ht.put("key", key);
+			ht.put("pool", key);
 
-			String entry = (String)ht["entry"];
+			String entry = (String)ht.get("entry");
 
 			Hashtable parms = Utils.parseParameters(entry);
 
 			o = removeParameter(parms, "driver");
 			if (o != null) {
-				ht["driver"] = ((String[])o)[0];
+				ht.put("driver", ((String[])o)[0]);
 			}
 			o = removeParameter(parms, "url");
 			if (o != null) {
-				ht["url"] = ((String[])o)[0];
+				ht.put("url", ((String[])o)[0]);
 			}
 			o = removeParameter(parms, "user");
 			if (o != null) {
-				ht["username"] = ((String[])o)[0];
+				ht.put("username", ((String[])o)[0]);
 			}
 			o = removeParameter(parms, "password");
 			if (o != null) {
-				ht["password"] = ((String[])o)[0];
+				ht.put("password", ((String[])o)[0]);
 			}
 			o = removeParameter(parms, "init_size");
 			if (o != null) {
-				ht["init_size"] = ((String[])o)[0];
+				ht.put("init_size", ((String[])o)[0]);
 			}
 			o = removeParameter(parms, "max_size");
 			if (o != null) {
-				ht["max_size"] = ((String[])o)[0];
+				ht.put("max_size", ((String[])o)[0]);
 			}
 			o = removeParameter(parms, "timeout");
 			if (o != null) {
-				ht["timeout"] = ((String[])o)[0];
+				ht.put("timeout", ((String[])o)[0]);
 			}
 
-			if (parms.Count > 0) {
+			if (parms.size() > 0) {
 				StringBuilder parameters = new StringBuilder();
-				IEnumerator e = parms.Keys.GetEnumerator();
-				while (e.MoveNext()) {
-					key = (String)e.Current;
-					String[] values = (String[])parms[key];
+				java.util.Enumeration e = parms.keys();
+				while (e.hasMoreElements()) {
+					key = (String)e.nextElement();
+					String[] values = (String[])parms.get(key);
 					int count = values.Length;
 					for (int i = 0; i < count; i++) {
 						parameters.Append(key);
@@ -259,11 +259,54 @@ namespace velmeren.fenvozo.admin
 						parameters.Append('\n');
 					}
 				}
-				ht["parameters"] = parameters.ToString();
+				ht.put("parameters", parameters.ToString());
 			}
 
 
 			return ht;
+		}
+
+		public static Boolean verifyPoolEntry(AdminContext context)
+		{
+			Hashtable db = getPoolEntry(context, AdminUtils.getFormData(context, "pools"));
+
+			context.error_message.setLength(0);
+			Hashtable ht = context.data;
+			String old_pool = "";
+			Object o = context.request.getParameter("key");
+			if (o != null) {
+				old_pool = (String)o;
+				ht.put("key", old_pool);
+			}
+			String pool = AdminUtils.verifyField(context, ht, "pool", "Pool", true);
+			if (pool != null && pool.Length > 0 && !old_pool.Equals(pool)
+				&& AdminUtils.getFormEntry(context, "pools", pool) != null) {
+				context.error_message.append(AdminServlet.local_strings.getLocalString(
+						"html_err.already_exists", "Pool", htmlEncodeValue(pool)));
+				o = db.get("pool");
+				if (o != null)
+					ht.put("pool", o);
+			}
+			AdminUtils.verifyField(context, ht, "driver", "Driver", true);
+			AdminUtils.verifyField(context, ht, "url", "URL", true);
+			AdminUtils.verifyField(context, ht, "username", "Username", false);
+			o = context.request.getParameter("password");
+			if (o != null) {
+				if (!o.Equals(context.request.getParameter("vpassword")))
+					context.error_message.append(AdminServlet.local_strings.getLocalString(
+							"html_err.mismatch", "Password"));
+				ht.put("password", o);
+			}
+			AdminUtils.verifyInteger(context, ht, "init_size", "Initial Size", true);
+			AdminUtils.verifyInteger(context, ht, "max_size", "Maximum Size", true);
+			AdminUtils.verifyInteger(context, ht, "timeout", "Timeout", true);
+			o = context.request.getParameter("parameters");
+			if (o != null)
+				ht.put("parameters", o);
+
+			if (context.error_message.length() > 0)
+				return false;
+			return true;
 		}
 	}
 }

@@ -610,7 +610,37 @@ namespace velmeren.fenvozo.admin {
             }
             return sb.ToString();
         } //encodeHtml()
-    
+
+        public static void doRealms(AdminContext context) {
+            context.setForm("realms");
+            if ( AdminUtils.doListAction(context) )
+                return;
+            if ( "add".Equals(context.action) ) {
+                displayRealmEntry(context);
+            } else if ( "edit".Equals(context.action) ) {
+                if ( AdminUtils.doEdit(context) ) {
+                    parseRealmEntry(context);
+                    displayRealmEntry(context);
+                }
+            } else if ( "load".Equals(context.action) || "unload".Equals(context.action) || "reload".Equals(context.action) ) {
+                string key = context.request.getParameter("key");
+                if ( key == null || key.Trim().Length == 0 ) {
+                    context.error_message.append(AdminServlet.local_strings.getLocalString("err.an_entry_was_not_selected"));
+                } else {
+                    if ( !"load".Equals(context.action) )
+                        RealmManager.unloadRealm(key.Trim());
+                    if ( !"unload".Equals(context.action) && RealmManager.loadRealm(key.Trim()) == null )
+                        context.error_message.append(AdminServlet.local_strings.getLocalString("err.was_not_found", "Realm", encodeHtml(key)));
+                }
+                AdminUtils.displayList(context);
+            } else {
+                AdminUtils.displayList(context);
+            } //if action
+        } //doRealms()
+
+        public static void doExportResults(AdminContext context) {
+            throw new NotImplementedException();
+        } //doExportResults()
     }
 
 }

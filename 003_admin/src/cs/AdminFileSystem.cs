@@ -1286,5 +1286,25 @@ namespace velmeren.fenvozo.admin
 			}
 			return name;
 		}
+
+		public static bool uploadFile(AdminContext context)
+		{
+			throw new NotImplementedException();
+		}
+
+		public static bool renameItem(AdminContext context)
+		{
+			throw new NotImplementedException();
+		}
+
+		public static bool doItems(AdminContext context, string op)
+		{
+			throw new NotImplementedException();
+		}
+
+		public static void copyFile(java.io.File from, java.io.File to)
+		{
+			File.Copy(from.getPath(), to.getPath(), true);
+		}
 	}
 }

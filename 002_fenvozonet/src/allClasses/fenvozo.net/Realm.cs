@@ -21,6 +21,45 @@ namespace velmeren.fenvozo
 		}}
 		public virtual void destroy()
 		{}
+		[JavaFlags(9)]
+		public static bool checkRange(String range, String ip_address)
+		{{
+			int i = com.ms.vjsharp.lang.StringImpl.indexOf(range, (char) 45);
+			String from = i == (- 1) ? range : com.ms.vjsharp.lang.StringImpl.substring(range, 0, i);
+			String to = i == (- 1) ? range : com.ms.vjsharp.lang.StringImpl.substring(range, i + 1);
+			byte[] low = toBytes(com.ms.vjsharp.lang.StringImpl.trim(from));
+			byte[] high = toBytes(com.ms.vjsharp.lang.StringImpl.trim(to));
+			byte[] ip = toBytes(ip_address);
+			if (low == null || high == null || ip == null || low.Length != ip.Length || high.Length != ip.Length)
+			{{
+				return false;
+			}}
+			return compare(low, ip) <= 0 && compare(ip, high) <= 0;
+		}}
+		private static byte[] toBytes(String ip_address)
+		{{
+			System.Net.IPAddress address;
+			if (ip_address == null || !System.Net.IPAddress.TryParse(ip_address, out address))
+			{{
+				return null;
+			}}
+			if (address.IsIPv4MappedToIPv6)
+			{{
+				address = address.MapToIPv4();
+			}}
+			return address.GetAddressBytes();
+		}}
+		private static int compare(byte[] a, byte[] b)
+		{{
+			for (int i = 0; i < a.Length; i++)
+			{{
+				if (a[i] != b[i])
+				{{
+					return a[i] < b[i] ? (- 1) : 1;
+				}}
+			}}
+			return 0;
+		}}
 		public Realm()
 		{}
 		[JavaFlags(4227076)]

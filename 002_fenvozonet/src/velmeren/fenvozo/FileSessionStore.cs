@@ -348,6 +348,86 @@ namespace velmeren.fenvozo
             return distributed;
         }
 
+        [JavaFlags(17), JavaThrownExceptions("1;java/lang/Exception;")]
+        public sealed override void init(Hashtable _parameters)
+        {
+            base.init(_parameters);
+            object value = _parameters.get("subdir");
+            this.subdir = value == null ? Constants.DEFAULT_FILE_SESSION_STORE_BASE_DIR : ((string[])value)[0];
+            value = _parameters.get("persistent");
+            if (value != null)
+                this.persistent = StringImpl.equalsIgnoreCase(((string[])value)[0], "y");
+            value = _parameters.get("save_interval");
+            this.save_interval = (value == null ? Constants.DEFAULT_SESSION_SAVE_INTERVAL : Long.parseLong(((string[])value)[0])) * Constants.SECOND;
+            value = _parameters.get("distributed");
+            this.distributed = value != null && StringImpl.equalsIgnoreCase(((string[])value)[0], "y");
+            value = _parameters.get("master");
+            this.master = value != null && StringImpl.equalsIgnoreCase(((string[])value)[0], "y");
+        }
+
+        [JavaFlags(18), JavaThrownExceptions("1;java/lang/Exception;")]
+        private void _saveSession(Session _session, File _file)
+        {
+            lock (_session)
+            {
+                if (!_session.canSerialize())
+                    return;
+                _session.context.sessions.remove(_session.id);
+                try
+                {
+                    ObjectOutputStream @out = new ObjectOutputStream(new BufferedOutputStream(new FileOutputStream(_file)));
+                    try
+                    {
+                        @out.writeObject(_session.id);
+                        @out.writeLong(_session.creationTime);
+                        @out.writeLong(_session.lastAccessedTime);
+                        @out.writeLong(_session.sessionTimeout);
+                        @out.writeObject(_session.remote_address);
+                        @out.writeBoolean(_session.y);
+                        @out.writeObject(_session.sessionData);
+                    }
+                    finally
+                    {
+                        @out.close();
+                    }
+                }
+                finally
+                {
+                    _session._clear();
+                }
+            }
+        }
+
+        [JavaFlags(18), JavaThrownExceptions("1;java/lang/Exception;")]
+        private Session _getSession(ServletContextImpl _context, File _file)
+        {
+            if (!_file.exists())
+                return null;
+            ObjectInputStream @in = new ObjectInputStream(new BufferedInputStream(new FileInputStream(_file)));
+            try
+            {
+                Session session = new Session((string)@in.readObject(), _context, null);
+                session.creationTime = @in.readLong();
+                session.lastAccessedTime = @in.readLong();
+                session.sessionTimeout = @in.readLong();
+                session.remote_address = (java.net.InetAddress)@in.readObject();
+                session.y = @in.readBoolean();
+                session.sessionData = (Hashtable)@in.readObject();
+                session.lastUpdate = -1L;
+                _context.sessions.put(session.id, session);
+                return session;
+            }
+            finally
+            {
+                @in.close();
+            }
+        }
+
+        static FileSessionStore()
+        {
+            FILE_EXT_LENGTH = StringImpl.length(Constants.FILE_SESSION_STORE_FILE_EXTENSION);
+        }
+
         public FileSessionStore()
         {
             this.persistent = true;
@@ -572,10 +652,69 @@ namespace velmeren.fenvozo
                     {
                         response.setIntHeader("Retry-After", retry);
                     }
-                    throw new ServletException(ue.getMessage());
+                    throw new ServletException(ue.getMessage(), ue);
                 }
                 ServletManager.servlet_instances.put(script_name, servlet_instance);
                 return servlet;
+            }
+        }
+
+        [JavaFlags(17), JavaThrownExceptions("2;javax/servlet/ServletException;java/io/IOException;")]
+        public override void service(HttpServletRequest _request, HttpServletResponse _response)
+        {
+            Request request = (Request)_request;
+            string path_info = request.getPathInfo();
+            if (path_info == null || StringImpl.length(path_info) < 2)
+            {
+                _response.sendError(404);
+                return;
+            }
+            int slash = StringImpl.indexOf(path_info, '/', 1);
+            string script_name = Utils.concatURIs(request.getServletPath(), slash == -1 ? path_info : StringImpl.substring(path_info, 0, slash));
+            ServletImpl servlet;
+            try
+            {
+                servlet = this.loadServlet(_response, script_name, request.handler.servlet_context);
+            }
+            catch (ClassNotFoundException)
+            {
+                _response.sendError(404, fenvozo.local_strings.getLocalString("err.was_not_found", fenvozo.local_strings.getLocalString("Servlet"), script_name));
+                return;
+            }
+            catch (ServletException x)
+            {
+                UnavailableException ue = x.getRootCause() as UnavailableException;
+                if (ue == null)
+                    throw;
+                if (ue.getUnavailableSeconds() >= 0)
+                    _response.setIntHeader("Retry-After", ue.getUnavailableSeconds());
+                _response.sendError(503, ue.getMessage());
+                return;
+            }
+            request.script_name = script_name;
+            request.path_info = slash == -1 ? null : StringImpl.substring(path_info, slash);
+            try
+            {
+                if (servlet.servlet is SingleThreadModel)
+                {
+                    lock (servlet.servlet)
+                    {
+                        servlet.servlet.service(_request, _response);
+                    }
+                }
+                else
+                {
+                    servlet.servlet.service(_request, _response);
+                }
+            }
+            catch (UnavailableException ue)
+            {
+                ServletManager.unavailable_servlets.put(script_name, new Delay(ue.getUnavailableSeconds()));
+                if (ue.isPermanent())
+                    ServletManager.unloadServlet(request.handler.servlet_context, script_name);
+                if (ue.getUnavailableSeconds() >= 0)
+                    _response.setIntHeader("Retry-After", ue.getUnavailableSeconds());
+                _response.sendError(503, ue.getMessage());
             }
         }
 

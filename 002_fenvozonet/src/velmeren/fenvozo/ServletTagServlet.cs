@@ -105,7 +105,7 @@ public sealed partial class ServletTagServlet
 		while ((start = indexOfIgnoreCase(item, BTAG, offset)) != -1)
 		{
 			writer.print(item.Substring(offset, start - offset));
-			int end = indexOfIgnoreCase(item, ETAG, start + ETAG_LENGTH);
+			int end = indexOfIgnoreCase(item, ETAG, start + BTAG_LENGTH);
 			if (end == -1)
 			{
 				offset = start;
@@ -119,6 +119,96 @@ public sealed partial class ServletTagServlet
 			offset = end + ETAG_LENGTH;
 		}
 		writer.print(item.Substring(offset));
+	}
+
+	private bool processTag(Request _request, Response _response, string tag)
+	{
+		int close = tag.IndexOf('>');
+		if (close == -1)
+		{
+			return false;
+		}
+		Hashtable args = parseInitParams(tag.Substring(0, close));
+		Hashtable parameters = parseParams(tag.Substring(close + 1));
+		if (args == null || parameters == null)
+		{
+			return false;
+		}
+		string name = null;
+		string code = null;
+		Enumeration keys = args.keys();
+		while (keys.hasMoreElements())
+		{
+			string key = (string)keys.nextElement();
+			if (string.Equals(key, "name", System.StringComparison.OrdinalIgnoreCase))
+			{
+				name = ((string[])args.remove(key))[0];
+			}
+			else if (string.Equals(key, "code", System.StringComparison.OrdinalIgnoreCase))
+			{
+				code = ((string[])args.remove(key))[0];
+			}
+			else if (string.Equals(key, "codebase", System.StringComparison.OrdinalIgnoreCase))
+			{
+				args.remove(key);
+			}
+		}
+		if (name == null)
+		{
+			name = code;
+		}
+		PrintWriter writer = _response.getWriter();
+		ServletContextImpl servlet_context = _response.handler.servlet_context;
+		ServletImpl servlet = null;
+		try
+		{
+			if (name != null)
+			{
+				servlet = ServletManager.loadServlet(servlet_context, name, args);
+			}
+			if (servlet == null && code != null)
+			{
+				if (code.EndsWith(".class"))
+				{
+					code = code.Substring(0, code.Length - ".class".Length);
+				}
+				servlet = loadServletClass(servlet_context, code, args);
+				ServletManager.servlet_instances.put(name, new ServletInstance(name, servlet.servlet, args));
+			}
+		}
+		catch (ClassNotFoundException)
+		{
+			servlet = null;
+		}
+		if (servlet == null)
+		{
+			writer.print(fenvozo.local_strings.getLocalString("err.was_not_found", fenvozo.local_strings.getLocalString("Servlet"), name));
+			return true;
+		}
+		writer.flush();
+		_request.getParameterNames();
+		Hashtable request_parameters = _request.@params;
+		PrintWriter response_writer = _response.responseWriter;
+		int output_stream = _response.whichOutputStream;
+		_request.setParameters(Utils.concatParameters(request_parameters, parameters));
+		_response.responseWriter = null;
+		_response.whichOutputStream = Response.NONE;
+		try
+		{
+			servlet.servlet.service(_request, _response);
+		}
+		finally
+		{
+			if (_response.responseWriter != null)
+			{
+				_response.responseWriter.flush();
+			}
+			_response.responseOutputStream.flush();
+			_response.responseWriter = response_writer;
+			_response.whichOutputStream = output_stream;
+			_request.setParameters(request_parameters);
+		}
+		return true;
 	}
 
 	private int indexOfIgnoreCase(string str, string substr, int soffset)

@@ -38,6 +38,7 @@ namespace velmeren.fenvozo
 		public static int socket_source; // 0 main, 1 queue, 2 worker
 		public static int connections, maxConnections, actualConnections, usedConnections;
 		public static long connection_pool_interval;
+		public static Hashtable connection_pools;
 
 		// sessions
 		public static SessionStore sessionStore;
@@ -71,8 +72,10 @@ namespace velmeren.fenvozo
 		{
 			System.Text.Encoding.RegisterProvider(System.Text.CodePagesEncodingProvider.Instance);
 			Console.CancelKeyPress += (sender, e) => { e.Cancel = true; shutdown(Constants.STOP); };
-			basedir = args.Length > 0 ? args[0] : Constants.DEFAULT_BASE_DIR;
+			basedir = System.IO.Path.TrimEndingDirectorySeparator(System.IO.Path.GetFullPath(args.Length > 0 ? args[0] : Constants.DEFAULT_BASE_DIR));
 			inArchive = basedir.ToLower().EndsWith(".zip") || basedir.ToLower().EndsWith(".jar");
+			if (inArchive)
+				basedir = System.IO.Path.GetFullPath(basedir);
 			do
 			{
 				try
@@ -115,6 +118,7 @@ namespace velmeren.fenvozo
 			file_encoding = "ISO-8859-1";
 			readConfig();
 			error_message_template = StringImpl.getBytes(Utils.getTemplate(Constants.MESSAGES_TEMPLATE));
+			createConnectionPools();
 
 			Hashtable logger_ini = Utils.getConfig(Constants.LOGGER_CONFIG_FILE);
 			logAccess = getFlag(logger_ini, "log_access", true);
@@ -193,6 +197,56 @@ namespace velmeren.fenvozo
 			sessionStore.destroy();
 			socketHandler.destroy();
 			logger.destroy();
+			names = connection_pools.keys();
+			while (names.hasMoreElements())
+				((velmeren.sql.ConnectionPool)connection_pools.get(names.nextElement())).destroy();
+		}
+
+		/// <summary>One connection pool per dbpools.ini line: "name = driver=..&url=..&user=..&password=..&init_size=..&max_size=..&timeout=..&<more properties>".</summary>
+		private static void createConnectionPools()
+		{
+			connection_pools = new Hashtable();
+			Enumeration names = dbpools.keys();
+			while (names.hasMoreElements())
+			{
+				string name = (string)names.nextElement();
+				Hashtable parameters = Utils.parseParameters((string)dbpools.get(name));
+				Properties info = new Properties();
+				Enumeration keys = parameters.keys();
+				while (keys.hasMoreElements())
+				{
+					string key = (string)keys.nextElement();
+					info.put(key, ((string[])parameters.get(key))[0]);
+				}
+				connection_pools.put(name, new velmeren.sql.ConnectionPool((string)info.remove("driver"), (string)info.remove("url"), info,
+					getInt(info, "init_size", 0), getInt(info, "max_size", Constants.DEFAULT_CONNECTION_POOL_SIZE), getInt(info, "timeout", Constants.DEFAULT_CONNECTION_TIMEOUT)));
+			}
+			new Thread(checkConnectionPools) { IsBackground = true, Name = "fenvozo-pools" }.Start();
+		}
+
+		/// <summary>Closes the idle connections whose timeout has passed, every connection_pool_interval, until the server stops.</summary>
+		private static void checkConnectionPools()
+		{
+			Hashtable pools = connection_pools;
+			while (true)
+			{
+				lock (stop_lock)
+				{
+					if (!termination_flag)
+						Monitor.Wait(stop_lock, (int)Math.Min(connection_pool_interval, int.MaxValue));
+					if (termination_flag || pools != connection_pools)
+						return;
+				}
+				Enumeration e = pools.elements();
+				while (e.hasMoreElements())
+					((velmeren.sql.ConnectionPool)e.nextElement()).checkConnections();
+			}
+		}
+
+		/// <summary>The pool of that name in dbpools.ini, or null.</summary>
+		public static velmeren.sql.ConnectionPool getConnectionPool(string name)
+		{
+			return (velmeren.sql.ConnectionPool)connection_pools.get(name);
 		}
 
 		/// <summary>Hands accepted sockets to the request handlers ("main" and "queue" socket sources).</summary>

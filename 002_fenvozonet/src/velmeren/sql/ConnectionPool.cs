@@ -147,4 +147,97 @@ public sealed partial class ConnectionPool
             return (Connection)this.connections.pop();
         }
     }
+
+    [JavaThrownExceptions("1;java/sql/SQLException;")]
+    [JavaFlags(18)]
+    private void createConnectionPool(string driver, string url, java.util.Properties info, int initSize, int maxSize, long timeout)
+    {
+        try
+        {
+            java.lang.Class.forName(driver);
+        }
+        catch (java.lang.ClassNotFoundException e)
+        {
+            throw new java.sql.SQLException(e.getMessage());
+        }
+        this.driver = driver;
+        this.databaseUrl = url;
+        this.info = info;
+        this.initSize = initSize;
+        this.maxSize = maxSize;
+        this.timeout = timeout;
+        this.currentSize = 0;
+        this.connections = new java.util.Stack();
+        while (this.currentSize < this.initSize && this.currentSize < this.maxSize)
+        {
+            this.connections.push(new Connection(this, java.sql.DriverManager.getConnection(this.databaseUrl, this.info)));
+            this.currentSize++;
+        }
+    }
+
+    [JavaThrownExceptions("1;java/sql/SQLException;")]
+    [JavaFlags(49)]
+    public void putConnection(Connection connection)
+    {
+        lock (this)
+        {
+            if (this.connections == null)
+            {
+                this.currentSize--;
+                connection.kill();
+                return;
+            }
+            if (this.timeout > 0L)
+            {
+                connection.timeout = java.lang.System.currentTimeMillis() + this.timeout;
+            }
+            this.connections.push(connection);
+        }
+    }
+
+    [JavaFlags(49)]
+    public void checkConnections()
+    {
+        lock (this)
+        {
+            long now = java.lang.System.currentTimeMillis();
+            for (int i = ((java.util.Vector)this.connections).size() - 1; i >= 0; i--)
+            {
+                Connection connection = (Connection)((java.util.Vector)this.connections).elementAt(i);
+                if (this.timeout > 0L && now > connection.timeout)
+                {
+                    ((java.util.Vector)this.connections).removeElementAt(i);
+                    this.currentSize--;
+                    try
+                    {
+                        connection.kill();
+                    }
+                    catch (java.sql.SQLException)
+                    {
+                    }
+                }
+            }
+        }
+    }
+
+    [JavaFlags(49)]
+    public void destroy()
+    {
+        lock (this)
+        {
+            while (((java.util.Vector)this.connections).size() > 0)
+            {
+                Connection connection = (Connection)this.connections.pop();
+                this.currentSize--;
+                try
+                {
+                    connection.kill();
+                }
+                catch (java.sql.SQLException)
+                {
+                }
+            }
+            this.connections = null;
+        }
+    }
 }

@@ -1034,5 +1034,115 @@ namespace velmeren.fenvozo.admin
 			filename = Utils.getAbsolutePath(AdminServlet.templatesdir, filename);
 			return Utils.getItem(IOManager.getHandler(filename));
 		}
+
+		public static Hashtable load(AdminContext context, string form)
+		{
+			if (form == "users" || form == "computers" || form == "groups" || form == "rights"
+				|| form == "acls")
+				return loadAdminRealm(context, getRealm(context)).load(form);
+
+			AdminContext ctx = new AdminContext(context.request, context.response);
+			ctx.setForm(form);
+			string file = ctx.file;
+			if (form == "archives")
+				file = Utils.concatPaths(Utils.getAbsolutePath(AdminServlet.archivesdir), AdminConstants.ARCHIVES_CONFIG_FILE);
+			try {
+				return Utils.getConfig(file, true);
+			}
+			catch (FileNotFoundException) {
+				return new Hashtable();
+			}
+		}
+
+		public static void updateItem(AdminContext context, string name)
+		{
+			int i = name.IndexOf('&');
+			loadAdminRealm(context, name.Substring(0, i)).save(name.Substring(i + 1), (Hashtable)context.session.getAttribute(name));
+		}
+
+		public static void changeRealm(AdminContext context)
+		{
+			object obj = context.request.getParameter("realms");
+			if (obj != null)
+				putRealm(context, (string)obj);
+		}
+
+		[MethodImpl(MethodImplOptions.Synchronized)]
+		public static void destroyAdminRealms()
+		{
+			if (AdminServlet.admin_realms == null)
+				return;
+			Enumeration enumeration = AdminServlet.admin_realms.elements();
+			while (enumeration.hasMoreElements())
+				((RealmAdministrator)enumeration.nextElement()).destroy();
+			AdminServlet.admin_realms.clear();
+		}
+
+		/// <summary>Puts a posted field into ht; a field not posted keeps its value. An empty required field is an error.</summary>
+		public static string verifyField(AdminContext context, Hashtable ht, string name, string label, bool required)
+		{
+			string value = context.request.getParameter(name);
+			if (value == null)
+				return (string)ht.get(name);
+			value = value.Trim();
+			if (required && value.Length == 0)
+				context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.is_required", label));
+			else
+				ht.put(name, DString.replace(value, "\r", ""));
+			return value;
+		}
+
+		public static void verifyInteger(AdminContext context, Hashtable ht, string name, string label, bool required)
+		{
+			string value = context.request.getParameter(name);
+			if (value == null)
+				return;
+			value = value.Trim();
+			int i;
+			if (value.Length == 0 && !required)
+				ht.put(name, value);
+			else if (value.Length == 0)
+				context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.is_required", label));
+			else if (!int.TryParse(value, out i))
+				context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.is_not_valid", label, htmlEncode(value)));
+			else
+				ht.put(name, value);
+		}
+
+		/// <summary>Puts a posted choice into ht; "dynamic" is saved as an empty value.</summary>
+		public static void verifyChoice(AdminContext context, Hashtable ht, string name, string label, string[] choices)
+		{
+			string value = context.request.getParameter(name);
+			if (value == null)
+				return;
+			value = value.Trim();
+			for (int i = 0; i < choices.Length; i++) {
+				if (string.Equals(value, choices[i], System.StringComparison.OrdinalIgnoreCase)) {
+					ht.put(name, choices[i].Equals("dynamic") ? "" : choices[i]);
+					return;
+				}
+			}
+			context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.is_not_valid", label, htmlEncode(value)));
+		}
+
+		/// <summary>Puts "class?p=v&amp;..." from a class file field and a parameters field (one a line) into ht under key.</summary>
+		public static void verifyService(AdminContext context, Hashtable ht, string key, string class_field, string parameters_field)
+		{
+			string class_file = context.request.getParameter(class_field);
+			if (class_file == null)
+				return;
+			class_file = class_file.Trim();
+			if (class_file.Length == 0) {
+				context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.is_required", "Class File"));
+				return;
+			}
+			string parameters = context.request.getParameter(parameters_field);
+			if (parameters != null) {
+				parameters = DString.replace(DString.replace(parameters.Trim(), "\r", ""), "\n", "&");
+				if (parameters.Length > 0)
+					class_file = class_file + "?" + parameters;
+			}
+			ht.put(key, class_file);
+		}
 	}
 }

@@ -1,6 +1,6 @@
 using System;
 using Session = velmeren.fenvozo.Session;
-using Utils = velmeren.lang.Utils;
+using Utils = velmeren.fenvozo.Utils;
 using DString = velmeren.lang.DString;
 using Hashtable = java.util.Hashtable;
 

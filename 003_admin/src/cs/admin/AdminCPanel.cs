@@ -2,12 +2,9 @@ using System;
 using System.IO;
 using System.Net;
 using javax.servlet;
-using velmeren.fenvozo.util;
-using velmeren.fenvozo.module.cgi;
 
 
 
-using fenvozo.admin.resources;
 
 
 

@@ -1,7 +1,5 @@
 using System;
-using velmeren.fenvozo.util;
 using velmeren.lang;
-using fenvozo.admin.resources;
 using javax.servlet;
 using javax.servlet.http;
 

@@ -5,7 +5,6 @@ namespace velmeren.fenvozo.admin
 	using java.util;
 	using java.io;
 	using velmeren.lang;
-	using velmeren.lang.java;
 	using velmeren.fenvozo;
 
 	public sealed class AdminUsers {

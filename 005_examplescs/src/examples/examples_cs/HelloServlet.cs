@@ -1,7 +1,6 @@
 using java.io;
 using java.lang;
 using java.util;
-using javax.naming;
 using javax.servlet;
 using javax.servlet.http;
 using velmeren.fenvozo;

@@ -5,6 +5,7 @@ namespace velmeren.fenvozo{
 		private int maxSize;
 		private int currentSize;
 		private java.util.Hashtable ht;
+		private velmeren.util.LinkedList ll;
 		public FileCache(int size)
 		{
 			currentSize = 0;

@@ -55,6 +55,7 @@ namespace velmeren.fenvozo{
 		{
 			return file.getCanonicalPath();
 		}
+		[JavaFlags(0x11)]
 		public bool isDirectory()
 		{
 			return file.isDirectory();

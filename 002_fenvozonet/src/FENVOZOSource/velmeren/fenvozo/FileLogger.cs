@@ -196,6 +196,42 @@ namespace velmeren.fenvozo{
 				_destroy();
 			}
 		}
+		[JavaThrownExceptions("1;java/lang/Exception;")]
+		[JavaFlags(0x11)]
+		public sealed override void  init(java.util.Hashtable _parameters)
+		{
+			base.init(_parameters);
+			object value = _parameters.get("directory");
+			basedir = Utils.getCanonicalPath(value == null ? DEFAULT_LOGGER_DIR : ((string[])value)[0]);
+			new java.io.File(basedir).mkdirs();
+			rolloverInterval = 2;
+			value = _parameters.get("rollover");
+			if (value != null)
+			{
+				string rollover = ((string[])value)[0];
+				if (com.ms.vjsharp.lang.StringImpl.equalsIgnoreCase(rollover, "none"))
+					rolloverInterval = 0;
+				else if (com.ms.vjsharp.lang.StringImpl.equalsIgnoreCase(rollover, "daily"))
+					rolloverInterval = 1;
+				else if (com.ms.vjsharp.lang.StringImpl.equalsIgnoreCase(rollover, "monthly"))
+					rolloverInterval = 3;
+			}
+			java.util.Calendar cal = getCalendar();
+			openAccessLog(cal);
+			openErrorsLog(cal);
+			openEventsLog(cal);
+		}
+		[JavaFlags(0x12)]
+		private void  _destroy()
+		{
+			if (accesslog != null)
+				accesslog.close();
+			if (errorslog != null)
+				errorslog.close();
+			if (eventslog != null)
+				eventslog.close();
+			accesslog = errorslog = eventslog = null;
+		}
 		public FileLogger()
 		{
 		}

@@ -7,7 +7,7 @@ namespace velmeren.lang
 	public sealed class QuickSortStringArray:QuickSort
 	{
 		[JavaFlags(0x11)]
-		public sealed override string[] sort(string[] array)
+		public string[] sort(string[] array)
 		{
 			QuickSortStringArray _this = this;
 			_this.ignoreCase = false;
@@ -15,7 +15,7 @@ namespace velmeren.lang
 		}
 		
 		[JavaFlags(0x11)]
-		public sealed override string[] sortIgnoreCase(string[] array)
+		public string[] sortIgnoreCase(string[] array)
 		{
 			ignoreCase = true;
 			return (string[]) base.sort((object) array);
@@ -52,7 +52,7 @@ namespace velmeren.lang
 		public bool ignoreCase;
 		[JavaThrownExceptions("1;java/lang/CloneNotSupportedException;")]
 		[JavaFlags(0x408004)]
-		public override object MemberwiseClone()
+		public new object MemberwiseClone()
 		{
 			return com.ms.vjsharp.lang.ObjectImpl.clone(this);
 		}

@@ -155,5 +155,17 @@ namespace velmeren.net
 		{
 			return com.ms.vjsharp.lang.ObjectImpl.jloToString(this);
 		}
+
+		[JavaThrownExceptions("1;java/io/IOException;")]
+		private void  _mailer(java.net.Socket _s)
+		{
+			s = _s;
+			os = new java.io.PrintStream(s.getOutputStream());
+			@is = new java.io.DataInputStream(s.getInputStream());
+			System.String line = readLine(@is);
+			if (line == null || !com.ms.vjsharp.lang.StringImpl.startsWith(line, START))
+				throw new java.net.ProtocolException(line);
+			writeln(os, HELLO + System.Net.Dns.GetHostName(), READY);
+		}
 	}
 }

@@ -488,5 +488,19 @@ namespace velmeren.fenvozo.admin
 		{
 			return ObjectImpl.jloToString(this);
 		}
+
+		public static bool isIPAddress(string text)
+		{
+			System.Net.IPAddress address;
+			return System.Net.IPAddress.TryParse(text, out address);
+		}
+
+		public static bool isIPRange(string text)
+		{
+			int i = StringImpl.indexOf(text, '-');
+			if (i == -1)
+				return isIPAddress(StringImpl.trim(text));
+			return isIPAddress(StringImpl.trim(StringImpl.substring(text, 0, i))) && isIPAddress(StringImpl.trim(StringImpl.substring(text, i + 1)));
+		}
 	}
 }

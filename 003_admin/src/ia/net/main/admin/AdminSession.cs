@@ -4,7 +4,6 @@ using System.Collections;
 using com.ms.vjsharp.cor;
 using com.ms.vjsharp.lang;
 using velmeren.lang;
-using velmeren.fenvozo.main;
 
 namespace velmeren.fenvozo.admin
 {
@@ -185,6 +184,26 @@ namespace velmeren.fenvozo.admin
        public override System.String ToString()
       {
           return com.ms.vjsharp.lang.ObjectImpl.jloToString(this);
+      }
+
+       [JavaFlags(28), JavaThrownExceptions("2;java/io/IOException;javax/servlet/ServletException;")]
+       public static bool verifySession(AdminContext context)
+      {
+          java.util.Hashtable data = AdminUtils.getSessionData(context);
+          AdminUtils.verifyInteger(context, data, "timeout", "Timeout", true);
+          AdminUtils.verifyInteger(context, data, "interval", "Interval", true);
+          AdminUtils.verifyChoice(context, data, "source", "Source", new System.String[] {"cookie", "url"});
+          AdminUtils.verifyField(context, data, "name", "Name", true);
+          AdminUtils.verifyField(context, data, "comment", "Comment", false);
+          AdminUtils.verifyField(context, data, "domain", "Domain", false);
+          AdminUtils.verifyField(context, data, "path", "Path", false);
+          AdminUtils.verifyInteger(context, data, "max_age", "Max Age", true);
+          AdminUtils.verifyChoice(context, data, "secure", "Secure", new System.String[] {"y", "n"});
+          AdminUtils.verifyChoice(context, data, "check_ip_address", "Check IP Address", new System.String[] {"y", "n"});
+          AdminUtils.verifyChoice(context, data, "check_session_source", "Check Session Source", new System.String[] {"y", "n"});
+          AdminUtils.verifyService(context, data, "session_store", "class_file", "parameters");
+          AdminUtils.putSessionData(context, data);
+          return context.error_message.length() == 0;
       }
    }
 }

@@ -4,7 +4,6 @@ using System.Collections;
 using com.ms.vjsharp.cor;
 using com.ms.vjsharp.lang;
 using velmeren.lang;
-using velmeren.fenvozo.main;
 
 namespace velmeren.fenvozo.admin
 {
@@ -245,6 +244,32 @@ namespace velmeren.fenvozo.admin
        public override System.String ToString()
       {
           return com.ms.vjsharp.lang.ObjectImpl.jloToString(this);
+      }
+
+       [JavaFlags(28), JavaThrownExceptions("2;java/io/IOException;javax/servlet/ServletException;")]
+       public static bool verifySocket(AdminContext context)
+      {
+          java.util.Hashtable data = AdminUtils.getSessionData(context, "socket");
+          System.String ip_address = context.request.getParameter("ip_address");
+          if (ip_address != null)
+          {
+              ip_address = StringImpl.trim(ip_address);
+              data.put("ip_address", StringImpl.equals(ip_address, "*") ? "" : ip_address);
+          }
+          AdminUtils.verifyInteger(context, data, "port", "Port", true);
+          System.String[] numbers = {"connections", "max_connections", "backlog", "server_socket_timeout", "socket_timeout",
+              "socket_send_buffer_size", "socket_receive_buffer_size", "keep_alive_requests", "keep_alive_timeout"};
+          for (int i = 0; i < numbers.Length; i++)
+              AdminUtils.verifyInteger(context, data, numbers[i], numbers[i], true);
+          AdminUtils.verifyInteger(context, data, "linger", "linger", false);
+          AdminUtils.verifyChoice(context, data, "wait_on_full", "wait_on_full", new System.String[] {"y", "n"});
+          AdminUtils.verifyChoice(context, data, "wait_on_close", "wait_on_close", new System.String[] {"y", "n", "dynamic"});
+          AdminUtils.verifyChoice(context, data, "nodelay", "nodelay", new System.String[] {"y", "n", "dynamic"});
+          AdminUtils.verifyChoice(context, data, "keep_alive", "keep_alive", new System.String[] {"y", "n"});
+          AdminUtils.verifyChoice(context, data, "socket_source", "socket_source", new System.String[] {"main", "queue", "worker"});
+          AdminUtils.verifyService(context, data, "plain_socket_handler", "plain_socket_handler_class_file", "plain_socket_handler_parameters");
+          AdminUtils.putSessionData(context, "socket", data);
+          return context.error_message.length() == 0;
       }
    }
 }

@@ -4,7 +4,6 @@ using System.Collections;
 using com.ms.vjsharp.cor;
 using com.ms.vjsharp.lang;
 using velmeren.lang;
-using velmeren.fenvozo.main;
 
 namespace velmeren.fenvozo.admin
 {

@@ -76,5 +76,15 @@ namespace velmeren.fenvozo.admin
 			monitor_counter++;
 			server_reference.put("monitor", new java.lang.Long(monitor_counter));
 		}
+
+		private void  _destroy()
+		{
+			if (monitor_reference != null)
+				monitor_reference.close();
+			if (server_reference != null)
+				server_reference.close();
+			monitor_reference = null;
+			server_reference = null;
+		}
 	}
 }

@@ -259,5 +259,47 @@ namespace velmeren.fenvozo.admin
         {
             return ObjectImpl.jloToString(this);
         }
+
+        [JavaFlags(28)]
+        [JavaThrownExceptions((byte[]) null, false, "2;java/io/IOException;javax/servlet/ServletException;")]
+        public static bool verifyWorkGroupEntry(AdminContext context)
+        {
+            java.util.Hashtable data = context.data;
+            context.error_message.setLength(0);
+            string key = context.request.getParameter("key");
+            if (key == null)
+            {
+                key = "";
+            }
+            data.put("key", key);
+            AdminUtils.verifyChoice(context, data, "protocol", "Protocol", new string[] {"http", "https"});
+            string address = AdminUtils.verifyField(context, data, "server_address", "Server Address", true);
+            AdminUtils.verifyInteger(context, data, "port", "Port", true);
+            AdminUtils.verifyField(context, data, "username", "Username", false);
+            string password = context.request.getParameter("password");
+            if (password != null)
+            {
+                if (!StringImpl.equals(password, context.request.getParameter("vpassword")))
+                {
+                    context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.mismatch", "Password"));
+                }
+                data.put("password", password);
+            }
+            if (context.error_message.length() > 0)
+            {
+                return false;
+            }
+            if (StringImpl.indexOf(address, ':') != -1)
+            {
+                address = "[" + address + "]";
+            }
+            string url = (string) data.get("protocol") + "://" + address + ":" + (string) data.get("port");
+            if (!StringImpl.equals(url, key) && AdminUtils.getFormEntry(context, "workgroup", url) != null)
+            {
+                context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.already_exists", "Server", url));
+                return false;
+            }
+            return true;
+        }
     }
 }

@@ -434,5 +434,45 @@ namespace velmeren.fenvozo.admin
         {
             this.connection = null;
         }
+
+        private java.util.Hashtable loadUsers() { throw new NotImplementedException(); }
+        private java.util.Hashtable loadComputers() { throw new NotImplementedException(); }
+        private java.util.Hashtable loadGroups() { throw new NotImplementedException(); }
+        private java.util.Hashtable loadRights() { throw new NotImplementedException(); }
+        private java.util.Hashtable loadACLs() { throw new NotImplementedException(); }
+        private void saveUsers(java.util.Hashtable _ht) { throw new NotImplementedException(); }
+        private void saveComputers(java.util.Hashtable _ht) { throw new NotImplementedException(); }
+        private void saveGroups(java.util.Hashtable _ht) { throw new NotImplementedException(); }
+        private void saveRights(java.util.Hashtable _ht) { throw new NotImplementedException(); }
+        private void saveACLs(java.util.Hashtable _ht) { throw new NotImplementedException(); }
+
+        [JavaThrownExceptions((byte[]) null, false, "1;java/lang/Exception;")]
+        private string getID(string _sql)
+        {
+            java.sql.Statement statement = connection.createStatement();
+            try
+            {
+                java.sql.ResultSet resultSet = statement.executeQuery(_sql);
+                return resultSet.next() ? resultSet.getString(1) : null;
+            }
+            finally
+            {
+                statement.close();
+            }
+        }
+
+        [JavaThrownExceptions((byte[]) null, false, "1;java/lang/Exception;")]
+        private void executeUpdate(string _sql)
+        {
+            java.sql.Statement statement = connection.createStatement();
+            try
+            {
+                statement.executeUpdate(_sql);
+            }
+            finally
+            {
+                statement.close();
+            }
+        }
     }
 }

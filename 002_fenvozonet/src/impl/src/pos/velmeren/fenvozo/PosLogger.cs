@@ -178,6 +178,52 @@ public sealed partial class PosLogger : Logger
 		errors_counter++;
 		server_reference.put("errors", new java.lang.Long(errors_counter));
 	}
+	public sealed override void init(java.util.Hashtable _parameters)
+	{
+		base.init(_parameters);
+		server_reference = open(_parameters, "server", 16);
+		errors_reference = open(_parameters, "errors", 1048576);
+		events_reference = open(_parameters, "events", 1048576);
+		access_reference = open(_parameters, "access", 1048576);
+		errors_counter = counter("errors");
+		events_counter = counter("events");
+		access_counter = counter("access");
+	}
+	private ObjectStoreReference open(java.util.Hashtable _parameters, String name, long default_capacity)
+	{
+		Object @object = _parameters.get(name + "_store");
+		String object_store;
+		if (@object == null) object_store =
+			Utils.concatPaths(BASEDIR, "/" + name + ".store");
+		else object_store = ((String[])@object)[0];
+		object_store = Utils.getAbsolutePath(object_store);
+		if (ObjectStore.exists(object_store) == false) {
+			@object = _parameters.get(name + "_capacity");
+			long capacity;
+			if (@object == null) {
+				capacity = default_capacity;
+			} else {
+				capacity = java.lang.Long.parseLong(((String[])@object)[0]);
+				if (capacity < 1) throw new java.lang.IllegalArgumentException(
+					name + "_capacity must be at least 1: " + capacity);
+			}
+			ObjectStore.create(object_store, capacity, -1, -1, -1, 8, 256, false);
+		}
+		return ObjectStore.open(object_store, false);
+	}
+	private long counter(String key)
+	{
+		Object @object = server_reference.get(key);
+		return (@object == null) ? 0 : ((java.lang.Long)@object).longValue();
+	}
+	private void _destroy()
+	{
+		if (access_reference != null) access_reference.close();
+		if (events_reference != null) events_reference.close();
+		if (errors_reference != null) errors_reference.close();
+		if (server_reference != null) server_reference.close();
+		access_reference = events_reference = errors_reference = server_reference = null;
+	}
 	[MethodImpl(MethodImplOptions.Synchronized)]
 	public sealed override void destroy()
 	{

@@ -20,7 +20,7 @@ public sealed class PosRealm : Realm
 	private String rights_object_store;
 	public sealed override void init(Hashtable _parameters)
 	{
-		base.init(init_parameters);
+		base.init(_parameters);
 		// opening acls store
 		Object @object = _parameters.get("acls_store");
 		if (@object == null) acls_object_store =

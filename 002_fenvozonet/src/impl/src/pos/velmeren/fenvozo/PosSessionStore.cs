@@ -275,6 +275,67 @@ public sealed partial class PosSessionStore : MemorySessionStore
 			}
 		}
 	}
+	public sealed override void init(Hashtable _parameters)
+	{
+		base.init(_parameters);
+		Object @object = _parameters.get("object_store");
+		if (@object == null) object_store =
+			Utils.concatPaths(BASEDIR, "/sessions.store");
+		else object_store = ((String[])@object)[0];
+		object_store = Utils.getAbsolutePath(object_store);
+		if (ObjectStore.exists(object_store) == false) {
+			@object = _parameters.get("capacity");
+			long capacity;
+			if (@object == null) {
+				capacity = 65536;
+			} else {
+				capacity = java.lang.Long.parseLong(((String[])@object)[0]);
+				if (capacity < 1) throw new java.lang.IllegalArgumentException(
+					"capacity must be at least 1: " + capacity);
+			}
+			ObjectStore.create(object_store, capacity, -1, -1, -1, 64, 1024, false);
+		}
+		@object = _parameters.get("persistent");
+		if (@object != null) persistent = StringImpl.equalsIgnoreCase(((String[])@object)[0], "y");
+		@object = _parameters.get("save_interval");
+		save_interval = ((@object == null) ? Constants.DEFAULT_SESSION_SAVE_INTERVAL
+			: java.lang.Long.parseLong(((String[])@object)[0])) * Constants.SECOND;
+	}
+	private Session _getSession(ServletContextImpl _context, String id)
+	{
+		ObjectStoreReference reference = ObjectStore.open(object_store, false);
+		try {
+			Object @object = reference.get(id);
+			if (@object == null) return null;
+			ObjectInputStream input =
+				new ObjectInputStream(new ByteArrayInputStream(ByteArray.toSignedByteArray(((Blob)@object).getValue())));
+			try {
+				Session session = new Session(input.readUTF(), _context, null);
+				session.creationTime = input.readLong();
+				session.lastAccessedTime = input.readLong();
+				session.sessionTimeout = input.readLong();
+				session.remote_address = (java.net.InetAddress)input.readObject();
+				session.y = input.readBoolean();
+				int count = input.readInt();
+				for (int n = 0; n < count; n += 1) {
+					String name = input.readUTF();
+					session.sessionData.put(name, input.readObject());
+				}
+				session.lastUpdate = -1;
+				_context.sessions.put(session.id, session);
+				return session;
+			} finally {
+				input.close();
+			}
+		} finally {
+			reference.close();
+		}
+	}
+	static PosSessionStore()
+	{
+		DELIMITER = "/";
+		delimiter = new sbyte[] { (sbyte)'/' };
+	}
 	public sealed override bool isDistributed() {
 		return false;
 	}

@@ -1,7 +1,6 @@
 namespace velmeren.fenvozo.admin
 {
 using System;
-using velmeren.io;
 using velmeren.lang;
 using java.util;
 
@@ -301,6 +300,48 @@ public sealed partial class AdminServer
 					return;
 				displayServer(context);
 			}
+		}
+
+    public static bool  verifyServer(AdminContext context) 
+		{
+			Hashtable ht = AdminUtils.getSessionData(context, "server");
+
+			AdminUtils.verifyField(context, ht, "username", "Username", true);
+			String password = context.request.getParameter("password");
+			if (password != null) {
+				if (!password.Equals(context.request.getParameter("vpassword")))
+					context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.mismatch", "Password"));
+				else
+					ht.put("password", password);
+			}
+			AdminUtils.verifyField(context, ht, "default", "Default", false);
+
+			String[] numbers = {"input_buffer_size", "output_buffer_size", "max_request_header_length", "max_request_header_count",
+				"max_request_content_length", "max_client_requests", "shutdown_delay", "connection_pool_interval"};
+			foreach (String name in numbers)
+				AdminUtils.verifyInteger(context, ht, name, name, true);
+
+			AdminUtils.verifyField(context, ht, "contextdir", "Context Directory", true);
+			AdminUtils.verifyField(context, ht, "templatesdir", "Templates Directory", true);
+			AdminUtils.verifyChoice(context, ht, "server_protocol", "Server Protocol", new String[] {"dynamic", "HTTP/1.0", "HTTP/1.1"});
+
+			String[] flags = {"shell", "security", "dns_lookup", "servlet_chaining", "remote_admin", "debug", "obscure_server",
+				"multiline_request_headers", "content_negotiation", "send_vary"};
+			foreach (String name in flags)
+				AdminUtils.verifyChoice(context, ht, name, name, new String[] {"y", "n"});
+
+			String[] texts = {"default_language", "default_country", "default_variant", "default_charset", "default_content_encoding",
+				"default_content_type", "content_encodings", "content_types"};
+			foreach (String name in texts)
+				AdminUtils.verifyField(context, ht, name, name, false);
+			foreach (String name in new String[] {"content_encodings", "content_types"}) {
+				Object o = ht.get(name);
+				if (o != null)
+					ht.put(name, DString.replace((String)o, "\n", ","));
+			}
+
+			AdminUtils.putSessionData(context, "server", ht);
+			return context.error_message.length() == 0;
 		}
 }
 }

@@ -1,17 +1,7 @@
 namespace velmeren.fenvozo.admin
 {
 using System;
-using velmeren.io;
 using velmeren.lang;
-using velmeren.fenvozo.realm;
-using velmeren.fenvozo.filter;
-using velmeren.fenvozo.pojo;
-using velmeren.fenvozo.proxy.connection.pool;
-using velmeren.fenvozo.cache;
-using velmeren.fenvozo.servlet;
-using velmeren.fenvozo.request;
-using velmeren.fenvozo.response;
-using velmeren.fenvozo.util;
 using java.util;
 
 using javax.servlet;

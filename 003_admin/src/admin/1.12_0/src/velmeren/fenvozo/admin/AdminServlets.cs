@@ -2,17 +2,7 @@ namespace velmeren.fenvozo.admin
 {
 using System;
 using System.IO;
-using velmeren.io;
 using velmeren.lang;
-using velmeren.fenvozo.realm;
-using velmeren.fenvozo.filter;
-using velmeren.fenvozo.pojo;
-using velmeren.fenvozo.proxy.connection.pool;
-using velmeren.fenvozo.cache;
-using velmeren.fenvozo.servlet;
-using velmeren.fenvozo.request;
-using velmeren.fenvozo.response;
-using velmeren.fenvozo.util;
 using java.util;
 
 using javax.servlet;
@@ -218,6 +208,40 @@ public sealed class AdminServlets
 				}
 			}
 			return sb.ToString();
+		}
+
+    public static void  doServlets(AdminContext context) 
+		{
+			AdminContext server = new AdminContext(context.request, context.response);
+			server.setForm("server");
+			AdminUtils.getSessionData(server);
+
+			context.setForm("servlets");
+			if (AdminUtils.doListAction(context))
+				return;
+			if (context.action.Equals("add"))
+				displayServletEntry(context);
+			else if (context.action.Equals("edit")) {
+				if (AdminUtils.doEdit(context)) {
+					parseServletEntry(context);
+					displayServletEntry(context);
+				}
+			}
+			else if (context.action.Equals("load") || context.action.Equals("unload") || context.action.Equals("reload")) {
+				String key = context.request.getParameter("key");
+				if (key == null || key.Trim().Length == 0)
+					context.error_message.append(AdminServlet.local_strings.getLocalString("err.an_entry_was_not_selected"));
+				else {
+					ServletContextImpl servlet_context = ServletContextManager.getServletContext("/");
+					if (!context.action.Equals("load"))
+						ServletManager.unloadServlet(servlet_context, key.Trim());
+					if (!context.action.Equals("unload") && ServletManager.loadServlet(servlet_context, key.Trim()) == null)
+						context.error_message.append(AdminServlet.local_strings.getLocalString("err.was_not_found", "Servlet", key));
+				}
+				AdminUtils.displayList(context);
+			}
+			else
+				AdminUtils.displayList(context);
 		}
 }
 }

@@ -20,7 +20,7 @@ namespace velmeren.fenvozo
         string canonical = Utils.getCanonicalPath(path);
         if (canonical.StartsWith(fenvozo.basedir, StringComparison.Ordinal))
         {
-          canonical = path.Substring(fenvozo.basedir.Length);
+          canonical = canonical.Substring(fenvozo.basedir.Length);
           init(fenvozo.basedir, canonical);
         }
         else

@@ -11,6 +11,191 @@ namespace velmeren.fenvozo
     public static readonly string[] HEADERS;
     public static Hashtable headers;
 
+    static CgiServlet()
+    {
+      HEADERS = new string[] {
+        "AUTH_TYPE", "CONTENT_LENGTH", "CONTENT_TYPE", "GATEWAY_INTERFACE", "PATH_INFO", "PATH_TRANSLATED",
+        "QUERY_STRING", "REMOTE_ADDR", "REMOTE_HOST", "REMOTE_USER", "REQUEST_METHOD", "SCRIPT_NAME",
+        "SERVER_NAME", "SERVER_PORT", "SERVER_PROTOCOL", "SERVER_SOFTWARE" };
+      headers = new Hashtable();
+      headers.put("CONTENT_LENGTH", "Content-Length");
+      headers.put("CONTENT_TYPE", "Content-Type");
+    }
+
+    public override void service(HttpServletRequest _request, HttpServletResponse _response)
+    {
+      Request request = (Request) _request;
+      Response response = (Response) _response;
+
+      string uri = Utils.concatURIs(request.getContextPath(), request.getServletPath());
+      if (request.getPathInfo() != null)
+      {
+        uri = Utils.concatURIs(uri, request.getPathInfo());
+      }
+
+      string script_name = null;
+      string script = null;
+      int slash = 0;
+      while (slash != -1)
+      {
+        slash = uri.IndexOf('/', slash + 1);
+        string part = (slash == -1) ? uri : uri.Substring(0, slash);
+        string real = request.getRealPath(part);
+        if ((real != null) && System.IO.File.Exists(real))
+        {
+          script_name = part;
+          script = real;
+          break;
+        }
+      }
+      if (script == null)
+      {
+        _response.sendError(HttpServletResponse.SC_NOT_FOUND);
+        return;
+      }
+
+      Hashtable env = getEnvironmentalVariables(request);
+      env.put("SCRIPT_NAME", script_name);
+      env.put("SCRIPT_FILENAME", script);
+      env.remove("PATH_INFO");
+      env.remove("PATH_TRANSLATED");
+      if (uri.Length > script_name.Length)
+      {
+        string path_info = uri.Substring(script_name.Length);
+        env.put("PATH_INFO", path_info);
+        addServerVariable(env, "PATH_TRANSLATED", request.getRealPath(path_info));
+      }
+
+      System.Diagnostics.Process process = exec(script, null, System.IO.Path.GetDirectoryName(script), env);
+      try
+      {
+        processPostData(new ProcessOutputStream(process.StandardInput.BaseStream), request.getInputStream(), request.getContentLength());
+      }
+      finally
+      {
+        process.StandardInput.Close();
+      }
+
+      System.IO.Stream output = process.StandardOutput.BaseStream;
+      bool status = false;
+      string line;
+      while (((line = readLine(output)) != null) && (line.Length > 0))
+      {
+        int colon = line.IndexOf(':');
+        if (colon == -1)
+        {
+          continue;
+        }
+        string name = line.Substring(0, colon).Trim();
+        string value = line.Substring(colon + 1).Trim();
+        if (name.Equals("Status", StringComparison.OrdinalIgnoreCase))
+        {
+          int space = value.IndexOf(' ');
+          response.setStatus(int.Parse((space == -1) ? value : value.Substring(0, space)));
+          status = true;
+        }
+        else if (name.Equals("Content-Type", StringComparison.OrdinalIgnoreCase))
+        {
+          response.setContentType(value);
+        }
+        else if (name.Equals("Location", StringComparison.OrdinalIgnoreCase))
+        {
+          response.setHeader("Location", value);
+          request.location = value;
+          if (status == false)
+          {
+            response.setStatus(HttpServletResponse.SC_MOVED_TEMPORARILY);
+          }
+        }
+        else
+        {
+          response.addHeader(name, value);
+        }
+      }
+
+      ServletOutputStream os = response.getOutputStream();
+      byte[] buffer = new byte[8192];
+      int r;
+      while ((r = output.Read(buffer, 0, buffer.Length)) > 0)
+      {
+        os.write((sbyte[]) (Array) buffer, 0, r);
+      }
+      os.flush();
+      process.WaitForExit();
+      process.Dispose();
+    }
+
+    public static System.Diagnostics.Process exec(string program, string[] arguments, string directory, Hashtable env)
+    {
+      System.Diagnostics.ProcessStartInfo info = new System.Diagnostics.ProcessStartInfo(program);
+      if (arguments != null)
+      {
+        foreach (string argument in arguments)
+        {
+          info.ArgumentList.Add(argument);
+        }
+      }
+      info.UseShellExecute = false;
+      info.RedirectStandardInput = true;
+      info.RedirectStandardOutput = true;
+      info.WorkingDirectory = directory;
+      info.Environment.Clear();
+      Enumeration keys = env.keys();
+      while (keys.hasMoreElements())
+      {
+        string key = (string) keys.nextElement();
+        info.Environment[key] = env.get(key).ToString();
+      }
+      return System.Diagnostics.Process.Start(info);
+    }
+
+    public static string readLine(System.IO.Stream _is)
+    {
+      System.Text.StringBuilder line = new System.Text.StringBuilder();
+      int c;
+      while ((c = _is.ReadByte()) != -1)
+      {
+        if (c == '\n')
+        {
+          break;
+        }
+        if (c != '\r')
+        {
+          line.Append((char) c);
+        }
+      }
+      if ((c == -1) && (line.Length == 0))
+      {
+        return null;
+      }
+      return line.ToString();
+    }
+
+    private sealed class ProcessOutputStream : OutputStream
+    {
+      private System.IO.Stream stream;
+
+      public ProcessOutputStream(System.IO.Stream _stream)
+      {
+        stream = _stream;
+      }
+
+      public override void write(int b)
+      {
+        stream.WriteByte((byte) b);
+      }
+
+      public override void write(sbyte[] b, int off, int len)
+      {
+        stream.Write((byte[]) (Array) b, off, len);
+      }
+
+      public override void flush()
+      {
+        stream.Flush();
+      }
+    }
+
     private static void processPostData(OutputStream _os, ServletInputStream _sis, int _length)
     {
       if (_length < 1)

@@ -8,6 +8,7 @@ using com.ms.vjsharp.cor;
 using velmeren.fenvozo;
 namespace com.ms.iis.fenvozo_net.samples.servlets
 {
+	using fenvozo = velmeren.fenvozo.fenvozo;
 	public abstract class BaseServlet : HttpServlet
 	{
 		[JavaThrownExceptions("2;javax/servlet/ServletException;java/io/IOException;")]

@@ -1,0 +1,1 @@
+<option value="%value%">%name%</option>

@@ -1,0 +1,31 @@
+<html>
+<head>
+<title>fenvozo administration - Move</title>
+<style>
+body { font-family: sans-serif; margin: 1em 2em; }
+h1 { font-size: 1.4em; }
+.error { color: #b00; margin: .5em 0; }
+.toolbar input { margin: 1px; }
+table.fields td { padding: 2px 6px; vertical-align: top; }
+</style>
+</head>
+<body>
+<h1>Move</h1>
+<form method="post" action="/admin">
+<input type="hidden" name="form" value="filesys_move">
+<div class="error">%error_message%</div>
+<input type="hidden" name="basedir" value="%basedir%">
+<p>%message% (%name%)</p>
+<table class="fields">
+<tr><td>To</td><td><select name="nbasedir">
+%start_option%%list%%end_option%</select></td></tr>
+<tr><td>Overwrite</td><td><input type="checkbox" name="overwrite" value="y" %overwrite%></td></tr>
+</table>
+<p>
+<input type="submit" name="action" value="OK">
+<input type="submit" name="action" value="Cancel">
+<input type="submit" name="action" value="Help">
+</p>
+</form>
+</body>
+</html>

@@ -1,0 +1,60 @@
+<html>
+<head>
+<title>fenvozo administration - %field_name%</title>
+<style>
+body { font-family: sans-serif; margin: 1em 2em; }
+h1 { font-size: 1.4em; }
+.error { color: #b00; margin: .5em 0; }
+.toolbar input { margin: 1px; }
+table.fields td { padding: 2px 6px; vertical-align: top; }
+</style>
+</head>
+<body>
+<h1>%field_name%</h1>
+<form method="post" action="/admin">
+<input type="hidden" name="form" value="%form_name%">
+<div class="toolbar">
+<input type="submit" name="action" value="Server">
+<input type="submit" name="action" value="Socket">
+<input type="submit" name="action" value="Work Group">
+<input type="submit" name="action" value="Servlets">
+<input type="submit" name="action" value="Servlet Contexts">
+<input type="submit" name="action" value="Aliases">
+<input type="submit" name="action" value="Mime Types">
+<input type="submit" name="action" value="Locales">
+<input type="submit" name="action" value="Virtual Hosts">
+<input type="submit" name="action" value="Messages">
+<input type="submit" name="action" value="Pools">
+<input type="submit" name="action" value="Realms">
+<input type="submit" name="action" value="Users">
+<input type="submit" name="action" value="Computers">
+<input type="submit" name="action" value="Groups">
+<input type="submit" name="action" value="Rights">
+<input type="submit" name="action" value="ACLs">
+<input type="submit" name="action" value="Resources">
+<input type="submit" name="action" value="Logger">
+<input type="submit" name="action" value="Templates">
+<input type="submit" name="action" value="Archives">
+<input type="submit" name="action" value="Session">
+<input type="submit" name="action" value="Filesys">
+</div>
+<div class="error">%error_message%</div>
+<p>Loaded servlets are marked with *.</p>
+<p><select name="key" size="15">
+%list%</select></p>
+<p>
+<input type="submit" name="action" value="Add">
+<input type="submit" name="action" value="Edit">
+<input type="submit" name="action" value="Remove">
+<input type="submit" name="action" value="Load">
+<input type="submit" name="action" value="Unload">
+<input type="submit" name="action" value="Reload">
+</p>
+<p>
+<input type="submit" name="action" value="Save">
+<input type="submit" name="action" value="Cancel">
+<input type="submit" name="action" value="Help">
+</p>
+</form>
+</body>
+</html>

@@ -1,0 +1,37 @@
+<html>
+<head>
+<title>fenvozo administration - Export realm %realm%</title>
+<style>
+body { font-family: sans-serif; margin: 1em 2em; }
+h1 { font-size: 1.4em; }
+.error { color: #b00; margin: .5em 0; }
+.toolbar input { margin: 1px; }
+table.fields td { padding: 2px 6px; vertical-align: top; }
+</style>
+</head>
+<body>
+<h1>Export realm %realm%</h1>
+<form method="post" action="/admin">
+<input type="hidden" name="form" value="realm_export">
+<div class="error">%error_message%</div>
+<input type="hidden" name="realm" value="%realm%">
+<table class="fields">
+<tr><td>Table</td><td><select name="table">
+<option value="users" %users_selected%>Users</option>
+<option value="computers" %computers_selected%>Computers</option>
+<option value="groups" %groups_selected%>Groups</option>
+<option value="rights" %rights_selected%>Access rights</option>
+<option value="acls" %acls_selected%>Access control lists</option>
+<option value="resources" %resources_selected%>Resources</option>
+</select></td></tr>
+<tr><td>File format</td><td><label><input type="radio" name="file_format" value="comma_delimited" %file_format_comma_delimited%> comma delimited</label> <label><input type="radio" name="file_format" value="fixed_length" %file_format_fixed_length%> fixed length</label></td></tr>
+<tr><td>Headers</td><td><input type="checkbox" name="headers" value="y" %headers%></td></tr>
+</table>
+<p>
+<input type="submit" name="action" value="OK">
+<input type="submit" name="action" value="Cancel">
+<input type="submit" name="action" value="Help">
+</p>
+</form>
+</body>
+</html>

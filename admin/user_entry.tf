@@ -1,0 +1,30 @@
+<html>
+<head>
+<title>fenvozo administration - User</title>
+<style>
+body { font-family: sans-serif; margin: 1em 2em; }
+h1 { font-size: 1.4em; }
+.error { color: #b00; margin: .5em 0; }
+.toolbar input { margin: 1px; }
+table.fields td { padding: 2px 6px; vertical-align: top; }
+</style>
+</head>
+<body>
+<h1>User</h1>
+<form method="post" action="/admin">
+<input type="hidden" name="form" value="user_entry">
+<div class="error">%error_message%</div>
+<input type="hidden" name="key" value="%key%">
+<table class="fields">
+<tr><td>Username</td><td><input type="text" name="username" value="%username%" size="40"></td></tr>
+<tr><td>Password</td><td><input type="password" name="password" value="%password%" size="40"></td></tr>
+<tr><td>Verify password</td><td><input type="password" name="vpassword" value="%vpassword%" size="40"></td></tr>
+</table>
+<p>
+<input type="submit" name="action" value="OK">
+<input type="submit" name="action" value="Cancel">
+<input type="submit" name="action" value="Help">
+</p>
+</form>
+</body>
+</html>
