@@ -59,6 +59,17 @@ public sealed class Server : IDisposable
         throw new Exception("server did not listen: " + Log);
     }
 
+    public int Pid => process.Id;
+
+    /// <summary>Waits until the server's console output matches a pattern; returns whether it did.</summary>
+    public bool LogMatches(string pattern, int milliseconds = 5000)
+    {
+        for (var watch = Stopwatch.StartNew(); watch.ElapsedMilliseconds < milliseconds; Thread.Sleep(50))
+            if (System.Text.RegularExpressions.Regex.IsMatch(Log, pattern))
+                return true;
+        return false;
+    }
+
     public string Log { get { lock (Output) return Output.ToString(); } }
 
     public bool HasExited(int milliseconds) => process.WaitForExit(milliseconds);

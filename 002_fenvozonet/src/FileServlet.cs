@@ -1246,6 +1246,7 @@ namespace velmeren.fenvozo
 
 			long first = 0;
 			long last = length - 1;
+			bool partial = false;
 			string range = _headersOnly || !_request.getMethod().Equals("GET") ? null : _request.getHeader("Range");
 
 			if (range != null) {
@@ -1261,7 +1262,7 @@ namespace velmeren.fenvozo
 								return;
 							}
 							first = b >= length ? 0 : length - b;
-							_response.setStatus(HttpServletResponse.SC_PARTIAL_CONTENT);
+							partial = true;
 						}
 					} else if (dash > 0 && long.TryParse(spec.Substring(0, dash), out a) && a >= 0) {
 						string end = spec.Substring(dash + 1).Trim();
@@ -1274,14 +1275,15 @@ namespace velmeren.fenvozo
 							if (end.Length > 0 && b < last) {
 								last = b;
 							}
-							_response.setStatus(HttpServletResponse.SC_PARTIAL_CONTENT);
+							partial = true;
 						}
 					}
 				}
 			}
 
 			int count = (int)(last - first + 1);
-			if (first > 0 || last < length - 1) {
+			if (partial) {
+				_response.setStatus(HttpServletResponse.SC_PARTIAL_CONTENT);
 				_response.setHeader("Content-Range", "bytes " + first + "-" + last + "/" + length);
 			}
 			_response.setContentLength(count);

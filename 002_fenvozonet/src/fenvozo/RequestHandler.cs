@@ -984,6 +984,7 @@ namespace velmeren.fenvozo
 			RequestHandler _this = this;
 			string line;
 			this.response.iStatus = 200;
+			this.request.getServerProtocolVersion(0);
 			try
 			{
 				do

@@ -56,6 +56,7 @@ public sealed class AdminServlets
 		}
     public static void  doServletEntry(AdminContext context) 
 		{
+			loadServer(context);
 			context.setForm("servlet_entry");
 			String action = AdminUtils.getAction(context);
 			if (action == null) action = "ok";
@@ -212,10 +213,7 @@ public sealed class AdminServlets
 
     public static void  doServlets(AdminContext context) 
 		{
-			AdminContext server = new AdminContext(context.request, context.response);
-			server.setForm("server");
-			AdminUtils.getSessionData(server);
-
+			loadServer(context);
 			context.setForm("servlets");
 			if (AdminUtils.doListAction(context))
 				return;
@@ -242,6 +240,13 @@ public sealed class AdminServlets
 			}
 			else
 				AdminUtils.displayList(context);
+		}
+
+    private static void  loadServer(AdminContext context) 
+		{
+			AdminContext server = new AdminContext(context.request, context.response);
+			server.setForm("server");
+			AdminUtils.getSessionData(server);
 		}
 }
 }

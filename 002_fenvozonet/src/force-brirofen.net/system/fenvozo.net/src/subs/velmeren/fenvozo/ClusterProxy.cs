@@ -34,14 +34,24 @@ namespace velmeren.fenvozo
       string query = _request.getQueryString();
       if (query != null) path = path + "?" + query;
 
+      ClusterClient client = null;
+      Cookie[] cookies = _request.getCookies();
+      Cookie session = Utils.extractCookie(cookies, fenvozo.sessionName);
+      Cookie server = Utils.extractCookie(cookies, "fenvozoServerID");
+      if (session != null && session.getValue().Length != 0 && server != null && server.getValue().Length != 0)
+      {
+        client = monitor.find(server.getValue());
+      }
+
       System.Net.Http.HttpResponseMessage answer = null;
       for (int i = 0; i < retry && answer == null; i++)
       {
-        ClusterClient client = monitor.next();
+        if (client == null) client = monitor.next();
         if (client == null) break;
         string name = client.hostname.IndexOf(':') == -1 ? client.hostname : "[" + client.hostname + "]";
         System.Net.Http.HttpRequestMessage message = new System.Net.Http.HttpRequestMessage(
           new System.Net.Http.HttpMethod(_request.getMethod()), "http://" + name + ":" + client.port + path);
+        message.Headers.TryAddWithoutValidation("Cookie", "fenvozoClusterID=" + name + ":" + client.port);
         if (body != null) message.Content = new System.Net.Http.ByteArrayContent(body);
         java.util.Enumeration names = _request.getHeaderNames();
         while (names.hasMoreElements())
@@ -65,6 +75,7 @@ namespace velmeren.fenvozo
         catch (System.Exception)
         {
           monitor.clientError(client);
+          client = null;
         }
       }
 
@@ -74,6 +85,7 @@ namespace velmeren.fenvozo
         return;
       }
 
+      ((Response) _response).sendSessionID(false);
       using (answer)
       {
         _response.setStatus((int) answer.StatusCode);

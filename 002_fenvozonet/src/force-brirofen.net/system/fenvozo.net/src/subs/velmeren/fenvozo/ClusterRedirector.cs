@@ -91,6 +91,7 @@ namespace velmeren.fenvozo
         redirect.append(query);
       }
 
+      ((Response) _response).sendSessionID(false);
       addCookie((Response) _response, "fenvozoClusterID", hostid);
       _response.sendRedirect(redirect.ToString());
     }

@@ -1,0 +1,132 @@
+using System.Diagnostics;
+using System.Net;
+using System.Text.RegularExpressions;
+
+namespace fenvozo.Tests;
+
+public sealed class DefaultServer : IDisposable
+{
+    public readonly Server Server = new Server().Start();
+    public void Dispose() => Server.Dispose();
+}
+
+/// <summary>Issue 2: the server's start and stop, and files over HTTP through FileServlet.</summary>
+public class FileServerTests : IClassFixture<DefaultServer>
+{
+    readonly Server server;
+    public FileServerTests(DefaultServer fixture) => server = fixture.Server;
+
+    static string WwwFile(string name) => File.ReadAllText(Path.Combine(Server.Repo, "wwwroot", name));
+
+    [Fact]
+    public void StartsOnTheConfiguredPortLogsAccessLinesAndStopsOnCtrlC()
+    {
+        using var own = new Server().Start();
+        Assert.Contains("fenvozo", own.Get("/"));
+        Assert.True(own.LogMatches("\"GET / HTTP/1.1\" 200"), own.Log);
+        Process.Start("kill", "-INT " + own.Pid).WaitForExit();
+        Assert.True(own.HasExited(15000), own.Log);
+    }
+
+    [Fact]
+    public void GetAndHeadOfAFileSendItsTypeLengthAndDate()
+    {
+        var client = server.Client();
+        var get = client.GetAsync("/index.html").Result;
+        Assert.Equal(HttpStatusCode.OK, get.StatusCode);
+        Assert.Equal("text/html", get.Content.Headers.ContentType.MediaType);
+        Assert.Equal(WwwFile("index.html"), get.Content.ReadAsStringAsync().Result);
+        Assert.Equal(new FileInfo(Path.Combine(server.Dir, "wwwroot", "index.html")).Length, get.Content.Headers.ContentLength);
+        Assert.NotNull(get.Content.Headers.LastModified);
+        var head = client.SendAsync(new HttpRequestMessage(HttpMethod.Head, "/index.html")).Result;
+        Assert.Equal(get.Content.Headers.ContentLength, head.Content.Headers.ContentLength);
+        Assert.Empty(head.Content.ReadAsByteArrayAsync().Result);
+    }
+
+    [Fact]
+    public void ConditionalRequestsGiveNotModified()
+    {
+        var client = server.Client();
+        var lastModified = client.GetAsync("/index.html").Result.Content.Headers.LastModified.Value;
+        var request = new HttpRequestMessage(HttpMethod.Get, "/index.html");
+        request.Headers.IfModifiedSince = lastModified;
+        Assert.Equal(HttpStatusCode.NotModified, client.SendAsync(request).Result.StatusCode);
+        request = new HttpRequestMessage(HttpMethod.Get, "/index.html");
+        request.Headers.IfModifiedSince = lastModified.AddDays(-1);
+        Assert.Equal(HttpStatusCode.OK, client.SendAsync(request).Result.StatusCode);
+        request = new HttpRequestMessage(HttpMethod.Get, "/index.html");
+        request.Headers.IfUnmodifiedSince = lastModified.AddDays(-1);
+        Assert.Equal(HttpStatusCode.NotModified, client.SendAsync(request).Result.StatusCode);
+    }
+
+    [Fact]
+    public void AByteRangeGivesPartialContentWithTheRightBytes()
+    {
+        string content = WwwFile("index.html");
+        var request = new HttpRequestMessage(HttpMethod.Get, "/index.html");
+        request.Headers.Range = new System.Net.Http.Headers.RangeHeaderValue(5, 14);
+        var response = server.Client().SendAsync(request).Result;
+        Assert.Equal(HttpStatusCode.PartialContent, response.StatusCode);
+        Assert.Equal($"bytes 5-14/{content.Length}", response.Content.Headers.ContentRange.ToString());
+        Assert.Equal(content.Substring(5, 10), response.Content.ReadAsStringAsync().Result);
+    }
+
+    [Fact]
+    public void MissingFilesMethodsAndUrisGetTheirErrorPages()
+    {
+        var client = server.Client();
+        var missing = client.GetAsync("/no/such/file.html").Result;
+        Assert.Equal(HttpStatusCode.NotFound, missing.StatusCode);
+        string page = missing.Content.ReadAsStringAsync().Result;
+        Assert.Contains("<h1>404 Not Found</h1>", page);
+        Assert.Contains("The requested URL /no/such/file.html was not found", page);
+        Assert.Equal(HttpStatusCode.MethodNotAllowed, client.DeleteAsync("/index.html").Result.StatusCode);
+    }
+
+    [Fact]
+    public void AUriThatNoAliasMapsGivesNotImplemented()
+    {
+        using var own = new Server();
+        File.WriteAllText(Path.Combine(own.Dir, "config", "aliases.ini"), "/files/ = servlet:FileServlet\n");
+        own.Start();
+        var client = own.Client();
+        Assert.Equal(HttpStatusCode.NotImplemented, client.GetAsync("/index.html").Result.StatusCode);
+    }
+
+    [Fact]
+    public void TwoRequestsShareAConnectionUntilConnectionClose()
+    {
+        string request = "GET /index.html HTTP/1.1\r\nHost: localhost\r\n\r\n";
+        string both = server.Raw(request + request.Replace("\r\n\r\n", "\r\nConnection: close\r\n\r\n"), 5000);
+        Assert.Equal(2, Regex.Matches(both, "HTTP/1.1 200 OK").Count);
+        Assert.Contains("Connection: Keep-Alive", both);
+        Assert.EndsWith("</html>\n", both);
+        Assert.Contains("Connection: Close", both);
+    }
+
+    [Fact]
+    public void ExpectContinueGetsContinueBeforeTheResponse()
+    {
+        string response = server.Raw("POST /index.html HTTP/1.1\r\nHost: localhost\r\nExpect: 100-continue\r\nContent-Length: 0\r\nConnection: close\r\n\r\n");
+        Assert.StartsWith("HTTP/1.1 100 Continue\r\n\r\nHTTP/1.1 200 OK", response);
+    }
+
+    [Fact]
+    public void AFileChangedOnDiskIsServedNew()
+    {
+        string path = Path.Combine(server.Dir, "wwwroot", "changing.txt");
+        File.WriteAllText(path, "first");
+        Assert.Equal("first", server.Get("/changing.txt"));
+        File.WriteAllText(path, "second version");
+        File.SetLastWriteTimeUtc(path, DateTime.UtcNow.AddSeconds(5));
+        Assert.Equal("second version", server.Get("/changing.txt"));
+    }
+
+    [Fact]
+    public void TooLongARequestLineOrHeaderGetsTheLimitStatus()
+    {
+        string tooLong = new string('a', 9000);
+        Assert.Matches("^HTTP/1.. 414 ", server.Raw($"GET /{tooLong} HTTP/1.1\r\nHost: localhost\r\n\r\n"));
+        Assert.Matches("^HTTP/1.. 413 ", server.Raw($"GET / HTTP/1.1\r\nX-Long: {tooLong}\r\n\r\n"));
+    }
+}
