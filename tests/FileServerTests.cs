@@ -129,4 +129,47 @@ public class FileServerTests : IClassFixture<DefaultServer>
         Assert.Matches("^HTTP/1.. 414 ", server.Raw($"GET /{tooLong} HTTP/1.1\r\nHost: localhost\r\n\r\n"));
         Assert.Matches("^HTTP/1.. 413 ", server.Raw($"GET / HTTP/1.1\r\nX-Long: {tooLong}\r\n\r\n"));
     }
+
+    [Fact]
+    public void ADirectoryServesItsDefaultPageOrASortableListing()
+    {
+        Assert.Contains("<html>", server.Get("/files/withindex/"));
+        string listing = server.Get("/files/");
+        Assert.True(listing.IndexOf("digits.txt") < listing.IndexOf("hello.html") && listing.IndexOf("hello.html") < listing.IndexOf("notes.txt"), listing);
+        string bySize = server.Get("/files/?sort_field_name=Size&sort_descending=y");
+        Assert.True(bySize.IndexOf("notes.txt") < bySize.IndexOf("hello.html") && bySize.IndexOf("hello.html") < bySize.IndexOf("digits.txt"), bySize);
+    }
+
+    [Fact]
+    public void AVirtualHostAndAFileAliasServeAnotherRoot()
+    {
+        var request = new HttpRequestMessage(HttpMethod.Get, "/");
+        request.Headers.Host = "example.test";
+        string page = server.Client().SendAsync(request).Result.Content.ReadAsStringAsync().Result;
+        Assert.Contains("virtual host example.test", page);
+        Assert.Equal(page, server.Get("/example-host/index.html"));
+    }
+
+    [Fact]
+    public void ContentNegotiationPicksTheVariantByLanguageCharsetAndEncoding()
+    {
+        using var own = new Server("fenvozo.ini: content_negotiation = y", "fenvozo.ini: send_vary = y").Start();
+        HttpResponseMessage Ask(params (string name, string value)[] headers)
+        {
+            var request = new HttpRequestMessage(HttpMethod.Get, "/files/negotiation/greeting.html");
+            foreach (var (name, value) in headers) request.Headers.TryAddWithoutValidation(name, value);
+            return own.Client().SendAsync(request).Result;
+        }
+        var german = Ask(("Accept-Language", "fr;q=0.5, de;q=0.9"));
+        Assert.Contains("Guten Tag", german.Content.ReadAsStringAsync().Result);
+        Assert.Equal("de", german.Content.Headers.ContentLanguage.Single());
+        Assert.NotEmpty(german.Headers.Vary);
+        var french = Ask(("Accept-Language", "fr"), ("Accept-Charset", "UTF-8"));
+        Assert.Equal("utf-8", french.Content.Headers.ContentType.CharSet.ToLower());
+        Assert.Contains("ça va", french.Content.ReadAsStringAsync().Result);
+        var gzip = Ask(("Accept-Language", "de"), ("Accept-Encoding", "gzip"));
+        Assert.Equal("gzip", gzip.Content.Headers.ContentEncoding.Single());
+        using var unzip = new System.IO.Compression.GZipStream(gzip.Content.ReadAsStream(), System.IO.Compression.CompressionMode.Decompress);
+        Assert.Contains("Guten Tag", new StreamReader(unzip).ReadToEnd());
+    }
 }

@@ -7,7 +7,7 @@ namespace fenvozo.Tests;
 
 /// <summary>
 /// A fenvozo server started as users start it: the built fenvozo.dll run in a temporary copy of the
-/// repository's runtime layout (config, wwwroot, templates, admin), on a port of its own.
+/// repository's runtime layout (config, wwwroot, templates, admin, hosts), on a port of its own.
 /// </summary>
 public sealed class Server : IDisposable
 {
@@ -21,7 +21,7 @@ public sealed class Server : IDisposable
     public Server(params string[] settings)
     {
         Dir = Path.Combine(Path.GetTempPath(), "fenvozo-test-" + Guid.NewGuid().ToString("N")[..8]);
-        foreach (string folder in new[] { "config", "wwwroot", "templates", "admin" })
+        foreach (string folder in new[] { "config", "wwwroot", "templates", "admin", "hosts" })
             if (Directory.Exists(Path.Combine(Repo, folder)))
                 CopyDirectory(Path.Combine(Repo, folder), Path.Combine(Dir, folder));
         Port = FreePort();
