@@ -17,7 +17,7 @@ table.fields td { padding: 2px 6px; vertical-align: top; }
 <input type="hidden" name="key" value="%key%">
 <table class="fields">
 <tr><td>Computer</td><td><input type="text" name="computer" value="%computer%" size="40"></td></tr>
-<tr><td>Type</td><td><label><input type="radio" name="type" value="host_name" %type_host_name%> host name</label> <label><input type="radio" name="type" value="ip_address" %type_ip_address%> IP address</label> <label><input type="radio" name="type" value="ip_range" %type_ip_range%> IP range (from-to)</label></td></tr>
+<tr><td>Type</td><td><label><input type="radio" name="type" value="hostname" %type_host_name%> host name</label> <label><input type="radio" name="type" value="ip_address" %type_ip_address%> IP address</label> <label><input type="radio" name="type" value="ip_range" %type_ip_range%> IP range (from-to)</label></td></tr>
 </table>
 <p>
 <input type="submit" name="action" value="OK">

@@ -33,12 +33,16 @@ public sealed class Server : IDisposable
         }
     }
 
-    public Server Start()
+    /// <param name="argument">the server's first argument (another base directory or an archive), none when null.</param>
+    /// <param name="workingDirectory">where the server runs, the copy when null.</param>
+    public Server Start(string argument = null, string workingDirectory = null)
     {
-        var info = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "fenvozo.dll"))
+        var info = new ProcessStartInfo("dotnet")
         {
-            WorkingDirectory = Dir, RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false
+            WorkingDirectory = workingDirectory ?? Dir, RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false
         };
+        info.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "fenvozo.dll"));
+        if (argument != null) info.ArgumentList.Add(argument);
         process = Process.Start(info);
         process.OutputDataReceived += (_, e) => { lock (Output) Output.AppendLine(e.Data); };
         process.ErrorDataReceived += (_, e) => { lock (Output) Output.AppendLine(e.Data); };

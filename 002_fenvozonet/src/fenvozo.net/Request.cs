@@ -582,7 +582,7 @@ namespace velmeren.fenvozo
 				}}
 				else
 				{{
-					path = Utils.concatURIs(com.ms.vjsharp.lang.StringImpl.substring(script_name, com.ms.vjsharp.lang.StringImpl.length(context.uri), slash_pos), path);
+					path = Utils.concatURIs(com.ms.vjsharp.lang.StringImpl.substring(script_name, 0, slash_pos + 1), path);
 				}}
 				path = Utils.normalizeURI(path);
 			}}

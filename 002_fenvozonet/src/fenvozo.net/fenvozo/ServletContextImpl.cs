@@ -206,6 +206,7 @@ namespace velmeren.fenvozo
 		public RequestDispatcher getRequestDispatcher(string host, string request_uri)
 		{
 			RequestDispatcherImpl dispatcher = new RequestDispatcherImpl();
+			request_uri = Utils.concatURIs(uri, request_uri);
 			dispatcher.raw_request_uri = request_uri;
 			int index = request_uri.IndexOf('?');
 			if (index != -1)

@@ -97,16 +97,20 @@ namespace velmeren.fenvozo
 			// flush client data that might already have been written to the
 			// response stream...
 			// otherwise its gonna be at the WRONG place in the response!!
+			if (response.whichOutputStream != 0)
 			response.flush();
 			int saveWhichWriter = response.whichOutputStream;
 			java.io.PrintWriter savePrintWriter = response.responseWriter;
 			
+			if (this.request_uri != null)
+			{
 			request.raw_request_uri = this.raw_request_uri;
 			request.request_uri = this.request_uri;
 			request.path_info = this.path_info;
 			request.script_name = this.script_name;
 			request.query_string = this.query_string;
 			request.@params = null;
+			}
 			
 			try
 			{

@@ -263,7 +263,7 @@ namespace velmeren.fenvozo.admin
 				}
 				else
 				{
-					data.put("type", text2);
+					data.put("type", StringImpl.equalsIgnoreCase(text2, "host_name") ? "hostname" : text2);
 				}
 			}
 			if (context.error_message.length() > 0)

@@ -423,9 +423,9 @@ namespace velmeren.fenvozo.admin
 		[JavaFlags(28)]
 		public static readonly String REALM_GROUPS = "groups";
 		[JavaFlags(28)]
-		public static readonly String REALM_RIGHTS = "acl/rights";
+		public static readonly String REALM_RIGHTS = "&rights";
 		[JavaFlags(28)]
-		public static readonly String REALM_ACLS = "acl/acls";
+		public static readonly String REALM_ACLS = "&acls";
 		[JavaFlags(28)]
 		public const int DEFAULT_INTERVAL = 30;
 		[JavaFlags(28)]

@@ -435,16 +435,280 @@ namespace velmeren.fenvozo.admin
             this.connection = null;
         }
 
-        private java.util.Hashtable loadUsers() { throw new NotImplementedException(); }
-        private java.util.Hashtable loadComputers() { throw new NotImplementedException(); }
-        private java.util.Hashtable loadGroups() { throw new NotImplementedException(); }
-        private java.util.Hashtable loadRights() { throw new NotImplementedException(); }
-        private java.util.Hashtable loadACLs() { throw new NotImplementedException(); }
-        private void saveUsers(java.util.Hashtable _ht) { throw new NotImplementedException(); }
-        private void saveComputers(java.util.Hashtable _ht) { throw new NotImplementedException(); }
-        private void saveGroups(java.util.Hashtable _ht) { throw new NotImplementedException(); }
-        private void saveRights(java.util.Hashtable _ht) { throw new NotImplementedException(); }
-        private void saveACLs(java.util.Hashtable _ht) { throw new NotImplementedException(); }
+        /// <summary>Opens the connection with the realm's parameters: driver, url, user, password (as DatabaseRealm).</summary>
+        [JavaFlags(17)]
+        [JavaThrownExceptions((byte[]) null, false, "1;java/lang/Exception;")]
+        public sealed override void init(java.util.Hashtable _init_parameters)
+        {
+            base.init(_init_parameters);
+            java.util.Properties info = new java.util.Properties();
+            string user = getParameter(_init_parameters, "user", null);
+            if (user != null)
+            {
+                info.put("user", user);
+            }
+            string password = getParameter(_init_parameters, "password", null);
+            if (password != null)
+            {
+                info.put("password", password);
+            }
+            java.lang.Class.forName(getParameter(_init_parameters, "driver", "org.postgresql.Driver"));
+            this.connection = java.sql.DriverManager.getConnection(getParameter(_init_parameters, "url", "jdbc:postgresql://localhost:5432/fenvozo"), info);
+        }
+
+        [JavaFlags(17)]
+        public override void destroy()
+        {
+            lock (this)
+            {
+                if (this.connection == null)
+                {
+                    return;
+                }
+                try
+                {
+                    this.connection.close();
+                }
+                catch (java.sql.SQLException)
+                {
+                }
+                this.connection = null;
+            }
+        }
+
+        private static string getParameter(java.util.Hashtable _parameters, string _name, string _default)
+        {
+            object value = _parameters.get(_name);
+            if (value == null)
+            {
+                return _default;
+            }
+            return ((string[]) value)[0];
+        }
+
+        /// <summary>The rows of a two-column query as column 1 = column 2; rows of one key are joined with commas.</summary>
+        [JavaThrownExceptions((byte[]) null, false, "1;java/sql/SQLException;")]
+        private java.util.Hashtable select(string _sql)
+        {
+            java.util.Hashtable ht = new java.util.Hashtable();
+            java.sql.Statement statement = connection.createStatement();
+            try
+            {
+                java.sql.ResultSet resultSet = statement.executeQuery(_sql);
+                while (resultSet.next())
+                {
+                    string key = resultSet.getString(1);
+                    string value = resultSet.getString(2);
+                    if (value == null)
+                    {
+                        value = "";
+                    }
+                    string old = (string) ht.get(key);
+                    if (old != null && StringImpl.length(old) > 0)
+                    {
+                        value = old + "," + value;
+                    }
+                    ht.put(key, value);
+                }
+                return ht;
+            }
+            finally
+            {
+                statement.close();
+            }
+        }
+
+        private java.util.Hashtable loadUsers()
+        {
+            return this.select("SELECT Username, Password FROM Users");
+        }
+
+        private java.util.Hashtable loadComputers()
+        {
+            return this.select("SELECT Computers.Computer, Types.Type FROM Computers JOIN Types ON Types.ID = Computers.Type_ID");
+        }
+
+        private java.util.Hashtable loadGroups()
+        {
+            return this.select("SELECT Groups.Groupname, Users.Username FROM Groups LEFT JOIN GroupMembers ON GroupMembers.Group_ID = Groups.ID LEFT JOIN Users ON Users.ID = GroupMembers.User_ID ORDER BY Groups.Groupname, Users.Username");
+        }
+
+        private java.util.Hashtable loadRights()
+        {
+            return this.select("SELECT Access_Right, '' FROM AccessRights");
+        }
+
+        private java.util.Hashtable loadACLs()
+        {
+            return this.select("SELECT Select_ACL.ACL, AccessRights.Access_Right FROM Select_ACL LEFT JOIN ACLRights ON ACLRights.ACL_ID = Select_ACL.ID LEFT JOIN AccessRights ON AccessRights.ID = ACLRights.AccessRight_ID ORDER BY Select_ACL.ACL, AccessRights.ID");
+        }
+
+        /// <summary>Removes the ACLs (and their rights) of one user, group or computer.</summary>
+        [JavaThrownExceptions((byte[]) null, false, "1;java/sql/SQLException;")]
+        private void deleteACLs(string _types, string _id)
+        {
+            java.lang.StringBuffer stringBuffer = new java.lang.StringBuffer("DELETE FROM ACLRights WHERE ACL_ID IN (SELECT ACL.ID FROM ACL JOIN Types ON Types.ID = ACL.Type_ID WHERE Types.Type IN (");
+            stringBuffer.append(_types);
+            stringBuffer.append(") AND ACL.Entity_ID = ");
+            stringBuffer.append(_id);
+            stringBuffer.append(")");
+            this.executeUpdate(stringBuffer.ToString());
+            stringBuffer.setLength(0);
+            stringBuffer.append("DELETE FROM ACL WHERE Entity_ID = ");
+            stringBuffer.append(_id);
+            stringBuffer.append(" AND Type_ID IN (SELECT ID FROM Types WHERE Type IN (");
+            stringBuffer.append(_types);
+            stringBuffer.append("))");
+            this.executeUpdate(stringBuffer.ToString());
+        }
+
+        private void saveUsers(java.util.Hashtable _ht)
+        {
+            java.util.Hashtable ids = this.select("SELECT Username, ID FROM Users");
+            java.util.Hashtable old = this.loadUsers();
+            java.util.Enumeration enumeration = ids.keys();
+            while (enumeration.hasMoreElements())
+            {
+                string key = (string) enumeration.nextElement();
+                if (_ht.get(key) == null)
+                {
+                    string id = (string) ids.get(key);
+                    this.executeUpdate("DELETE FROM GroupMembers WHERE User_ID = " + id);
+                    this.deleteACLs("'user'", id);
+                    this.deleteUser(id);
+                }
+            }
+            enumeration = _ht.keys();
+            while (enumeration.hasMoreElements())
+            {
+                string key = (string) enumeration.nextElement();
+                string entry = (string) _ht.get(key);
+                if (ids.get(key) == null)
+                {
+                    this.insertUser(key, entry);
+                }
+                else if (!StringImpl.equals(entry, old.get(key)))
+                {
+                    this.updateUser((string) ids.get(key), entry);
+                }
+            }
+        }
+
+        private void saveComputers(java.util.Hashtable _ht)
+        {
+            java.util.Hashtable ids = this.select("SELECT Computer, ID FROM Computers");
+            java.util.Hashtable old = this.loadComputers();
+            java.util.Enumeration enumeration = ids.keys();
+            while (enumeration.hasMoreElements())
+            {
+                string key = (string) enumeration.nextElement();
+                if (_ht.get(key) == null)
+                {
+                    string id = (string) ids.get(key);
+                    this.deleteACLs("'hostname', 'ip_address', 'ip_range'", id);
+                    this.deleteComputer(id);
+                }
+            }
+            enumeration = _ht.keys();
+            while (enumeration.hasMoreElements())
+            {
+                string key = (string) enumeration.nextElement();
+                string entry = (string) _ht.get(key);
+                if (ids.get(key) == null)
+                {
+                    this.insertComputer(key, entry);
+                }
+                else if (!StringImpl.equalsIgnoreCase(entry, (string) old.get(key)))
+                {
+                    this.updateComputer((string) ids.get(key), entry);
+                }
+            }
+        }
+
+        private void saveGroups(java.util.Hashtable _ht)
+        {
+            java.util.Hashtable ids = this.select("SELECT Groupname, ID FROM Groups");
+            java.util.Hashtable old = this.loadGroups();
+            java.util.Enumeration enumeration = ids.keys();
+            while (enumeration.hasMoreElements())
+            {
+                string key = (string) enumeration.nextElement();
+                if (_ht.get(key) == null)
+                {
+                    string id = (string) ids.get(key);
+                    this.deleteACLs("'group'", id);
+                    this.deleteGroup(id);
+                }
+            }
+            enumeration = _ht.keys();
+            while (enumeration.hasMoreElements())
+            {
+                string key = (string) enumeration.nextElement();
+                string entry = (string) _ht.get(key);
+                if (ids.get(key) == null)
+                {
+                    this.insertGroup(key, entry);
+                }
+                else if (!StringImpl.equals(entry, old.get(key)))
+                {
+                    this.updateGroup((string) ids.get(key), entry);
+                }
+            }
+        }
+
+        private void saveRights(java.util.Hashtable _ht)
+        {
+            java.util.Hashtable ids = this.select("SELECT Access_Right, ID FROM AccessRights");
+            java.util.Enumeration enumeration = ids.keys();
+            while (enumeration.hasMoreElements())
+            {
+                string key = (string) enumeration.nextElement();
+                if (_ht.get(key) == null)
+                {
+                    string id = (string) ids.get(key);
+                    this.executeUpdate("DELETE FROM ACLRights WHERE AccessRight_ID = " + id);
+                    this.deleteRight(id);
+                }
+            }
+            enumeration = _ht.keys();
+            while (enumeration.hasMoreElements())
+            {
+                string key = (string) enumeration.nextElement();
+                if (ids.get(key) == null)
+                {
+                    this.insertRight(key);
+                }
+            }
+        }
+
+        private void saveACLs(java.util.Hashtable _ht)
+        {
+            java.util.Hashtable ids = this.select("SELECT ACL, ID FROM Select_ACL");
+            java.util.Hashtable old = this.loadACLs();
+            java.util.Enumeration enumeration = ids.keys();
+            while (enumeration.hasMoreElements())
+            {
+                string key = (string) enumeration.nextElement();
+                if (_ht.get(key) == null)
+                {
+                    this.deleteACL((string) ids.get(key));
+                }
+            }
+            enumeration = _ht.keys();
+            while (enumeration.hasMoreElements())
+            {
+                string key = (string) enumeration.nextElement();
+                string entry = (string) _ht.get(key);
+                if (ids.get(key) == null)
+                {
+                    this.insertACL(key, entry);
+                }
+                else if (!StringImpl.equals(entry, old.get(key)))
+                {
+                    this.updateACL((string) ids.get(key), entry);
+                }
+            }
+        }
 
         [JavaThrownExceptions((byte[]) null, false, "1;java/lang/Exception;")]
         private string getID(string _sql)
