@@ -20,8 +20,8 @@ table.fields td { padding: 2px 6px; vertical-align: top; }
 <tr><td>Subdirectories too</td><td><input type="checkbox" name="subdirectories" value="y" %subdirectories%></td></tr>
 </table>
 <p>
-<input type="submit" name="action" value="OK">
-<input type="submit" name="action" value="Cancel">
+<input type="submit" name="action" value="Yes">
+<input type="submit" name="action" value="No">
 <input type="submit" name="action" value="Help">
 </p>
 </form>

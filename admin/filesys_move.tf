@@ -15,11 +15,13 @@ table.fields td { padding: 2px 6px; vertical-align: top; }
 <input type="hidden" name="form" value="filesys_move">
 <div class="error">%error_message%</div>
 <input type="hidden" name="basedir" value="%basedir%">
-<p>%message% (%name%)</p>
+<input type="hidden" name="nbasedir" value="%nbasedir%">
+<p>%message% %nbasedir%</p>
+<p><select name="value" size="8">
+%list%</select> <input type="submit" name="action" value="Open"></p>
 <table class="fields">
-<tr><td>To</td><td><select name="nbasedir">
-%start_option%%list%%end_option%</select></td></tr>
 <tr><td>Overwrite</td><td><input type="checkbox" name="overwrite" value="y" %overwrite%></td></tr>
+%start_option%<tr><td>Subdirectories too</td><td><input type="checkbox" name="subdirectories" value="y" %subdirectories%></td></tr>%end_option%
 </table>
 <p>
 <input type="submit" name="action" value="OK">

@@ -49,6 +49,8 @@ table.fields td { padding: 2px 6px; vertical-align: top; }
 <input type="submit" name="action" value="Load">
 <input type="submit" name="action" value="Unload">
 <input type="submit" name="action" value="Reload">
+<input type="submit" name="action" value="Import">
+<input type="submit" name="action" value="Export">
 </p>
 <p>
 <input type="submit" name="action" value="Save">

@@ -16,7 +16,7 @@ table.fields td { padding: 2px 6px; vertical-align: top; }
 <p>%message%</p>
 <input type="hidden" name="filename" value="%filename%">
 <p>File: %filename%</p>
-<p><input type="submit" name="action" value="export_results"> <input type="submit" name="action" value="OK"></p>
+<p><button type="submit" name="action" value="export_results">Download</button> <input type="submit" name="action" value="OK"></p>
 </form>
 </body>
 </html>

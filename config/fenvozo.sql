@@ -161,3 +161,10 @@ INSERT INTO Employees (email_address, first_name, middle_initial, last_name, tit
     ('janet.leverling@example.com', 'Janet', 'M', 'Leverling', 'Sales Representative', '(206) 555-3412'),
     ('steven.buchanan@example.com', 'Steven', 'B', 'Buchanan', 'Sales Manager', '(71) 555-4848')
 ON CONFLICT (email_address) DO NOTHING;
+
+-- DatabaseMonitorEventHandler (the admin's monitor, servlets.ini AdminServlet monitor_event_handler): one row an event
+CREATE TABLE IF NOT EXISTS MonitorLog (
+    Time_Stamp TIMESTAMP NOT NULL,
+    Server VARCHAR(255),
+    Message BYTEA
+);

@@ -225,7 +225,9 @@ public class AdminTests : IClassFixture<AdminServer>
 
         const string pool = "form=pool_entry&key=&pool=pg&driver=org.postgresql.Driver&url=jdbc:postgresql://localhost:5432/fenvozo&username=fenvozo&password=fenvozo&init_size=1&max_size=5&timeout=30&action=OK";
         Assert.Contains("Password and its verification do not match.", Error(Post(admin, pool + "&vpassword=other")));
-        Assert.Contains("pg", Entries(Post(admin, pool + "&vpassword=fenvozo")).Keys);
+        string pools = Post(admin, pool + "&vpassword=fenvozo");
+        Assert.Equal("Connection Pools", Heading(pools));
+        Assert.Contains("pg", Entries(pools).Keys);
 
         Assert.Contains("Unable to remove the realm pos: it is in use in the resource /protected/pos/.", Error(Post(admin, "form=realms&key=pos&action=Remove")));
         Assert.Contains("fr", Entries(Post(admin, "form=realm_entry&key=&realm=fr&class_file=velmeren.fenvozo.FileRealm&parameters=&action=OK")).Keys);

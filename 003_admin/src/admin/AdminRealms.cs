@@ -622,6 +622,18 @@ namespace velmeren.fenvozo.admin {
                     parseRealmEntry(context);
                     displayRealmEntry(context);
                 }
+            } else if ( "import".Equals(context.action) || "export".Equals(context.action) ) {
+                string key = context.request.getParameter("key");
+                if ( key == null || key.Trim().Length == 0 ) {
+                    context.error_message.append(AdminServlet.local_strings.getLocalString("err.an_entry_was_not_selected"));
+                    AdminUtils.displayList(context);
+                } else {
+                    context.data.put("realm", key.Trim());
+                    if ( "import".Equals(context.action) )
+                        displayRealmImportForm(context);
+                    else
+                        displayRealmExportForm(context);
+                }
             } else if ( "load".Equals(context.action) || "unload".Equals(context.action) || "reload".Equals(context.action) ) {
                 string key = context.request.getParameter("key");
                 if ( key == null || key.Trim().Length == 0 ) {
@@ -639,8 +651,127 @@ namespace velmeren.fenvozo.admin {
         } //doRealms()
 
         public static void doExportResults(AdminContext context) {
-            throw new NotImplementedException();
+            string filename = context.request.getParameter("filename");
+            if ( filename == null )
+                filename = "";
+            java.io.File file = new java.io.File(fenvozo.getWorkDirectory(Utils.concatPaths(AdminServlet.tempdir, "./exports")), new java.io.File(filename).getName());
+            if ( !file.isFile() ) {
+                context.error_message.append(AdminServlet.local_strings.getLocalString("err.item_was_not_found", encodeHtml(filename)));
+                displayRealms(context);
+                return;
+            }
+            context.response.setContentType("text/plain");
+            context.response.setHeader("Content-Disposition", "attachment; filename=\"" + file.getName() + "\"");
+            context.response.setContentLength((int)file.length());
+            java.io.OutputStream os = context.response.getOutputStream();
+            java.io.InputStream fis = new java.io.FileInputStream(file);
+            try {
+                sbyte[] buffer = new sbyte[8192];
+                int n;
+                while ( (n = fis.read(buffer)) != -1 )
+                    os.write(buffer, 0, n);
+            } finally {
+                fis.close();
+            }
         } //doExportResults()
+
+        public static void doRealmExport(AdminContext context) {
+            context.setForm("realm_export");
+            String action = AdminUtils.getAction(context);
+            if ( action == null )
+                action = "ok";
+
+            if ( "help".Equals(action) ) {
+                AdminUtils.help(context, "realms", "#export");
+            } else if ( "cancel".Equals(action) ) {
+                displayRealms(context);
+            } else if ( "ok".Equals(action) && verifyRealmExport(context) && exportRealm(context) ) {
+            } else {
+                displayRealmExportForm(context);
+            }
+        } //doRealmExport()
+
+        public static void doRealmImport(AdminContext context) {
+            context.setForm("realm_import");
+            String action = AdminUtils.getAction(context);
+            if ( action == null )
+                action = "ok";
+
+            if ( "help".Equals(action) ) {
+                AdminUtils.help(context, "realms", "#import");
+            } else if ( "cancel".Equals(action) ) {
+                displayRealms(context);
+            } else if ( "ok".Equals(action) && verifyRealmImport(context) ) {
+                importRealm(context);
+            } else {
+                displayRealmImportForm(context);
+            }
+        } //doRealmImport()
+
+        /// <summary>Reads the uploaded file (field file_name) line by line into the session copy of the chosen table
+        /// of the realm; "Save" writes it. Shows realm_import_results.tf with the count and the lines refused.</summary>
+        private static void importRealm(AdminContext context) {
+            string org_realm = AdminUtils.getRealm(context);
+            int count = 0;
+            try {
+                FileUpload upload = context.request.getAttribute("file_name") as FileUpload;
+                string file_format = ((string)context.data.get("file_format")).ToLower();
+                string table = ((string)context.data.get("table")).ToLower();
+                bool overwrite = "y".Equals((string)context.data.get("overwrite"), StringComparison.OrdinalIgnoreCase);
+                bool skip = "y".Equals((string)context.data.get("headers"), StringComparison.OrdinalIgnoreCase);
+                AdminUtils.putRealm(context, (string)context.data.get("realm"));
+                string text = "";
+                if ( upload != null && upload.buffer != null )
+                    text = com.ms.vjsharp.lang.StringImpl.createString(upload.buffer, 0, upload.buffer.Length, fenvozo.getFileEncoding());
+                context.data.put("key", "");
+                context.data.put("value", "");
+                string[] lines = text.Replace("\r", "").Split('\n');
+                for ( int j = 0; j < lines.Length; j++ ) {
+                    string line = lines[j];
+                    if ( line.Trim().Length == 0 )
+                        continue;
+                    if ( skip ) {
+                        skip = false;
+                        continue;
+                    }
+                    bool ok;
+                    if ( "acls".Equals(table) ) {
+                        ok = AdminACLs.importACL(context, file_format, line, overwrite);
+                    } else if ( "computers".Equals(table) ) {
+                        ok = AdminComputers.importComputer(context, file_format, line, overwrite);
+                    } else if ( "groups".Equals(table) ) {
+                        ok = AdminGroups.importGroup(context, file_format, line, overwrite);
+                    } else if ( "resources".Equals(table) ) {
+                        ok = AdminResources.importResource(context, file_format, line, overwrite);
+                    } else if ( "rights".Equals(table) ) {
+                        ok = AdminRights.importRight(context, file_format, line, overwrite);
+                    } else if ( "users".Equals(table) ) {
+                        ok = AdminUsers.importUser(context, file_format, line, overwrite);
+                    } else {
+                        context.error_message.append(AdminServlet.local_strings.getLocalString("err.is_not_valid", "Table", encodeHtml(table)));
+                        break;
+                    } //if table
+                    if ( ok )
+                        count++;
+                } //for j
+                if ( "acls".Equals(table) )
+                    AdminACLs.importLastACL(context, file_format);
+                else if ( "groups".Equals(table) )
+                    AdminGroups.importLastGroup(context, file_format);
+                else if ( "resources".Equals(table) )
+                    AdminResources.importLastResource(context, file_format);
+            } finally {
+                AdminUtils.putRealm(context, org_realm);
+            } //try
+
+            String template = AdminUtils.getTemplate(AdminConstants.REALM_IMPORT_RESULTS_TEMPLATE);
+            template = DString.replace(template, "%error_message%", context.error_message.ToString());
+            if ( count == 1 )
+                template = DString.replace(template, "%message%", AdminServlet.local_strings.getLocalString("msg.item_was_imported"));
+            else
+                template = DString.replace(template, "%message%", AdminServlet.local_strings.getLocalString("msg.items_were_imported", "" + count));
+            AdminUtils.sendItem(context, template);
+        } //importRealm()
     }
 
 }

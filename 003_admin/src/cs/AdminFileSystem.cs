@@ -1289,17 +1289,186 @@ namespace velmeren.fenvozo.admin
 
 		public static bool uploadFile(AdminContext context)
 		{
-			throw new NotImplementedException();
+			context.setForm("filesys");
+			java.util.Hashtable sessionData = AdminUtils.getSessionData(context);
+			string parameter = context.request.getParameter("basedir");
+			string text = context.request.getParameter("overwrite");
+			if (text == null)
+			{
+				text = "n";
+			}
+			sessionData.put("overwrite", text);
+			FileUpload fileUpload = context.request.getAttribute("file") as FileUpload;
+			if (fileUpload == null || fileUpload.remoteFilePath == null || fileUpload.remoteFilePath.Trim().Length == 0)
+			{
+				context.error_message.append(AdminServlet.local_strings.getLocalString("err.was_not_specified", "File"));
+				return false;
+			}
+			string name = fileUpload.remoteFilePath.Replace('\\', '/');
+			name = name.Substring(name.LastIndexOf('/') + 1);
+			java.io.File fileInfo = new java.io.File(parameter, name);
+			if (fileInfo.exists() && !text.Equals("y", StringComparison.OrdinalIgnoreCase))
+			{
+				context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.already_exists", "File", name));
+				return false;
+			}
+			java.io.OutputStream outputStream = new java.io.BufferedOutputStream(new java.io.FileOutputStream(fileInfo));
+			try
+			{
+				outputStream.write(fileUpload.buffer, 0, fileUpload.buffer.Length);
+			}
+			finally
+			{
+				outputStream.close();
+			}
+			return true;
 		}
 
 		public static bool renameItem(AdminContext context)
 		{
-			throw new NotImplementedException();
+			context.setForm("filesys");
+			java.util.Hashtable sessionData = AdminUtils.getSessionData(context);
+			string parameter = context.request.getParameter("basedir");
+			string text = context.request.getParameter("value");
+			if (text == null || text.Trim().Length == 0)
+			{
+				context.error_message.append(AdminServlet.local_strings.getLocalString("err.was_not_specified", AdminServlet.local_strings.getLocalString("html_filesys.new_name")));
+				return false;
+			}
+			text = text.Trim();
+			string text2 = ((string[])sessionData.get("items"))[0].Substring(1);
+			java.io.File fileInfo = new java.io.File(parameter, text2);
+			java.io.File fileInfo2 = new java.io.File(parameter, text);
+			if (fileInfo2.exists())
+			{
+				context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.already_exists", "Item", text));
+				return false;
+			}
+			if (!fileInfo.renameTo(fileInfo2))
+			{
+				context.error_message.append(AdminServlet.local_strings.getLocalString("err.unable_to_rename_item", text2));
+				return false;
+			}
+			return true;
 		}
 
 		public static bool doItems(AdminContext context, string op)
 		{
-			throw new NotImplementedException();
+			context.setForm("filesys");
+			java.util.Hashtable sessionData = AdminUtils.getSessionData(context);
+			AdminFileSystem.preserveValues(context, op);
+			string parameter = context.request.getParameter("basedir");
+			string text = context.request.getParameter("nbasedir");
+			bool overwrite = "y".Equals(sessionData.get("overwrite"));
+			bool subdirectories = "y".Equals(sessionData.get("subdirectories"));
+			if (text == null || !new java.io.File(text).isDirectory())
+			{
+				context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.must_be_a_directory", "Target", text));
+				return false;
+			}
+			sessionData.put("nbasedir", text);
+			string[] array = (string[])sessionData.get("items");
+			ArrayList arrayList = new ArrayList();
+			int num = array.Length;
+			for (int i = 0; i < num; i++)
+			{
+				string text2 = array[i].Substring(1);
+				java.io.File fileInfo = new java.io.File(parameter, text2);
+				java.io.File fileInfo2 = new java.io.File(text, text2);
+				bool flag;
+				if (fileInfo.getCanonicalPath().Equals(fileInfo2.getCanonicalPath()) || (fileInfo2.exists() && !overwrite))
+				{
+					flag = false;
+				}
+				else if (op.Equals("move"))
+				{
+					if (fileInfo2.exists() && !fileInfo2.isDirectory())
+					{
+						fileInfo2.delete();
+					}
+					flag = fileInfo.renameTo(fileInfo2);
+				}
+				else if (fileInfo.isDirectory())
+				{
+					if (subdirectories)
+					{
+						AdminFileSystem.copyDirectory(fileInfo, fileInfo2);
+					}
+					else
+					{
+						fileInfo2.mkdirs();
+						string[] files = fileInfo.list();
+						for (int j = 0; files != null && j < files.Length; j++)
+						{
+							java.io.File fileInfo3 = new java.io.File(fileInfo, files[j]);
+							if (!fileInfo3.isDirectory())
+							{
+								AdminFileSystem.copyFile(fileInfo3, new java.io.File(fileInfo2, files[j]));
+							}
+						}
+					}
+					flag = true;
+				}
+				else
+				{
+					AdminFileSystem.copyFile(fileInfo, fileInfo2);
+					flag = true;
+				}
+				if (!flag)
+				{
+					arrayList.Add(array[i]);
+					context.error_message.append(AdminServlet.local_strings.getLocalString("err.unable_to_" + op + "_item", text2));
+					context.error_message.append("<br>");
+				}
+			}
+			if (arrayList.Count > 0)
+			{
+				sessionData.put("items", (string[])arrayList.ToArray(typeof(string)));
+				return false;
+			}
+			return true;
+		}
+
+		/// <summary>Makes the fields of a multipart/form-data post its request parameters; an uploaded file
+		/// becomes a request attribute (a FileUpload held in memory) and its parameter the file's name.</summary>
+		public static void parseMultiPartForm(AdminContext context)
+		{
+			string contentType = context.request.getContentType();
+			if (contentType == null || !contentType.ToLower().StartsWith("multipart/form-data"))
+			{
+				return;
+			}
+			java.util.Hashtable parameters = new java.util.Hashtable();
+			java.util.Enumeration enumeration = context.request.getParameterNames();
+			while (enumeration.hasMoreElements())
+			{
+				string name = (string)enumeration.nextElement();
+				parameters.put(name, context.request.getParameterValues(name));
+			}
+			java.util.Hashtable parts = MultiPartForm.parse(context.request, null, -1);
+			enumeration = parts.keys();
+			while (enumeration.hasMoreElements())
+			{
+				string name = (string)enumeration.nextElement();
+				java.util.Vector vector = (java.util.Vector)parts.get(name);
+				string[] values = new string[vector.size()];
+				for (int i = 0; i < values.Length; i++)
+				{
+					object obj = vector.elementAt(i);
+					FileUpload fileUpload = obj as FileUpload;
+					if (fileUpload == null)
+					{
+						values[i] = (string)obj;
+					}
+					else
+					{
+						values[i] = fileUpload.remoteFilePath;
+						context.request.setAttribute(name, fileUpload);
+					}
+				}
+				parameters.put(name, values);
+			}
+			context.request.setParameters(parameters);
 		}
 
 		public static void copyFile(java.io.File from, java.io.File to)

@@ -60,6 +60,20 @@ namespace velmeren.fenvozo.admin
 			}
 		}
 		
+        /// <summary> The <code>init(Hashtable)</code> method is called by the administrator
+		/// before any event is delivered; <code>parameters</code> is available to subclasses.
+		/// <code>"monitor_event_interval"</code> - (optional) the least number of seconds between
+		/// two events of one server; default is 0 (every event).
+		/// </summary>
+		[JavaThrownExceptions("1;java/lang/Exception;")]
+		public virtual void  init(java.util.Hashtable _parameters)
+		{
+			parameters = _parameters;
+			object value = _parameters.get("monitor_event_interval");
+			if (value != null)
+				interval = java.lang.Long.parseLong(((string[]) value)[0]) * 1000;
+		}
+		
         /// <summary> The <code>destroy()</code> method cleans up any resources being
 		/// used by this component. The subclass component can override
 		/// this method to delete any resources that it is using.

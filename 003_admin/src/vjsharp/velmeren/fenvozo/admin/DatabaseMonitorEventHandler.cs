@@ -24,6 +24,46 @@ namespace velmeren.fenvozo.admin
             this.insertStatement.executeUpdate();
         }
 
+        /// <summary>Takes a connection of the pool connection_pool (dbpools.ini) and writes each event as a row of
+        /// MonitorLog (config/fenvozo.sql).</summary>
+        [JavaFlags(17)]
+        [JavaThrownExceptions((byte[]) null, false, "1;java/lang/Exception;")]
+        public sealed override void init(java.util.Hashtable _parameters)
+        {
+            base.init(_parameters);
+            object value = _parameters.get("connection_pool");
+            string pool_name = value != null ? ((string[]) value)[0] : Constants.DEFAULT_DATABASE_SESSION_STORE_CONNECTION_POOL;
+            velmeren.sql.ConnectionPool pool = fenvozo.getConnectionPool(pool_name);
+            if (pool == null)
+            {
+                throw new java.lang.Exception(AdminServlet.local_strings.getLocalString("err.was_not_found", "connection_pool", pool_name));
+            }
+            this.connection = pool.getConnection();
+            this.insertStatement = this.connection.prepareStatement("INSERT INTO MonitorLog (Time_Stamp, Server, Message) VALUES (?, ?, ?)");
+        }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
+        [JavaFlags(17)]
+        public sealed override void destroy()
+        {
+            try
+            {
+                if (this.insertStatement != null)
+                {
+                    this.insertStatement.close();
+                }
+                if (this.connection != null)
+                {
+                    this.connection.close();
+                }
+            }
+            catch (java.sql.SQLException)
+            {
+            }
+            this.insertStatement = null;
+            this.connection = null;
+        }
+
         public DatabaseMonitorEventHandler() : base()
         {
             this.insertStatement = null;

@@ -6,18 +6,28 @@ namespace velmeren.fenvozo.admin
         {
         }
 
+        /// <summary>Mails "[date] server: message" through velmeren.net.Mailer to the SMTP server smtp_host (default
+        /// localhost) at smtp_port (default 25), from from (default fenvozo@localhost) to to, cc (addresses split by ';'),
+        /// with the subject subject.</summary>
         public override void processEvent(long timestamp, string server, string message)
         {
-            string port = (string)parameters.get("port");
-            velmeren.net.Mailer mailer = new velmeren.net.Mailer((string)parameters.get("host"), port == null ? 25 : int.Parse(port));
+            velmeren.net.Mailer mailer = new velmeren.net.Mailer(getParameter("smtp_host", "localhost"), int.Parse(getParameter("smtp_port", "25")));
             try
             {
-                mailer.send(new velmeren.net.Message((string)parameters.get("from"), (string)parameters.get("to"), (string)parameters.get("cc"), (string)parameters.get("subject"), message));
+                mailer.send(new velmeren.net.Message(getParameter("from", "fenvozo@localhost"), getParameter("to", null), getParameter("cc", null), getParameter("subject", "fenvozo monitor"), "[" + new java.util.Date(timestamp).ToString() + "] " + server + ": " + message));
             }
             finally
             {
                 mailer.close();
             }
+        }
+
+        private string getParameter(string name, string default_value)
+        {
+            object value = parameters.get(name);
+            if (value == null)
+                return default_value;
+            return ((string[]) value)[0];
         }
     }
 }

@@ -101,6 +101,48 @@ namespace velmeren.fenvozo.admin
             handler.writer.flush();
         }
 
+        /// <summary>Opens monitor.log (yyyyMMdd_monitor.log when it rolls over) under directory (default ./logs);
+        /// rollover = none | daily | weekly | monthly (default weekly).</summary>
+        [JavaThrownExceptions((byte[]) null, false, "1;java/lang/Exception;")]
+        [JavaFlags(17)]
+        public sealed override void init(java.util.Hashtable _parameters)
+        {
+            base.init(_parameters);
+            object value = _parameters.get("directory");
+            basedir = Utils.getCanonicalPath(value == null ? DEFAULT_MONITOR_DIR : ((string[]) value)[0]);
+            new java.io.File(basedir).mkdirs();
+            rolloverInterval = 2;
+            value = _parameters.get("rollover");
+            if (value != null)
+            {
+                string rollover = ((string[]) value)[0];
+                if (StringImpl.equalsIgnoreCase(rollover, "none"))
+                {
+                    rolloverInterval = 0;
+                }
+                else if (StringImpl.equalsIgnoreCase(rollover, "daily"))
+                {
+                    rolloverInterval = 1;
+                }
+                else if (StringImpl.equalsIgnoreCase(rollover, "monthly"))
+                {
+                    rolloverInterval = 3;
+                }
+            }
+            openMonitorEventHandlerLog(getCalendar());
+        }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
+        [JavaFlags(17)]
+        public sealed override void destroy()
+        {
+            if (writer != null)
+            {
+                writer.close();
+            }
+            writer = null;
+        }
+
         public FileMonitorEventHandler() : base()
         {
             writer = null;

@@ -32,6 +32,7 @@ public sealed class AdminServlet : HttpServlet
 			templatesdir = Utils.getAbsolutePath(getParameter("templatesdir", DEFAULT_TEMPLATES_DIR));
 			tempdir = Utils.getAbsolutePath(getParameter("tempdir", DEFAULT_TEMP_DIR));
 			archivesdir = Utils.getAbsolutePath(getParameter("archivesdir", DEFAULT_ARCHIVES_DIR));
+			AdminMonitor.init(this);
 		}
 
     private string getParameter(string name, string default_value)
@@ -45,6 +46,7 @@ public sealed class AdminServlet : HttpServlet
     public override void  service(HttpServletRequest _request, HttpServletResponse _response) 
 		{
 			AdminContext context = new AdminContext((Request)_request, (Response)_response);
+			AdminFileSystem.parseMultiPartForm(context);
 			string form = context.request.getParameter("form");
 
 			if (form == "login") {
@@ -86,6 +88,8 @@ public sealed class AdminServlet : HttpServlet
 				case "pool_entry": AdminPools.doPoolEntry(context); break;
 				case "realms": AdminRealms.doRealms(context); break;
 				case "realm_entry": AdminRealms.doRealmEntry(context); break;
+				case "realm_import": AdminRealms.doRealmImport(context); break;
+				case "realm_export": AdminRealms.doRealmExport(context); break;
 				case "realm_import_results": AdminRealms.doRealmImportResults(context); break;
 				case "realm_export_results": AdminRealms.doRealmExportResults(context); break;
 				case "users": AdminUsers.doUsers(context); break;
