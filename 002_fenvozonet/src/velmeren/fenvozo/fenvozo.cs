@@ -60,6 +60,7 @@ namespace velmeren.fenvozo
 		public static RequestQueue requestQueue;
 		public static Vector handlers;
 		private static Vector threads;
+		private static Thread acceptThread;
 		private static int exit_code;
 		private static readonly object stop_lock = new object();
 
@@ -158,12 +159,16 @@ namespace velmeren.fenvozo
 
 			handlers = new Vector();
 			threads = new Vector();
+			acceptThread = null;
 			requestQueue = new RequestQueue();
 			actualConnections = usedConnections = 0;
 			for (int i = 0; i < Math.Max(connections, 1); i++)
 				addHandler();
 			if (socket_source != 2)
-				new Thread(acceptConnections) { IsBackground = true, Name = "fenvozo-accept" }.Start();
+			{
+				acceptThread = new Thread(acceptConnections) { IsBackground = true, Name = "fenvozo-accept" };
+				acceptThread.Start();
+			}
 			logger.log(local_strings.getLocalString("msg.server_started", SERVER_SOFTWARE, StringImpl.valueOf(port)));
 		}
 
@@ -180,11 +185,17 @@ namespace velmeren.fenvozo
 				}
 				Monitor.PulseAll(handlers);
 			}
-			for (int i = 0; i < threads.size(); i++)
-				((Thread)threads.elementAt(i)).Interrupt();
 			long deadline = java.lang.System.currentTimeMillis() + shutdown_delay;
-			while (usedConnections > 0 && java.lang.System.currentTimeMillis() < deadline)
-				Thread.Sleep(50);
+			if (acceptThread != null)
+				acceptThread.Join(shutdown_delay);
+			lock (handlers)
+			{
+				for (int i = 0; i < threads.size(); i++)
+					if (socket_source == 1 && ((RequestHandler)handlers.elementAt(i)).socket == null)
+						((Thread)threads.elementAt(i)).Interrupt();
+			}
+			for (int i = 0; i < threads.size(); i++)
+				((Thread)threads.elementAt(i)).Join((int)Math.Max(0, deadline - java.lang.System.currentTimeMillis()));
 			Enumeration names = ServletManager.servlet_instances.keys();
 			while (names.hasMoreElements())
 			{
