@@ -241,7 +241,7 @@ namespace velmeren.fenvozo
 		{{
 			if (handler.isAuthenticated)
 			{{
-				return getHeader("Remote-User");
+				return auth_user;
 			}}
 			return null;
 		}}
@@ -682,7 +682,7 @@ namespace velmeren.fenvozo
 			{{
 				return false;
 			}}
-			return handler.realm_instance.authenticateUser("group." + role, user, auth_password, request_method);
+			return handler.realm_instance.checkGroup(role, user);
 		}}
 		void parseParams()
 		{{

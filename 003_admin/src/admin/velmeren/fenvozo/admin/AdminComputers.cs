@@ -76,9 +76,9 @@ namespace velmeren.fenvozo.admin
 			obj = data.get("type");
 			if (obj == null)
 			{
-				obj = "host_name";
+				obj = "hostname";
 			}
-			if (StringImpl.equalsIgnoreCase((string)obj, "host_name"))
+			if (StringImpl.equalsIgnoreCase((string)obj, "hostname"))
 			{
 				text = DString.replace(text, "%type_host_name%", "CHECKED");
 				text = DString.replace(text, "%type_ip_address%", "");
@@ -468,7 +468,7 @@ namespace velmeren.fenvozo.admin
 			}
 			if (obj == null)
 			{
-				obj = "host_name";
+				obj = "hostname";
 			}
 			return (string)obj;
 		}
