@@ -8,7 +8,7 @@ using Npgsql;
 namespace fenvozo.Tests;
 
 /// <summary>The server of AdminToolsTests: resources that let the realm tests' own names in (a group and an IP range
-/// ACL a realm), each over a page of its own.</summary>
+/// ACL a realm, named after the realm since the admin refuses to remove an ACL any resource names).</summary>
 public sealed class AdminToolsServer : IDisposable
 {
     public readonly Server Server;
@@ -18,8 +18,8 @@ public sealed class AdminToolsServer : IDisposable
         Server = new Server();
         foreach (var (realm, dir) in new[] { ("file", "file"), ("pos", "pos"), ("database", "db") })
         {
-            Server.Set("resources.ini", $"/protected/{dir}/", $"{realm}&user.alice,group.staff,group.t9team");
-            Server.Set("resources.ini", $"/t9/{realm}/", $"{realm}&ip_range.127.0.0.1-127.0.0.9");
+            Server.Set("resources.ini", $"/protected/{dir}/", $"{realm}&user.alice,group.staff,group.t9{realm}");
+            Server.Set("resources.ini", $"/t9/{realm}/", $"{realm}&ip_range.{AdminToolsTests.Range(realm)}");
             Directory.CreateDirectory(Path.Combine(Server.Dir, "wwwroot", "t9", realm));
             File.WriteAllText(Path.Combine(Server.Dir, "wwwroot", "t9", realm, "index.html"), realm);
         }
@@ -55,15 +55,21 @@ public class AdminToolsTests : IClassFixture<AdminToolsServer>
     {
         string page = Post(client, fields);
         Assert.True(Error(page) == "", fields + " -> " + Error(page));
-        return Regex.Matches(page, "<option value ?= ?\"([^\"]*)\"").Select(m => WebUtility.HtmlDecode(m.Groups[1].Value)).ToArray();
+        return Regex.Matches(page, "(?:<option value ?= ?|name=\"key\" value=)\"([^\"]*)\"").Select(m => WebUtility.HtmlDecode(m.Groups[1].Value)).ToArray();
     }
 
+    /// <summary>Posts a multipart form as a browser sends it (quoted names, a plain boundary).</summary>
     static string Multipart(HttpClient client, string fields, string fileField, string fileName, byte[] bytes)
     {
-        var content = new MultipartFormDataContent();
+        var body = new MemoryStream();
+        void Write(string text) => body.Write(Encoding.UTF8.GetBytes(text));
         foreach (string field in fields.Split('&'))
-            content.Add(new StringContent(field[(field.IndexOf('=') + 1)..]), field[..field.IndexOf('=')]);
-        content.Add(new ByteArrayContent(bytes), fileField, fileName);
+            Write($"--t9boundary\r\nContent-Disposition: form-data; name=\"{field[..field.IndexOf('=')]}\"\r\n\r\n{field[(field.IndexOf('=') + 1)..]}\r\n");
+        Write($"--t9boundary\r\nContent-Disposition: form-data; name=\"{fileField}\"; filename=\"{fileName}\"\r\nContent-Type: application/octet-stream\r\n\r\n");
+        body.Write(bytes);
+        Write("\r\n--t9boundary--\r\n");
+        var content = new ByteArrayContent(body.ToArray());
+        content.Headers.TryAddWithoutValidation("Content-Type", "multipart/form-data; boundary=t9boundary");
         var response = client.PostAsync("/admin", content).Result;
         Assert.Equal(HttpStatusCode.OK, response.StatusCode);
         return response.Content.ReadAsStringAsync().Result;
@@ -93,7 +99,7 @@ public class AdminToolsTests : IClassFixture<AdminToolsServer>
         return server.Client().SendAsync(request).Result.StatusCode;
     }
 
-    const string Range = "127.0.0.1-127.0.0.9", RangeAcl = "ip_range." + Range;
+    internal static string Range(string realm) => "127.0.0.1-127.0.0." + (7 + Array.IndexOf(["file", "pos", "database"], realm));
 
     /// <summary>
     /// Adds (some through an edit), edits and removes a user, group, computer, access right and two ACLs in a realm,
@@ -102,7 +108,7 @@ public class AdminToolsTests : IClassFixture<AdminToolsServer>
     /// </summary>
     void RealmTablesLetRequestsIn(string realm, string usersUri)
     {
-        string computersUri = $"/t9/{realm}/";
+        string computersUri = $"/t9/{realm}/", team = "t9" + realm, range = Range(realm), rangeAcl = "ip_range." + range;
         var admin = LogIn(server);
         Assert.Contains($"<option value = \"{realm}\" SELECTED>", Post(admin, $"form=users&action=change&realms={realm}"));
         void Save()
@@ -110,53 +116,61 @@ public class AdminToolsTests : IClassFixture<AdminToolsServer>
             Assert.Equal("Control panel", Heading(Post(admin, "form=acls&action=save")));
             if (realm == "file")
                 Do(admin, "form=realms&action=reload&key=file");
+            Do(admin, $"form=users&action=change&realms={realm}");
         }
 
         Do(admin, "form=users&action=add");
         Assert.Contains("t9dave", Do(admin, "form=user_entry&action=ok&key=&username=t9dave&password=p&vpassword=p"));
-        Assert.Contains("t9team", Do(admin, "form=group_entry&action=ok&key=&group=t9team"));
-        Do(admin, "form=groups&action=edit&key=t9team");
-        Do(admin, "form=group_entry&action=ok&key=t9team&group=t9team&users=t9dave");
+        Do(admin, "form=user_entry&action=ok&key=&username=t9erin&password=e&vpassword=e");
+        Assert.Contains(team, Do(admin, $"form=group_entry&action=ok&key=&group={team}&users=t9erin"));
+        Do(admin, $"form=groups&action=edit&key={team}");
+        Do(admin, $"form=group_entry&action=ok&key={team}&group={team}&users=t9dave");
         Do(admin, "form=computer_entry&action=ok&key=&computer=127.0.0.2-127.0.0.9&type=ip_range");
         Do(admin, "form=computers&action=edit&key=127.0.0.2-127.0.0.9");
-        var computers = Do(admin, $"form=computer_entry&action=ok&key=127.0.0.2-127.0.0.9&computer={Range}&type=ip_range");
-        Assert.Contains(Range, computers);
+        var computers = Do(admin, $"form=computer_entry&action=ok&key=127.0.0.2-127.0.0.9&computer={range}&type=ip_range");
+        Assert.Contains(range, computers);
         Assert.DoesNotContain("127.0.0.2-127.0.0.9", computers);
         Do(admin, "form=right_entry&action=ok&key=&access_right=T9PROB");
         Do(admin, "form=rights&action=edit&key=T9PROB");
         Assert.Contains("T9PROBE", Do(admin, "form=right_entry&action=ok&key=T9PROB&access_right=T9PROBE"));
         Assert.Contains("T9PROBE", Do(admin, "form=acls&action=add"));
-        Do(admin, "form=acl_entry&action=ok&key=&access_list=group.t9team&access_rights=GET");
-        Assert.Contains(RangeAcl, Do(admin, $"form=acl_entry&action=ok&key=&access_list={RangeAcl}&access_rights=T9PROBE"));
+        Do(admin, $"form=acl_entry&action=ok&key=&access_list=group.{team}&access_rights=GET");
+        Assert.Contains(rangeAcl, Do(admin, $"form=acl_entry&action=ok&key=&access_list={rangeAcl}&access_rights=T9PROBE"));
         Save();
         Assert.Equal(HttpStatusCode.OK, Status(usersUri, "GET", "t9dave:p"));
+        Assert.Equal(HttpStatusCode.Unauthorized, Status(usersUri, "GET", "t9erin:e"));
         Assert.Equal(HttpStatusCode.Unauthorized, Status(usersUri, "HEAD", "t9dave:p"));
         Assert.NotEqual(HttpStatusCode.Unauthorized, Status(computersUri, "T9PROBE"));
         Assert.Equal(HttpStatusCode.Unauthorized, Status(computersUri, "GET"));
 
         Do(admin, "form=users&action=edit&key=t9dave");
         Do(admin, "form=user_entry&action=ok&key=t9dave&username=t9dave&password=q&vpassword=q");
-        Do(admin, "form=acls&action=edit&key=group.t9team");
-        Do(admin, "form=acl_entry&action=ok&key=group.t9team&access_list=group.t9team&access_rights=GET&access_rights=HEAD");
-        Do(admin, $"form=acl_entry&action=ok&key={RangeAcl}&access_list={RangeAcl}&access_rights=GET");
+        Do(admin, $"form=acls&action=edit&key=group.{team}");
+        Do(admin, $"form=acl_entry&action=ok&key=group.{team}&access_list=group.{team}&access_rights=GET&access_rights=HEAD");
+        Do(admin, $"form=acl_entry&action=ok&key={rangeAcl}&access_list={rangeAcl}&access_rights=GET");
         Save();
         Assert.Equal(HttpStatusCode.Unauthorized, Status(usersUri, "GET", "t9dave:p"));
         Assert.Equal(HttpStatusCode.OK, Status(usersUri, "HEAD", "t9dave:q"));
         Assert.Equal(HttpStatusCode.OK, Status(computersUri, "GET"));
 
-        Assert.DoesNotContain(RangeAcl, Do(admin, $"form=acls&action=remove&key={RangeAcl}"));
-        Do(admin, "form=acls&action=remove&key=group.t9team");
+        Assert.Contains($"it is in use in the resource {usersUri}.", Error(Post(admin, $"form=acls&action=remove&key=group.{team}")));
+        Do(admin, $"form=resources&action=remove&key=/t9/{realm}/");
+        Do(admin, $"form=resource_entry&action=OK&key={usersUri}&alias={usersUri}&realms={realm}&acls=user.alice&acls=group.staff");
+        Do(admin, $"form=users&action=change&realms={realm}");
+        Assert.Contains($"in use in the group {team}", Error(Post(admin, "form=users&action=remove&key=t9dave")));
+        Assert.DoesNotContain(rangeAcl, Do(admin, $"form=acls&action=remove&key={rangeAcl}"));
+        Do(admin, $"form=acls&action=remove&key=group.{team}");
+        Assert.DoesNotContain(team, Do(admin, $"form=groups&action=remove&key={team}"));
+        Do(admin, "form=users&action=remove&key=t9erin");
         Assert.DoesNotContain("t9dave", Do(admin, "form=users&action=remove&key=t9dave"));
-        Assert.DoesNotContain("t9team", Do(admin, "form=groups&action=remove&key=t9team"));
-        Assert.DoesNotContain(Range, Do(admin, $"form=computers&action=remove&key={Range}"));
+        Assert.DoesNotContain(range, Do(admin, $"form=computers&action=remove&key={range}"));
         Assert.DoesNotContain("T9PROBE", Do(admin, "form=rights&action=remove&key=T9PROBE"));
         Save();
         Assert.Equal(HttpStatusCode.Unauthorized, Status(usersUri, "GET", "t9dave:q"));
-        Assert.Equal(HttpStatusCode.Unauthorized, Status(computersUri, "GET"));
         var fresh = LogIn(server);
         Post(fresh, $"form=users&action=change&realms={realm}");
         Assert.DoesNotContain("t9dave", Do(fresh, "form=navbar&action=Users"));
-        Assert.DoesNotContain(RangeAcl, Do(fresh, "form=navbar&action=ACLs"));
+        Assert.DoesNotContain(rangeAcl, Do(fresh, "form=navbar&action=ACLs"));
     }
 
     [Fact]
@@ -168,15 +182,15 @@ public class AdminToolsTests : IClassFixture<AdminToolsServer>
     [Fact]
     public void DatabaseRealmTablesAreEditedSavedAndUsed()
     {
-        const string cleanUp = $"""
-            DELETE FROM ACLRights WHERE ACL_ID IN (SELECT ID FROM Select_ACL WHERE ACL IN ('group.t9team', '{RangeAcl}'))
+        const string cleanUp = """
+            DELETE FROM ACLRights WHERE ACL_ID IN (SELECT ID FROM Select_ACL WHERE ACL IN ('group.t9database', 'ip_range.127.0.0.1-127.0.0.9'))
                 OR AccessRight_ID IN (SELECT ID FROM AccessRights WHERE Access_Right LIKE 'T9PROB%');
-            DELETE FROM ACL WHERE ID IN (SELECT ID FROM Select_ACL WHERE ACL IN ('group.t9team', '{RangeAcl}'));
-            DELETE FROM GroupMembers WHERE Group_ID IN (SELECT ID FROM Groups WHERE Groupname = 't9team')
-                OR User_ID IN (SELECT ID FROM Users WHERE Username = 't9dave');
-            DELETE FROM Groups WHERE Groupname = 't9team';
-            DELETE FROM Users WHERE Username = 't9dave';
-            DELETE FROM Computers WHERE Computer IN ('{Range}', '127.0.0.2-127.0.0.9');
+            DELETE FROM ACL WHERE ID IN (SELECT ID FROM Select_ACL WHERE ACL IN ('group.t9database', 'ip_range.127.0.0.1-127.0.0.9'));
+            DELETE FROM GroupMembers WHERE Group_ID IN (SELECT ID FROM Groups WHERE Groupname = 't9database')
+                OR User_ID IN (SELECT ID FROM Users WHERE Username IN ('t9dave', 't9erin'));
+            DELETE FROM Groups WHERE Groupname = 't9database';
+            DELETE FROM Users WHERE Username IN ('t9dave', 't9erin');
+            DELETE FROM Computers WHERE Computer IN ('127.0.0.1-127.0.0.9', '127.0.0.2-127.0.0.9');
             DELETE FROM AccessRights WHERE Access_Right LIKE 'T9PROB%';
             """;
         Sql(cleanUp);
@@ -203,7 +217,7 @@ public class AdminToolsTests : IClassFixture<AdminToolsServer>
             Assert.Equal("text/plain", download.Content.Headers.ContentType.MediaType);
             byte[] bytes = download.Content.ReadAsByteArrayAsync().Result;
             int rows = Encoding.UTF8.GetString(bytes).Split('\n', StringSplitOptions.RemoveEmptyEntries).Length - 1;
-            Assert.Contains($"{rows} items were exported.", Paragraphs(page));
+            Assert.Contains(rows == 1 ? "1 item was exported." : $"{rows} items were exported.", Paragraphs(page));
             return bytes;
         }
         void Import(string table, string format, byte[] bytes, int rows)
@@ -211,7 +225,7 @@ public class AdminToolsTests : IClassFixture<AdminToolsServer>
             Do(admin, "form=realms&action=import&key=pos");
             string page = Multipart(admin, $"form=realm_import&action=OK&realm=pos&table={table}&file_format={format}&headers=y", "file_name", table + ".txt", bytes);
             Assert.True(Error(page) == "", Error(page));
-            Assert.Contains($"{rows} items were imported", page);
+            Assert.Contains(rows == 1 ? "1 item was imported" : $"{rows} items were imported", page);
         }
 
         byte[] users = Export("users", "comma_delimited");

@@ -1,4 +1,3 @@
-using System.Diagnostics;
 using System.Net;
 using System.Text;
 using System.Text.RegularExpressions;
@@ -167,10 +166,8 @@ public class ServletTests : IClassFixture<DefaultServer>
 
         own.Set("servlets.ini", "MessageServlet", "velmeren.fenvozo.MessageServlet?message=after restart");
         Assert.Equal("200\n", Command("id=admin&pw=admin&action=restart"));
-        string message = null;
-        for (var watch = Stopwatch.StartNew(); message != "after restart" && watch.Elapsed < TimeSpan.FromSeconds(15); Thread.Sleep(100))
-            try { message = own.Get("/message"); } catch (Exception) { }
-        Assert.Equal("after restart", message);
+        Assert.True(own.LogMatches("restarting[\\s\\S]*listening on port", 15000), own.Log);
+        Assert.Equal("after restart", own.Get("/message"));
 
         Assert.Equal("200\n", Command("id=admin&pw=admin&action=stop"));
         Assert.True(own.HasExited(15000), own.Log);

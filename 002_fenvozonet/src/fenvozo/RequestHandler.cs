@@ -875,7 +875,7 @@ namespace velmeren.fenvozo
 
 		public void run()
 		{
-			while (!fenvozo.stop_request_processor)
+			while (!fenvozo.stop_request_processor || this.socket != null)
 			{
 				try
 				{

@@ -303,14 +303,15 @@ namespace velmeren.fenvozo
 							Monitor.Wait(handlers, 100);
 					}
 					if (idle != null)
+					{
 						idle.busy = true;
+						idle.setSocket(socket);
+					}
 				}
 				if (idle == null)
 				{
 					try { socket.close(); } catch (System.Exception) { }
-					continue;
 				}
-				idle.setSocket(socket);
 			}
 		}
 

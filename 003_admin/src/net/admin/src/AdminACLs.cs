@@ -15,7 +15,8 @@ public sealed class AdminACLs
     private const int FIELD_COUNT = 3;
     
     private const int TYPE_LENGTH = 15;
-    private const int NAME_LENGTH = 15;
+    // the name may be a computer (AdminComputers.COMPUTER_LENGTH): 15 cut IP ranges short in fixed-length exports
+    private const int NAME_LENGTH = 128;
     private const int ACCESS_RIGHT_LENGTH = 15;
     
     /*
