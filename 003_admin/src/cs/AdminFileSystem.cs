@@ -789,6 +789,7 @@ namespace velmeren.fenvozo.admin
 			template = velmeren.lang.DString.replace(template, "%basedir%", text);
 			template = velmeren.lang.DString.replace(template, "%operation%", "delete");
 			StringBuilder stringBuilder = new StringBuilder(AdminServlet.local_strings.getLocalString("html_filesys.delete"));
+			stringBuilder.Append("<br>\n"); // the heading on a line of its own, above the items
 			string[] array = (string[])sessionData.get("items");
 			int num = array.Length;
 			for (int i = 0; i < num; i++)
@@ -981,6 +982,7 @@ namespace velmeren.fenvozo.admin
 			}
 			context.response.setDateHeader("Date", java.lang.System.currentTimeMillis());
 			StringBuilder stringBuilder = new StringBuilder(AdminServlet.local_strings.getLocalString("html_filesys." + action));
+			stringBuilder.Append("<br>\n");
 			int num = array.Length;
 			for (int i = 0; i < num; i++)
 			{
