@@ -75,8 +75,6 @@ namespace velmeren.fenvozo
 			Console.CancelKeyPress += (sender, e) => { e.Cancel = true; shutdown(Constants.STOP); };
 			basedir = System.IO.Path.TrimEndingDirectorySeparator(System.IO.Path.GetFullPath(args.Length > 0 ? args[0] : Constants.DEFAULT_BASE_DIR));
 			inArchive = basedir.ToLower().EndsWith(".zip") || basedir.ToLower().EndsWith(".jar");
-			if (inArchive)
-				basedir = System.IO.Path.GetFullPath(basedir);
 			do
 			{
 				try
