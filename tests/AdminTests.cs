@@ -20,11 +20,11 @@ public class AdminTests : IClassFixture<AdminServer>
     public AdminTests(AdminServer fixture) => server = fixture.Server;
 
     /// <summary>Posts "name=value&amp;..." fields (a value runs to the next '&amp;'; names may repeat) to /admin.</summary>
-    static HttpResponseMessage Send(HttpClient client, string fields) =>
+    internal static HttpResponseMessage Send(HttpClient client, string fields) =>
         client.PostAsync("/admin", new FormUrlEncodedContent(fields.Split('&').Select(field =>
             new KeyValuePair<string, string>(field[..field.IndexOf('=')], field[(field.IndexOf('=') + 1)..])))).Result;
 
-    static string Post(HttpClient client, string fields)
+    internal static string Post(HttpClient client, string fields)
     {
         var response = Send(client, fields);
         Assert.Equal(HttpStatusCode.OK, response.StatusCode);

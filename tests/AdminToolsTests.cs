@@ -39,16 +39,9 @@ public class AdminToolsTests : IClassFixture<AdminToolsServer>
     readonly Server server;
     public AdminToolsTests(AdminToolsServer fixture) => server = fixture.Server;
 
-    static HttpResponseMessage Send(HttpClient client, string fields) =>
-        client.PostAsync("/admin", new FormUrlEncodedContent(fields.Split('&').Select(field =>
-            new KeyValuePair<string, string>(field[..field.IndexOf('=')], field[(field.IndexOf('=') + 1)..])))).Result;
+    static HttpResponseMessage Send(HttpClient client, string fields) => AdminTests.Send(client, fields);
 
-    static string Post(HttpClient client, string fields)
-    {
-        var response = Send(client, fields);
-        Assert.Equal(HttpStatusCode.OK, response.StatusCode);
-        return response.Content.ReadAsStringAsync().Result;
-    }
+    static string Post(HttpClient client, string fields) => AdminTests.Post(client, fields);
 
     /// <summary>Posts fields that must not be refused; returns the list the answer shows (option values).</summary>
     static string[] Do(HttpClient client, string fields)
