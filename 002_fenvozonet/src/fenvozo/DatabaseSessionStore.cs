@@ -228,19 +228,7 @@ namespace velmeren.fenvozo {
             try  {
                 java.sql.Statement statement = connection.createStatement();
                 try  {
-                    java.sql.ResultSet result = statement.executeQuery("SELECT ID, Session_ID FROM Sessions WHERE Session_Timeout <> -1 AND Last_Accessed_Time + Session_Timeout < " + java.lang.System.currentTimeMillis());
-                    while (result.next()) {
-                        int id = result.getInt(1);
-                        object sessionLock = locks.@lock(result.getString(2));
-                        lock (sessionLock) {
-                            try  {
-                                removeSession(connection, id);
-                            }
-                            finally {
-                                locks.unlock(sessionLock);
-                            }
-                        }
-                    }
+                    removeSessions(connection, statement.executeQuery("SELECT ID, Session_ID FROM Sessions WHERE Session_Timeout <> -1 AND Last_Accessed_Time + Session_Timeout < " + java.lang.System.currentTimeMillis()));
                 }
                 finally {
                     statement.close();
@@ -248,6 +236,23 @@ namespace velmeren.fenvozo {
             }
             finally {
                 connection.close();
+            }
+        }
+        
+        /// <summary>Removes the sessions of a result of ID, Session_ID rows.</summary>
+        [JavaThrownExceptions("1;java/lang/Exception;")]
+        private void  removeSessions(velmeren.sql.Connection connection, java.sql.ResultSet result) {
+            while (result.next()) {
+                int id = result.getInt(1);
+                object sessionLock = locks.@lock(result.getString(2));
+                lock (sessionLock) {
+                    try  {
+                        removeSession(connection, id);
+                    }
+                    finally {
+                        locks.unlock(sessionLock);
+                    }
+                }
             }
         }
         
@@ -364,19 +369,7 @@ namespace velmeren.fenvozo {
                 java.sql.PreparedStatement statement = connection.prepareStatement("SELECT ID, Session_ID FROM Sessions WHERE Context = ?");
                 try  {
                     statement.setString(1, _context.name);
-                    java.sql.ResultSet result = statement.executeQuery();
-                    while (result.next()) {
-                        int id = result.getInt(1);
-                        object sessionLock = locks.@lock(result.getString(2));
-                        lock (sessionLock) {
-                            try  {
-                                removeSession(connection, id);
-                            }
-                            finally {
-                                locks.unlock(sessionLock);
-                            }
-                        }
-                    }
+                    removeSessions(connection, statement.executeQuery());
                 }
                 finally {
                     statement.close();
