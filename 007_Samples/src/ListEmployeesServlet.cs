@@ -36,44 +36,16 @@ public class ListEmployeesServlet: BaseServlet
                  velmeren.fenvozo.Response _response)
    {
       java.io.PrintWriter writer = _response.getWriter();
-      java.util.Vector employees = new java.util.Vector();
+      java.util.Vector employees;
       lock (connection)
       {
-         java.sql.Statement statement = connection.createStatement();
-         try
-         {
-            java.sql.ResultSet result = statement.executeQuery(
-               "SELECT email_address, first_name, middle_initial, last_name, title, telephone_number FROM Employees ORDER BY last_name, first_name");
-            while (result.next())
-               employees.addElement(new Employee(result.getString(1), result.getString(2), result.getString(3),
-                                                 result.getString(4), result.getString(5), result.getString(6)));
-         }
-         finally
-         {
-            statement.close();
-         }
+         employees = ConnectionPoolServlet.listEmployees(connection);
       }
-
       writer.println("<html>");
       writer.println("<head><title>List Employees Servlet</title></head>");
       writer.println("<body>");
-      writer.println("<h1>Employees</h1>");
-      writer.println("<table border=\"1\">");
-      writer.println("<tr><th>Name</th><th>Title</th><th>E-mail</th><th>Telephone</th></tr>");
-      for (int i = 0; i < employees.size(); i++)
-      {
-         Employee employee = (Employee) employees.elementAt(i);
-         writer.println("<tr><td>" + escape(employee.first_name + " " + (employee.middle_initial != null ? employee.middle_initial + ". " : "") + employee.last_name)
-                        + "</td><td>" + escape(employee.title) + "</td><td>" + escape(employee.email_address)
-                        + "</td><td>" + escape(employee.telephone_number) + "</td></tr>");
-      }
-      writer.println("</table>");
+      ConnectionPoolServlet.printEmployees(writer, employees);
       writer.println("</body>");
       writer.println("</html>");
-   }
-
-   private static string escape(string value)
-   {
-      return value == null ? "" : System.Security.SecurityElement.Escape(value);
    }
 }

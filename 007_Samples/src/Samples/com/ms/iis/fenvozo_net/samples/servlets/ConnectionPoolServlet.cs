@@ -24,24 +24,12 @@ namespace com.ms.iis.fenvozo_net.samples.servlets
 			velmeren.sql.Connection connection = pool.getConnection();
 			if (connection == null)
 				throw new UnavailableException("connection pool " + name + " is exhausted", 10);
-			java.util.Vector employees = new java.util.Vector();
+			java.util.Vector employees;
 			int in_use;
 			try
 			{
 				in_use = pool.inUse();
-				Statement statement = connection.createStatement();
-				try
-				{
-					ResultSet result = statement.executeQuery(
-						"SELECT email_address, first_name, middle_initial, last_name, title, telephone_number FROM Employees ORDER BY last_name, first_name");
-					while (result.next())
-						employees.addElement(new Employee(result.getString(1), result.getString(2), result.getString(3),
-						                                  result.getString(4), result.getString(5), result.getString(6)));
-				}
-				finally
-				{
-					statement.close();
-				}
+				employees = listEmployees(connection);
 			}
 			finally
 			{
@@ -52,6 +40,40 @@ namespace com.ms.iis.fenvozo_net.samples.servlets
 			writer.println("<html>");
 			writer.println("<head><title>Connection Pool Servlet</title></head>");
 			writer.println("<body>");
+			printEmployees(writer, employees);
+			writer.println("<h2>Connection pool " + escape(name) + "</h2>");
+			writer.println("<p>url = " + escape(pool.url()) + "<br>");
+			writer.println("in use while listing = " + in_use + "<br>");
+			writer.println("in use = " + pool.inUse() + "<br>");
+			writer.println("size = " + pool.size() + "<br>");
+			writer.println("available = " + pool.available() + "<br>");
+			writer.println("capacity = " + pool.capacity() + "</p>");
+			writer.println("</body>");
+			writer.println("</html>");
+		}
+
+		/// <summary>The rows of the Employees table as Employee beans; ListEmployeesServlet uses it too.</summary>
+		public static java.util.Vector listEmployees(java.sql.Connection connection)
+		{
+			java.util.Vector employees = new java.util.Vector();
+			Statement statement = connection.createStatement();
+			try
+			{
+				ResultSet result = statement.executeQuery(
+					"SELECT email_address, first_name, middle_initial, last_name, title, telephone_number FROM Employees ORDER BY last_name, first_name");
+				while (result.next())
+					employees.addElement(new Employee(result.getString(1), result.getString(2), result.getString(3),
+					                                  result.getString(4), result.getString(5), result.getString(6)));
+			}
+			finally
+			{
+				statement.close();
+			}
+			return employees;
+		}
+
+		public static void printEmployees(PrintWriter writer, java.util.Vector employees)
+		{
 			writer.println("<h1>Employees</h1>");
 			writer.println("<table border=\"1\">");
 			writer.println("<tr><th>Name</th><th>Title</th><th>E-mail</th><th>Telephone</th></tr>");
@@ -63,15 +85,6 @@ namespace com.ms.iis.fenvozo_net.samples.servlets
 				               + "</td><td>" + escape(employee.telephone_number) + "</td></tr>");
 			}
 			writer.println("</table>");
-			writer.println("<h2>Connection pool " + escape(name) + "</h2>");
-			writer.println("<p>url = " + escape(pool.url()) + "<br>");
-			writer.println("in use while listing = " + in_use + "<br>");
-			writer.println("in use = " + pool.inUse() + "<br>");
-			writer.println("size = " + pool.size() + "<br>");
-			writer.println("available = " + pool.available() + "<br>");
-			writer.println("capacity = " + pool.capacity() + "</p>");
-			writer.println("</body>");
-			writer.println("</html>");
 		}
 
 		private static string escape(string value)
