@@ -1,13 +1,7 @@
 <html>
 <head>
 <title>fenvozo administration - Virtual host</title>
-<style>
-body { font-family: sans-serif; margin: 1em 2em; }
-h1 { font-size: 1.4em; }
-.error { color: #b00; margin: .5em 0; }
-.toolbar input { margin: 1px; }
-table.fields td { padding: 2px 6px; vertical-align: top; }
-</style>
+<link rel="stylesheet" href="/docs/admin.css">
 </head>
 <body>
 <h1>Virtual host</h1>

@@ -2,13 +2,7 @@
 <head>
 <title>fenvozo administration - Monitor</title>
 <meta http-equiv="refresh" content="%interval%; url=/admin?form=monitor&amp;action=refresh">
-<style>
-body { font-family: sans-serif; margin: 1em 2em; }
-h1 { font-size: 1.4em; }
-.error { color: #b00; margin: .5em 0; }
-.toolbar input { margin: 1px; }
-table.fields td { padding: 2px 6px; vertical-align: top; }
-</style>
+<link rel="stylesheet" href="/docs/admin.css">
 </head>
 <body>
 <h1>Monitor</h1>

@@ -3,21 +3,15 @@ using System.Text.RegularExpressions;
 
 namespace fenvozo.Tests;
 
-public sealed class AdminServer : IDisposable
-{
-    public readonly Server Server = new Server().Start();
-    public void Dispose() => Server.Dispose();
-}
-
 /// <summary>
 /// Issue 8: the web administration (/admin) as a browser drives it: every post goes to /admin with the session cookie,
 /// forms and actions named as the admin/*.tf pages post them. Each test logs in a session of its own; the edits of a
 /// session stay in it until "Save" writes every file it changed or "Cancel" drops them.
 /// </summary>
-public class AdminTests : IClassFixture<AdminServer>
+public class AdminTests : IClassFixture<DefaultServer>
 {
     readonly Server server;
-    public AdminTests(AdminServer fixture) => server = fixture.Server;
+    public AdminTests(DefaultServer fixture) => server = fixture.Server;
 
     /// <summary>Posts "name=value&amp;..." fields (a value runs to the next '&amp;'; names may repeat) to /admin.</summary>
     internal static HttpResponseMessage Send(HttpClient client, string fields) =>
@@ -31,16 +25,20 @@ public class AdminTests : IClassFixture<AdminServer>
         return response.Content.ReadAsStringAsync().Result;
     }
 
-    static HttpClient LogIn(Server server)
+    /// <summary>Logs a new browser in; page is the monitor page the login answers.</summary>
+    internal static HttpClient LogIn(Server server, out string page)
     {
         var client = server.Client(cookies: new CookieContainer());
-        Assert.Contains("<h1>Monitor</h1>", Post(client, "form=login&id=admin&pw=admin&action=OK"));
+        page = Post(client, "form=login&id=admin&pw=admin&action=OK");
+        Assert.Contains("<h1>Monitor</h1>", page);
         return client;
     }
 
-    static string Heading(string page) => Regex.Match(page, "<h1>(.*?)</h1>").Groups[1].Value;
+    internal static HttpClient LogIn(Server server) => LogIn(server, out _);
 
-    static string Error(string page) => Regex.Match(page, "<div class=\"error\">(.*?)</div>", RegexOptions.Singleline).Groups[1].Value;
+    internal static string Heading(string page) => Regex.Match(page, "<h1>(.*?)</h1>").Groups[1].Value;
+
+    internal static string Error(string page) => Regex.Match(page, "<div class=\"error\">(.*?)</div>", RegexOptions.Singleline).Groups[1].Value;
 
     /// <summary>The entries of a list page: option value and the text shown (loaded servlets and realms start with "* ").</summary>
     static Dictionary<string, string> Entries(string page) =>
@@ -96,9 +94,8 @@ public class AdminTests : IClassFixture<AdminServer>
 
         Send(admin, "form=cpanel&action=Restart");
         Assert.True(own.LogMatches("restarting"), own.Log);
-        string response = "";
-        for (var watch = System.Diagnostics.Stopwatch.StartNew(); watch.ElapsedMilliseconds < 15000 && !response.StartsWith("HTTP/1.0"); Thread.Sleep(100))
-            try { response = own.Raw("GET /hello/hello.html HTTP/1.1\r\nHost: localhost\r\nConnection: close\r\n\r\n"); } catch (IOException) { } catch (System.Net.Sockets.SocketException) { }
+        string response = Server.Until(() => { try { return own.Raw("GET /hello/hello.html HTTP/1.1\r\nHost: localhost\r\nConnection: close\r\n\r\n"); }
+            catch (Exception e) when (e is IOException or System.Net.Sockets.SocketException) { return ""; } }, r => r.StartsWith("HTTP/1.0"), 15000);
         Assert.True(response.StartsWith("HTTP/1.0 200 OK"), response + own.Log);
         Assert.Contains(Send(own.Client(), "form=login&id=admin&pw=admin&action=OK").Headers.GetValues("Set-Cookie"), c => c.StartsWith("ADMINSID="));
     }

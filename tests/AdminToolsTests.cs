@@ -1,9 +1,8 @@
 using System.Net;
-using System.Net.Http.Headers;
 using System.Net.Sockets;
 using System.Text;
 using System.Text.RegularExpressions;
-using Npgsql;
+using static fenvozo.Tests.AdminTests;
 
 namespace fenvozo.Tests;
 
@@ -31,17 +30,13 @@ public sealed class AdminToolsServer : IDisposable
 
 /// <summary>
 /// Issue 9: the admin's realm tables, realm import and export, file system, configuration archives and monitor, driven
-/// as a browser drives /admin (the login and post helpers follow AdminTests). The database realm is shared PostgreSQL:
+/// as a browser drives /admin (with the login and post helpers of AdminTests). The database realm is shared PostgreSQL:
 /// its test uses names of its own (t9...) and removes them.
 /// </summary>
 public class AdminToolsTests : IClassFixture<AdminToolsServer>
 {
     readonly Server server;
     public AdminToolsTests(AdminToolsServer fixture) => server = fixture.Server;
-
-    static HttpResponseMessage Send(HttpClient client, string fields) => AdminTests.Send(client, fields);
-
-    static string Post(HttpClient client, string fields) => AdminTests.Post(client, fields);
 
     /// <summary>Posts fields that must not be refused; returns the list the answer shows (option values).</summary>
     static string[] Do(HttpClient client, string fields)
@@ -68,29 +63,9 @@ public class AdminToolsTests : IClassFixture<AdminToolsServer>
         return response.Content.ReadAsStringAsync().Result;
     }
 
-    static HttpClient LogIn(Server server, out string page)
-    {
-        var client = server.Client(cookies: new CookieContainer());
-        page = Post(client, "form=login&id=admin&pw=admin&action=OK");
-        Assert.Contains("<h1>Monitor</h1>", page);
-        return client;
-    }
-
-    static HttpClient LogIn(Server server) => LogIn(server, out _);
-
-    static string Heading(string page) => Regex.Match(page, "<h1>(.*?)</h1>").Groups[1].Value;
-
-    static string Error(string page) => Regex.Match(page, "<div class=\"error\">(.*?)</div>", RegexOptions.Singleline).Groups[1].Value;
-
     static string Paragraphs(string page) => string.Join("\n", Regex.Matches(page, "<p>(.*?)</p>").Select(m => m.Groups[1].Value));
 
-    HttpStatusCode Status(string uri, string method, string credentials = null)
-    {
-        var request = new HttpRequestMessage(new HttpMethod(method), uri);
-        if (credentials != null)
-            request.Headers.Authorization = new AuthenticationHeaderValue("Basic", Convert.ToBase64String(Encoding.UTF8.GetBytes(credentials)));
-        return server.Client().SendAsync(request).Result.StatusCode;
-    }
+    HttpStatusCode Status(string uri, string method, string credentials = null) => server.Send(uri, method, credentials).StatusCode;
 
     internal static string Range(string realm) => "127.0.0.1-127.0.0." + (7 + Array.IndexOf(["file", "pos", "database"], realm));
 
@@ -186,16 +161,9 @@ public class AdminToolsTests : IClassFixture<AdminToolsServer>
             DELETE FROM Computers WHERE Computer IN ('127.0.0.1-127.0.0.9', '127.0.0.2-127.0.0.9');
             DELETE FROM AccessRights WHERE Access_Right LIKE 'T9PROB%';
             """;
-        Sql(cleanUp);
+        LogsAndStoresTests.Sql(cleanUp);
         try { RealmTablesLetRequestsIn("database", "/protected/db/"); }
-        finally { Sql(cleanUp); }
-    }
-
-    static object Sql(string sql)
-    {
-        using var connection = new NpgsqlConnection("Host=localhost;Username=fenvozo;Password=fenvozo;Database=fenvozo");
-        connection.Open();
-        return new NpgsqlCommand(sql, connection).ExecuteScalar();
+        finally { LogsAndStoresTests.Sql(cleanUp); }
     }
 
     [Fact]
@@ -312,19 +280,10 @@ public class AdminToolsTests : IClassFixture<AdminToolsServer>
         Assert.False(Directory.Exists(Path.Combine(server.Dir, "archives", "t9arch")));
     }
 
-    static int DeadPort()
-    {
-        var listener = new TcpListener(IPAddress.Loopback, 0);
-        listener.Start();
-        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-        listener.Stop();
-        return port;
-    }
-
     /// <summary>A server whose monitor watches the fixture's server and a port nobody listens on, reporting through handler.</summary>
     Server Monitoring(string handler, out string down)
     {
-        down = $"http://127.0.0.1:{DeadPort()}";
+        down = $"http://127.0.0.1:{Server.FreePort()}";
         var own = new Server();
         own.Set("servlets.ini", "AdminServlet", "velmeren.fenvozo.admin.AdminServlet?templatesdir=./admin&tempdir=./temp&archivesdir=./archives"
             + "&monitor_interval=30&monitor_timeout=5000&monitor_event_handler=velmeren.fenvozo.admin." + handler);

@@ -1,4 +1,3 @@
-using System.Diagnostics;
 using System.Net;
 
 namespace fenvozo.Tests;
@@ -34,13 +33,7 @@ public class ClusterTests
         static string At(Server backEnd) => $"http://127.0.0.1:{backEnd.Port}/who.html";
         string Proxied() => client.GetStringAsync("/cp/who.html").Result;
         // the redirector probes the back ends at most every 50 ms: ask again until a probe has seen the stop
-        T Probed<T>(Func<T> ask, T expected)
-        {
-            T answer = ask();
-            for (var watch = Stopwatch.StartNew(); !Equals(answer, expected) && watch.ElapsedMilliseconds < 3000; answer = ask())
-                Thread.Sleep(20);
-            return answer;
-        }
+        T Probed<T>(Func<T> ask, T expected) => Server.Until(ask, answer => Equals(answer, expected), 3000);
 
         // redirector: to a live back end with its cookie, and kept on the back end the client's cookie names
         var redirect = Redirect(null);

@@ -39,7 +39,7 @@ public class LogsAndStoresTests
         Assert.True(server.HasExited(15000), server.Log);
     }
 
-    static object Sql(string sql, params (string name, object value)[] parameters)
+    internal static object Sql(string sql, params (string name, object value)[] parameters)
     {
         using var connection = new NpgsqlConnection("Host=localhost;Username=fenvozo;Password=fenvozo;Database=fenvozo");
         connection.Open();
@@ -283,12 +283,7 @@ public class LogsAndStoresTests
         Assert.Contains("size = 2<br>", page);
 
         // the connection the page uses stays fresh; the other one, idle past its timeout, is closed
-        var watch = System.Diagnostics.Stopwatch.StartNew();
-        while (!page.Contains("size = 1<br>") && watch.Elapsed < TimeSpan.FromSeconds(10))
-        {
-            Thread.Sleep(200);
-            page = client.GetStringAsync("/samples/connectionpool.html").Result;
-        }
+        page = Server.Until(() => client.GetStringAsync("/samples/connectionpool.html").Result, p => p.Contains("size = 1<br>"), 10000);
         Assert.Contains("size = 1<br>", page);
 
         response = client.GetAsync("/samples/listemployees.html").Result;

@@ -1,6 +1,4 @@
 using System.Net;
-using System.Net.Http.Headers;
-using System.Text;
 
 namespace fenvozo.Tests;
 
@@ -29,8 +27,7 @@ public sealed class RealmServer : IDisposable
         var admin = Server.Client(cookies: new CookieContainer());
         string Post(string fields)
         {
-            var response = admin.PostAsync("/admin", new FormUrlEncodedContent(fields.Split('&').Select(field =>
-                new KeyValuePair<string, string>(field[..field.IndexOf('=')], field[(field.IndexOf('=') + 1)..])))).Result;
+            var response = AdminTests.Send(admin, fields);
             string page = response.Content.ReadAsStringAsync().Result;
             Assert.True(response.StatusCode == HttpStatusCode.OK && page.Contains("<div class=\"error\"></div>"), fields + " -> " + page);
             return page;
@@ -61,15 +58,8 @@ public class RealmTests : IClassFixture<RealmServer>
     readonly Server server;
     public RealmTests(RealmServer fixture) => (this.fixture, server) = (fixture, fixture.Server);
 
-    HttpResponseMessage Send(string uri, string method = "GET", string credentials = null, string remoteUser = null)
-    {
-        var request = new HttpRequestMessage(new HttpMethod(method), uri);
-        if (credentials != null)
-            request.Headers.Authorization = new AuthenticationHeaderValue("Basic", Convert.ToBase64String(Encoding.UTF8.GetBytes(credentials)));
-        if (remoteUser != null)
-            request.Headers.Add("Remote-User", remoteUser);
-        return server.Client().SendAsync(request).Result;
-    }
+    HttpResponseMessage Send(string uri, string method = "GET", string credentials = null, string remoteUser = null) =>
+        server.Send(uri, method, credentials, remoteUser);
 
     static void AssertChallenged(HttpResponseMessage response, string realm)
     {

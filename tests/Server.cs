@@ -1,5 +1,6 @@
 using System.Diagnostics;
 using System.Net;
+using System.Net.Http.Headers;
 using System.Net.Sockets;
 using System.Text;
 
@@ -66,12 +67,16 @@ public sealed class Server : IDisposable
     public int Pid => process.Id;
 
     /// <summary>Waits until the server's console output matches a pattern; returns whether it did.</summary>
-    public bool LogMatches(string pattern, int milliseconds = 5000)
+    public bool LogMatches(string pattern, int milliseconds = 5000) =>
+        Until(() => System.Text.RegularExpressions.Regex.IsMatch(Log, pattern), matched => matched, milliseconds);
+
+    /// <summary>Asks until the answer is done or the time is up; returns the last answer.</summary>
+    public static T Until<T>(Func<T> ask, Func<T, bool> done, int milliseconds)
     {
-        for (var watch = Stopwatch.StartNew(); watch.ElapsedMilliseconds < milliseconds; Thread.Sleep(50))
-            if (System.Text.RegularExpressions.Regex.IsMatch(Log, pattern))
-                return true;
-        return false;
+        T answer = ask();
+        for (var watch = Stopwatch.StartNew(); !done(answer) && watch.ElapsedMilliseconds < milliseconds; answer = ask())
+            Thread.Sleep(50);
+        return answer;
     }
 
     public string Log { get { lock (Output) return Output.ToString(); } }
@@ -93,6 +98,17 @@ public sealed class Server : IDisposable
         { BaseAddress = new Uri($"http://127.0.0.1:{Port}") };
 
     public string Get(string uri) => Client().GetStringAsync(uri).Result;
+
+    /// <summary>Sends a request with Basic credentials ("user:password") and a Remote-User header when given.</summary>
+    public HttpResponseMessage Send(string uri, string method = "GET", string credentials = null, string remoteUser = null)
+    {
+        var request = new HttpRequestMessage(new HttpMethod(method), uri);
+        if (credentials != null)
+            request.Headers.Authorization = new AuthenticationHeaderValue("Basic", Convert.ToBase64String(Encoding.UTF8.GetBytes(credentials)));
+        if (remoteUser != null)
+            request.Headers.Add("Remote-User", remoteUser);
+        return Client().SendAsync(request).Result;
+    }
 
     /// <summary>Sends raw bytes on one connection and reads until the server closes it or nothing comes for a while.</summary>
     public string Raw(string request, int quietMilliseconds = 1500)
@@ -122,7 +138,7 @@ public sealed class Server : IDisposable
         throw new Exception("repository not found");
     }
 
-    static int FreePort()
+    internal static int FreePort()
     {
         var listener = new TcpListener(IPAddress.Loopback, 0);
         listener.Start();

@@ -1291,43 +1291,30 @@ namespace velmeren.fenvozo
 			if (_headersOnly) {
 				return;
 			}
-
-			ServletOutputStream servlet_stream = _response.getOutputStream();
-			sbyte[] buf = null;
-
-			if (fileCache != null) {
-				buf = fileCache.get(_handler);
+			if (!partial) {
+				sendFile_1_0(_request, _response, _handler, false);
+				return;
 			}
 
-			if (buf == null) {
-				buf = new sbyte[read_buffer_size];
-
-				BufferedInputStream input_stream = new BufferedInputStream(_handler.getInputStream());
-				try {
-					long skip = first;
-					while (skip > 0) {
-						long skipped = input_stream.skip(skip);
-						if (skipped <= 0) {
-							break;
-						}
-						skip -= skipped;
+			ServletOutputStream servlet_stream = _response.getOutputStream();
+			sbyte[] buf = new sbyte[read_buffer_size];
+			BufferedInputStream input_stream = new BufferedInputStream(_handler.getInputStream());
+			try {
+				long skip = first;
+				while (skip > 0) {
+					long skipped = input_stream.skip(skip);
+					if (skipped <= 0) {
+						break;
 					}
-					int numRead;
-					while (count > 0 && (numRead = input_stream.read(buf, 0, System.Math.Min(count, read_buffer_size))) != -1) {
-						servlet_stream.write(buf, 0, numRead);
-						count -= numRead;
-					}
-				} finally {
-					input_stream.close();
+					skip -= skipped;
 				}
-			} else {
-				int offset = (int)first;
-				int end = offset + System.Math.Min(count, buf.Length - offset);
-				while (offset < end) {
-					int n = System.Math.Min(read_buffer_size, end - offset);
-					servlet_stream.write(buf, offset, n);
-					offset += n;
+				int numRead;
+				while (count > 0 && (numRead = input_stream.read(buf, 0, System.Math.Min(count, read_buffer_size))) != -1) {
+					servlet_stream.write(buf, 0, numRead);
+					count -= numRead;
 				}
+			} finally {
+				input_stream.close();
 			}
 		}
 

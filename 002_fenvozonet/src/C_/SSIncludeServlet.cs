@@ -360,11 +360,8 @@ namespace velmeren.fenvozo
 		private void processCmd(ServletContext context)
 		{
 			String document = (String) context.vars.get("DOCUMENT_NAME");
-			System.Diagnostics.Process process;
-			if (java.io.File.separatorChar == '\\')
-				process = exec(context, "cmd.exe", new String[] { "/c", context.value }, System.IO.Path.GetDirectoryName(document), context.vars);
-			else
-				process = exec(context, "/bin/sh", new String[] { "-c", context.value }, System.IO.Path.GetDirectoryName(document), context.vars);
+			bool windows = java.io.File.separatorChar == '\\';
+			System.Diagnostics.Process process = exec(context, windows ? "cmd.exe" : "/bin/sh", new String[] { windows ? "/c" : "-c", context.value }, System.IO.Path.GetDirectoryName(document), context.vars);
 			if (process == null)
 				return;
 

@@ -660,12 +660,7 @@ namespace velmeren.fenvozo
 		}}
 		public int getContentLength()
 		{{
-			String s = getHeader("Content-Length");
-			if (s == null)
-			{{
-				return (- 1);
-			}}
-			return Integer.parseInt(com.ms.vjsharp.lang.StringImpl.trim(s));
+			return getIntHeader("Content-Length");
 		}}
 		public String getPathTranslated()
 		{{
@@ -700,7 +695,7 @@ namespace velmeren.fenvozo
 				@params = Utils.mergeParameters(@params, Utils.decodeParameters(requestInputStream, getContentLength(), charset));
 			}}
 		}}
-		/// <summary>The values of an Accept-* header, highest quality first; those of quality 0 are left out.</summary>
+		/// <summary>The values of an Accept-* header, highest quality first; those of quality 0 and "*" are left out.</summary>
 		Vector parseAcceptHeader(String name)
 		{{
 			Vector result = new Vector();
@@ -726,7 +721,7 @@ namespace velmeren.fenvozo
 						double.TryParse(com.ms.vjsharp.lang.StringImpl.substring(parameter, 2), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out q);
 					}}
 				}}
-				if (q <= 0 || com.ms.vjsharp.lang.StringImpl.length(item) == 0)
+				if (q <= 0 || com.ms.vjsharp.lang.StringImpl.length(item) == 0 || com.ms.vjsharp.lang.StringImpl.equals(item, "*"))
 				{{
 					continue;
 				}}
@@ -762,10 +757,6 @@ namespace velmeren.fenvozo
 			for (int i = 0; i < languages.size(); i++)
 			{{
 				String language = (String) languages.elementAt(i);
-				if (com.ms.vjsharp.lang.StringImpl.equals(language, "*"))
-				{{
-					continue;
-				}}
 				int index = com.ms.vjsharp.lang.StringImpl.indexOf(language, '-');
 				if (index == (- 1))
 				{{
@@ -788,14 +779,7 @@ namespace velmeren.fenvozo
 				return;
 			}}
 			charsets_parsed = true;
-			Vector values = parseAcceptHeader("Accept-Charset");
-			for (int i = 0; i < values.size(); i++)
-			{{
-				if (!com.ms.vjsharp.lang.StringImpl.equals((String) values.elementAt(i), "*"))
-				{{
-					charsets.addElement(values.elementAt(i));
-				}}
-			}}
+			charsets = parseAcceptHeader("Accept-Charset");
 			if (charsets.size() == 0)
 			{{
 				charsets.addElement(fenvozo.default_charset == null ? "ISO-8859-1" : fenvozo.default_charset);

@@ -119,12 +119,7 @@ namespace velmeren.fenvozo {
             base.init(_parameters);
             object value = _parameters.get("connection_pool");
             System.String pool_name = (value != null ? ((System.String[])value)[0] : Constants.DEFAULT_DATABASE_SESSION_STORE_CONNECTION_POOL);
-            velmeren.sql.ConnectionPool pool = fenvozo.getConnectionPool(pool_name);
-            if (pool == null)
-                throw new java.lang.Exception(fenvozo.local_strings.getLocalString("err.was_not_found", "connection_pool", pool_name));
-            connection = pool.getConnection();
-            if (connection == null)
-                throw new SQLException("connection pool " + pool_name + " is exhausted");
+            connection = fenvozo.getConnection(pool_name);
             insertErrorStatement = connection.prepareStatement("INSERT INTO ErrorLog (Time_Stamp, Error, Message) VALUES (?, ?, ?)");
             insertEventStatement = connection.prepareStatement("INSERT INTO EventLog (Time_Stamp, Message) VALUES (?, ?)");
             insertAccessStatement = connection.prepareStatement("INSERT INTO AccessLog (Time_Stamp, Remote_Address, Remote_Host, Remote_User, Host, Port, Local_Address, Content_Length, Request_Length, Response_Time, Status_Code, Error_Code, Request_Method, Request_URI, User_Agent, Referer, Protocol, Server_Service) VALUES (?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?)");

@@ -63,17 +63,21 @@ namespace velmeren.fenvozo {
         [JavaThrownExceptions("1;java/lang/Exception;")]
         public sealed override void init(Hashtable _init_parameters) {
             base.init(_init_parameters);
-            System.String driver = getParameter(_init_parameters, "driver", "org.postgresql.Driver");
-            System.String url = getParameter(_init_parameters, "url", "jdbc:postgresql://localhost:5432/fenvozo");
+            connection = connect(_init_parameters);
+        }
+        
+        /// <summary>A connection to the database the parameters driver, url, user and password name; DatabaseRealmAdministrator uses it too.</summary>
+        [JavaThrownExceptions("1;java/lang/Exception;")]
+        internal static java.sql.Connection connect(Hashtable _parameters) {
             Properties info = new Properties();
-            System.String user = getParameter(_init_parameters, "user", null);
+            System.String user = getParameter(_parameters, "user", null);
             if (user != null)
                 info.put("user", user);
-            System.String password = getParameter(_init_parameters, "password", null);
+            System.String password = getParameter(_parameters, "password", null);
             if (password != null)
                 info.put("password", password);
-            Class.forName(driver);
-            connection = DriverManager.getConnection(url, info);
+            Class.forName(getParameter(_parameters, "driver", "org.postgresql.Driver"));
+            return DriverManager.getConnection(getParameter(_parameters, "url", "jdbc:postgresql://localhost:5432/fenvozo"), info);
         }
         
         [JavaFlags(17)]

@@ -196,18 +196,6 @@ namespace velmeren.fenvozo {
         
         [JavaFlags(18)]
         [JavaThrownExceptions("1;java/lang/Exception;")]
-        private velmeren.sql.Connection getConnection() {
-            ConnectionPool pool = fenvozo.getConnectionPool(connection_pool);
-            if (pool == null)
-                throw new java.lang.Exception(fenvozo.local_strings.getLocalString("err.was_not_found", "connection_pool", connection_pool));
-            velmeren.sql.Connection connection = pool.getConnection();
-            if (connection == null)
-                throw new java.sql.SQLException("connection pool " + connection_pool + " is exhausted");
-            return connection;
-        }
-        
-        [JavaFlags(18)]
-        [JavaThrownExceptions("1;java/lang/Exception;")]
         private int getID(velmeren.sql.Connection connection, ServletContextImpl _context, System.String _session_id) {
             java.sql.PreparedStatement statement = connection.prepareStatement("SELECT ID FROM Sessions WHERE Context = ? AND Session_ID = ?");
             try  {
@@ -224,7 +212,7 @@ namespace velmeren.fenvozo {
         [JavaFlags(18)]
         [JavaThrownExceptions("1;java/lang/Exception;")]
         private void  checkDatabaseSessionStore() {
-            velmeren.sql.Connection connection = getConnection();
+            velmeren.sql.Connection connection = fenvozo.getConnection(connection_pool);
             try  {
                 java.sql.Statement statement = connection.createStatement();
                 try  {
@@ -260,7 +248,7 @@ namespace velmeren.fenvozo {
         [JavaThrownExceptions("1;java/lang/Exception;")]
         private void  _saveSession(Session _session) {
             lock (_session) {
-                velmeren.sql.Connection connection = getConnection();
+                velmeren.sql.Connection connection = fenvozo.getConnection(connection_pool);
                 try  {
                     int id = getID(connection, _session.context, _session.id);
                     if (id != - 1)
@@ -317,7 +305,7 @@ namespace velmeren.fenvozo {
         [JavaFlags(18)]
         [JavaThrownExceptions("1;java/lang/Exception;")]
         private Session _getSession(ServletContextImpl _context, System.String _session_id) {
-            velmeren.sql.Connection connection = getConnection();
+            velmeren.sql.Connection connection = fenvozo.getConnection(connection_pool);
             try  {
                 Session session;
                 int id;
@@ -364,7 +352,7 @@ namespace velmeren.fenvozo {
         [JavaFlags(18)]
         [JavaThrownExceptions("1;java/lang/Exception;")]
         private void  removeAllSessions(ServletContextImpl _context) {
-            velmeren.sql.Connection connection = getConnection();
+            velmeren.sql.Connection connection = fenvozo.getConnection(connection_pool);
             try  {
                 java.sql.PreparedStatement statement = connection.prepareStatement("SELECT ID, Session_ID FROM Sessions WHERE Context = ?");
                 try  {
@@ -383,7 +371,7 @@ namespace velmeren.fenvozo {
         [JavaFlags(18)]
         [JavaThrownExceptions("1;java/lang/Exception;")]
         private void  _removeSession(Session _session) {
-            velmeren.sql.Connection connection = getConnection();
+            velmeren.sql.Connection connection = fenvozo.getConnection(connection_pool);
             try  {
                 int id = getID(connection, _session.context, _session.id);
                 if (id != - 1)

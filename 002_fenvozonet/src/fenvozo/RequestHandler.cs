@@ -1137,20 +1137,9 @@ namespace velmeren.fenvozo
 		[JavaFlags(0x12)]
 		private void addRequestHeader(string name, string value)
 		{
-			name = Request.normalizeName(name);
-			string[] old_values = (string[])this.request.headers.get(name);
-			string[] values;
-			if (old_values == null)
-			{
-				values = new string[] { value };
-			}
-			else
-			{
-				values = new string[old_values.Length + 1];
-				global::System.Array.Copy(old_values, values, old_values.Length);
-				values[old_values.Length] = value;
-			}
-			this.request.headers.put(name, values);
+			java.util.Hashtable header = new java.util.Hashtable();
+			header.put(Request.normalizeName(name), new string[] { value });
+			Utils.mergeParameters(this.request.headers, header);
 		}
 
 		[JavaFlags(0x12), JavaThrownExceptions("1;java/lang/Exception;")]

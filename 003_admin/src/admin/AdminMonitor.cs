@@ -66,14 +66,8 @@ namespace velmeren.fenvozo.admin
 			String name = servlet.getInitParameter("monitor_event_handler");
 			if (name == null || name.Trim().Length == 0)
 				return;
-			java.util.Hashtable parameters = new java.util.Hashtable();
-			java.util.Enumeration names = servlet.getInitParameterNames();
-			while (names.hasMoreElements()) {
-				String key = (String)names.nextElement();
-				parameters.put(key, new String[] { servlet.getInitParameter(key) });
-			}
 			MonitorEventHandler h = (MonitorEventHandler)java.lang.Class.forName(name.Trim()).newInstance();
-			h.init(parameters);
+			h.init(((ServletConfigImpl)servlet.getServletConfig()).getInitParameters());
 			handler = h;
 		}
 

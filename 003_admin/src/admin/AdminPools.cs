@@ -304,9 +304,7 @@ namespace velmeren.fenvozo.admin
 			if (o != null)
 				ht.put("parameters", o);
 
-			if (context.error_message.length() > 0)
-				return false;
-			return true;
+			return context.error_message.length() == 0;
 		}
 	}
 }

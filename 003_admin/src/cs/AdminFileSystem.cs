@@ -1294,12 +1294,8 @@ namespace velmeren.fenvozo.admin
 			context.setForm("filesys");
 			java.util.Hashtable sessionData = AdminUtils.getSessionData(context);
 			string parameter = context.request.getParameter("basedir");
-			string text = context.request.getParameter("overwrite");
-			if (text == null)
-			{
-				text = "n";
-			}
-			sessionData.put("overwrite", text);
+			AdminFileSystem.preserveValues(context, "upload");
+			string text = (string)sessionData.get("overwrite");
 			FileUpload fileUpload = context.request.getAttribute("file") as FileUpload;
 			if (fileUpload == null || fileUpload.remoteFilePath == null || fileUpload.remoteFilePath.Trim().Length == 0)
 			{
@@ -1399,15 +1395,7 @@ namespace velmeren.fenvozo.admin
 					else
 					{
 						fileInfo2.mkdirs();
-						string[] files = fileInfo.list();
-						for (int j = 0; files != null && j < files.Length; j++)
-						{
-							java.io.File fileInfo3 = new java.io.File(fileInfo, files[j]);
-							if (!fileInfo3.isDirectory())
-							{
-								AdminFileSystem.copyFile(fileInfo3, new java.io.File(fileInfo2, files[j]));
-							}
-						}
+						AdminArchives.copyFiles(fileInfo, fileInfo2);
 					}
 					flag = true;
 				}

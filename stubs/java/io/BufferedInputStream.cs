@@ -172,8 +172,6 @@ namespace java.io
             }
         }
 
-        public override bool markSupported() => true;
-
         public override void close()
         {
             InputStream input;

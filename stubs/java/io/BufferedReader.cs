@@ -12,16 +12,10 @@ namespace java.io
         private int nextChar;
         private bool skipLF;
 
-        public BufferedReader(Reader @in) : this(@in, 8192)
+        public BufferedReader(Reader @in)
         {
-        }
-
-        public BufferedReader(Reader @in, int sz)
-        {
-            if (sz <= 0)
-                throw new java.lang.IllegalArgumentException("Buffer size <= 0");
             input = @in ?? throw new java.lang.NullPointerException();
-            cb = new char[sz];
+            cb = new char[8192];
         }
 
         private void Check()
@@ -67,15 +61,6 @@ namespace java.io
             return false;
         }
 
-        public override int read()
-        {
-            lock (this)
-            {
-                Check();
-                return FillSkippingLF() ? cb[nextChar++] : -1;
-            }
-        }
-
         public override int read(char[] cbuf, int off, int len)
         {
             lock (this)
@@ -118,23 +103,6 @@ namespace java.io
                     s.Append(cb, nextChar, nChars - nextChar);
                     nextChar = nChars;
                 }
-            }
-        }
-
-        public override bool ready()
-        {
-            lock (this)
-            {
-                Check();
-                if (skipLF && nextChar >= nChars && input.ready())
-                    Fill();
-                if (skipLF && nextChar < nChars)
-                {
-                    if (cb[nextChar] == '\n')
-                        nextChar++;
-                    skipLF = false;
-                }
-                return nextChar < nChars || input.ready();
             }
         }
 

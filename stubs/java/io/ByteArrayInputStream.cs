@@ -16,14 +16,6 @@ namespace java.io
             count = buf.Length;
         }
 
-        public ByteArrayInputStream(sbyte[] buf, int offset, int length)
-        {
-            this.buf = buf;
-            pos = offset;
-            count = Math.Min(offset + length, buf.Length);
-            markPos = offset;
-        }
-
         public override int read()
         {
             lock (this)
@@ -65,8 +57,6 @@ namespace java.io
                 return count - pos;
             }
         }
-
-        public override bool markSupported() => true;
 
         public override void mark(int readAheadLimit)
         {

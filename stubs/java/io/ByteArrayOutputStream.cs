@@ -46,14 +46,6 @@ namespace java.io
             }
         }
 
-        public virtual void writeTo(OutputStream @out)
-        {
-            lock (this)
-            {
-                @out.write(buf, 0, count);
-            }
-        }
-
         public virtual void reset()
         {
             lock (this)
@@ -81,15 +73,11 @@ namespace java.io
         }
 
         /// <summary>The bytes decoded with the default charset.</summary>
-        public override string ToString() => Decode(Charsets.Default);
-
-        public virtual string toString(string charsetName) => Decode(Charsets.forName(charsetName));
-
-        private string Decode(System.Text.Encoding encoding)
+        public override string ToString()
         {
             lock (this)
             {
-                return encoding.GetString(MemoryMarshal.Cast<sbyte, byte>(buf.AsSpan(0, count)));
+                return Charsets.Default.GetString(MemoryMarshal.Cast<sbyte, byte>(buf.AsSpan(0, count)));
             }
         }
     }

@@ -7,14 +7,6 @@ namespace java.io
     {
         private readonly StringBuilder buf = new StringBuilder();
 
-        public override void write(int c)
-        {
-            lock (this)
-            {
-                buf.Append((char)c);
-            }
-        }
-
         public override void write(char[] c, int off, int len)
         {
             lock (this)
@@ -30,36 +22,6 @@ namespace java.io
             {
                 IOChecks.Range(str, off, len);
                 buf.Append(str, off, len);
-            }
-        }
-
-        public virtual void writeTo(Writer @out)
-        {
-            char[] chars = toCharArray();
-            @out.write(chars, 0, chars.Length);
-        }
-
-        public virtual void reset()
-        {
-            lock (this)
-            {
-                buf.Clear();
-            }
-        }
-
-        public virtual char[] toCharArray()
-        {
-            lock (this)
-            {
-                return buf.ToString().ToCharArray();
-            }
-        }
-
-        public virtual int size()
-        {
-            lock (this)
-            {
-                return buf.Length;
             }
         }
 

@@ -1,4 +1,4 @@
-// Helper for the java.io stand-ins (not a Java type): an InputStream over a .NET Stream, for files, resources and zip entries.
+// Helper for the java.io stand-ins (not a Java type): an InputStream over a .NET Stream, for files, resources, zip entries and sockets.
 using System;
 using System.Runtime.InteropServices;
 
@@ -68,6 +68,8 @@ namespace java.io
             Check();
             try
             {
+                if (stream is System.Net.Sockets.NetworkStream network)
+                    return network.Socket.Available;
                 return stream.CanSeek ? (int)Math.Min(int.MaxValue, Math.Max(0, stream.Length - stream.Position)) : 0;
             }
             catch (Exception e)

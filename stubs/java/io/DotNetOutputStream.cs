@@ -1,4 +1,4 @@
-// Helper for the java.io stand-ins (not a Java type): an OutputStream over a .NET Stream, for files and the console.
+// Helper for the java.io stand-ins (not a Java type): an OutputStream over a .NET Stream, for files, the console and sockets.
 using System;
 using System.Runtime.InteropServices;
 

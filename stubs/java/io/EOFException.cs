@@ -4,6 +4,5 @@ namespace java.io
     public class EOFException : IOException
     {
         public EOFException() { }
-        public EOFException(string message) : base(message) { }
     }
 }

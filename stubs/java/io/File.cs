@@ -8,8 +8,6 @@ namespace java.io
     {
         public static readonly string separator = "/";
         public static readonly char separatorChar = '/';
-        public static readonly string pathSeparator = ":";
-        public static readonly char pathSeparatorChar = ':';
 
         private readonly string path;
 
@@ -77,15 +75,6 @@ namespace java.io
         {
             int i = path.LastIndexOf('/');
             return path.Substring(i + 1);
-        }
-
-        public virtual string getParent()
-        {
-            int prefix = path.StartsWith("/", StringComparison.Ordinal) ? 1 : 0;
-            int i = path.LastIndexOf('/');
-            if (i < prefix)
-                return prefix > 0 && path.Length > prefix ? path.Substring(0, prefix) : null;
-            return path.Substring(0, i);
         }
 
         public virtual bool isAbsolute() => path.StartsWith("/", StringComparison.Ordinal);
@@ -187,27 +176,11 @@ namespace java.io
             }
         }
 
-        /// <summary>Creates this directory; false if it exists or its parent does not.</summary>
-        public virtual bool mkdir()
-        {
-            if (path.Length == 0 || exists())
-                return false;
-            string parent = Path.GetDirectoryName(Path.GetFullPath(path));
-            if (parent != null && !Directory.Exists(parent))
-                return false;
-            return CreateDirectory();
-        }
-
         /// <summary>Creates this directory and any missing parents; false if it already exists or could not be made.</summary>
         public virtual bool mkdirs()
         {
             if (path.Length == 0 || exists())
                 return false;
-            return CreateDirectory();
-        }
-
-        private bool CreateDirectory()
-        {
             try
             {
                 Directory.CreateDirectory(path);
@@ -236,26 +209,6 @@ namespace java.io
             catch (Exception e) when (e is System.IO.IOException || e is UnauthorizedAccessException || e is ArgumentException)
             {
                 return false;
-            }
-        }
-
-        /// <summary>Creates the file if it does not exist yet: true if it was created.</summary>
-        public virtual bool createNewFile()
-        {
-            try
-            {
-                using (new FileStream(path, FileMode.CreateNew, FileAccess.Write))
-                {
-                }
-                return true;
-            }
-            catch (System.IO.IOException) when (exists())
-            {
-                return false;
-            }
-            catch (Exception e) when (e is System.IO.IOException || e is UnauthorizedAccessException || e is ArgumentException)
-            {
-                throw new IOException(e.Message);
             }
         }
 

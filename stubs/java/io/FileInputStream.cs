@@ -29,8 +29,6 @@ namespace java.io
 
         public override int read() => input.read();
 
-        public override int read(sbyte[] b) => input.read(b, 0, b.Length);
-
         public override int read(sbyte[] b, int off, int len) => input.read(b, off, len);
 
         public override long skip(long n) => input.skip(n);

@@ -12,10 +12,6 @@ namespace java.io
         {
         }
 
-        public FileOutputStream(File file, bool append) : this(file == null ? null : file.getPath(), append)
-        {
-        }
-
         public FileOutputStream(string name) : this(name, false)
         {
         }
@@ -37,8 +33,6 @@ namespace java.io
         }
 
         public override void write(int b) => output.write(b);
-
-        public override void write(sbyte[] b) => output.write(b, 0, b.Length);
 
         public override void write(sbyte[] b, int off, int len) => output.write(b, off, len);
 

@@ -12,8 +12,6 @@ namespace java.io
 
         public override int read() => @in.read();
 
-        public override int read(sbyte[] b) => read(b, 0, b.Length);
-
         public override int read(sbyte[] b, int off, int len) => @in.read(b, off, len);
 
         public override long skip(long n) => @in.skip(n);
@@ -21,11 +19,5 @@ namespace java.io
         public override int available() => @in.available();
 
         public override void close() => @in.close();
-
-        public override void mark(int readlimit) => @in.mark(readlimit);
-
-        public override void reset() => @in.reset();
-
-        public override bool markSupported() => @in.markSupported();
     }
 }

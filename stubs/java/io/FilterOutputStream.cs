@@ -12,8 +12,6 @@ namespace java.io
 
         public override void write(int b) => @out.write(b);
 
-        public override void write(sbyte[] b) => write(b, 0, b.Length);
-
         public override void write(sbyte[] b, int off, int len)
         {
             IOChecks.Range(b, off, len);

@@ -22,6 +22,10 @@ namespace java.io
                 throw new java.lang.IndexOutOfBoundsException();
         }
 
+        /// <summary>An I/O failure, which PrintStream and PrintWriter swallow.</summary>
+        internal static bool IsIOError(Exception e) =>
+            e is IOException || e is System.IO.IOException || e is ObjectDisposedException || e is System.Net.Sockets.SocketException;
+
         /// <summary>Gives the Java exception for a .NET one thrown while reading or writing.</summary>
         internal static Exception Translate(Exception e)
         {
@@ -32,9 +36,11 @@ namespace java.io
                     return e;
                 case ObjectDisposedException:
                     return new IOException("Stream closed");
+                case System.IO.IOException when e.InnerException is System.Net.Sockets.SocketException:
+                case System.Net.Sockets.SocketException:
+                    return java.net.Socket.Translate(e);
                 case System.IO.IOException:
                 case UnauthorizedAccessException:
-                case System.Net.Sockets.SocketException:
                 case NotSupportedException:
                     return new IOException(e.Message);
                 default:

@@ -61,7 +61,5 @@ namespace java.io
         }
 
         public virtual void reset() => throw new IOException("mark/reset not supported");
-
-        public virtual bool markSupported() => false;
     }
 }

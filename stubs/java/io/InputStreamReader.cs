@@ -8,7 +8,6 @@ namespace java.io
     public class InputStreamReader : Reader
     {
         private InputStream input;
-        private readonly Encoding encoding;
         private readonly Decoder decoder;
         private readonly sbyte[] bytes = new sbyte[8192];
         private int byteStart;
@@ -18,25 +17,14 @@ namespace java.io
         private int charEnd;
         private bool eof;
 
-        public InputStreamReader(InputStream @in) : this(@in, Charsets.Default)
-        {
-        }
-
         /// <summary>UnsupportedEncodingException if the charset is unknown.</summary>
-        public InputStreamReader(InputStream @in, string charsetName) : this(@in, Charsets.forName(charsetName))
-        {
-        }
-
-        private InputStreamReader(InputStream @in, Encoding encoding)
+        public InputStreamReader(InputStream @in, string charsetName)
         {
             if (@in == null)
                 throw new java.lang.NullPointerException();
             input = @in;
-            this.encoding = encoding;
-            decoder = encoding.GetDecoder();
+            decoder = Charsets.forName(charsetName).GetDecoder();
         }
-
-        public virtual string getEncoding() => input == null ? null : encoding.WebName;
 
         /// <summary>Decodes at least one more char into the buffer; false at the end of the stream.</summary>
         private bool Fill()
@@ -84,16 +72,6 @@ namespace java.io
                 Array.Copy(chars, charPos, cbuf, off, n);
                 charPos += n;
                 return n;
-            }
-        }
-
-        public override bool ready()
-        {
-            lock (this)
-            {
-                if (input == null)
-                    throw new IOException("Stream closed");
-                return charPos < charEnd || byteStart < byteEnd || input.available() > 0;
             }
         }
 

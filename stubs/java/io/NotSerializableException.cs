@@ -3,7 +3,6 @@ namespace java.io
 {
     public class NotSerializableException : IOException
     {
-        public NotSerializableException() { }
         public NotSerializableException(string className) : base(className) { }
     }
 }

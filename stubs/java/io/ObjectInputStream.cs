@@ -2,6 +2,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using O = java.io.ObjectOutputStream;
@@ -24,13 +25,7 @@ namespace java.io
 
         public override int read() => input.read();
 
-        public override int read(sbyte[] b) => input.read(b, 0, b.Length);
-
         public override int read(sbyte[] b, int off, int len) => input.read(b, off, len);
-
-        public override long skip(long n) => input.skip(n);
-
-        public override int available() => input.available();
 
         public override void close() => input.close();
 
@@ -60,23 +55,13 @@ namespace java.io
 
         public virtual bool readBoolean() => Bytes(1) != 0;
 
-        public virtual sbyte readByte() => (sbyte)Bytes(1);
-
         public virtual int readUnsignedByte() => (int)Bytes(1);
 
-        public virtual short readShort() => (short)Bytes(2);
-
         public virtual int readUnsignedShort() => (int)Bytes(2);
-
-        public virtual char readChar() => (char)Bytes(2);
 
         public virtual int readInt() => (int)Bytes(4);
 
         public virtual long readLong() => Bytes(8);
-
-        public virtual float readFloat() => BitConverter.Int32BitsToSingle(readInt());
-
-        public virtual double readDouble() => BitConverter.Int64BitsToDouble(readLong());
 
         /// <summary>Java's readUTF: a 2-byte length, then modified UTF-8.</summary>
         public virtual string readUTF() => ReadModifiedUtf8(readUnsignedShort());
@@ -178,36 +163,11 @@ namespace java.io
                     if (handle < 0 || handle >= handles.Count)
                         throw new IOException("invalid back reference " + handle);
                     return handles[handle];
-                case O.TagBool:
-                    return readBoolean();
-                case O.TagSByte:
-                    return readByte();
-                case O.TagByte:
-                    return (byte)readByte();
-                case O.TagShort:
-                    return readShort();
-                case O.TagUShort:
-                    return (ushort)readShort();
-                case O.TagChar:
-                    return readChar();
-                case O.TagInt:
-                    return readInt();
-                case O.TagUInt:
-                    return (uint)readInt();
-                case O.TagLong:
-                    return readLong();
-                case O.TagULong:
-                    return (ulong)readLong();
-                case O.TagFloat:
-                    return readFloat();
-                case O.TagDouble:
-                    return readDouble();
-                case O.TagDecimal:
-                    return new decimal(new[] { readInt(), readInt(), readInt(), readInt() });
-                case O.TagEnum:
+                case O.TagValue:
                 {
                     Type type = ReadType();
-                    return Enum.ToObject(type, readObject());
+                    string text = ReadLongString();
+                    return type.IsEnum ? Enum.Parse(type, text) : Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
                 }
                 case O.TagHashtable:
                 {

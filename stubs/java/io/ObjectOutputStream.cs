@@ -3,6 +3,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Reflection;
 
 namespace java.io
@@ -11,9 +12,7 @@ namespace java.io
     {
         internal const int Magic = 0x4A534F53; // "JSOS"
 
-        internal const byte TagNull = 0, TagString = 1, TagRef = 2;
-        internal const byte TagBool = 10, TagSByte = 11, TagByte = 12, TagShort = 13, TagUShort = 14, TagChar = 15,
-            TagInt = 16, TagUInt = 17, TagLong = 18, TagULong = 19, TagFloat = 20, TagDouble = 21, TagDecimal = 22, TagEnum = 23;
+        internal const byte TagNull = 0, TagString = 1, TagRef = 2, TagValue = 3;
         internal const byte TagHashtable = 30, TagVector = 31, TagInetAddress = 32, TagSBytes = 33, TagBytes = 34, TagArray = 35,
             TagDictionary = 36, TagList = 37, TagObject = 38;
 
@@ -31,8 +30,6 @@ namespace java.io
         }
 
         public override void write(int b) => output.write(b);
-
-        public override void write(sbyte[] b) => output.write(b, 0, b.Length);
 
         public override void write(sbyte[] b, int off, int len) => output.write(b, off, len);
 
@@ -63,15 +60,9 @@ namespace java.io
 
         public virtual void writeShort(int v) => Bytes(v, 2);
 
-        public virtual void writeChar(int v) => Bytes(v, 2);
-
         public virtual void writeInt(int v) => Bytes(v, 4);
 
         public virtual void writeLong(long v) => Bytes(v, 8);
-
-        public virtual void writeFloat(float v) => Bytes(BitConverter.SingleToInt32Bits(v), 4);
-
-        public virtual void writeDouble(double v) => Bytes(BitConverter.DoubleToInt64Bits(v), 8);
 
         /// <summary>Java's writeUTF: a 2-byte length, then the string in modified UTF-8 (at most 65535 bytes).</summary>
         public virtual void writeUTF(string str)
@@ -129,64 +120,6 @@ namespace java.io
                     writeByte(TagString);
                     WriteLongString(s);
                     return;
-                case bool v:
-                    writeByte(TagBool);
-                    writeBoolean(v);
-                    return;
-                case sbyte v:
-                    writeByte(TagSByte);
-                    writeByte(v);
-                    return;
-                case byte v:
-                    writeByte(TagByte);
-                    writeByte(v);
-                    return;
-                case short v:
-                    writeByte(TagShort);
-                    writeShort(v);
-                    return;
-                case ushort v:
-                    writeByte(TagUShort);
-                    writeShort(v);
-                    return;
-                case char v:
-                    writeByte(TagChar);
-                    writeChar(v);
-                    return;
-                case int v:
-                    writeByte(TagInt);
-                    writeInt(v);
-                    return;
-                case uint v:
-                    writeByte(TagUInt);
-                    writeInt((int)v);
-                    return;
-                case long v:
-                    writeByte(TagLong);
-                    writeLong(v);
-                    return;
-                case ulong v:
-                    writeByte(TagULong);
-                    writeLong((long)v);
-                    return;
-                case float v:
-                    writeByte(TagFloat);
-                    writeFloat(v);
-                    return;
-                case double v:
-                    writeByte(TagDouble);
-                    writeDouble(v);
-                    return;
-                case decimal v:
-                    writeByte(TagDecimal);
-                    foreach (int part in decimal.GetBits(v))
-                        writeInt(part);
-                    return;
-                case Enum e:
-                    writeByte(TagEnum);
-                    WriteTypeName(e.GetType());
-                    writeObject(Convert.ChangeType(e, Enum.GetUnderlyingType(e.GetType())));
-                    return;
             }
 
             if (handles.TryGetValue(obj, out int handle))
@@ -198,6 +131,14 @@ namespace java.io
             Type type = obj.GetType();
             if (obj is Delegate || obj is IntPtr || obj is UIntPtr || obj is MemberInfo || obj is Assembly)
                 throw new NotSerializableException(type.FullName);
+            if (type.IsPrimitive || type.IsEnum || obj is decimal)
+            {
+                // A boxed number, char, bool or enum: its type and its invariant text.
+                writeByte(TagValue);
+                WriteTypeName(type);
+                WriteLongString(Convert.ToString(obj, CultureInfo.InvariantCulture));
+                return;
+            }
             handles.Add(obj, handles.Count);
 
             switch (obj)

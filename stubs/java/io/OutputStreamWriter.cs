@@ -8,30 +8,18 @@ namespace java.io
     public class OutputStreamWriter : Writer
     {
         private OutputStream output;
-        private readonly Encoding encoding;
         private readonly Encoder encoder;
         private readonly sbyte[] bytes = new sbyte[8192];
         private int count;
 
-        public OutputStreamWriter(OutputStream @out) : this(@out, Charsets.Default)
-        {
-        }
-
         /// <summary>UnsupportedEncodingException if the charset is unknown.</summary>
-        public OutputStreamWriter(OutputStream @out, string charsetName) : this(@out, Charsets.forName(charsetName))
-        {
-        }
-
-        private OutputStreamWriter(OutputStream @out, Encoding encoding)
+        public OutputStreamWriter(OutputStream @out, string charsetName)
         {
             if (@out == null)
                 throw new java.lang.NullPointerException();
             output = @out;
-            this.encoding = encoding;
-            encoder = encoding.GetEncoder();
+            encoder = Charsets.forName(charsetName).GetEncoder();
         }
-
-        public virtual string getEncoding() => output == null ? null : encoding.WebName;
 
         private void Check()
         {
@@ -63,17 +51,6 @@ namespace java.io
                 if (text.IsEmpty && !last)
                     return;
                 FlushBuffer();
-            }
-        }
-
-        public override void write(int c)
-        {
-            lock (this)
-            {
-                Check();
-                Span<char> one = stackalloc char[1];
-                one[0] = (char)c;
-                Encode(one, false);
             }
         }
 

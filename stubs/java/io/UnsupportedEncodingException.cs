@@ -3,7 +3,6 @@ namespace java.io
 {
     public class UnsupportedEncodingException : IOException
     {
-        public UnsupportedEncodingException() { }
         public UnsupportedEncodingException(string message) : base(message) { }
     }
 }

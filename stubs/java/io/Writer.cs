@@ -3,10 +3,6 @@ namespace java.io
 {
     public abstract class Writer
     {
-        public virtual void write(int c) => write(new[] { (char)c }, 0, 1);
-
-        public virtual void write(char[] cbuf) => write(cbuf, 0, cbuf.Length);
-
         public abstract void write(char[] cbuf, int off, int len);
 
         public virtual void write(string str) => write(str, 0, str.Length);

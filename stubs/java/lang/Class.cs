@@ -73,14 +73,14 @@ namespace java.lang
         public object newInstance()
         {
             if (type.IsAbstract || type.IsInterface || type.ContainsGenericParameters)
-                throw new InstantiationException(getName());
+                throw new InstantiationException(javaName(type));
             if (type.IsValueType)
                 return global::System.Activator.CreateInstance(type);
             ConstructorInfo constructor = type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, global::System.Type.EmptyTypes, null);
             if (constructor == null)
-                throw new InstantiationException(getName());
+                throw new InstantiationException(javaName(type));
             if (!constructor.IsPublic || !type.IsVisible)
-                throw new IllegalAccessException(getName());
+                throw new IllegalAccessException(javaName(type));
             try
             {
                 return constructor.Invoke(null);
@@ -93,8 +93,6 @@ namespace java.lang
         }
 
         /// <summary>The Java name: namespace and type name, with '$' before nested class names.</summary>
-        public string getName() => javaName(type);
-
         internal static string javaName(global::System.Type type) => (type.FullName ?? type.Name).Replace('+', '$');
 
         /// <summary>

@@ -3,7 +3,6 @@ namespace java.lang
 {
     public class ClassNotFoundException : java.lang.Exception
     {
-        public ClassNotFoundException() { }
         public ClassNotFoundException(string message) : base(message) { }
     }
 }

@@ -3,7 +3,6 @@ namespace java.lang
 {
     public class CloneNotSupportedException : java.lang.Exception
     {
-        public CloneNotSupportedException() { }
         public CloneNotSupportedException(string message) : base(message) { }
     }
 }

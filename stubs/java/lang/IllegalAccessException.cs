@@ -3,7 +3,6 @@ namespace java.lang
 {
     public class IllegalAccessException : Exception
     {
-        public IllegalAccessException() { }
         public IllegalAccessException(string message) : base(message) { }
     }
 }

@@ -3,7 +3,6 @@ namespace java.lang
 {
     public class IllegalStateException : RuntimeException
     {
-        public IllegalStateException() { }
         public IllegalStateException(string message) : base(message) { }
     }
 }

@@ -3,7 +3,6 @@ namespace java.lang
 {
     public class InstantiationException : Exception
     {
-        public InstantiationException() { }
         public InstantiationException(string message) : base(message) { }
     }
 }

@@ -4,6 +4,5 @@ namespace java.lang
     public class NegativeArraySizeException : RuntimeException
     {
         public NegativeArraySizeException() { }
-        public NegativeArraySizeException(string message) : base(message) { }
     }
 }

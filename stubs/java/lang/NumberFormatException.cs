@@ -3,7 +3,6 @@ namespace java.lang
 {
     public class NumberFormatException : IllegalArgumentException
     {
-        public NumberFormatException() { }
         public NumberFormatException(string message) : base(message) { }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for J#'s java.lang.StringBuffer, over System.Text.StringBuilder, with Java's text for null, booleans and numbers.
+// Stand-in for J#'s java.lang.StringBuffer, over System.Text.StringBuilder, with Java's text for null and numbers.
 using System.Text;
 using com.ms.vjsharp.lang;
 
@@ -33,33 +33,13 @@ namespace java.lang
             return this;
         }
 
-        public StringBuffer append(object obj)
-        {
-            builder.Append(StringImpl.valueOf(obj));
-            return this;
-        }
-
         public StringBuffer append(char c)
         {
             builder.Append(c);
             return this;
         }
 
-        public StringBuffer append(char[] str)
-        {
-            if (str == null)
-                throw new NullPointerException();
-            builder.Append(str);
-            return this;
-        }
-
         public StringBuffer append(int i) => append(StringImpl.valueOf(i));
-
-        public StringBuffer append(long l) => append(StringImpl.valueOf(l));
-
-        public StringBuffer append(bool b) => append(StringImpl.valueOf(b));
-
-        public StringBuffer append(double d) => append(StringImpl.valueOf(d));
 
         /// <summary>StringBuilder's name for append(String), used by two admin files.</summary>
         public StringBuffer Append(string str) => append(str);
@@ -93,13 +73,6 @@ namespace java.lang
             if (newLength < 0)
                 throw new StringIndexOutOfBoundsException("length " + newLength);
             builder.Length = newLength;
-        }
-
-        public char charAt(int index)
-        {
-            if (index < 0 || index >= builder.Length)
-                throw new StringIndexOutOfBoundsException("index " + index + ", length " + builder.Length);
-            return builder[index];
         }
 
         public override string ToString() => builder.ToString();

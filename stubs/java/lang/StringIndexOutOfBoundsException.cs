@@ -3,7 +3,6 @@ namespace java.lang
 {
     public class StringIndexOutOfBoundsException : IndexOutOfBoundsException
     {
-        public StringIndexOutOfBoundsException() { }
         public StringIndexOutOfBoundsException(string message) : base(message) { }
     }
 }

@@ -19,29 +19,15 @@ namespace java.lang
         private global::System.Threading.Thread thread;
         private bool daemon;
 
-        public Thread() : this(null, null) { }
+        public Thread() : this(null) { }
 
-        public Thread(string name) : this(null, name) { }
-
-        public Thread(Runnable target) : this(target, null) { }
-
-        public Thread(Runnable target, string name)
+        public Thread(Runnable target)
         {
             this.target = target;
-            this.name = name ?? "Thread-" + (Interlocked.Increment(ref threadNumber) - 1);
+            name = "Thread-" + (Interlocked.Increment(ref threadNumber) - 1);
             Thread creator = current;
             daemon = creator != null ? creator.daemon : global::System.Threading.Thread.CurrentThread.IsBackground;
         }
-
-        /// <summary>A java.lang.Thread for a .NET thread that was not started through this class.</summary>
-        private Thread(global::System.Threading.Thread running)
-        {
-            thread = running;
-            name = running.Name ?? (running.ManagedThreadId == 1 ? "main" : "Thread-" + (Interlocked.Increment(ref threadNumber) - 1));
-            daemon = running.IsBackground;
-        }
-
-        public static Thread currentThread() => current ??= new Thread(global::System.Threading.Thread.CurrentThread);
 
         /// <summary>Runs run() on a new background .NET thread. An exception that escapes run() is printed to System.err.</summary>
         public void start()
@@ -108,39 +94,6 @@ namespace java.lang
             {
                 throw new InterruptedException("sleep interrupted");
             }
-        }
-
-        /// <summary>Interrupts the thread: a sleep, wait or join it is in (or next enters) throws InterruptedException.</summary>
-        public void interrupt()
-        {
-            global::System.Threading.Thread running;
-            lock (stateLock)
-                running = thread;
-            running?.Interrupt();
-        }
-
-        /// <summary>Waits until the thread has ended; returns at once if it was never started.</summary>
-        public void join()
-        {
-            global::System.Threading.Thread running;
-            lock (stateLock)
-                running = thread;
-            if (running == null)
-                return;
-            try
-            {
-                running.Join();
-            }
-            catch (ThreadInterruptedException)
-            {
-                throw new InterruptedException();
-            }
-        }
-
-        public bool isAlive()
-        {
-            lock (stateLock)
-                return thread != null && thread.IsAlive;
         }
 
         /// <summary>Marks the thread daemon (not awaited when main returns) or not; only before start().</summary>

@@ -9,8 +9,6 @@ namespace java.lang
 
         public virtual string getMessage() => Message;
 
-        public virtual void printStackTrace() => printStackTrace(System.err);
-
         public virtual void printStackTrace(java.io.PrintStream stream) => stream.println(ToString());
 
         public virtual void printStackTrace(java.io.PrintWriter writer) => writer.println(ToString());

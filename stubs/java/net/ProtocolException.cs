@@ -3,7 +3,6 @@ namespace java.net
 {
     public class ProtocolException : java.io.IOException
     {
-        public ProtocolException() { }
         public ProtocolException(string message) : base(message) { }
     }
 }

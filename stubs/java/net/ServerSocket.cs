@@ -11,9 +11,6 @@ namespace java.net
     {
         private readonly NetSocket listener;
         private readonly CancellationTokenSource closing = new CancellationTokenSource();
-        private readonly InetAddress boundAddress;
-        private readonly int localPort;
-        private int soTimeout;
         private volatile bool closed;
 
         public ServerSocket(int port) : this(port, 50, null) { }
@@ -39,9 +36,6 @@ namespace java.net
                     throw new BindException("Permission denied: " + port);
                 throw new SocketException(e.Message);
             }
-            IPEndPoint local = (IPEndPoint)listener.LocalEndPoint;
-            localPort = local.Port;
-            boundAddress = bindAddr ?? new InetAddress("0.0.0.0", IPAddress.Any);
         }
 
         private static NetSocket BindAny(int port, int backlog)
@@ -85,25 +79,15 @@ namespace java.net
             }
         }
 
-        /// <summary>Waits for a connection; throws SocketTimeoutException after soTimeout ms (if set),
-        /// SocketException once close() has been called.</summary>
+        /// <summary>Waits for a connection; SocketException once close() has been called.</summary>
         public Socket accept()
         {
             if (closed)
                 throw new SocketException("Socket is closed");
-            using CancellationTokenSource wait = CancellationTokenSource.CreateLinkedTokenSource(closing.Token);
-            if (soTimeout > 0)
-                wait.CancelAfter(soTimeout);
             try
             {
-                NetSocket accepted = listener.AcceptAsync(wait.Token).AsTask().GetAwaiter().GetResult();
+                NetSocket accepted = listener.AcceptAsync(closing.Token).AsTask().GetAwaiter().GetResult();
                 return new Socket(accepted);
-            }
-            catch (OperationCanceledException)
-            {
-                if (closed)
-                    throw new SocketException("Socket closed");
-                throw new SocketTimeoutException("Accept timed out");
             }
             catch (Exception e)
             {
@@ -112,20 +96,6 @@ namespace java.net
                 throw Socket.Translate(e);
             }
         }
-
-        /// <summary>Accept timeout in milliseconds, 0 meaning none.</summary>
-        public void setSoTimeout(int timeout)
-        {
-            if (timeout < 0)
-                throw new java.lang.IllegalArgumentException("timeout can't be negative");
-            soTimeout = timeout;
-        }
-
-        public int getSoTimeout() => soTimeout;
-
-        public int getLocalPort() => localPort;
-
-        public InetAddress getInetAddress() => boundAddress;
 
         /// <summary>Stops listening; an accept() blocked in another thread throws SocketException.</summary>
         public void close()
@@ -136,8 +106,5 @@ namespace java.net
             closing.Cancel();
             listener.Dispose();
         }
-
-        public override string ToString() =>
-            "ServerSocket[addr=" + boundAddress + ",localport=" + localPort + "]";
     }
 }

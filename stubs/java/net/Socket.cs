@@ -13,11 +13,8 @@ namespace java.net
         private readonly NetworkStream stream;
         private readonly InetAddress remoteAddress;
         private readonly InetAddress localAddress;
-        private readonly int remotePort;
-        private readonly int localPort;
         private java.io.InputStream input;
         private java.io.OutputStream output;
-        private int soTimeout;
         private volatile bool closed;
 
         public Socket(string host, int port) : this(InetAddress.getByName(host), port) { }
@@ -32,9 +29,7 @@ namespace java.net
             IPEndPoint remote = (IPEndPoint)connected.RemoteEndPoint;
             IPEndPoint local = (IPEndPoint)connected.LocalEndPoint;
             remoteAddress = new InetAddress(null, remote.Address);
-            remotePort = remote.Port;
             localAddress = new InetAddress(null, local.Address);
-            localPort = local.Port;
         }
 
         private static NetSocket Connect(InetAddress address, int port)
@@ -58,22 +53,18 @@ namespace java.net
             }
         }
 
-        internal int ReadTimeout => soTimeout == 0 ? System.Threading.Timeout.Infinite : soTimeout;
-
-        internal int Available => socket.Available;
-
         public java.io.InputStream getInputStream()
         {
             CheckOpen();
             lock (this)
-                return input ??= new SocketInputStream(this, stream);
+                return input ??= new java.io.DotNetInputStream(stream);
         }
 
         public java.io.OutputStream getOutputStream()
         {
             CheckOpen();
             lock (this)
-                return output ??= new SocketOutputStream(this, stream);
+                return output ??= new java.io.DotNetOutputStream(stream);
         }
 
         /// <summary>The address of the peer.</summary>
@@ -81,20 +72,14 @@ namespace java.net
 
         public InetAddress getLocalAddress() => localAddress;
 
-        public int getPort() => remotePort;
-
-        public int getLocalPort() => localPort;
-
         /// <summary>Read timeout in milliseconds, 0 meaning none; a read that times out throws SocketTimeoutException.</summary>
         public void setSoTimeout(int timeout)
         {
             if (timeout < 0)
                 throw new java.lang.IllegalArgumentException("timeout can't be negative");
             CheckOpen();
-            soTimeout = timeout;
+            Option(() => socket.ReceiveTimeout = timeout);
         }
-
-        public int getSoTimeout() => soTimeout;
 
         public void setTcpNoDelay(bool on)
         {
@@ -134,9 +119,6 @@ namespace java.net
             stream.Dispose();
             socket.Dispose();
         }
-
-        public override string ToString() =>
-            "Socket[addr=" + remoteAddress + ",port=" + remotePort + ",localport=" + localPort + "]";
 
         private void CheckOpen()
         {

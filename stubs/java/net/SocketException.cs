@@ -3,7 +3,6 @@ namespace java.net
 {
     public class SocketException : java.io.IOException
     {
-        public SocketException() { }
         public SocketException(string message) : base(message) { }
     }
 }

@@ -3,7 +3,6 @@ namespace java.net
 {
     public class SocketTimeoutException : java.io.IOException
     {
-        public SocketTimeoutException() { }
         public SocketTimeoutException(string message) : base(message) { }
     }
 }

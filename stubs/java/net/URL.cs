@@ -1,4 +1,4 @@
-// Stand-in for J#'s java.net.URL: parses protocol://[user@]host[:port]/file[#ref] the way java.net.URL does (no connections).
+// Stand-in for J#'s java.net.URL: parses protocol://[user@]host[:port]/file[#ref] as java.net.URL does (protocol, host and port only).
 using System;
 
 namespace java.net
@@ -10,9 +10,6 @@ namespace java.net
         private readonly string protocol;
         private readonly string host;
         private readonly int port = -1;
-        private readonly string authority;
-        private readonly string file;
-        private readonly string @ref;
 
         public URL(string spec)
         {
@@ -29,18 +26,14 @@ namespace java.net
 
             int hash = rest.IndexOf('#');
             if (hash >= 0)
-            {
-                @ref = rest.Substring(hash + 1);
                 rest = rest.Substring(0, hash);
-            }
 
             if (rest.StartsWith("//"))
             {
                 int end = rest.IndexOfAny(new[] { '/', '?' }, 2);
                 if (end < 0)
                     end = rest.Length;
-                authority = rest.Substring(2, end - 2);
-                rest = rest.Substring(end);
+                string authority = rest.Substring(2, end - 2);
                 string hostPort = authority.Substring(authority.LastIndexOf('@') + 1);
                 string portText = null;
                 if (hostPort.StartsWith("["))
@@ -76,7 +69,6 @@ namespace java.net
             {
                 host = "";
             }
-            file = rest;
         }
 
         public URL(string protocol, string host, int port, string file)
@@ -90,15 +82,6 @@ namespace java.net
                 host = "[" + host + "]";
             this.host = host;
             this.port = port;
-            authority = host == null ? null : port == -1 ? host : host + ":" + port;
-            file ??= "";
-            int hash = file.IndexOf('#');
-            if (hash >= 0)
-            {
-                @ref = file.Substring(hash + 1);
-                file = file.Substring(0, hash);
-            }
-            this.file = file;
         }
 
         private static bool IsScheme(string s)
@@ -125,11 +108,5 @@ namespace java.net
 
         /// <summary>The port given in the URL, -1 if none.</summary>
         public int getPort() => port;
-
-        /// <summary>Path plus query, without the #ref.</summary>
-        public string getFile() => file;
-
-        public override string ToString() =>
-            protocol + ":" + (string.IsNullOrEmpty(authority) ? "" : "//" + authority) + file + (@ref != null ? "#" + @ref : "");
     }
 }

@@ -5,12 +5,5 @@ namespace java.security
     {
         /// <summary>The name of the principal (the user name).</summary>
         string getName();
-
-        /// <summary>As Java: principals are equal when they name the same entity.</summary>
-        bool Equals(object another);
-
-        int GetHashCode();
-
-        string ToString();
     }
 }

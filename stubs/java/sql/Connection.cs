@@ -3,7 +3,6 @@ namespace java.sql
 {
     public interface Connection
     {
-        const int TRANSACTION_NONE = 0;
         const int TRANSACTION_READ_UNCOMMITTED = 1;
         const int TRANSACTION_READ_COMMITTED = 2;
         const int TRANSACTION_REPEATABLE_READ = 4;

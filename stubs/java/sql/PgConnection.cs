@@ -19,7 +19,11 @@ namespace java.sql
         internal PgConnection(NpgsqlConnection connection)
         {
             this.connection = connection;
-            connection.Notice += (sender, e) => AddWarning(new SQLWarning(e.Notice.SqlState + ": " + e.Notice.MessageText));
+            connection.Notice += (sender, e) =>
+            {
+                lock (this)
+                    warnings ??= new SQLWarning(e.Notice.SqlState + ": " + e.Notice.MessageText);
+            };
         }
 
         /// <summary>Runs work on a command for sql, inside the current transaction (begun here if auto-commit is off).
@@ -61,17 +65,6 @@ namespace java.sql
                 {
                     throw SQLException.From(e);
                 }
-            }
-        }
-
-        private void AddWarning(SQLWarning warning)
-        {
-            lock (this)
-            {
-                if (warnings == null)
-                    warnings = warning;
-                else
-                    warnings.Append(warning);
             }
         }
 

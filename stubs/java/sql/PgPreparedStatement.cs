@@ -18,83 +18,34 @@ namespace java.sql
             parameters = new NpgsqlParameter[count];
         }
 
-        /// <summary>Replaces each ? outside literals, quoted names, comments and dollar quotes by $n; ?? stands for ?.</summary>
+        /// <summary>Replaces each ? outside quoted literals and names by $n.</summary>
         private static string Translate(string text, out int count)
         {
             StringBuilder result = new StringBuilder(text.Length + 16);
             count = 0;
-            int i = 0;
-            while (i < text.Length)
+            char quote = '\0';
+            foreach (char c in text)
             {
-                char c = text[i];
-                int start = i;
-                if (c == '\'' || c == '"')
+                if (quote != '\0')
                 {
-                    bool backslashes = c == '\'' && i > 0 && (text[i - 1] == 'E' || text[i - 1] == 'e');
-                    i++;
-                    while (i < text.Length && text[i] != c)
-                        i += backslashes && text[i] == '\\' ? 2 : 1;
-                    i = Math.Min(i + 1, text.Length);
+                    if (c == quote)
+                        quote = '\0';
                 }
-                else if (c == '-' && i + 1 < text.Length && text[i + 1] == '-')
-                {
-                    int end = text.IndexOf('\n', i);
-                    i = end < 0 ? text.Length : end + 1;
-                }
-                else if (c == '/' && i + 1 < text.Length && text[i + 1] == '*')
-                {
-                    int depth = 0;
-                    do
-                    {
-                        if (text[i] == '/' && i + 1 < text.Length && text[i + 1] == '*') { depth++; i += 2; }
-                        else if (text[i] == '*' && i + 1 < text.Length && text[i + 1] == '/') { depth--; i += 2; }
-                        else i++;
-                    } while (depth > 0 && i < text.Length);
-                }
-                else if (c == '$' && DollarTag(text, i) is string tag)
-                {
-                    int end = text.IndexOf(tag, i + tag.Length, StringComparison.Ordinal);
-                    i = end < 0 ? text.Length : end + tag.Length;
-                }
+                else if (c == '\'' || c == '"')
+                    quote = c;
                 else if (c == '?')
                 {
-                    if (i + 1 < text.Length && text[i + 1] == '?')
-                    {
-                        result.Append('?');
-                        i += 2;
-                    }
-                    else
-                    {
-                        result.Append('$').Append(++count);
-                        i++;
-                    }
+                    result.Append('$').Append(++count);
                     continue;
                 }
-                else
-                {
-                    i++;
-                }
-                result.Append(text, start, i - start);
+                result.Append(c);
             }
             return result.ToString();
-        }
-
-        /// <summary>The $tag$ opening a dollar-quoted string at i, or null.</summary>
-        private static string DollarTag(string text, int i)
-        {
-            if (i > 0 && (char.IsLetterOrDigit(text[i - 1]) || text[i - 1] == '_' || text[i - 1] == '$'))
-                return null;
-            int j = i + 1;
-            while (j < text.Length && (char.IsLetter(text[j]) || text[j] == '_' || (j > i + 1 && char.IsDigit(text[j]))))
-                j++;
-            return j < text.Length && text[j] == '$' ? text.Substring(i, j - i + 1) : null;
         }
 
         public override ResultSet executeQuery(string sql) => throw NoQueryString();
 
         public override int executeUpdate(string sql) => throw NoQueryString();
-
-        public override bool execute(string sql) => throw NoQueryString();
 
         private static SQLException NoQueryString() =>
             new SQLException("Can't use query methods that take a query string on a PreparedStatement.");
@@ -136,8 +87,6 @@ namespace java.sql
                 value = DateTime.SpecifyKind(DateTimeOffset.FromUnixTimeMilliseconds(x.getTime()).ToLocalTime().DateTime, DateTimeKind.Unspecified);
             Set(parameterIndex, NpgsqlDbType.Timestamp, value);
         }
-
-        public void setBytes(int parameterIndex, sbyte[] x) => Set(parameterIndex, NpgsqlDbType.Bytea, ToBytes(x, x?.Length ?? 0));
 
         private static byte[] ToBytes(sbyte[] x, int length)
         {

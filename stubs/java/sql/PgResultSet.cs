@@ -1,5 +1,5 @@
 // Stand-in for the PostgreSQL JDBC driver's result set: the rows of the first result of a query, read in full
-// from an NpgsqlDataReader; getters convert as the Java driver does (NULL gives null, 0 or false; wasNull tells).
+// from an NpgsqlDataReader; getters convert as the Java driver does (NULL gives null or 0).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -10,26 +10,22 @@ namespace java.sql
 {
     internal sealed class PgResultSet : ResultSet
     {
-        private readonly string[] names;
+        private readonly int columns;
         private List<object[]> rows;
         private int row = -1;
-        private bool lastNull;
 
-        private PgResultSet(string[] names, List<object[]> rows)
+        private PgResultSet(int columns, List<object[]> rows)
         {
-            this.names = names;
+            this.columns = columns;
             this.rows = rows;
         }
 
         internal static PgResultSet Read(NpgsqlDataReader reader)
         {
-            string[] names = new string[reader.FieldCount];
-            for (int i = 0; i < names.Length; i++)
-                names[i] = reader.GetName(i);
             List<object[]> rows = new List<object[]>();
             while (reader.Read())
             {
-                object[] values = new object[names.Length];
+                object[] values = new object[reader.FieldCount];
                 for (int i = 0; i < values.Length; i++)
                 {
                     try
@@ -43,7 +39,7 @@ namespace java.sql
                 }
                 rows.Add(values);
             }
-            return new PgResultSet(names, rows);
+            return new PgResultSet(reader.FieldCount, rows);
         }
 
         public bool next()
@@ -54,8 +50,6 @@ namespace java.sql
             return row < rows.Count;
         }
 
-        public bool wasNull() => lastNull;
-
         public void close() => rows = null;
 
         private void CheckOpen()
@@ -64,30 +58,19 @@ namespace java.sql
                 throw new SQLException("This ResultSet is closed.");
         }
 
-        private int Index(string columnName)
-        {
-            for (int i = 0; i < names.Length; i++)
-                if (string.Equals(names[i], columnName, StringComparison.OrdinalIgnoreCase))
-                    return i + 1;
-            throw new SQLException("The column name " + columnName + " was not found in this ResultSet.");
-        }
-
         /// <summary>The value of a column of the current row, null for SQL NULL.</summary>
         private object Value(int columnIndex)
         {
             CheckOpen();
             if (row < 0 || row >= rows.Count)
                 throw new SQLException("ResultSet not positioned properly, perhaps you need to call next.");
-            if (columnIndex < 1 || columnIndex > names.Length)
-                throw new SQLException("The column index is out of range: " + columnIndex + ", number of columns: " + names.Length + ".");
+            if (columnIndex < 1 || columnIndex > columns)
+                throw new SQLException("The column index is out of range: " + columnIndex + ", number of columns: " + columns + ".");
             object value = rows[row][columnIndex - 1];
-            lastNull = value == null || value is DBNull;
-            return lastNull ? null : value;
+            return value is DBNull ? null : value;
         }
 
         public string getString(int columnIndex) => Text(Value(columnIndex));
-
-        public string getString(string columnName) => getString(Index(columnName));
 
         private static string Text(object value)
         {
@@ -113,11 +96,7 @@ namespace java.sql
 
         public int getInt(int columnIndex) => (int)Integral(Value(columnIndex), int.MinValue, int.MaxValue, "int");
 
-        public int getInt(string columnName) => getInt(Index(columnName));
-
         public long getLong(int columnIndex) => Integral(Value(columnIndex), long.MinValue, long.MaxValue, "long");
-
-        public long getLong(string columnName) => getLong(Index(columnName));
 
         private static long Integral(object value, long min, long max, string type)
         {
@@ -150,27 +129,6 @@ namespace java.sql
             return result;
         }
 
-        /// <summary>TIMESTAMP values are local time, TIMESTAMPTZ values an instant.</summary>
-        public Timestamp getTimestamp(int columnIndex)
-        {
-            object value = Value(columnIndex);
-            switch (value)
-            {
-                case null:
-                    return null;
-                case DateTime d:
-                    return new Timestamp(new DateTimeOffset(d).ToUnixTimeMilliseconds());
-                case DateTimeOffset o:
-                    return new Timestamp(o.ToUnixTimeMilliseconds());
-                case string s when DateTime.TryParse(s, CultureInfo.InvariantCulture, DateTimeStyles.AssumeLocal, out DateTime parsed):
-                    return new Timestamp(new DateTimeOffset(parsed).ToUnixTimeMilliseconds());
-                default:
-                    throw new SQLException("Cannot convert the column of type " + value.GetType().Name + " to requested type timestamp.");
-            }
-        }
-
-        public Timestamp getTimestamp(string columnName) => getTimestamp(Index(columnName));
-
         /// <summary>bytea gives its bytes; any other column the UTF-8 bytes of its text.</summary>
         public sbyte[] getBytes(int columnIndex)
         {
@@ -182,26 +140,5 @@ namespace java.sql
             Buffer.BlockCopy(bytes, 0, result, 0, bytes.Length);
             return result;
         }
-
-        public sbyte[] getBytes(string columnName) => getBytes(Index(columnName));
-
-        public java.io.InputStream getBinaryStream(int columnIndex)
-        {
-            sbyte[] bytes = getBytes(columnIndex);
-            return bytes == null ? null : new java.io.ByteArrayInputStream(bytes);
-        }
-
-        public java.io.InputStream getBinaryStream(string columnName) => getBinaryStream(Index(columnName));
-
-        /// <summary>The .NET value Npgsql gives, except bytea as sbyte[] and date/time values as Timestamp.</summary>
-        public object getObject(int columnIndex)
-        {
-            object value = Value(columnIndex);
-            if (value is byte[] || value is DateTime || value is DateTimeOffset)
-                return value is byte[] ? getBytes(columnIndex) : getTimestamp(columnIndex);
-            return value;
-        }
-
-        public object getObject(string columnName) => getObject(Index(columnName));
     }
 }

@@ -20,12 +20,6 @@ namespace java.sql
 
         public virtual int executeUpdate(string sql) => Update(sql, null);
 
-        public virtual bool execute(string sql) => Execute(sql, null);
-
-        public ResultSet getResultSet() => resultSet;
-
-        public int getUpdateCount() => updateCount;
-
         public void close()
         {
             closed = true;

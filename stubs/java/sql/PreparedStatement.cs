@@ -9,7 +9,6 @@ namespace java.sql
         void setInt(int parameterIndex, int x);
         void setLong(int parameterIndex, long x);
         void setTimestamp(int parameterIndex, Timestamp x);
-        void setBytes(int parameterIndex, sbyte[] x);
 
         /// <summary>Reads length bytes from the stream now and binds them as binary data (bytea).</summary>
         void setBinaryStream(int parameterIndex, java.io.InputStream x, int length);

@@ -3,7 +3,6 @@ namespace java.sql
 {
     public class SQLException : java.lang.Exception
     {
-        public SQLException() { }
         public SQLException(string reason) : base(reason) { }
         public SQLException(string reason, global::System.Exception cause) : base(reason, cause) { }
 

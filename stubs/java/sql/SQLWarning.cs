@@ -1,21 +1,8 @@
-// Stand-in for J#'s java.sql.SQLWarning: a notice or warning the server sent, chained to the ones after it.
+// Stand-in for J#'s java.sql.SQLWarning: a notice or warning the server sent.
 namespace java.sql
 {
     public class SQLWarning : SQLException
     {
-        private SQLWarning next;
-
-        public SQLWarning() { }
         public SQLWarning(string reason) : base(reason) { }
-
-        public SQLWarning getNextWarning() => next;
-
-        internal void Append(SQLWarning warning)
-        {
-            SQLWarning last = this;
-            while (last.next != null)
-                last = last.next;
-            last.next = warning;
-        }
     }
 }

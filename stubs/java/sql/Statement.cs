@@ -9,13 +9,6 @@ namespace java.sql
         /// <summary>Runs INSERT/UPDATE/DELETE/DDL and gives the number of rows changed (0 for DDL).</summary>
         int executeUpdate(string sql);
 
-        /// <summary>Runs any SQL; true if it gave rows (see getResultSet), false if a count (see getUpdateCount).</summary>
-        bool execute(string sql);
-
-        ResultSet getResultSet();
-
-        int getUpdateCount();
-
         void close();
     }
 }

@@ -7,7 +7,7 @@ namespace java.text
 {
     public abstract class DateFormat
     {
-        public const int FULL = 0, LONG = 1, MEDIUM = 2, SHORT = 3, DEFAULT = MEDIUM;
+        public const int FULL = 0, LONG = 1, MEDIUM = 2, SHORT = 3;
 
         // Java's en_US patterns, by style (FULL, LONG, MEDIUM, SHORT).
         private static readonly string[] EnglishDates = { "EEEE, MMMM d, yyyy", "MMMM d, yyyy", "MMM d, yyyy", "M/d/yy" };
@@ -19,8 +19,6 @@ namespace java.text
 
         public abstract string format(Date date);
 
-        public abstract Date parse(string source);
-
         public virtual void setTimeZone(TimeZone zone)
         {
             this.zone = zone;
@@ -28,24 +26,17 @@ namespace java.text
 
         public virtual TimeZone getTimeZone() => zone;
 
-        public static DateFormat getDateInstance(int style) => getDateInstance(style, Locale.getDefault());
-
         public static DateFormat getDateInstance(int style, Locale locale)
         {
             locale ??= Locale.getDefault();
             return new SimpleDateFormat(datePattern(style, locale), locale);
         }
 
-        public static DateFormat getTimeInstance(int style) => getTimeInstance(style, Locale.getDefault());
-
         public static DateFormat getTimeInstance(int style, Locale locale)
         {
             locale ??= Locale.getDefault();
             return new SimpleDateFormat(timePattern(style, locale), locale);
         }
-
-        public static DateFormat getDateTimeInstance(int dateStyle, int timeStyle) =>
-            getDateTimeInstance(dateStyle, timeStyle, Locale.getDefault());
 
         public static DateFormat getDateTimeInstance(int dateStyle, int timeStyle, Locale locale)
         {

@@ -19,7 +19,7 @@ namespace java.util
         }
 
         /// <summary>A calendar at the current time in the local time zone.</summary>
-        public static Calendar getInstance() => new Calendar(TimeZone.getDefault(), DateTimeOffset.UtcNow.ToUnixTimeMilliseconds());
+        public static Calendar getInstance() => new Calendar(TimeZone.getDefault(), java.lang.System.currentTimeMillis());
 
         public virtual int get(int field)
         {
@@ -66,20 +66,6 @@ namespace java.util
         }
 
         public Date getTime() => new Date(time);
-
-        public void setTime(Date date)
-        {
-            time = date.getTime();
-        }
-
-        public virtual long getTimeInMillis() => time;
-
-        public virtual void setTimeInMillis(long millis)
-        {
-            time = millis;
-        }
-
-        public virtual TimeZone getTimeZone() => zone;
 
         /// <summary>Week of the year, weeks starting on Sunday, week 1 holding January 1.</summary>
         internal static int weekOfYear(DateTime d)

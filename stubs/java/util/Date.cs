@@ -7,7 +7,7 @@ namespace java.util
     {
         private long time;
 
-        public Date() : this(DateTimeOffset.UtcNow.ToUnixTimeMilliseconds()) { }
+        public Date() : this(java.lang.System.currentTimeMillis()) { }
 
         public Date(long date)
         {
@@ -15,11 +15,6 @@ namespace java.util
         }
 
         public virtual long getTime() => time;
-
-        public virtual void setTime(long time)
-        {
-            this.time = time;
-        }
 
         private DateTime local() => TimeZone.getDefault().toWall(time);
 
@@ -54,13 +49,5 @@ namespace java.util
 
         /// <summary>Like Java's "Fri Jan 05 13:04:05 CET 2024", in the local time zone.</summary>
         public override string ToString() => new java.text.SimpleDateFormat("EEE MMM dd HH:mm:ss zzz yyyy", Locale.US).format(this);
-
-        public override bool Equals(object obj) => obj is Date other && other.getTime() == getTime();
-
-        public override int GetHashCode()
-        {
-            long t = getTime();
-            return (int)t ^ (int)(t >> 32);
-        }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for J#'s java.util.EmptyStackException, thrown by Stack.pop and peek.
+// Stand-in for J#'s java.util.EmptyStackException, thrown by Stack.pop.
 namespace java.util
 {
     public class EmptyStackException : java.lang.RuntimeException

@@ -63,8 +63,6 @@ namespace java.util
                 return map.Count;
         }
 
-        public virtual bool isEmpty() => size() == 0;
-
         public virtual void clear()
         {
             lock (this)
@@ -115,9 +113,9 @@ namespace java.util
                     if (!first)
                         sb.Append(", ");
                     first = false;
-                    sb.Append(pair.Key == this ? "(this Map)" : JavaStrings.valueOf(pair.Key));
+                    sb.Append(pair.Key == this ? "(this Map)" : com.ms.vjsharp.lang.StringImpl.valueOf(pair.Key));
                     sb.Append('=');
-                    sb.Append(pair.Value == this ? "(this Map)" : JavaStrings.valueOf(pair.Value));
+                    sb.Append(pair.Value == this ? "(this Map)" : com.ms.vjsharp.lang.StringImpl.valueOf(pair.Value));
                 }
                 return sb.Append('}').ToString();
             }

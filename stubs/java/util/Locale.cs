@@ -14,8 +14,6 @@ namespace java.util
         private readonly string country;
         private readonly string variant;
 
-        public Locale(string language) : this(language, "", "") { }
-
         public Locale(string language, string country) : this(language, country, "") { }
 
         public Locale(string language, string country, string variant)
@@ -60,11 +58,6 @@ namespace java.util
             string s = language + "_" + country;
             return variant.Length == 0 ? s : s + "_" + variant;
         }
-
-        public override bool Equals(object obj) =>
-            obj is Locale other && other.language == language && other.country == country && other.variant == variant;
-
-        public override int GetHashCode() => ToString().GetHashCode();
 
         /// <summary>True for English and for no language at all (the names Java uses by default).</summary>
         internal bool isEnglish() => language.Length == 0 || language == "en";

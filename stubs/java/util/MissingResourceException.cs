@@ -3,17 +3,6 @@ namespace java.util
 {
     public class MissingResourceException : java.lang.RuntimeException
     {
-        private readonly string className;
-        private readonly string key;
-
-        public MissingResourceException(string s, string className, string key) : base(s)
-        {
-            this.className = className;
-            this.key = key;
-        }
-
-        public virtual string getClassName() => className;
-
-        public virtual string getKey() => key;
+        public MissingResourceException(string s, string className, string key) : base(s) { }
     }
 }

@@ -9,11 +9,7 @@ namespace java.util
     {
         public Properties() { }
 
-        public virtual string getProperty(string key) => get(key) as string;
-
-        public virtual string getProperty(string key, string defaultValue) => getProperty(key) ?? defaultValue;
-
-        public virtual object setProperty(string key, string value) => put(key, value);
+        public virtual string getProperty(string key, string defaultValue) => get(key) as string ?? defaultValue;
 
         /// <summary>Reads key/value pairs from a stream in the .properties format (ISO 8859-1 with \u escapes).</summary>
         public virtual void load(java.io.InputStream inStream)
@@ -24,7 +20,7 @@ namespace java.util
         }
 
         /// <summary>Writes the pairs as key=value lines, after a comment with the header and the date.</summary>
-        public virtual void store(java.io.OutputStream outStream, string header)
+        private void store(java.io.OutputStream outStream, string header)
         {
             StringBuilder sb = new StringBuilder();
             string nl = Environment.NewLine;
@@ -37,13 +33,11 @@ namespace java.util
                 while (e.hasMoreElements())
                 {
                     object key = e.nextElement();
-                    sb.Append(escape(JavaStrings.valueOf(key), true)).Append('=');
-                    sb.Append(escape(JavaStrings.valueOf(get(key)), false)).Append(nl);
+                    sb.Append(escape(com.ms.vjsharp.lang.StringImpl.valueOf(key), true)).Append('=');
+                    sb.Append(escape(com.ms.vjsharp.lang.StringImpl.valueOf(get(key)), false)).Append(nl);
                 }
             }
-            byte[] bytes = Encoding.Latin1.GetBytes(sb.ToString());
-            sbyte[] data = new sbyte[bytes.Length];
-            Buffer.BlockCopy(bytes, 0, data, 0, bytes.Length);
+            sbyte[] data = (sbyte[])(object)Encoding.Latin1.GetBytes(sb.ToString());
             outStream.write(data, 0, data.Length);
             outStream.flush();
         }

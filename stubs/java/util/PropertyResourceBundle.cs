@@ -26,27 +26,6 @@ namespace java.util
             Properties.parse(text, (k, v) => lookup[k] = v);
         }
 
-        protected override object handleGetObject(string key)
-        {
-            if (key == null)
-                throw new java.lang.NullPointerException();
-            return lookup.TryGetValue(key, out object value) ? value : null;
-        }
-
-        public override Enumeration getKeys()
-        {
-            HashSet<string> names = new HashSet<string>(lookup.Keys);
-            if (parent != null)
-            {
-                Enumeration e = parent.getKeys();
-                while (e.hasMoreElements())
-                    names.Add((string)e.nextElement());
-            }
-            object[] items = new object[names.Count];
-            int i = 0;
-            foreach (string name in names)
-                items[i++] = name;
-            return new ArrayEnumeration(items);
-        }
+        protected override object handleGetObject(string key) => lookup.TryGetValue(key, out object value) ? value : null;
     }
 }

@@ -15,23 +15,13 @@ namespace java.util
         {
             lock (this)
             {
-                object top = peek();
-                removeElementAt(size() - 1);
-                return top;
-            }
-        }
-
-        public virtual object peek()
-        {
-            lock (this)
-            {
                 int n = size();
                 if (n == 0)
                     throw new EmptyStackException();
-                return elementAt(n - 1);
+                object top = elementAt(n - 1);
+                removeElementAt(n - 1);
+                return top;
             }
         }
-
-        public virtual bool empty() => size() == 0;
     }
 }

@@ -4,21 +4,17 @@ namespace java.util
     public class StringTokenizer : Enumeration
     {
         private readonly string str;
-        private readonly bool returnDelims;
         private string delimiters;
         private int position;
 
-        public StringTokenizer(string str) : this(str, " \t\n\r\f", false) { }
+        public StringTokenizer(string str) : this(str, " \t\n\r\f") { }
 
-        public StringTokenizer(string str, string delim) : this(str, delim, false) { }
-
-        public StringTokenizer(string str, string delim, bool returnDelims)
+        public StringTokenizer(string str, string delim)
         {
             if (str == null)
                 throw new java.lang.NullPointerException();
             this.str = str;
             delimiters = delim;
-            this.returnDelims = returnDelims;
         }
 
         private bool isDelimiter(char c) => delimiters != null && delimiters.IndexOf(c) >= 0;
@@ -27,7 +23,7 @@ namespace java.util
         {
             if (delimiters == null)
                 throw new java.lang.NullPointerException();
-            while (!returnDelims && from < str.Length && isDelimiter(str[from]))
+            while (from < str.Length && isDelimiter(str[from]))
                 from++;
             return from;
         }
@@ -36,8 +32,6 @@ namespace java.util
         {
             int end = from;
             while (end < str.Length && !isDelimiter(str[end]))
-                end++;
-            if (returnDelims && end == from && end < str.Length)
                 end++;
             return end;
         }
@@ -63,13 +57,5 @@ namespace java.util
         public virtual bool hasMoreElements() => hasMoreTokens();
 
         public virtual object nextElement() => nextToken();
-
-        public virtual int countTokens()
-        {
-            int count = 0;
-            for (int pos = skipDelimiters(position); pos < str.Length; pos = skipDelimiters(scanToken(pos)))
-                count++;
-            return count;
-        }
     }
 }

@@ -64,18 +64,10 @@ namespace java.util
             return defaultZone;
         }
 
-        public virtual string getID() => id;
-
         public virtual int getRawOffset() => (int)info.BaseUtcOffset.TotalMilliseconds;
 
         /// <summary>The offset from UTC, in milliseconds, at the given instant (daylight saving included).</summary>
         public virtual int getOffset(long date) => (int)info.GetUtcOffset(instant(date)).TotalMilliseconds;
-
-        public virtual bool inDaylightTime(Date date) => info.IsDaylightSavingTime(instant(date.getTime()));
-
-        public virtual bool useDaylightTime() => info.SupportsDaylightSavingTime;
-
-        public override string ToString() => id;
 
         private static DateTimeOffset instant(long millis) => DateTimeOffset.FromUnixTimeMilliseconds(millis);
 

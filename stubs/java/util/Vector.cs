@@ -26,8 +26,6 @@ namespace java.util
                 return items.Count;
         }
 
-        public virtual bool isEmpty() => size() == 0;
-
         public virtual void addElement(object obj)
         {
             lock (this)
@@ -52,15 +50,6 @@ namespace java.util
             }
         }
 
-        public virtual void insertElementAt(object obj, int index)
-        {
-            lock (this)
-            {
-                check(index, items.Count + 1);
-                items.Insert(index, obj);
-            }
-        }
-
         public virtual void removeElementAt(int index)
         {
             lock (this)
@@ -70,39 +59,11 @@ namespace java.util
             }
         }
 
-        /// <summary>Removes the first element equal to obj; false if there is none.</summary>
-        public virtual bool removeElement(object obj)
-        {
-            lock (this)
-            {
-                int i = indexOf(obj);
-                if (i < 0)
-                    return false;
-                items.RemoveAt(i);
-                return true;
-            }
-        }
-
         public virtual void removeAllElements()
         {
             lock (this)
                 items.Clear();
         }
-
-        public virtual int indexOf(object obj)
-        {
-            lock (this)
-            {
-                for (int i = 0; i < items.Count; i++)
-                {
-                    if (obj == null ? items[i] == null : obj.Equals(items[i]))
-                        return i;
-                }
-                return -1;
-            }
-        }
-
-        public virtual bool contains(object obj) => indexOf(obj) >= 0;
 
         /// <summary>The elements as they are now; later changes to the vector do not show.</summary>
         public virtual Enumeration elements()
@@ -130,7 +91,7 @@ namespace java.util
                 {
                     if (i > 0)
                         sb.Append(", ");
-                    sb.Append(items[i] == this ? "(this Collection)" : JavaStrings.valueOf(items[i]));
+                    sb.Append(items[i] == this ? "(this Collection)" : com.ms.vjsharp.lang.StringImpl.valueOf(items[i]));
                 }
                 return sb.Append(']').ToString();
             }

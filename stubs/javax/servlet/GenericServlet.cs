@@ -29,8 +29,6 @@ namespace javax.servlet
 
         public virtual void log(string msg) => getServletContext().log(getServletName() + ": " + msg);
 
-        public virtual void log(string message, java.lang.Throwable t) => getServletContext().log(getServletName() + ": " + message, t);
-
         public abstract void service(ServletRequest request, ServletResponse response);
     }
 }

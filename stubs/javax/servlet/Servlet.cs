@@ -4,9 +4,7 @@ namespace javax.servlet
     public interface Servlet
     {
         void init(ServletConfig config);
-        ServletConfig getServletConfig();
         void service(ServletRequest request, ServletResponse response);
-        string getServletInfo();
         void destroy();
     }
 }

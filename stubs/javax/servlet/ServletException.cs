@@ -5,8 +5,6 @@ namespace javax.servlet
     {
         private readonly java.lang.Throwable rootCause;
 
-        public ServletException() { }
-
         public ServletException(string message) : base(message) { }
 
         public ServletException(string message, java.lang.Throwable rootCause) : base(message, rootCause)

@@ -3,7 +3,6 @@ namespace javax.servlet
 {
     public class UnavailableException : ServletException
     {
-        private readonly Servlet servlet;
         private readonly bool permanent;
         private readonly int seconds;
 
@@ -21,17 +20,9 @@ namespace javax.servlet
 
         public UnavailableException(Servlet servlet, string msg) : this(msg)
         {
-            this.servlet = servlet;
-        }
-
-        public UnavailableException(int seconds, Servlet servlet, string msg) : this(msg, seconds)
-        {
-            this.servlet = servlet;
         }
 
         public virtual bool isPermanent() => permanent;
-
-        public virtual Servlet getServlet() => servlet;
 
         public virtual int getUnavailableSeconds() => permanent ? -1 : seconds;
     }

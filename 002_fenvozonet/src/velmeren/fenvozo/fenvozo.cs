@@ -16,7 +16,7 @@ namespace velmeren.fenvozo
 		public const string SERVER_SOFTWARE = "fenvozo/2.2";
 
 		// configuration tables
-		public static Hashtable server, aliases, servlets, servlet_contexts, hosts, mimetypes, locales, messages, realms, resources, templates, dbpools;
+		public static Hashtable server, aliases, servlets, servlet_contexts, hosts, mimetypes, locales, messages, realms, resources, dbpools;
 		public static sbyte[] error_message_template;
 		public static string adminID, adminPW;
 		public static string[] default_pages;
@@ -258,6 +258,18 @@ namespace velmeren.fenvozo
 			return (velmeren.sql.ConnectionPool)connection_pools.get(name);
 		}
 
+		/// <summary>A connection of the pool of that name; throws when there is no such pool or it is exhausted.</summary>
+		public static velmeren.sql.Connection getConnection(string pool_name)
+		{
+			velmeren.sql.ConnectionPool pool = getConnectionPool(pool_name);
+			if (pool == null)
+				throw new java.lang.Exception(local_strings.getLocalString("err.was_not_found", "connection_pool", pool_name));
+			velmeren.sql.Connection connection = pool.getConnection();
+			if (connection == null)
+				throw new java.sql.SQLException("connection pool " + pool_name + " is exhausted");
+			return connection;
+		}
+
 		/// <summary>Hands accepted sockets to the request handlers ("main" and "queue" socket sources).</summary>
 		private static void acceptConnections()
 		{
@@ -366,7 +378,6 @@ namespace velmeren.fenvozo
 			hosts = Utils.getConfig(Constants.HOSTS_CONFIG_FILE);
 			realms = Utils.getConfig(Constants.REALMS_CONFIG_FILE);
 			resources = Utils.getConfig(Constants.RESOURCES_CONFIG_FILE);
-			templates = optionalConfig(Constants.TEMPLATES_CONFIG_FILE);
 			dbpools = optionalConfig(Constants.CONNECTION_POOLS_CONFIG_FILE);
 
 			adminID = getString(server, "username", "");

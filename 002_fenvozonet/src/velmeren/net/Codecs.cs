@@ -24,25 +24,7 @@ public sealed partial class Codecs
     /// Encodes bytes using the Base64 algorithm, in lines of 76 characters ended by CRLF.
     public static sbyte[] base64Encode(sbyte[] bytes)
     {
-        java.io.ByteArrayOutputStream output = new java.io.ByteArrayOutputStream();
-        int line = 0;
-        for (int i = 0; i < bytes.Length; i += 3)
-        {
-            int n = (bytes[i] & 0xff) << 16;
-            if (i + 1 < bytes.Length) n |= (bytes[i + 1] & 0xff) << 8;
-            if (i + 2 < bytes.Length) n |= bytes[i + 2] & 0xff;
-            output.write(base64EncodeTable[(n >> 18) & 63]);
-            output.write(base64EncodeTable[(n >> 12) & 63]);
-            output.write(i + 1 < bytes.Length ? base64EncodeTable[(n >> 6) & 63] : '=');
-            output.write(i + 2 < bytes.Length ? base64EncodeTable[n & 63] : '=');
-            line += 4;
-            if (line >= 76 && i + 3 < bytes.Length)
-            {
-                output.write(StringImpl.getBytes(CRLF), 0, CRLF_LENGTH);
-                line = 0;
-            }
-        }
-        return output.toByteArray();
+        return StringImpl.getBytes(System.Convert.ToBase64String((byte[])(object)bytes, System.Base64FormattingOptions.InsertLineBreaks));
     }
 
     /// Decodes Base64 encoded bytes, skipping line breaks and other characters outside the alphabet.

@@ -1095,18 +1095,11 @@ namespace velmeren.fenvozo.admin
 		public static void verifyInteger(AdminContext context, Hashtable ht, string name, string label, bool required)
 		{
 			string value = context.request.getParameter(name);
-			if (value == null)
-				return;
-			value = value.Trim();
 			int i;
-			if (value.Length == 0 && !required)
-				ht.put(name, value);
-			else if (value.Length == 0)
-				context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.is_required", label));
-			else if (!int.TryParse(value, out i))
-				context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.is_not_valid", label, htmlEncode(value)));
+			if (value != null && value.Trim().Length > 0 && !int.TryParse(value.Trim(), out i))
+				context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.is_not_valid", label, htmlEncode(value.Trim())));
 			else
-				ht.put(name, value);
+				verifyField(context, ht, name, label, required);
 		}
 
 		/// <summary>Puts a posted choice into ht; "dynamic" is saved as an empty value.</summary>

@@ -5,14 +5,7 @@ namespace java.lang.reflect
     {
         private readonly java.lang.Throwable target;
 
-        public InvocationTargetException() { }
-
         public InvocationTargetException(java.lang.Throwable target) : base(null, target)
-        {
-            this.target = target;
-        }
-
-        public InvocationTargetException(java.lang.Throwable target, string message) : base(message, target)
         {
             this.target = target;
         }

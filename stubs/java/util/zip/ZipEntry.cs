@@ -4,33 +4,25 @@ namespace java.util.zip
     public class ZipEntry
     {
         private readonly string name;
-        private long size = -1;
-        private long time = -1;
+        private readonly long size;
+        private readonly long time;
 
-        public ZipEntry(string name)
+        internal ZipEntry(string name, long size, long time)
         {
-            if (name == null)
-                throw new java.lang.NullPointerException();
             this.name = name;
-        }
-
-        internal ZipEntry(string name, long size, long time) : this(name)
-        {
             this.size = size;
             this.time = time;
         }
 
         public virtual string getName() => name;
 
-        /// <summary>The uncompressed size in bytes, or -1 if not known.</summary>
+        /// <summary>The uncompressed size in bytes.</summary>
         public virtual long getSize() => size;
 
-        /// <summary>The modification time in milliseconds since 1970, or -1 if not known.</summary>
+        /// <summary>The modification time in milliseconds since 1970.</summary>
         public virtual long getTime() => time;
 
         /// <summary>True for a directory entry, whose name ends with '/'.</summary>
         public virtual bool isDirectory() => name.EndsWith('/');
-
-        public override string ToString() => name;
     }
 }

@@ -3,7 +3,6 @@ namespace java.util.zip
 {
     public class ZipException : java.io.IOException
     {
-        public ZipException() { }
         public ZipException(string message) : base(message) { }
     }
 }

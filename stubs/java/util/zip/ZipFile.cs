@@ -16,15 +16,10 @@ namespace java.util.zip
         private readonly string name;
         private readonly List<ZipEntry> entryList = new List<ZipEntry>();
         private readonly Dictionary<string, ZipEntry> byName = new Dictionary<string, ZipEntry>(StringComparer.Ordinal);
-        private bool closed;
 
-        public ZipFile(java.io.File file) : this(file.getCanonicalPath()) { }
-
-        public ZipFile(string name)
+        public ZipFile(java.io.File file)
         {
-            if (name == null)
-                throw new java.lang.NullPointerException();
-            this.name = name;
+            name = file.getCanonicalPath();
             if (!File.Exists(name))
                 throw new java.io.FileNotFoundException(name + " (No such file or directory)");
             try
@@ -80,23 +75,8 @@ namespace java.util.zip
             byName[entry.getName()] = entry;
         }
 
-        private void ensureOpen()
-        {
-            if (closed)
-                throw new java.lang.IllegalStateException("zip file closed");
-        }
-
-        public virtual string getName() => name;
-
-        public virtual int size()
-        {
-            ensureOpen();
-            return entryList.Count;
-        }
-
         public virtual Enumeration entries()
         {
-            ensureOpen();
             return new ArrayEnumeration(entryList.ToArray());
         }
 
@@ -105,7 +85,6 @@ namespace java.util.zip
         {
             if (name == null)
                 throw new java.lang.NullPointerException();
-            ensureOpen();
             if (byName.TryGetValue(name, out ZipEntry entry))
                 return entry;
             if (!name.EndsWith('/') && byName.TryGetValue(name + "/", out entry))
@@ -118,7 +97,6 @@ namespace java.util.zip
         {
             if (entry == null)
                 throw new java.lang.NullPointerException();
-            ensureOpen();
             if (!byName.ContainsKey(entry.getName()))
                 return null;
             byte[] bytes;
@@ -146,14 +124,7 @@ namespace java.util.zip
             {
                 throw new java.io.IOException(e.Message);
             }
-            sbyte[] data = new sbyte[bytes.Length];
-            Buffer.BlockCopy(bytes, 0, data, 0, bytes.Length);
-            return new java.io.ByteArrayInputStream(data);
-        }
-
-        public virtual void close()
-        {
-            closed = true;
+            return new java.io.ByteArrayInputStream((sbyte[])(object)bytes);
         }
     }
 }

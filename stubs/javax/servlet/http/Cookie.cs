@@ -10,7 +10,6 @@ namespace javax.servlet.http
         private int maxAge = -1;
         private string path;
         private bool secure;
-        private int version;
 
         public Cookie(string name, string value)
         {
@@ -21,7 +20,6 @@ namespace javax.servlet.http
         public virtual string getName() => name;
 
         public virtual string getValue() => value;
-        public virtual void setValue(string newValue) => value = newValue;
 
         public virtual string getComment() => comment;
         public virtual void setComment(string purpose) => comment = purpose;
@@ -40,7 +38,7 @@ namespace javax.servlet.http
         public virtual bool getSecure() => secure;
         public virtual void setSecure(bool flag) => secure = flag;
 
-        public virtual int getVersion() => version;
-        public virtual void setVersion(int v) => version = v;
+        /// <summary>Always 0 (Netscape cookies): nothing sets another version.</summary>
+        public virtual int getVersion() => 0;
     }
 }

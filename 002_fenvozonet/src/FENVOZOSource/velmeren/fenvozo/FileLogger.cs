@@ -204,22 +204,23 @@ namespace velmeren.fenvozo{
 			object value = _parameters.get("directory");
 			basedir = Utils.getCanonicalPath(value == null ? DEFAULT_LOGGER_DIR : ((string[])value)[0]);
 			new java.io.File(basedir).mkdirs();
-			rolloverInterval = 2;
 			value = _parameters.get("rollover");
-			if (value != null)
-			{
-				string rollover = ((string[])value)[0];
-				if (com.ms.vjsharp.lang.StringImpl.equalsIgnoreCase(rollover, "none"))
-					rolloverInterval = 0;
-				else if (com.ms.vjsharp.lang.StringImpl.equalsIgnoreCase(rollover, "daily"))
-					rolloverInterval = 1;
-				else if (com.ms.vjsharp.lang.StringImpl.equalsIgnoreCase(rollover, "monthly"))
-					rolloverInterval = 3;
-			}
+			rolloverInterval = parseRollover(value == null ? null : ((string[])value)[0]);
 			java.util.Calendar cal = getCalendar();
 			openAccessLog(cal);
 			openErrorsLog(cal);
 			openEventsLog(cal);
+		}
+		/// <summary>The rollover interval a setting names: none, daily, weekly (the default) or monthly; FileMonitorEventHandler uses it too.</summary>
+		internal static int parseRollover(string rollover)
+		{
+			if (com.ms.vjsharp.lang.StringImpl.equalsIgnoreCase(rollover, "none"))
+				return Constants.NO_LOG_ROLLOVER_INTERVAL;
+			if (com.ms.vjsharp.lang.StringImpl.equalsIgnoreCase(rollover, "daily"))
+				return Constants.DAILY_LOG_ROLLOVER_INTERVAL;
+			if (com.ms.vjsharp.lang.StringImpl.equalsIgnoreCase(rollover, "monthly"))
+				return Constants.MONTHLY_LOG_ROLLOVER_INTERVAL;
+			return Constants.DEFAULT_LOG_ROLLOVER_INTERVAL;
 		}
 		[JavaFlags(0x12)]
 		private void  _destroy()

@@ -1836,38 +1836,7 @@ namespace velmeren.fenvozo
 		/// <summary>Decodes a URL-encoded value: '+' is a space, %xx sequences are bytes of the charset; other characters stay.</summary>
 		public static System.String decodeURL(System.String value, System.String charset)
 		{
-			if (value == null)
-			{
-				return null;
-			}
-			if (value.IndexOf('%') == - 1 && value.IndexOf('+') == - 1)
-			{
-				return value;
-			}
-			System.Text.Encoding encoding = System.Text.Encoding.GetEncoding(charset == null ? "ISO-8859-1" : charset);
-			System.Text.StringBuilder buf = new System.Text.StringBuilder(value.Length);
-			System.IO.MemoryStream bytes = new System.IO.MemoryStream();
-			for (int i = 0; i < value.Length; i++)
-			{
-				char c = value[i];
-				if (c == '%' && i + 2 < value.Length && System.Uri.IsHexDigit(value[i + 1]) && System.Uri.IsHexDigit(value[i + 2]))
-				{
-					bytes.WriteByte((byte) System.Convert.ToInt32(value.Substring(i + 1, 2), 16));
-					i += 2;
-					continue;
-				}
-				if (bytes.Length > 0)
-				{
-					buf.Append(encoding.GetString(bytes.ToArray()));
-					bytes.SetLength(0);
-				}
-				buf.Append(c == '+' ? ' ' : c);
-			}
-			if (bytes.Length > 0)
-			{
-				buf.Append(encoding.GetString(bytes.ToArray()));
-			}
-			return buf.ToString();
+			return System.Web.HttpUtility.UrlDecode(value, System.Text.Encoding.GetEncoding(charset == null ? "ISO-8859-1" : charset));
 		}
 
 		private static readonly System.String[] date_formats = new System.String[]{"ddd, dd MMM yyyy HH:mm:ss 'GMT'", "dddd, dd-MMM-yy HH:mm:ss 'GMT'", "ddd MMM d HH:mm:ss yyyy", "ddd, dd-MMM-yyyy HH:mm:ss 'GMT'", "ddd, d MMM yyyy HH:mm:ss 'GMT'"};

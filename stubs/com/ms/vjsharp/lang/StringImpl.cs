@@ -10,9 +10,6 @@ namespace com.ms.vjsharp.lang
     {
         private StringImpl() { }
 
-        /// <summary>The charset used where Java code names none.</summary>
-        private static readonly Encoding DefaultCharset = Encoding.Latin1;
-
         /// <summary>Java's String.valueOf(Object): "null" for null, Java's text for booleans and floating point numbers.</summary>
         public static string valueOf(object obj)
         {
@@ -20,9 +17,9 @@ namespace com.ms.vjsharp.lang
             {
                 case null: return "null";
                 case string s: return s;
-                case bool b: return valueOf(b);
-                case double d: return valueOf(d);
-                case float f: return valueOf((double)f);
+                case bool b: return b ? "true" : "false";
+                case double d: return java.lang.Double.toString(d);
+                case float f: return java.lang.Double.toString(double.Parse(f.ToString("R", CultureInfo.InvariantCulture), CultureInfo.InvariantCulture));
                 case char[] chars: return new string(chars);
                 case IFormattable formattable: return formattable.ToString(null, CultureInfo.InvariantCulture);
                 default: return obj.ToString();
@@ -33,20 +30,12 @@ namespace com.ms.vjsharp.lang
 
         public static string valueOf(long l) => l.ToString(CultureInfo.InvariantCulture);
 
-        public static string valueOf(char c) => c.ToString();
-
-        public static string valueOf(bool b) => b ? "true" : "false";
-
-        public static string valueOf(double d) => java.lang.Double.toString(d);
-
-        public static string valueOf(char[] data) => new string(checkNull(data));
-
         /// <summary>new String(String): a copy of the string.</summary>
         public static string createString(string original) => new string(checkNull(original).AsSpan());
 
         public static string createString(sbyte[] bytes) => createString(checkNull(bytes), 0, bytes.Length);
 
-        public static string createString(sbyte[] bytes, int offset, int length) => decode(bytes, offset, length, DefaultCharset);
+        public static string createString(sbyte[] bytes, int offset, int length) => decode(bytes, offset, length, java.io.Charsets.Default);
 
         public static string createString(sbyte[] bytes, string charsetName) => createString(checkNull(bytes), 0, bytes.Length, charsetName);
 
@@ -61,7 +50,7 @@ namespace com.ms.vjsharp.lang
         }
 
         /// <summary>The string's bytes in ISO-8859-1; characters it cannot hold become '?'.</summary>
-        public static sbyte[] getBytes(string s) => (sbyte[])(object)DefaultCharset.GetBytes(checkNull(s));
+        public static sbyte[] getBytes(string s) => (sbyte[])(object)java.io.Charsets.Default.GetBytes(checkNull(s));
 
         public static char charAt(string s, int index)
         {

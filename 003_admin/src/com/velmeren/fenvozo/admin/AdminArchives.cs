@@ -326,7 +326,7 @@ public sealed class AdminArchives
 
 [JavaFlags(26)]
 		[JavaThrownExceptions("1;java/io/IOException;")]
-		private static void  copyFiles(File fromdir, File todir)
+		internal static void  copyFiles(File fromdir, File todir)
 		{
             System.String[] dir_files = fromdir.list();
             {

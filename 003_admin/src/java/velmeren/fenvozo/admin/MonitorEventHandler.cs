@@ -69,9 +69,17 @@ namespace velmeren.fenvozo.admin
 		public virtual void  init(java.util.Hashtable _parameters)
 		{
 			parameters = _parameters;
-			object value = _parameters.get("monitor_event_interval");
-			if (value != null)
-				interval = java.lang.Long.parseLong(((string[]) value)[0]) * 1000;
+			interval = java.lang.Long.parseLong(getParameter("monitor_event_interval", "0")) * 1000;
+		}
+		
+		/// <summary>The first value of the parameter name, or default_value when it is not given.</summary>
+		[JavaFlags(0x4)]
+		public string getParameter(string name, string default_value)
+		{
+			object value = parameters.get(name);
+			if (value == null)
+				return default_value;
+			return ((string[]) value)[0];
 		}
 		
         /// <summary> The <code>destroy()</code> method cleans up any resources being

@@ -85,28 +85,10 @@ namespace velmeren.fenvozo.admin
 		public sealed override void  init(java.util.Hashtable _parameters)
 		{
 			base.init(_parameters);
-			server_reference = open(_parameters, "server", 16);
-			monitor_reference = open(_parameters, "monitor", 1048576);
+			server_reference = PosLogger.open(parameters, "server", 16);
+			monitor_reference = PosLogger.open(parameters, "monitor", 1048576);
 			object counter = server_reference.get("monitor");
 			monitor_counter = (counter == null) ? 0 : ((java.lang.Long) counter).longValue();
-		}
-
-		private velmeren.xpos.ObjectStoreReference open(java.util.Hashtable _parameters, string name, long default_capacity)
-		{
-			object value = _parameters.get(name + "_store");
-			string object_store;
-			if (value == null)
-				object_store = Utils.concatPaths(BASEDIR, "/" + name + ".store");
-			else
-				object_store = ((string[]) value)[0];
-			object_store = Utils.getAbsolutePath(object_store);
-			if (!velmeren.xpos.ObjectStore.exists(object_store))
-			{
-				value = _parameters.get(name + "_capacity");
-				long capacity = (value == null) ? default_capacity : java.lang.Long.parseLong(((string[]) value)[0]);
-				velmeren.xpos.ObjectStore.create(object_store, capacity, - 1, - 1, - 1, 8, 256, false);
-			}
-			return velmeren.xpos.ObjectStore.open(object_store, false);
 		}
 
 		private void  _destroy()

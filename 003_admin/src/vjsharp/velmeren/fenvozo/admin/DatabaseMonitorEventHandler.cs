@@ -31,14 +31,8 @@ namespace velmeren.fenvozo.admin
         public sealed override void init(java.util.Hashtable _parameters)
         {
             base.init(_parameters);
-            object value = _parameters.get("connection_pool");
-            string pool_name = value != null ? ((string[]) value)[0] : Constants.DEFAULT_DATABASE_SESSION_STORE_CONNECTION_POOL;
-            velmeren.sql.ConnectionPool pool = fenvozo.getConnectionPool(pool_name);
-            if (pool == null)
-            {
-                throw new java.lang.Exception(AdminServlet.local_strings.getLocalString("err.was_not_found", "connection_pool", pool_name));
-            }
-            this.connection = pool.getConnection();
+            string pool_name = getParameter("connection_pool", Constants.DEFAULT_DATABASE_SESSION_STORE_CONNECTION_POOL);
+            this.connection = fenvozo.getConnection(pool_name);
             this.insertStatement = this.connection.prepareStatement("INSERT INTO MonitorLog (Time_Stamp, Server, Message) VALUES (?, ?, ?)");
         }
 

@@ -441,19 +441,7 @@ namespace velmeren.fenvozo.admin
         public sealed override void init(java.util.Hashtable _init_parameters)
         {
             base.init(_init_parameters);
-            java.util.Properties info = new java.util.Properties();
-            string user = getParameter(_init_parameters, "user", null);
-            if (user != null)
-            {
-                info.put("user", user);
-            }
-            string password = getParameter(_init_parameters, "password", null);
-            if (password != null)
-            {
-                info.put("password", password);
-            }
-            java.lang.Class.forName(getParameter(_init_parameters, "driver", "org.postgresql.Driver"));
-            this.connection = java.sql.DriverManager.getConnection(getParameter(_init_parameters, "url", "jdbc:postgresql://localhost:5432/fenvozo"), info);
+            this.connection = DatabaseRealm.connect(_init_parameters);
         }
 
         [JavaFlags(17)]
@@ -474,16 +462,6 @@ namespace velmeren.fenvozo.admin
                 }
                 this.connection = null;
             }
-        }
-
-        private static string getParameter(java.util.Hashtable _parameters, string _name, string _default)
-        {
-            object value = _parameters.get(_name);
-            if (value == null)
-            {
-                return _default;
-            }
-            return ((string[]) value)[0];
         }
 
         /// <summary>The rows of a two-column query as column 1 = column 2; rows of one key are joined with commas.</summary>
@@ -564,134 +542,59 @@ namespace velmeren.fenvozo.admin
 
         private void saveUsers(java.util.Hashtable _ht)
         {
-            java.util.Hashtable ids = this.select("SELECT Username, ID FROM Users");
-            java.util.Hashtable old = this.loadUsers();
-            java.util.Enumeration enumeration = ids.keys();
-            while (enumeration.hasMoreElements())
+            this.save(_ht, "SELECT Username, ID FROM Users", this.loadUsers(), false, id =>
             {
-                string key = (string) enumeration.nextElement();
-                if (_ht.get(key) == null)
-                {
-                    string id = (string) ids.get(key);
-                    this.executeUpdate("DELETE FROM GroupMembers WHERE User_ID = " + id);
-                    this.deleteACLs("'user'", id);
-                    this.deleteUser(id);
-                }
-            }
-            enumeration = _ht.keys();
-            while (enumeration.hasMoreElements())
-            {
-                string key = (string) enumeration.nextElement();
-                string entry = (string) _ht.get(key);
-                if (ids.get(key) == null)
-                {
-                    this.insertUser(key, entry);
-                }
-                else if (!StringImpl.equals(entry, old.get(key)))
-                {
-                    this.updateUser((string) ids.get(key), entry);
-                }
-            }
+                this.executeUpdate("DELETE FROM GroupMembers WHERE User_ID = " + id);
+                this.deleteACLs("'user'", id);
+                this.deleteUser(id);
+            }, this.insertUser, this.updateUser);
         }
 
         private void saveComputers(java.util.Hashtable _ht)
         {
-            java.util.Hashtable ids = this.select("SELECT Computer, ID FROM Computers");
-            java.util.Hashtable old = this.loadComputers();
-            java.util.Enumeration enumeration = ids.keys();
-            while (enumeration.hasMoreElements())
+            this.save(_ht, "SELECT Computer, ID FROM Computers", this.loadComputers(), true, id =>
             {
-                string key = (string) enumeration.nextElement();
-                if (_ht.get(key) == null)
-                {
-                    string id = (string) ids.get(key);
-                    this.deleteACLs("'hostname', 'ip_address', 'ip_range'", id);
-                    this.deleteComputer(id);
-                }
-            }
-            enumeration = _ht.keys();
-            while (enumeration.hasMoreElements())
-            {
-                string key = (string) enumeration.nextElement();
-                string entry = (string) _ht.get(key);
-                if (ids.get(key) == null)
-                {
-                    this.insertComputer(key, entry);
-                }
-                else if (!StringImpl.equalsIgnoreCase(entry, (string) old.get(key)))
-                {
-                    this.updateComputer((string) ids.get(key), entry);
-                }
-            }
+                this.deleteACLs("'hostname', 'ip_address', 'ip_range'", id);
+                this.deleteComputer(id);
+            }, this.insertComputer, this.updateComputer);
         }
 
         private void saveGroups(java.util.Hashtable _ht)
         {
-            java.util.Hashtable ids = this.select("SELECT Groupname, ID FROM Groups");
-            java.util.Hashtable old = this.loadGroups();
-            java.util.Enumeration enumeration = ids.keys();
-            while (enumeration.hasMoreElements())
+            this.save(_ht, "SELECT Groupname, ID FROM Groups", this.loadGroups(), false, id =>
             {
-                string key = (string) enumeration.nextElement();
-                if (_ht.get(key) == null)
-                {
-                    string id = (string) ids.get(key);
-                    this.deleteACLs("'group'", id);
-                    this.deleteGroup(id);
-                }
-            }
-            enumeration = _ht.keys();
-            while (enumeration.hasMoreElements())
-            {
-                string key = (string) enumeration.nextElement();
-                string entry = (string) _ht.get(key);
-                if (ids.get(key) == null)
-                {
-                    this.insertGroup(key, entry);
-                }
-                else if (!StringImpl.equals(entry, old.get(key)))
-                {
-                    this.updateGroup((string) ids.get(key), entry);
-                }
-            }
+                this.deleteACLs("'group'", id);
+                this.deleteGroup(id);
+            }, this.insertGroup, this.updateGroup);
         }
 
         private void saveRights(java.util.Hashtable _ht)
         {
-            java.util.Hashtable ids = this.select("SELECT Access_Right, ID FROM AccessRights");
-            java.util.Enumeration enumeration = ids.keys();
-            while (enumeration.hasMoreElements())
+            this.save(_ht, "SELECT Access_Right, ID FROM AccessRights", null, false, id =>
             {
-                string key = (string) enumeration.nextElement();
-                if (_ht.get(key) == null)
-                {
-                    string id = (string) ids.get(key);
-                    this.executeUpdate("DELETE FROM ACLRights WHERE AccessRight_ID = " + id);
-                    this.deleteRight(id);
-                }
-            }
-            enumeration = _ht.keys();
-            while (enumeration.hasMoreElements())
-            {
-                string key = (string) enumeration.nextElement();
-                if (ids.get(key) == null)
-                {
-                    this.insertRight(key);
-                }
-            }
+                this.executeUpdate("DELETE FROM ACLRights WHERE AccessRight_ID = " + id);
+                this.deleteRight(id);
+            }, (key, entry) => this.insertRight(key), null);
         }
 
         private void saveACLs(java.util.Hashtable _ht)
         {
-            java.util.Hashtable ids = this.select("SELECT ACL, ID FROM Select_ACL");
-            java.util.Hashtable old = this.loadACLs();
+            this.save(_ht, "SELECT ACL, ID FROM Select_ACL", this.loadACLs(), false, this.deleteACL, this.insertACL, this.updateACL);
+        }
+
+        /// <summary>Writes _ht over the rows that the query _ids lists (name, ID): deletes the rows _ht has not, inserts
+        /// its new entries and updates those that differ from _old (none when _old is null).</summary>
+        [JavaThrownExceptions((byte[]) null, false, "1;java/lang/Exception;")]
+        private void save(java.util.Hashtable _ht, string _ids, java.util.Hashtable _old, bool _ignore_case, System.Action<string> _delete, System.Action<string, string> _insert, System.Action<string, string> _update)
+        {
+            java.util.Hashtable ids = this.select(_ids);
             java.util.Enumeration enumeration = ids.keys();
             while (enumeration.hasMoreElements())
             {
                 string key = (string) enumeration.nextElement();
                 if (_ht.get(key) == null)
                 {
-                    this.deleteACL((string) ids.get(key));
+                    _delete((string) ids.get(key));
                 }
             }
             enumeration = _ht.keys();
@@ -701,11 +604,11 @@ namespace velmeren.fenvozo.admin
                 string entry = (string) _ht.get(key);
                 if (ids.get(key) == null)
                 {
-                    this.insertACL(key, entry);
+                    _insert(key, entry);
                 }
-                else if (!StringImpl.equals(entry, old.get(key)))
+                else if (_old != null && !(_ignore_case ? StringImpl.equalsIgnoreCase(entry, (string) _old.get(key)) : StringImpl.equals(entry, _old.get(key))))
                 {
-                    this.updateACL((string) ids.get(key), entry);
+                    _update((string) ids.get(key), entry);
                 }
             }
         }

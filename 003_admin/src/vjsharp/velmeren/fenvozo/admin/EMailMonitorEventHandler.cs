@@ -21,13 +21,5 @@ namespace velmeren.fenvozo.admin
                 mailer.close();
             }
         }
-
-        private string getParameter(string name, string default_value)
-        {
-            object value = parameters.get(name);
-            if (value == null)
-                return default_value;
-            return ((string[]) value)[0];
-        }
     }
 }

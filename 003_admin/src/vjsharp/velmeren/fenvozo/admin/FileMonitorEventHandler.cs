@@ -108,27 +108,9 @@ namespace velmeren.fenvozo.admin
         public sealed override void init(java.util.Hashtable _parameters)
         {
             base.init(_parameters);
-            object value = _parameters.get("directory");
-            basedir = Utils.getCanonicalPath(value == null ? DEFAULT_MONITOR_DIR : ((string[]) value)[0]);
+            basedir = Utils.getCanonicalPath(getParameter("directory", DEFAULT_MONITOR_DIR));
             new java.io.File(basedir).mkdirs();
-            rolloverInterval = 2;
-            value = _parameters.get("rollover");
-            if (value != null)
-            {
-                string rollover = ((string[]) value)[0];
-                if (StringImpl.equalsIgnoreCase(rollover, "none"))
-                {
-                    rolloverInterval = 0;
-                }
-                else if (StringImpl.equalsIgnoreCase(rollover, "daily"))
-                {
-                    rolloverInterval = 1;
-                }
-                else if (StringImpl.equalsIgnoreCase(rollover, "monthly"))
-                {
-                    rolloverInterval = 3;
-                }
-            }
+            rolloverInterval = FileLogger.parseRollover(getParameter("rollover", null));
             openMonitorEventHandlerLog(getCalendar());
         }
 

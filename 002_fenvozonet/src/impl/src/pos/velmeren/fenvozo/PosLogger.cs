@@ -189,7 +189,8 @@ public sealed partial class PosLogger : Logger
 		events_counter = counter("events");
 		access_counter = counter("access");
 	}
-	private ObjectStoreReference open(java.util.Hashtable _parameters, String name, long default_capacity)
+	/// <summary>The store named by the parameter name_store (default ./databases/name.store), made with name_capacity when missing; PosMonitorEventHandler uses it too.</summary>
+	internal static ObjectStoreReference open(java.util.Hashtable _parameters, String name, long default_capacity)
 	{
 		Object @object = _parameters.get(name + "_store");
 		String object_store;

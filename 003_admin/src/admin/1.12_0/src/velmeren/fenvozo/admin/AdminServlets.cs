@@ -56,8 +56,8 @@ public sealed class AdminServlets
 		}
     public static void  doServletEntry(AdminContext context) 
 		{
-			loadServer(context);
 			context.setForm("servlet_entry");
+			AdminUtils.getSessionData(context, "server");
 			String action = AdminUtils.getAction(context);
 			if (action == null) action = "ok";
 
@@ -213,8 +213,8 @@ public sealed class AdminServlets
 
     public static void  doServlets(AdminContext context) 
 		{
-			loadServer(context);
 			context.setForm("servlets");
+			AdminUtils.getSessionData(context, "server");
 			if (AdminUtils.doListAction(context))
 				return;
 			if (context.action.Equals("add"))
@@ -240,13 +240,6 @@ public sealed class AdminServlets
 			}
 			else
 				AdminUtils.displayList(context);
-		}
-
-    private static void  loadServer(AdminContext context) 
-		{
-			AdminContext server = new AdminContext(context.request, context.response);
-			server.setForm("server");
-			AdminUtils.getSessionData(server);
 		}
 }
 }
