@@ -78,6 +78,10 @@ public class IncludesAndCgiTests : IClassFixture<DefaultServer>
         Assert.Contains("path_info=/extra/path\n", posted);
         Assert.Contains("content_length=11\n", posted);
         Assert.Contains("body=x=1&y=hello\n", posted);
+        // a body larger than the pipes goes to the script while its output is read
+        string large = new string('z', 300 * 1024);
+        posted = server.Client().PostAsync("/cgi-bin/hello.cgi", new StringContent(large, Encoding.ASCII, "text/plain")).Result.Content.ReadAsStringAsync().Result;
+        Assert.Contains("body=" + large + "\n", posted);
 
         Assert.Equal(HttpStatusCode.NotFound, client.GetAsync("/cgi-bin/missing.cgi").Result.StatusCode);
     }
@@ -92,6 +96,8 @@ public class IncludesAndCgiTests : IClassFixture<DefaultServer>
         var forbidden = client.GetAsync("/cgi-bin/hello.cgi?forbidden").Result;
         Assert.Equal(HttpStatusCode.Forbidden, forbidden.StatusCode);
         Assert.Equal("not for you", forbidden.Content.ReadAsStringAsync().Result.Trim());
+        // a status of HTTP/1.1 goes out as given (config/messages.ini lists them all)
+        Assert.Equal(HttpStatusCode.Created, client.GetAsync("/cgi-bin/hello.cgi?created").Result.StatusCode);
     }
 
     [Fact]

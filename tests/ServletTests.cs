@@ -245,6 +245,16 @@ public class ServletTests : IClassFixture<DefaultServer>
         var form = new FormUrlEncodedContent(new Dictionary<string, string> { ["x"] = "1" });
         Assert.Equal(HttpStatusCode.BadRequest, client.PostAsync("/samples/fileupload.html", form).Result.StatusCode);
     }
+
+    [Fact]
+    public void EachFileUploadServletKeepsItsOwnLimit()
+    {
+        using var own = new Server("servlets.ini: SmallUploadServlet = com.ms.iis.fenvozo_net.samples.servlets.FileUploadServlet?max_content_length=2048",
+            "aliases.ini: /samples/smallupload.html = servlet:SmallUploadServlet").Start();
+        Assert.Contains("(at most 1024 KB)", own.Get("/samples/fileupload.html"));
+        Assert.Contains("(at most 2 KB)", own.Get("/samples/smallupload.html"));
+        Assert.Contains("(at most 1024 KB)", own.Get("/samples/fileupload.html"));
+    }
 }
 
 /// <summary>servlet_chaining = y with a filter by extension, a servlet chain, a MIME chain, and a connection pool of no

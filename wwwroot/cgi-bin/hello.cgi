@@ -4,6 +4,10 @@ if [ "$QUERY_STRING" = "redirect" ]; then
   printf 'Location: /ssi/index.shtml\r\n\r\n'
   exit 0
 fi
+if [ "$QUERY_STRING" = "created" ]; then
+  printf 'Status: 201 Created\r\n\r\n'
+  exit 0
+fi
 if [ "$QUERY_STRING" = "forbidden" ]; then
   printf 'Status: 403 Forbidden\r\nContent-Type: text/plain\r\n\r\nnot for you\n'
   exit 0

@@ -67,14 +67,18 @@ namespace velmeren.fenvozo
       }
 
       System.Diagnostics.Process process = exec(script, null, System.IO.Path.GetDirectoryName(script), env);
-      try
+      // the body goes to the script while its output is read, so that neither waits on a full pipe
+      System.Threading.Tasks.Task feeder = System.Threading.Tasks.Task.Run(() =>
       {
-        processPostData(new ProcessOutputStream(process.StandardInput.BaseStream), request.getInputStream(), request.getContentLength());
-      }
-      finally
-      {
-        process.StandardInput.Close();
-      }
+        try
+        {
+          processPostData(new ProcessOutputStream(process.StandardInput.BaseStream), request.getInputStream(), request.getContentLength());
+        }
+        finally
+        {
+          process.StandardInput.Close();
+        }
+      });
 
       System.IO.Stream output = process.StandardOutput.BaseStream;
       bool status = false;
@@ -121,6 +125,7 @@ namespace velmeren.fenvozo
         os.write((sbyte[]) (Array) buffer, 0, r);
       }
       os.flush();
+      System.Threading.Tasks.Task.WaitAny(feeder); // a script that left its input unread breaks the pipe: not an error
       process.WaitForExit();
       process.Dispose();
     }

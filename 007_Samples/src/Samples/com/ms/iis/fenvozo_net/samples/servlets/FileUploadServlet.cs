@@ -10,7 +10,7 @@ namespace com.ms.iis.fenvozo_net.samples.servlets
 	{
 		private const int KB = 1024;
 		private const int DEFAULT_MAX_CONTENT_LENGTH = KB * KB; // 1 MB
-		private static int max_content_length;
+		private int max_content_length;
 
 		[JavaThrownExceptions("1;javax/servlet/ServletException;")]
 		public override void init(ServletConfig _config)
