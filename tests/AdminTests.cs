@@ -165,8 +165,8 @@ public class AdminTests : IClassFixture<DefaultServer>
         Assert.Equal("MessageServlet", Entries(Post(admin, "form=servlets&key=MessageServlet&action=Unload"))["MessageServlet"]);
         Assert.Equal("* MessageServlet", Entries(Post(admin, "form=servlets&key=MessageServlet&action=Load"))["MessageServlet"]);
         Assert.Contains("Servlet NoSuchServlet was not found", Error(Post(admin, "form=servlets&key=NoSuchServlet&action=Load")));
-        Assert.Equal("* file", Entries(Post(admin, "form=realms&key=file&action=Load"))["file"]);
-        Assert.Equal("file", Entries(Post(admin, "form=realms&key=file&action=Unload"))["file"]);
+        Assert.Equal("* default", Entries(Post(admin, "form=realms&key=default&action=Load"))["default"]);
+        Assert.Equal("default", Entries(Post(admin, "form=realms&key=default&action=Unload"))["default"]);
     }
 
     [Fact]
@@ -229,8 +229,8 @@ public class AdminTests : IClassFixture<DefaultServer>
         Assert.Contains("Unable to remove the realm pos: it is in use in the resource /protected/pos/.", Error(Post(admin, "form=realms&key=pos&action=Remove")));
         Assert.Contains("fr", Entries(Post(admin, "form=realm_entry&key=&realm=fr&class_file=velmeren.fenvozo.FileRealm&parameters=&action=OK")).Keys);
 
-        Assert.Contains("<option value = \"user.alice\">", Post(admin, "form=resource_entry&key=&alias=/files/secret&realms=file&action=Change"));
-        Assert.Contains("/files/secret", Entries(Post(admin, "form=resource_entry&key=&alias=/files/secret&realms=file&acls=user.alice&acls=group.staff&action=OK")).Keys);
+        Assert.Contains("<option value = \"user.alice\">", Post(admin, "form=resource_entry&key=&alias=/files/secret&realms=default&action=Change"));
+        Assert.Contains("/files/secret", Entries(Post(admin, "form=resource_entry&key=&alias=/files/secret&realms=default&acls=user.alice&acls=group.staff&action=OK")).Keys);
         Assert.DoesNotContain("/protected/db/", Entries(Post(admin, "form=resources&key=/protected/db/&action=Remove")).Keys);
 
         Assert.Contains("short", Entries(Post(admin, "form=template_entry&key=&name=short&template=%remote_address% %request_uri%&action=OK")).Keys);
@@ -245,7 +245,7 @@ public class AdminTests : IClassFixture<DefaultServer>
         Assert.Equal("velmeren.fenvozo.FileRealm", realms["fr"]);
         Assert.True(realms.ContainsKey("pos"));
         var resources = Ini("resources.ini");
-        Assert.Equal("file&user.alice,group.staff", resources["/files/secret"]);
+        Assert.Equal("default&user.alice,group.staff", resources["/files/secret"]);
         Assert.False(resources.ContainsKey("/protected/db/"));
         var templates = Ini("templates.ini");
         Assert.Equal("%remote_address% %request_uri%", templates["short"]);

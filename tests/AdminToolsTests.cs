@@ -15,7 +15,7 @@ public sealed class AdminToolsServer : IDisposable
     public AdminToolsServer()
     {
         Server = new Server();
-        foreach (var (realm, dir) in new[] { ("file", "file"), ("pos", "pos"), ("database", "db") })
+        foreach (var (realm, dir) in new[] { ("default", "file"), ("pos", "pos"), ("database", "db") })
         {
             Server.Set("resources.ini", $"/protected/{dir}/", $"{realm}&user.alice,group.staff,group.t9{realm}");
             Server.Set("resources.ini", $"/t9/{realm}/", $"{realm}&ip_range.{AdminToolsTests.Range(realm)}");
@@ -67,7 +67,7 @@ public class AdminToolsTests : IClassFixture<AdminToolsServer>
 
     HttpStatusCode Status(string uri, string method, string credentials = null) => server.Send(uri, method, credentials).StatusCode;
 
-    internal static string Range(string realm) => "127.0.0.1-127.0.0." + (7 + Array.IndexOf(["file", "pos", "database"], realm));
+    internal static string Range(string realm) => "127.0.0.1-127.0.0." + (7 + Array.IndexOf(["default", "pos", "database"], realm));
 
     /// <summary>
     /// Adds (some through an edit), edits and removes a user, group, computer, access right and two ACLs in a realm,
@@ -82,8 +82,8 @@ public class AdminToolsTests : IClassFixture<AdminToolsServer>
         void Save()
         {
             Assert.Equal("Control panel", Heading(Post(admin, "form=acls&action=save")));
-            if (realm == "file")
-                Do(admin, "form=realms&action=reload&key=file");
+            if (realm == "default")
+                Do(admin, "form=realms&action=reload&key=default");
             Do(admin, $"form=users&action=change&realms={realm}");
         }
 
@@ -142,7 +142,7 @@ public class AdminToolsTests : IClassFixture<AdminToolsServer>
     }
 
     [Fact]
-    public void FileRealmTablesAreEditedSavedAndUsedAfterAReload() => RealmTablesLetRequestsIn("file", "/protected/file/");
+    public void FileRealmTablesAreEditedSavedAndUsedAfterAReload() => RealmTablesLetRequestsIn("default", "/protected/file/");
 
     [Fact]
     public void PosRealmTablesAreEditedSavedAndUsed() => RealmTablesLetRequestsIn("pos", "/protected/pos/");
@@ -172,8 +172,8 @@ public class AdminToolsTests : IClassFixture<AdminToolsServer>
         var admin = LogIn(server);
         byte[] Export(string table, string format)
         {
-            Do(admin, "form=realms&action=export&key=file");
-            string page = Post(admin, $"form=realm_export&action=ok&realm=file&table={table}&file_format={format}&headers=y");
+            Do(admin, "form=realms&action=export&key=default");
+            string page = Post(admin, $"form=realm_export&action=ok&realm=default&table={table}&file_format={format}&headers=y");
             var download = Send(admin, $"form=realm_export_results&action=export_results&filename={table}.txt");
             Assert.Equal("text/plain", download.Content.Headers.ContentType.MediaType);
             byte[] bytes = download.Content.ReadAsByteArrayAsync().Result;

@@ -51,6 +51,19 @@ public class LogsAndStoresTests
 
     static long Count(string sql, params (string, object)[] parameters) => Convert.ToInt64(Sql(sql, parameters));
 
+    /// <summary>The server's connections as PostgreSQL lists them: pg_stat_activity rows whose client port is the local
+    /// port of one of the server process's sockets to port 5432.</summary>
+    static long DatabaseConnections(Server server)
+    {
+        var sockets = new DirectoryInfo($"/proc/{server.Pid}/fd").GetFiles().Select(fd => fd.LinkTarget)
+            .Where(target => target != null && target.StartsWith("socket:[")).Select(target => target[8..^1]).ToHashSet();
+        int[] ports = File.ReadLines("/proc/net/tcp").Concat(File.ReadLines("/proc/net/tcp6"))
+            .Select(line => line.Split(' ', StringSplitOptions.RemoveEmptyEntries))
+            .Where(fields => fields[2].EndsWith(":1538") && sockets.Contains(fields[9]))
+            .Select(fields => Convert.ToInt32(fields[1][(fields[1].IndexOf(':') + 1)..], 16)).ToArray();
+        return Count("SELECT count(*) FROM pg_stat_activity WHERE client_port = ANY(@ports)", ("ports", ports));
+    }
+
     [Fact]
     public void ConsoleLoggerPrintsAccessLinesEventsAndErrors()
     {
@@ -285,6 +298,7 @@ public class LogsAndStoresTests
         // the connection the page uses stays fresh; the other one, idle past its timeout, is closed
         page = Server.Until(() => client.GetStringAsync("/samples/connectionpool.html").Result, p => p.Contains("size = 1<br>"), 10000);
         Assert.Contains("size = 1<br>", page);
+        Assert.Equal(1, Server.Until(() => DatabaseConnections(server), count => count == 1, 5000));
 
         response = client.GetAsync("/samples/listemployees.html").Result;
         Assert.Equal(HttpStatusCode.OK, response.StatusCode);

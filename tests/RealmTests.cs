@@ -7,8 +7,8 @@ namespace fenvozo.Tests;
 public sealed class RealmServer : IDisposable
 {
     public readonly Server Server = new("aliases.ini: /protected/computers/dump.html = servlet:DumpServlet",
-        "resources.ini: /protected/computers/dump.html = file&ip_address.127.0.0.1",
-        "resources.ini: /protected/computers/wide.html = file&ip_range.9.0.0.0-200.0.0.0",
+        "resources.ini: /protected/computers/dump.html = default&ip_address.127.0.0.1",
+        "resources.ini: /protected/computers/wide.html = default&ip_range.9.0.0.0-200.0.0.0",
         "acl.ini: ip_range.9.0.0.0-200.0.0.0 = GET");
     readonly Lazy<bool> posFilled;
 
@@ -74,7 +74,7 @@ public class RealmTests : IClassFixture<RealmServer>
     }
 
     [Theory]
-    [InlineData("file", "file")]
+    [InlineData("file", "default")]
     [InlineData("db", "database")]
     [InlineData("pos", "pos")]
     public void AProtectedUriLetsInListedUsersAndGroupMembersForTheMethodsTheirAclAllows(string dir, string realm)
@@ -96,6 +96,26 @@ public class RealmTests : IClassFixture<RealmServer>
         Body(Send(uri, "HEAD", "bob:builder"));
         Assert.Contains("remote user = bob<br>", Body(Send(uri + "dump.html", "GET", "bob:builder")));
         AssertChallenged(Send(uri, "POST", "bob:builder"), realm);
+    }
+
+    [Fact]
+    public void UsersTheAdminAddsToTheFileRealmAndSavesTwiceAreKeptAndGetIn()
+    {
+        // the realm that guards the page, by the name its challenge gives
+        string realm = Send("/protected/file/").Headers.WwwAuthenticate.Single().Parameter.Split('"')[1];
+        var admin = AdminTests.LogIn(server);
+        foreach (string user in new[] { "one", "two" })
+        {
+            AdminTests.Post(admin, "form=navbar&action=Users");
+            AdminTests.Post(admin, $"form=users&action=change&realms={realm}");
+            AdminTests.Post(admin, $"form=user_entry&action=ok&key=&username={user}&password={user}&vpassword={user}");
+            if (user == "two")
+                AdminTests.Post(admin, "form=group_entry&action=ok&key=staff&group=staff&users=bob&users=one&users=two");
+            AdminTests.Post(admin, "form=users&action=save");
+        }
+        AdminTests.Post(admin, $"form=realms&action=reload&key={realm}");
+        Assert.Contains("remote user = one<br>", Body(Send("/protected/file/dump.html", "GET", "one:one")));
+        Assert.Contains("remote user = two<br>", Body(Send("/protected/file/dump.html", "GET", "two:two")));
     }
 
     [Fact]
@@ -122,7 +142,7 @@ public class RealmTests : IClassFixture<RealmServer>
         Assert.Contains("remote user = <br>", Body(Send("/protected/computers/dump.html", remoteUser: "mallory")));
         Assert.Contains("remote user = <br>", Body(Send("/protected/computers/dump.html", "GET", "alice:wonderland")));
         Assert.Contains("remote user = <br>", Body(Send("/samples/dump.html", "GET", "alice:wonderland", "mallory")));
-        AssertChallenged(Send("/protected/file/", "GET", "alice:wrong", "alice"), "file");
+        AssertChallenged(Send("/protected/file/", "GET", "alice:wrong", "alice"), "default");
         Assert.True(server.LogMatches(@"127\.0\.0\.1 - - \[[^\]]*\] ""GET /protected/file/ HTTP/1.1"" 401"), server.Log);
         Assert.DoesNotMatch(@"- (alice|mallory) \[[^\]]*\] ""GET /(samples|protected/computers)/dump.html|- alice \[[^\]]*\] ""GET /protected/file/ HTTP/1.1"" 401", server.Log);
     }

@@ -76,8 +76,8 @@ namespace velmeren.fenvozo {
             System.String password = getParameter(_parameters, "password", null);
             if (password != null)
                 info.put("password", password);
-            Class.forName(getParameter(_parameters, "driver", "org.postgresql.Driver"));
-            return DriverManager.getConnection(getParameter(_parameters, "url", "jdbc:postgresql://localhost:5432/fenvozo"), info);
+            Class.forName(getParameter(_parameters, "driver", null));
+            return DriverManager.getConnection(getParameter(_parameters, "url", null), info);
         }
         
         [JavaFlags(17)]

@@ -16,7 +16,8 @@ namespace java.sql
             if (!url.StartsWith(Prefix, StringComparison.OrdinalIgnoreCase))
                 throw new SQLException("No suitable driver found for " + url);
 
-            NpgsqlConnectionStringBuilder builder = new NpgsqlConnectionStringBuilder();
+            // no pooling in Npgsql: Connection.close() closes the database connection, as JDBC's does
+            NpgsqlConnectionStringBuilder builder = new NpgsqlConnectionStringBuilder { Pooling = false };
             if (!Uri.TryCreate(url.Substring("jdbc:".Length), UriKind.Absolute, out Uri uri))
                 throw new SQLException("Invalid url " + url);
             builder.Host = uri.IdnHost.Length == 0 ? "localhost" : uri.IdnHost;

@@ -403,7 +403,6 @@ namespace velmeren.fenvozo
 			multiline_request_headers = getFlag(server, "multiline_request_headers", false);
 			content_negotiation = getFlag(server, "content_negotiation", false);
 			send_vary = getFlag(server, "send_vary", false);
-			ssl = getFlag(server, "security", false);
 			debug = getFlag(server, "debug", false);
 			default_language = getString(server, "default_language", null);
 			default_charset = getString(server, "default_charset", null);
