@@ -223,7 +223,7 @@ public class AdminTests : IClassFixture<DefaultServer>
         const string pool = "form=pool_entry&key=&pool=pg&driver=org.postgresql.Driver&url=jdbc:postgresql://localhost:5432/fenvozo&username=fenvozo&password=fenvozo&init_size=1&max_size=5&timeout=30&action=OK";
         Assert.Contains("Password and its verification do not match.", Error(Post(admin, pool + "&vpassword=other")));
         string pools = Post(admin, pool + "&vpassword=fenvozo");
-        Assert.Equal("Connection Pools", Heading(pools));
+        Assert.Equal("Connnection Pools", Heading(pools));
         Assert.Contains("pg", Entries(pools).Keys);
 
         Assert.Contains("Unable to remove the realm pos: it is in use in the resource /protected/pos/.", Error(Post(admin, "form=realms&key=pos&action=Remove")));

@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using Hashtable = java.util.Hashtable;
 using System.Text;
 using velmeren.lang;
@@ -41,27 +42,27 @@ namespace velmeren.fenvozo.admin
 			String sHtml = AdminUtils.getTemplate(context.template);
 			sHtml = DString.replace(sHtml, "%error_message%", context.error_message.ToString());
 
-			Object o = ht.get("extension");
+			Object o = ht["extension"];
 			if (o == null)
 				o = "";
 			sHtml = DString.replace(sHtml, "%extension%", htmlEncodeValue((String)o));
 
-			o = ht.get("content_type");
+			o = ht["content_type"];
 			if (o == null)
 				o = "";
 			sHtml = DString.replace(sHtml, "%content_type%", htmlEncodeValue((String)o));
 
-			o = ht.get("icon");
+			o = ht["icon"];
 			if (o == null)
 				o = "";
 			sHtml = DString.replace(sHtml, "%icon%", htmlEncodeValue((String)o));
 
-			o = ht.get("type");
+			o = ht["type"];
 			if (o == null)
 				o = "";
 			sHtml = DString.replace(sHtml, "%type%", htmlEncodeValue((String)o));
 
-			o = ht.get("key");
+			o = ht["key"];
 			if (o == null)
 				o = "";
 			sHtml = DString.replace(sHtml, "%key%", htmlEncodeValue((String)o));
@@ -119,37 +120,37 @@ namespace velmeren.fenvozo.admin
 			Object o = context.request.getParameter("key");
 			if (o != null) {
 				old_extension = (String)o;
-				ht.put("key", old_extension);
+				ht["key"] = old_extension;
 			}
 			String extension = context.request.getParameter("extension");
 			if (extension == null) {
 				context.error_message.Append(AdminServlet.local_strings.getLocalString(
 						"html_err.is_required", "Extension"));
-				o = db.get("extension");
+				o = db["extension"];
 				if (o != null)
-					ht.put("extension", extension);
+					ht["extension"] = extension;
 			}
 			else {
 				extension = extension.Trim();
 				if (extension.Length == 0) {
 					context.error_message.Append(AdminServlet.local_strings.getLocalString(
 							"html_err.is_required", "Extension"));
-					o = db.get("extension");
+					o = db["extension"];
 					if (o != null)
-						ht.put("extension", extension);
+						ht["extension"] = extension;
 				}
 				else if (old_extension.Equals(extension)) {
-					ht.put("extension", extension);
+					ht["extension"] = extension;
 				}
 				else if (AdminUtils.getFormEntry(context, "mimetypes", extension) != null) {
 					context.error_message.Append(AdminServlet.local_strings.getLocalString(
 							"html_err.already_exists", "Mime Type", extension));
-					o = db.get("extension");
+					o = db["extension"];
 					if (o != null)
-						ht.put("extension", extension);
+						ht["extension"] = extension;
 				}
 				else {
-					ht.put("extension", extension);
+					ht["extension"] = extension;
 				}
 			}
 			if (!(extension.Length > 0 && extension[0] == '_')) {
@@ -158,28 +159,28 @@ namespace velmeren.fenvozo.admin
 				if (o == null) {
 					context.error_message.Append(AdminServlet.local_strings.getLocalString(
 							"html_err.is_required", "Content Type"));
-					o = db.get("content_type");
+					o = db["content_type"];
 					if (o != null)
-						ht.put("content_type", o);
+						ht["content_type"] = o;
 				}
 				else {
 					s = ((String)o).Trim();
 					if (s.Length == 0) {
 						context.error_message.Append(AdminServlet.local_strings.getLocalString(
 								"html_err.is_required", "Content Type"));
-						o = db.get("content_type");
+						o = db["content_type"];
 						if (o != null)
-							ht.put("content_type", o);
+							ht["content_type"] = o;
 					}
 					else
-						ht.put("content_type", (String)o);
+						ht["content_type"] = (String)o;
 				}
 			}
 			else {
 				// rule entry, the content type is optional
 				o = context.request.getParameter("content_type");
 				if (o != null)
-					ht.put("content_type", o);
+					ht["content_type"] = o;
 			}
 
 			o = context.request.getParameter("icon");
@@ -194,12 +195,12 @@ namespace velmeren.fenvozo.admin
 							"html_err.is_required", "Icon"));
 				}
 				else
-					ht.put("icon", (String)o);
+					ht["icon"] = (String)o;
 			}
 			else {
 				// not a rule entry and the icon is not required
 				if (o != null)
-					ht.put("icon", (String)o);
+					ht["icon"] = (String)o;
 			}
 
 			o = context.request.getParameter("type");
@@ -214,12 +215,12 @@ namespace velmeren.fenvozo.admin
 							"html_err.is_required", "Type"));
 				}
 				else
-					ht.put("type", (String)o);
+					ht["type"] = (String)o;
 			}
 			else {
 				// not a rule entry and the type is not required
 				if (o != null)
-					ht.put("type", (String)o);
+					ht["type"] = (String)o;
 			}
 
 			if (context.error_message.Length > 0)
@@ -231,19 +232,19 @@ namespace velmeren.fenvozo.admin
 		{
 			Hashtable ht = context.data;
 
-			Object key = ht.get("key");
+			Object key = ht["key"];
 
-			String extension = (String)ht.get("extension");
+			String extension = (String)ht["extension"];
 
 			StringBuilder bhtml = new StringBuilder();
-			bhtml.Append((String)ht.get("content_type"));
+			bhtml.Append((String)ht["content_type"]);
 			bhtml.Append('&');
-			Object o = ht.get("icon");
+			Object o = ht["icon"];
 			if (o != null) {
 				bhtml.Append(((String)o).Trim());
 			}
 			bhtml.Append('&');
-			o = ht.get("type");
+			o = ht["type"];
 			if (o != null) {
 				bhtml.Append(((String)o).Trim());
 			}
@@ -255,9 +256,9 @@ namespace velmeren.fenvozo.admin
 
 			ht = AdminUtils.getSessionData(context, "mimetypes");
 			if (key != null) {
-				ht.remove(key);
+				ht.Remove(key);
 			}
-			ht.put(extension, bhtml.ToString());
+			ht[extension] = bhtml.ToString();
 			AdminUtils.putSessionData(context, "mimetypes", ht);
 		}
 		public static void parseMimeTypeEntry(AdminContext context)
@@ -268,34 +269,34 @@ namespace velmeren.fenvozo.admin
 
 		public static Hashtable getMimeTypeEntry(AdminContext context, Hashtable ht)
 		{
-			Object o =  ht.get("key");
+			Object o =  ht["key"];
 			if (o == null)
 				return ht;
 			String s = (String)o;
-			ht.put("key", s);
-			ht.put("extension", s);
+			ht["key"] = s;
+			ht["extension"] = s;
 
-			String entry = (String)ht.get("entry");
+			String entry = (String)ht["entry"];
 
 			s = DString.extract(entry, '&', 0);
 			if (s != null) {
 				s = s.Trim();
 				if (s.Length > 0) {
-					ht.put("content_type", s.Trim());
+					ht["content_type"] = s.Trim();
 				}
 			}
 			s = DString.extract(entry, '&', 1);
 			if (s != null) {
 				s = s.Trim();
 				if (s.Length > 0) {
-					ht.put("icon", s);
+					ht["icon"] = s;
 				}
 			}
 			s = DString.extract(entry, '&', 2);
 			if (s != null) {
 				s = s.Trim();
 				if (s.Length > 0) {
-					ht.put("type", s);
+					ht["type"] = s;
 				}
 			}
 			return ht;

@@ -163,11 +163,6 @@ namespace velmeren.fenvozo.admin
 					throw new TimeoutException(uri.Host + ":" + uri.Port);
 				socket.SendTimeout = socket.ReceiveTimeout = timeout;
 				System.IO.Stream stream = socket.GetStream();
-				if (uri.Scheme.Equals("https", StringComparison.OrdinalIgnoreCase)) {
-					System.Net.Security.SslStream ssl = new System.Net.Security.SslStream(stream, false, (a, b, c, d) => true);
-					ssl.AuthenticateAsClient(uri.Host);
-					stream = ssl;
-				}
 				byte[] request = Encoding.ASCII.GetBytes("GET /status?report=y HTTP/1.0\r\nHost: " + uri.Authority + "\r\n\r\n");
 				stream.Write(request, 0, request.Length);
 				String[] lines = new System.IO.StreamReader(stream, Encoding.ASCII).ReadToEnd().Trim().Split('\n');

@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using Hashtable = java.util.Hashtable;
 using System.Text;
 using velmeren.lang;
@@ -41,53 +42,53 @@ namespace velmeren.fenvozo.admin
 			sHtml = DString.replace(sHtml, "%error_message%",
 				context.error_message.ToString());
 
-			Object o = ht.get("pool");
+			Object o = ht["pool"];
 			if (o == null)
 				o = "";
 			sHtml = DString.replace(sHtml, "%pool%", htmlEncodeValue((String)o));
 
-			o = ht.get("driver");
+			o = ht["driver"];
 			if (o == null)
 				o = "";
 			sHtml = DString.replace(sHtml, "%driver%", htmlEncodeValue((String)o));
 
-			o = ht.get("url");
+			o = ht["url"];
 			if (o == null)
 				o = "";
 			sHtml = DString.replace(sHtml, "%url%", htmlEncodeValue((String)o));
 
-			o = ht.get("username");
+			o = ht["username"];
 			if (o == null)
 				o = "";
 			sHtml = DString.replace(sHtml, "%username%", htmlEncodeValue((String)o));
 
-			o = ht.get("password");
+			o = ht["password"];
 			if (o == null)
 				o = "";
 			sHtml = DString.replace(sHtml, "%password%", htmlEncodeValue((String)o));
 			sHtml = DString.replace(sHtml, "%vpassword%", htmlEncodeValue((String)o));
 
-			o = ht.get("init_size");
+			o = ht["init_size"];
 			if (o == null)
 				o = (10).ToString();
 			sHtml = DString.replace(sHtml, "%init_size%", htmlEncodeValue((String)o));
 
-			o = ht.get("max_size");
+			o = ht["max_size"];
 			if (o == null)
 				o = (20).ToString();
 			sHtml = DString.replace(sHtml, "%max_size%", htmlEncodeValue((String)o));
 
-			o = ht.get("timeout");
+			o = ht["timeout"];
 			if (o == null)
 				o = (30).ToString();
 			sHtml = DString.replace(sHtml, "%timeout%", htmlEncodeValue((String)o));
 
-			o = ht.get("parameters");
+			o = ht["parameters"];
 			if (o == null)
 				o = "";
 			sHtml = DString.replace(sHtml, "%parameters%", htmlEncodeValue((String)o));
 
-			o = ht.get("key");
+			o = ht["key"];
 			if (o == null)
 				o = "";
 			sHtml = DString.replace(sHtml, "%key%", htmlEncodeValue((String)o));
@@ -139,42 +140,42 @@ namespace velmeren.fenvozo.admin
 		{
 			Hashtable ht = context.data;
 
-			Object key = ht.get("key");
+			Object key = ht["key"];
 
-			String pool = (String)ht.get("pool");
+			String pool = (String)ht["pool"];
 
 			StringBuilder bhtml = new StringBuilder();
 			bhtml.Append("driver=");
-			bhtml.Append((String)ht.get("driver"));
+			bhtml.Append((String)ht["driver"]);
 			bhtml.Append("&url=");
-			bhtml.Append((String)ht.get("url"));
+			bhtml.Append((String)ht["url"]);
 
-			Object o = ht.get("username");
+			Object o = ht["username"];
 			if (o != null) {
 				bhtml.Append("&user=");
 				bhtml.Append((String)o);
 			}
-			o = ht.get("password");
+			o = ht["password"];
 			if (o != null) {
 				bhtml.Append("&password=");
 				bhtml.Append((String)o);
 			}
-			o = ht.get("init_size");
+			o = ht["init_size"];
 			if (o != null) {
 				bhtml.Append("&init_size=");
 				bhtml.Append((String)o);
 			}
-			o = ht.get("max_size");
+			o = ht["max_size"];
 			if (o != null) {
 				bhtml.Append("&max_size=");
 				bhtml.Append((String)o);
 			}
-			o = ht.get("timeout");
+			o = ht["timeout"];
 			if (o != null) {
 				bhtml.Append("&timeout=");
 				bhtml.Append((String)o);
 			}
-			o = ht.get("parameters");
+			o = ht["parameters"];
 			if (o != null) {
 				String parameters = ((String)o).Trim();
 				if (parameters.Length > 0) {
@@ -187,9 +188,9 @@ namespace velmeren.fenvozo.admin
 
 			ht = AdminUtils.getSessionData(context, "pools");
 			if (key != null) {
-				ht.remove(key);
+				ht.Remove(key);
 			}
-			ht.put(pool, bhtml.ToString());
+			ht[pool] = bhtml.ToString();
 			AdminUtils.putSessionData(context, "pools", ht);
 		}
 		public static void parsePoolEntry(AdminContext context)
@@ -199,58 +200,58 @@ namespace velmeren.fenvozo.admin
 		}
 		private static Object removeParameter(Hashtable parms, String name)
 		{
-			Object o = parms.get(name);
-			parms.remove(name);
+			Object o = parms[name];
+			parms.Remove(name);
 			return o;
 		}
 		public static Hashtable getPoolEntry(AdminContext context, Hashtable ht)
 		{
-			Object o =  ht.get("key");
+			Object o =  ht["key"];
 			if (o == null)
 				return ht;
 			String key = (String)o;
-			ht.put("key", key);
-			ht.put("pool", key);
+			ht["key"] = key;
+			ht["pool"] = key;
 
-			String entry = (String)ht.get("entry");
+			String entry = (String)ht["entry"];
 
 			Hashtable parms = Utils.parseParameters(entry);
 
 			o = removeParameter(parms, "driver");
 			if (o != null) {
-				ht.put("driver", ((String[])o)[0]);
+				ht["driver"] = ((String[])o)[0];
 			}
 			o = removeParameter(parms, "url");
 			if (o != null) {
-				ht.put("url", ((String[])o)[0]);
+				ht["url"] = ((String[])o)[0];
 			}
 			o = removeParameter(parms, "user");
 			if (o != null) {
-				ht.put("username", ((String[])o)[0]);
+				ht["username"] = ((String[])o)[0];
 			}
 			o = removeParameter(parms, "password");
 			if (o != null) {
-				ht.put("password", ((String[])o)[0]);
+				ht["password"] = ((String[])o)[0];
 			}
 			o = removeParameter(parms, "init_size");
 			if (o != null) {
-				ht.put("init_size", ((String[])o)[0]);
+				ht["init_size"] = ((String[])o)[0];
 			}
 			o = removeParameter(parms, "max_size");
 			if (o != null) {
-				ht.put("max_size", ((String[])o)[0]);
+				ht["max_size"] = ((String[])o)[0];
 			}
 			o = removeParameter(parms, "timeout");
 			if (o != null) {
-				ht.put("timeout", ((String[])o)[0]);
+				ht["timeout"] = ((String[])o)[0];
 			}
 
-			if (parms.size() > 0) {
+			if (parms.Count > 0) {
 				StringBuilder parameters = new StringBuilder();
-				java.util.Enumeration e = parms.keys();
-				while (e.hasMoreElements()) {
-					key = (String)e.nextElement();
-					String[] values = (String[])parms.get(key);
+				IEnumerator e = parms.Keys.GetEnumerator();
+				while (e.MoveNext()) {
+					key = (String)e.Current;
+					String[] values = (String[])parms[key];
 					int count = values.Length;
 					for (int i = 0; i < count; i++) {
 						parameters.Append(key);
@@ -259,7 +260,7 @@ namespace velmeren.fenvozo.admin
 						parameters.Append('\n');
 					}
 				}
-				ht.put("parameters", parameters.ToString());
+				ht["parameters"] = parameters.ToString();
 			}
 
 

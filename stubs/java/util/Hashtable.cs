@@ -69,6 +69,26 @@ namespace java.util
                 map.Clear();
         }
 
+        /// <summary>System.Collections.Hashtable's names for get/put, remove, size() and the keys, used by two admin files.</summary>
+        public object this[object key]
+        {
+            get => get(key);
+            set => put(key, value);
+        }
+
+        public void Remove(object key) => remove(key);
+
+        public int Count => size();
+
+        public System.Collections.ICollection Keys
+        {
+            get
+            {
+                lock (this)
+                    return new List<object>(map.Keys);
+            }
+        }
+
         /// <summary>The keys as they are now; later changes to the table do not show.</summary>
         public virtual Enumeration keys()
         {

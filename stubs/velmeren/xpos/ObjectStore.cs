@@ -8,12 +8,12 @@ namespace velmeren.xpos
 
         /// <summary>Creates an empty store holding at most capacity entries (parent folders are made as needed);
         /// throws java.io.IOException if it exists. The other arguments (-1, -1, -1, expected key and value sizes,
-        /// a flag) are kept in the file's header; this stand-in does not need them.</summary>
+        /// a flag) are not used by this stand-in.</summary>
         public static void create(string path, long capacity, int option1, int option2, int option3, int keySize, int valueSize, bool option4)
         {
             if (exists(path))
                 throw new java.io.IOException("object store already exists: " + path);
-            StoreFile.Create(path, capacity, option1, option2, option3, keySize, valueSize, option4);
+            StoreFile.Create(path, capacity);
         }
 
         /// <summary>Opens a store made by create(); throws java.io.FileNotFoundException if there is none.

@@ -28,13 +28,7 @@ namespace velmeren.xpos
 
         public void close()
         {
-            lock (this)
-            {
-                if (closed)
-                    return;
-                closed = true;
-            }
-            store.Release();
+            closed = true;
         }
 
         private StoreFile Store()

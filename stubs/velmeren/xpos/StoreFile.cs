@@ -1,8 +1,7 @@
 // Stand-in for the object store's file: the entries of one store, shared by every ObjectStoreReference of the process
 // open on that path, and kept in a journal file that survives restarts.
-// File format (this stand-in's own): a header (magic "VPOS", version 1, the arguments given to ObjectStore.create),
-// then one record per change: put (key, value), remove (key) or clear. Loading replays the records; a torn record at
-// the end (a crash while writing) is cut off; the file is rewritten without dead records when they pile up.
+// File format (this stand-in's own): "VPOS" and the capacity given to ObjectStore.create, then one record per change:
+// put (key, value), remove (key) or clear. Opening replays the records.
 // Keys are String or java.lang.Long; values String, java.lang.Long or Blob.
 using System;
 using System.Collections.Generic;
@@ -14,7 +13,6 @@ namespace velmeren.xpos
     internal sealed class StoreFile
     {
         private const int Magic = 0x534F5056; // "VPOS"
-        private const int Version = 1;
         private const byte OpPut = 1, OpRemove = 2, OpClear = 3;
         private const byte TagString = 1, TagLong = 2, TagBlob = 3;
 
@@ -22,165 +20,77 @@ namespace velmeren.xpos
 
         private readonly string path;
         private readonly OrderedDictionary<object, object> entries = new OrderedDictionary<object, object>();
-        private byte[] header;
         private long capacity;
-        private FileStream writer;
-        private int references;
-        private int records;
-        private long knownLength = -1;
-        private DateTime knownWriteTime;
 
         private StoreFile(string path)
         {
             this.path = path;
         }
 
-        internal static void Create(string path, long capacity, int option1, int option2, int option3, int keySize, int valueSize, bool option4)
+        internal static void Create(string path, long capacity)
         {
-            if (capacity < 1)
-                throw new java.lang.IllegalArgumentException("capacity must be at least 1: " + capacity);
             string full = Path.GetFullPath(path);
-            MemoryStream bytes = new MemoryStream();
-            using (BinaryWriter w = new BinaryWriter(bytes, Encoding.UTF8, true))
-            {
-                w.Write(Magic);
-                w.Write(Version);
-                w.Write(capacity);
-                w.Write(option1);
-                w.Write(option2);
-                w.Write(option3);
-                w.Write(keySize);
-                w.Write(valueSize);
-                w.Write(option4);
-            }
             try
             {
                 string directory = Path.GetDirectoryName(full);
                 if (!string.IsNullOrEmpty(directory))
                     Directory.CreateDirectory(directory);
-                using FileStream file = new FileStream(full, FileMode.CreateNew, FileAccess.Write, FileShare.Read);
-                file.Write(bytes.ToArray());
+                using FileStream file = new FileStream(full, FileMode.CreateNew, FileAccess.Write);
+                using BinaryWriter w = new BinaryWriter(file);
+                w.Write(Magic);
+                w.Write(capacity);
             }
-            catch (IOException e)
-            {
-                throw new java.io.IOException("cannot create object store " + full + ": " + e.Message);
-            }
-            catch (UnauthorizedAccessException e)
+            catch (Exception e) when (e is IOException || e is UnauthorizedAccessException)
             {
                 throw new java.io.IOException("cannot create object store " + full + ": " + e.Message);
             }
         }
 
-        /// <summary>The store of that path, loaded (again, if the file changed since), with one more reference on it.</summary>
+        /// <summary>The store of that path, read from its file the first time the process opens it.</summary>
         internal static StoreFile Open(string path)
         {
             string full = Path.GetFullPath(path);
-            StoreFile store;
             lock (Stores)
             {
-                if (!Stores.TryGetValue(full, out store))
-                    Stores[full] = store = new StoreFile(full);
-            }
-            lock (store)
-            {
-                try
+                if (!Stores.TryGetValue(full, out StoreFile store))
                 {
-                    FileInfo info = new FileInfo(full);
-                    if (!info.Exists)
+                    if (!File.Exists(full))
                         throw new java.io.FileNotFoundException(full + " (no such object store)");
-                    if (store.references == 0 && (info.Length != store.knownLength || info.LastWriteTimeUtc != store.knownWriteTime))
-                        store.Load();
-                    if (store.references == 0)
-                        store.writer = new FileStream(full, FileMode.Open, FileAccess.Write, FileShare.ReadWrite);
-                    store.references++;
+                    store = new StoreFile(full);
+                    store.Load();
+                    Stores[full] = store;
                 }
-                catch (IOException e)
-                {
-                    throw new java.io.IOException("cannot open object store " + full + ": " + e.Message);
-                }
-                catch (UnauthorizedAccessException e)
-                {
-                    throw new java.io.IOException("cannot open object store " + full + ": " + e.Message);
-                }
-            }
-            return store;
-        }
-
-        internal void Release()
-        {
-            lock (this)
-            {
-                if (--references == 0)
-                {
-                    writer.Dispose();
-                    writer = null;
-                }
+                return store;
             }
         }
 
         private void Load()
         {
-            entries.Clear();
-            records = 0;
-            long good;
-            long length;
-            using (FileStream file = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
-            using (BinaryReader r = new BinaryReader(file, Encoding.UTF8))
+            try
             {
-                length = file.Length;
-                try
-                {
-                    if (r.ReadInt32() != Magic || r.ReadInt32() != Version)
-                        throw new java.io.IOException("not an object store: " + path);
-                    capacity = r.ReadInt64();
-                    for (int i = 0; i < 5; i++)
-                        r.ReadInt32();
-                    r.ReadBoolean();
-                }
-                catch (EndOfStreamException)
-                {
+                using FileStream file = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
+                using BinaryReader r = new BinaryReader(file, Encoding.UTF8);
+                if (r.ReadInt32() != Magic)
                     throw new java.io.IOException("not an object store: " + path);
-                }
-                good = file.Position;
-                file.Position = 0;
-                header = r.ReadBytes((int)good);
-                try
+                capacity = r.ReadInt64();
+                while (file.Position < file.Length)
                 {
-                    while (file.Position < length)
+                    byte op = r.ReadByte();
+                    if (op == OpPut)
                     {
-                        byte op = r.ReadByte();
-                        if (op == OpPut)
-                        {
-                            object key = ReadItem(r);
-                            entries[key] = ReadItem(r);
-                        }
-                        else if (op == OpRemove)
-                            entries.Remove(ReadItem(r));
-                        else if (op == OpClear)
-                            entries.Clear();
-                        else
-                            break;
-                        records++;
-                        good = file.Position;
+                        object key = ReadItem(r);
+                        entries[key] = ReadItem(r);
                     }
+                    else if (op == OpRemove)
+                        entries.Remove(ReadItem(r));
+                    else
+                        entries.Clear();
                 }
-                catch (EndOfStreamException) { }
-                catch (FormatException) { }
             }
-            if (good < length)
+            catch (Exception e) when (e is IOException || e is UnauthorizedAccessException)
             {
-                using FileStream file = new FileStream(path, FileMode.Open, FileAccess.Write, FileShare.ReadWrite);
-                file.SetLength(good);
+                throw new java.io.IOException("cannot open object store " + path + ": " + e.Message);
             }
-            Remember();
-            CompactIfWasteful();
-        }
-
-        private void Remember()
-        {
-            FileInfo info = new FileInfo(path);
-            knownLength = info.Length;
-            knownWriteTime = info.LastWriteTimeUtc;
         }
 
         private static object ReadItem(BinaryReader r)
@@ -192,13 +102,9 @@ namespace velmeren.xpos
                 case TagLong:
                     return r.ReadInt64();
                 case TagBlob:
-                    int n = r.ReadInt32();
-                    byte[] bytes = r.ReadBytes(n);
-                    if (bytes.Length < n)
-                        throw new EndOfStreamException();
-                    return bytes;
+                    return r.ReadBytes(r.ReadInt32());
                 default:
-                    throw new FormatException("bad item tag");
+                    throw new InvalidDataException("bad item tag");
             }
         }
 
@@ -265,7 +171,6 @@ namespace velmeren.xpos
                     throw new java.io.IOException("object store " + path + " is full (capacity " + capacity + ")");
                 Append(OpPut, k, v);
                 entries[k] = v;
-                CompactIfWasteful();
             }
         }
 
@@ -278,7 +183,6 @@ namespace velmeren.xpos
                 {
                     Append(OpRemove, k, null);
                     entries.Remove(k);
-                    CompactIfWasteful();
                 }
             }
         }
@@ -287,8 +191,8 @@ namespace velmeren.xpos
         {
             lock (this)
             {
+                Append(OpClear, null, null);
                 entries.Clear();
-                Compact();
             }
         }
 
@@ -304,6 +208,7 @@ namespace velmeren.xpos
             }
         }
 
+        /// <summary>Adds a record for the change to the end of the file.</summary>
         private void Append(byte op, object key, object value)
         {
             MemoryStream record = new MemoryStream();
@@ -311,57 +216,16 @@ namespace velmeren.xpos
             {
                 w.Write(op);
                 WriteItem(w, key);
-                if (op == OpPut)
-                    WriteItem(w, value);
+                WriteItem(w, value);
             }
             try
             {
-                writer.Seek(0, SeekOrigin.End);
-                writer.Write(record.GetBuffer(), 0, (int)record.Length);
-                writer.Flush();
+                File.AppendAllBytes(path, record.ToArray());
             }
             catch (IOException e)
             {
                 throw new java.io.IOException("cannot write object store " + path + ": " + e.Message);
             }
-            records++;
-            Remember();
-        }
-
-        private void CompactIfWasteful()
-        {
-            if (records > 2 * entries.Count + 256)
-                Compact();
-        }
-
-        /// <summary>Rewrites the file with only the live entries.</summary>
-        private void Compact()
-        {
-            string temporary = path + ".tmp";
-            try
-            {
-                using (FileStream file = new FileStream(temporary, FileMode.Create, FileAccess.Write, FileShare.None))
-                using (BinaryWriter w = new BinaryWriter(file, Encoding.UTF8))
-                {
-                    w.Write(header);
-                    foreach (KeyValuePair<object, object> entry in entries)
-                    {
-                        w.Write(OpPut);
-                        WriteItem(w, entry.Key);
-                        WriteItem(w, entry.Value);
-                    }
-                }
-                writer?.Dispose();
-                File.Move(temporary, path, true);
-                if (references > 0)
-                    writer = new FileStream(path, FileMode.Open, FileAccess.Write, FileShare.ReadWrite);
-            }
-            catch (IOException e)
-            {
-                throw new java.io.IOException("cannot rewrite object store " + path + ": " + e.Message);
-            }
-            records = entries.Count;
-            Remember();
         }
     }
 }

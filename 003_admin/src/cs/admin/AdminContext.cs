@@ -183,7 +183,7 @@ namespace velmeren.fenvozo.admin
 			if (_form == "pools")
 			{
 				template = AdminConstants.LIST_TEMPLATE;
-				field = "Connection Pools";
+				field = "Connnection Pools";
 				file = "./dbpools.ini";
 			}
 			else
@@ -340,7 +340,7 @@ namespace velmeren.fenvozo.admin
 			if (_form == "pool_entry")
 			{
 				template = AdminConstants.POOL_ENTRY_TEMPLATE;
-				field = "Connection Pools";
+				field = "Connnection Pools";
 				file = "./dbpools.ini";
 			}
 			else
