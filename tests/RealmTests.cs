@@ -3,13 +3,16 @@ using System.Net;
 namespace fenvozo.Tests;
 
 /// <summary>The shipped configuration, plus a DumpServlet under a computer-only ACL and a page behind an IP range
-/// that holds 127.0.0.1 only when addresses are compared as numbers (9.0.0.0 sorts after 127.0.0.1 as text).</summary>
+/// that holds 127.0.0.1 only when addresses are compared as numbers (9.0.0.0 sorts after 127.0.0.1 as text), and a
+/// file-realm user let into /protected/file/ whose password holds a colon.</summary>
 public sealed class RealmServer : IDisposable
 {
     public readonly Server Server = new("aliases.ini: /protected/computers/dump.html = servlet:DumpServlet",
         "resources.ini: /protected/computers/dump.html = default&ip_address.127.0.0.1",
         "resources.ini: /protected/computers/wide.html = default&ip_range.9.0.0.0-200.0.0.0",
-        "acl.ini: ip_range.9.0.0.0-200.0.0.0 = GET");
+        "acl.ini: ip_range.9.0.0.0-200.0.0.0 = GET",
+        "users.ini: dave = open:sesame", "acl.ini: user.dave = GET",
+        "resources.ini: /protected/file/ = default&user.alice,group.staff,user.dave");
     readonly Lazy<bool> posFilled;
 
     public RealmServer()
@@ -97,6 +100,10 @@ public class RealmTests : IClassFixture<RealmServer>
         Assert.Contains("remote user = bob<br>", Body(Send(uri + "dump.html", "GET", "bob:builder")));
         AssertChallenged(Send(uri, "POST", "bob:builder"), realm);
     }
+
+    [Fact]
+    public void APasswordThatHoldsAColonIsTakenWhole() =>
+        Assert.Contains("remote user = dave<br>", Body(Send("/protected/file/dump.html", "GET", "dave:open:sesame")));
 
     [Fact]
     public void UsersTheAdminAddsToTheFileRealmAndSavesTwiceAreKeptAndGetIn()

@@ -21,7 +21,7 @@ namespace velmeren.fenvozo {
             seconds = _seconds;
             if (seconds != - 1) {
                 start_time = java.lang.System.currentTimeMillis();
-                end_time = start_time + seconds * 1000;
+                end_time = start_time + seconds * 1000L;
             }
         }
 

@@ -641,7 +641,8 @@ namespace velmeren.fenvozo
 						{
 							user = "";
 						}
-						string password = global::velmeren.lang.DString.extract(credentials, ':', 1);
+						separator_index = StringImpl.indexOf(credentials, ':');
+						string password = separator_index == -1 ? null : StringImpl.substring(credentials, separator_index + 1);
 						if (password == null)
 						{
 							password = "";
@@ -762,6 +763,10 @@ namespace velmeren.fenvozo
 			for (int i = 0; i < count; i++)
 			{
 				javax.servlet.http.Cookie cookie = cookies[i];
+				if (!StringImpl.equalsIgnoreCase(cookie.getName(), fenvozo.sessionName))
+				{
+					continue;
+				}
 				string value = cookie.getValue();
 				Session session = fenvozo.sessionStore.getSession(this.servlet_context, value);
 				if (session != null)
@@ -965,7 +970,10 @@ namespace velmeren.fenvozo
 					if (this.debug_log_request_os != null)
 					{
 						this.debug_log_request_os.close();
-						this.debug_log_response_os.close();
+						if (this.debug_log_response_os != null)
+						{
+							this.debug_log_response_os.close();
+						}
 						this.debug_log_request_os = null;
 						this.debug_log_response_os = null;
 					}

@@ -99,7 +99,8 @@ namespace velmeren.fenvozo {
 				URL testUrl = new URL(url);
 				if (!com.ms.vjsharp.lang.StringImpl.equalsIgnoreCase(testUrl.getProtocol(), handler.request.getScheme())) return url;
 				if (!com.ms.vjsharp.lang.StringImpl.equalsIgnoreCase(testUrl.getHost(), handler.request.getServerName())) return url;
-				if (testUrl.getPort() != fenvozo.port) return url;
+				int port = testUrl.getPort() != -1 ? testUrl.getPort() : com.ms.vjsharp.lang.StringImpl.equalsIgnoreCase(testUrl.getProtocol(), "https") ? 443 : 80;
+				if (port != fenvozo.port) return url;
 			} catch (MalformedURLException exc) {
 			}
 			return _encodeURL(url);
@@ -274,7 +275,7 @@ namespace velmeren.fenvozo {
 			if (message == null) message = getErrorMessage(status);
 			html_string = DString.replace(html_string, "%message%", message);
 			setStatus(status);
-			setContentLength(com.ms.vjsharp.lang.StringImpl.length(html_string));
+			setContentLength(System.Text.Encoding.GetEncoding(getCharacterEncoding()).GetByteCount(html_string));
 			PrintWriter response_writer = getWriter();
 			response_writer.write(html_string);
 		}
@@ -533,6 +534,7 @@ namespace velmeren.fenvozo {
 		{
 			this.locale = locale;
 			String content_type = this.getContentType();
+			if (content_type == null) return;
 			int index = com.ms.vjsharp.lang.StringImpl.indexOf(content_type, "charset=");
 			if (index == -1) {
 				this.setContentType(content_type + "; charset=" + this.getCharacterEncoding());
@@ -643,7 +645,7 @@ namespace velmeren.fenvozo {
 
 		public void setKeepAlive(bool keep_alive)
 		{
-			this.handler.keepAlive = false;
+			this.handler.keepAlive = keep_alive;
 		}
 
 		public bool getKeepAlive()

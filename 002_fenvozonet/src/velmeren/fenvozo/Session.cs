@@ -126,6 +126,10 @@ public sealed partial class Session
 	public void _putValue(string name, object value)
 	{
 		_removeValue(name);
+		if (value == null)
+		{
+			return;
+		}
 		if (value is HttpSessionBindingListener)
 		{
 			HttpSessionBindingListener listener = (HttpSessionBindingListener)value;
