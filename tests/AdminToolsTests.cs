@@ -95,6 +95,8 @@ public class AdminToolsTests : IClassFixture<AdminToolsServer>
         Do(admin, $"form=group_entry&action=ok&key={team}&group={team}&users=t9dave");
         Do(admin, "form=computer_entry&action=ok&key=&computer=127.0.0.2-127.0.0.9&type=ip_range");
         Do(admin, "form=computers&action=edit&key=127.0.0.2-127.0.0.9");
+        Assert.Contains("Computer 127.0.0.2-127.0.0.9 is not valid.",
+            Error(Post(admin, "form=computer_entry&action=ok&key=127.0.0.2-127.0.0.9&computer=127.0.0.2-127.0.0.9&type=ip_address")));
         var computers = Do(admin, $"form=computer_entry&action=ok&key=127.0.0.2-127.0.0.9&computer={range}&type=ip_range");
         Assert.Contains(range, computers);
         Assert.DoesNotContain("127.0.0.2-127.0.0.9", computers);
@@ -212,6 +214,15 @@ public class AdminToolsTests : IClassFixture<AdminToolsServer>
         Assert.Equal(HttpStatusCode.Unauthorized, Status("/protected/pos/", "PUT", "bob:builder"));
         Post(admin, "form=users&action=change&realms=pos");
         Assert.Contains("ip_range.127.0.0.0-127.255.255.255", Do(admin, "form=navbar&action=ACLs"));
+
+        // lines with more or fewer fields than the table has, in a session never saved
+        var other = LogIn(server);
+        Do(other, "form=realms&action=import&key=pos");
+        Assert.Contains("1 item was imported", Multipart(other, "form=realm_import&action=OK&realm=pos&table=users&file_format=comma_delimited&headers=n",
+            "file_name", "users.txt", Encoding.UTF8.GetBytes("t9x,x,note\nt9y\n")));
+        Do(other, "form=realms&action=import&key=pos");
+        Assert.Contains("0 items were imported", Multipart(other, "form=realm_import&action=OK&realm=pos&table=groups&file_format=fixed_length&headers=n",
+            "file_name", "groups.txt", Encoding.UTF8.GetBytes("t9g\n")));
     }
 
     [Fact]
@@ -319,7 +330,11 @@ public class AdminToolsTests : IClassFixture<AdminToolsServer>
                 }
                 writer.WriteLine(line.StartsWith("QUIT") ? "221 bye" : "250 ok");
                 if (line.StartsWith("QUIT"))
+                {
+                    stream.ReadTimeout = 5000;
+                    said.AppendLine(reader.ReadLine() == null ? "closed after QUIT" : "open after QUIT");
                     break;
+                }
             }
             return said.ToString();
         });
@@ -337,6 +352,7 @@ public class AdminToolsTests : IClassFixture<AdminToolsServer>
             Assert.Contains("RCPT TO: b@l", mail.Result);
             Assert.Contains("Subject: s", mail.Result);
             Assert.Matches(Regex.Escape(down) + ".*not responding", mail.Result);
+            Assert.Contains("closed after QUIT", mail.Result);
         }
         finally { smtp.Stop(); }
     }

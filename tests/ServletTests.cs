@@ -45,6 +45,8 @@ public class ServletTests : IClassFixture<DefaultServer>
         dump = server.Get("/samples/dumpservletcontext.html");
         Assert.Contains("color = [blue]", dump);
         Assert.Contains("init_key1 = [init_value1]", dump);
+        server.Get("/samples/servletcontexttester.html?key=note&value=%3Ci%3Eblue%3C%2Fi%3E&action=Set+Value");
+        Assert.Contains("note = [&lt;i&gt;blue&lt;/i&gt;]", server.Get("/samples/dumpservletcontext.html"));
         // the default context, reached through the invoker, has neither the samples' parameters nor their attributes
         string other = server.Get("/servlet/com.ms.iis.fenvozo_net.samples.servlets.DumpServletContextServlet");
         Assert.Contains($"[{Path.Combine(server.Dir, "contexts", "Default", "temp")}]", other);

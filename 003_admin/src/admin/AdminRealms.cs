@@ -545,13 +545,15 @@ namespace velmeren.fenvozo.admin {
                     if ( len > length + start ) {
                         val = line.Substring(start, length);
                     } else {
-                        val = line.Substring(start);
+                        val = start < len ? line.Substring(start) : "";
                     } //if
                     context.data.put(fields[k], val.Trim());
                     start += length;
                 } //for k
                 
             } else {
+                foreach ( string field in fields )
+                    context.data.remove(field);
                 bool isDoubleQuote = false;
                 int k = 0;
                 char chr;
@@ -577,7 +579,8 @@ namespace velmeren.fenvozo.admin {
                     } else if ( chr == '"' ) {
                         isDoubleQuote = true;
                     } else if ( chr == ',' ) {
-                        context.data.put(fields[k], str.ToString());
+                        if ( k < fields.Length )
+                            context.data.put(fields[k], str.ToString());
                         k++;
                         str.Length = 0; //clear string
                     } else {
@@ -588,7 +591,7 @@ namespace velmeren.fenvozo.admin {
                     context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.unable_to_find_closing_quote", encodeHtml(line)));
                     return false;
                 } //if isDoubleQuote
-                if ( str.Length > 0 )
+                if ( str.Length > 0 && k < fields.Length )
                     context.data.put(fields[k], str.ToString());
             } //if file_format
             return true;

@@ -134,7 +134,7 @@ namespace velmeren.fenvozo.admin
 					{
 						item = velmeren.lang.DString.replace(item, "%size%", fileInfo2.length().ToString());
 						item = velmeren.lang.DString.replace(item, "%type%", "&nbsp;");
-						item = velmeren.lang.DString.replace(item, "%link%", fullName);
+						item = velmeren.lang.DString.replace(item, "%link%", files[i]);
 					}
 					item = velmeren.lang.DString.replace(item, "%modified%", dateTimeInstance.format(new java.util.Date(fileInfo2.lastModified())));
 					if (AdminFileSystem.contains(array, text4))

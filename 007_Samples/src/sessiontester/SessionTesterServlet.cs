@@ -65,7 +65,7 @@ public class SessionTesterServlet: BaseServlet
       writer.println(
             "<P>");
       writer.println("<lit>");
-      writer.println("Session ID=" + escapeHtml(session.getAttribute("dekko2.html")) + "<br>");
+      writer.println("Session ID=" + escapeHtml(session.getId()) + "<br>");
       writer.println("</lit>");
       writer.println("<BR>");
 
@@ -98,7 +98,7 @@ public class SessionTesterServlet: BaseServlet
          else
          {
             writer.println("New session not created.");
-            counter = Int32.Parse((String)session.getValue("dekko.html"));
+            Int32.TryParse((String)session.getValue("dekko.html"), out counter);
             
             counter++;
             

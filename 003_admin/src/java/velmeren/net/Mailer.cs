@@ -17,6 +17,7 @@ namespace velmeren.net
 		private const string TO = "RCPT TO: ";
 		private const string DATA = "DATA";
 		private const string READY = "250";
+		private const string CLOSING = "221";
 		private const string START_BODY = "354";
 		private const string EOD = ".";
 		private const string EOL = "\r\n";
@@ -93,7 +94,7 @@ namespace velmeren.net
 			Mailer _this = this;
 			try
 			{
-				_this.writeln(os, "QUIT", READY);
+				_this.writeln(os, "QUIT", CLOSING);
 				s.close();
 				s = null;
 			}
@@ -114,7 +115,7 @@ namespace velmeren.net
 			
 			// Extract the ready code
 			System.String line = _this.readLine(@is);
-			if (!com.ms.vjsharp.lang.StringImpl.startsWith(line, _rc))
+			if (line == null || !com.ms.vjsharp.lang.StringImpl.startsWith(line, _rc))
 				throw new java.net.ProtocolException(line);
 		}
 		
@@ -160,12 +161,20 @@ namespace velmeren.net
 		private void  _mailer(java.net.Socket _s)
 		{
 			s = _s;
-			os = new java.io.PrintStream(s.getOutputStream());
-			@is = new java.io.DataInputStream(s.getInputStream());
-			System.String line = readLine(@is);
-			if (line == null || !com.ms.vjsharp.lang.StringImpl.startsWith(line, START))
-				throw new java.net.ProtocolException(line);
-			writeln(os, HELLO + System.Net.Dns.GetHostName(), READY);
+			try
+			{
+				os = new java.io.PrintStream(s.getOutputStream());
+				@is = new java.io.DataInputStream(s.getInputStream());
+				System.String line = readLine(@is);
+				if (line == null || !com.ms.vjsharp.lang.StringImpl.startsWith(line, START))
+					throw new java.net.ProtocolException(line);
+				writeln(os, HELLO + System.Net.Dns.GetHostName(), READY);
+			}
+			catch (java.io.IOException)
+			{
+				s.close();
+				throw;
+			}
 		}
 	}
 }

@@ -188,52 +188,45 @@ namespace velmeren.fenvozo.admin
 				}
 				else
 				{
-					if (text.Equals(text2))
+					if (!text.Equals(text2) && AdminUtils.getFormEntry(context, "computers", text2) != null)
 					{
-						data.put("computer", text2);
+						context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.already_exists", "Computer", AdminComputers.htmlEncode(text2)));
+						parameter = computerEntry.get("computer");
+						if (parameter != null)
+						{
+							data.put("computer", parameter);
+						}
 					}
 					else
 					{
-						if (AdminUtils.getFormEntry(context, "computers", text2) != null)
+						string text3 = AdminComputers.getType(context, computerEntry);
+						bool flag;
+						if (text3.Equals("ip_address"))
 						{
-							context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.already_exists", "Computer", AdminComputers.htmlEncode(text2)));
+							flag = AdminComputers.isIPAddress(text2);
+						}
+						else
+						{
+							if (text3.Equals("ip_range"))
+							{
+								flag = AdminComputers.isIPRange(text2);
+							}
+							else
+							{
+								flag = true;
+							}
+						}
+						if (flag)
+						{
+							data.put("computer", text2);
+						}
+						else
+						{
+							context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.is_not_valid", "Computer", AdminComputers.htmlEncode(text2)));
 							parameter = computerEntry.get("computer");
 							if (parameter != null)
 							{
 								data.put("computer", parameter);
-							}
-						}
-						else
-						{
-							string text3 = AdminComputers.getType(context, computerEntry);
-							bool flag;
-							if (text3.Equals("ip_address"))
-							{
-								flag = AdminComputers.isIPAddress(text2);
-							}
-							else
-							{
-								if (text3.Equals("ip_range"))
-								{
-									flag = AdminComputers.isIPRange(text2);
-								}
-								else
-								{
-									flag = true;
-								}
-							}
-							if (flag)
-							{
-								data.put("computer", text2);
-							}
-							else
-							{
-								context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.is_not_valid", "Computer", AdminComputers.htmlEncode(text2)));
-								parameter = computerEntry.get("computer");
-								if (parameter != null)
-								{
-									data.put("computer", parameter);
-								}
 							}
 						}
 					}

@@ -46,8 +46,9 @@ namespace velmeren.fenvozo.admin
 		{
 			long temp_timestamp = java.lang.System.currentTimeMillis();
 			long last_timestamp;
+			string key = server == null ? "" : server;
 			
-			object temp_object = servers.get(server);
+			object temp_object = servers.get(key);
 			if (temp_object == null)
 				last_timestamp = - 1;
 			else
@@ -55,7 +56,7 @@ namespace velmeren.fenvozo.admin
 			
 			if ((interval == 0) || (last_timestamp == - 1) || (temp_timestamp > (last_timestamp + interval)))
 			{
-				servers.put(server, new java.lang.Long(temp_timestamp));
+				servers.put(key, new java.lang.Long(temp_timestamp));
 				processEvent(temp_timestamp, server, AdminServlet.local_strings.getLocalString("msg.monitor_event_handler_message", message));
 			}
 		}

@@ -200,7 +200,7 @@ namespace velmeren.fenvozo.admin
 					}
 					else
 					{
-                        Values.put("root_directory", ExistingKeyTemp);
+                        Values.put("root_directory", StringSupport.Trim(ExistingKeyTemp));
 					}
 				}
 			}

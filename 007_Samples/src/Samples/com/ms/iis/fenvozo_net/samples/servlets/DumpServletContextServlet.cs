@@ -77,7 +77,7 @@ namespace com.ms.iis.fenvozo_net.samples.servlets
 					value = ObjectImpl.toString(o);
 				
 				
-				writer.println(name + " = [" + value + "]" + "<br>");
+				writer.println(System.Net.WebUtility.HtmlEncode(name) + " = [" + System.Net.WebUtility.HtmlEncode(value) + "]" + "<br>");
 			}
 		}
 	}
