@@ -56,6 +56,9 @@ public class AdminTests : IClassFixture<DefaultServer>
         string wrong = Post(browser, "form=login&id=admin&pw=wrong&action=OK");
         Assert.Equal("Log in", Heading(wrong));
         Assert.Contains("Invalid username or password.", Error(wrong));
+        Assert.Contains("value=\"&lt;b&gt;x\"", Post(browser, "form=login&id=<b>x&pw=wrong&action=OK"));
+        Assert.Equal("Log in", Heading(Post(browser, "form=login&id=admin&pw=wrong&action=OK&url=http://elsewhere.test/?a=1&session_id=x")));
+        Assert.Equal("/docs/admin_login.html", Send(browser, "form=login&action=Help").Headers.Location.OriginalString);
         Assert.Equal("Log in", Heading(Post(browser, "form=server")));
         Assert.Equal("Log in", Heading(server.Client().GetStringAsync("/admin?form=server").Result));
 
@@ -106,6 +109,9 @@ public class AdminTests : IClassFixture<DefaultServer>
         var admin = LogIn(server);
         Assert.Contains("output_buffer_size abc is not valid.", Error(Post(admin, "form=server&output_buffer_size=abc&action=Save")));
         Assert.Contains("Password and its verification do not match.", Error(Post(admin, "form=server&password=x&vpassword=y&action=Save")));
+        string marked = Post(admin, "form=logger&log_access=<b>y&log_events=y&log_errors=y&class_file=<b>Logger&parameters=<b>p&ignore_exceptions=<b>e&action=Save");
+        Assert.Contains("Log Access &lt;b&gt;y is not valid.", Error(marked));
+        Assert.DoesNotContain("<b>", marked);
         Assert.Equal("Control panel", Heading(Post(admin, "form=server&action=Cancel")));
         Assert.Contains("Port is required.", Error(Post(admin, "form=socket&port=&action=Save")));
         Assert.Equal("Control panel", Heading(Post(admin, $"form=socket&port={server.Port}&ip_address=*&keep_alive_requests=50&action=Save")));
@@ -132,6 +138,7 @@ public class AdminTests : IClassFixture<DefaultServer>
         const string entry = "form=workgroup_entry&key=&protocol=http&server_address=localhost&port=9401&username=admin&password=admin&vpassword=admin&action=OK";
         Assert.Contains("http://localhost:9401", Entries(Post(admin, entry)).Keys);
         Assert.Contains("Server http://localhost:9401 already exists.", Error(Post(admin, entry)));
+        Assert.DoesNotContain("<b>", Post(admin, "form=workgroup_entry&key=<b>k&protocol=http&server_address=<b>h&port=&username=<b>u&password=<b>&vpassword=<b>&action=OK"));
         Assert.Contains("value=\"9401\"", Post(admin, "form=workgroup&key=http://localhost:9401&action=Edit"));
         Assert.Equal(["https://localhost:9402"], Entries(Post(admin,
             "form=workgroup_entry&key=http://localhost:9401&protocol=https&server_address=localhost&port=9402&username=admin&password=pw&vpassword=pw&action=OK")).Keys);
@@ -189,7 +196,13 @@ public class AdminTests : IClassFixture<DefaultServer>
         Assert.Contains("/state", list.Keys);
         Assert.DoesNotContain("/status", list.Keys);
         Assert.Contains("Alias /state already exists.", Error(Post(admin, "form=alias_entry&key=&alias=/state&type=file:&resource=./x&action=OK")));
+        Assert.DoesNotContain("<b>", Post(admin, "form=alias_entry&key=<b>k&alias=&type=file:&resource=<b>r&action=OK"));
+        Assert.Contains("Entry &lt;b&gt;k was not found.", Error(Post(admin, "form=aliases&key=<b>k&action=Edit")));
         Assert.Contains(".abc", Entries(Post(admin, "form=mimetype_entry&key=&extension=.abc&content_type=text/x-abc&icon=/icons/text.gif&type=ABC file&action=OK")).Keys);
+        Post(admin, "form=mimetype_entry&key=&extension=.<b>&content_type=text/x-b&action=OK");
+        Assert.Contains("Mime Type .&lt;b&gt; already exists.", Error(Post(admin, "form=mimetype_entry&key=&extension=.<b>&content_type=text/x-b&action=OK")));
+        Assert.Contains("Extension is required.", Error(Post(admin, "form=mimetype_entry&key=&content_type=text/x-b&action=OK")));
+        Post(admin, "form=mimetypes&key=.<b>&action=Remove");
         Assert.DoesNotContain("ja", Entries(Post(admin, "form=locales&key=ja&action=Remove")).Keys);
         Assert.Contains("it", Entries(Post(admin, "form=locale_entry&key=&locale=it&encoding=ISO-8859-1&action=OK")).Keys);
         Assert.Contains("Unable to remove this entry.", Error(Post(admin, "form=hosts&key=*&action=Remove")));
@@ -232,6 +245,9 @@ public class AdminTests : IClassFixture<DefaultServer>
         Assert.Contains("<option value = \"user.alice\">", Post(admin, "form=resource_entry&key=&alias=/files/secret&realms=default&action=Change"));
         Assert.Contains("/files/secret", Entries(Post(admin, "form=resource_entry&key=&alias=/files/secret&realms=default&acls=user.alice&acls=group.staff&action=OK")).Keys);
         Assert.DoesNotContain("/protected/db/", Entries(Post(admin, "form=resources&key=/protected/db/&action=Remove")).Keys);
+        Post(admin, "form=resource_entry&key=&alias=/<b>&realms=default&action=OK");
+        Assert.Contains("Resource /&lt;b&gt; already exists.", Error(Post(admin, "form=resource_entry&key=&alias=/<b>&action=OK")));
+        Post(admin, "form=resources&key=/<b>&action=Remove");
 
         Assert.Contains("short", Entries(Post(admin, "form=template_entry&key=&name=short&template=%remote_address% %request_uri%&action=OK")).Keys);
         Assert.Equal("Control panel", Heading(Post(admin, "form=templates&action=Save")));

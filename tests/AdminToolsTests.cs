@@ -89,6 +89,7 @@ public class AdminToolsTests : IClassFixture<AdminToolsServer>
 
         Do(admin, "form=users&action=add");
         Assert.Contains("t9dave", Do(admin, "form=user_entry&action=ok&key=&username=t9dave&password=p&vpassword=p"));
+        Assert.DoesNotContain("<b>", Post(admin, "form=user_entry&action=ok&key=<b>k&username=<b>u&password=<b>&vpassword=p"));
         Do(admin, "form=user_entry&action=ok&key=&username=t9erin&password=e&vpassword=e");
         Assert.Contains(team, Do(admin, $"form=group_entry&action=ok&key=&group={team}&users=t9erin"));
         Do(admin, $"form=groups&action=edit&key={team}");
@@ -268,6 +269,7 @@ public class AdminToolsTests : IClassFixture<AdminToolsServer>
         Do(admin, "form=archives&action=backup");
         Assert.Contains("t9arch", Do(admin, "form=archive_entry&action=ok&key=&timestamp=t9arch&directory=./archives/t9arch&description=before"));
         Assert.Equal(before, File.ReadAllText(Path.Combine(server.Dir, "archives", "t9arch", "messages.ini")));
+        Assert.DoesNotContain("<b>", Post(admin, "form=archive_entry&action=ok&key=<b>k&timestamp=t9arch&directory=./archives/<b>&description=<b>"));
         Assert.True(File.Exists(Path.Combine(server.Dir, "archives", "t9arch", "users.ini")));
 
         Do(admin, "form=message_entry&key=&error_code=418&title=418 Teapot&message=Short.&action=OK");

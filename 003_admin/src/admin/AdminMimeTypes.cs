@@ -128,7 +128,8 @@ namespace velmeren.fenvozo.admin
 						"html_err.is_required", "Extension"));
 				o = db["extension"];
 				if (o != null)
-					ht["extension"] = extension;
+					ht["extension"] = o;
+				extension = "";
 			}
 			else {
 				extension = extension.Trim();
@@ -137,17 +138,17 @@ namespace velmeren.fenvozo.admin
 							"html_err.is_required", "Extension"));
 					o = db["extension"];
 					if (o != null)
-						ht["extension"] = extension;
+						ht["extension"] = o;
 				}
 				else if (old_extension.Equals(extension)) {
 					ht["extension"] = extension;
 				}
 				else if (AdminUtils.getFormEntry(context, "mimetypes", extension) != null) {
 					context.error_message.Append(AdminServlet.local_strings.getLocalString(
-							"html_err.already_exists", "Mime Type", extension));
+							"html_err.already_exists", "Mime Type", htmlEncodeValue(extension)));
 					o = db["extension"];
 					if (o != null)
-						ht["extension"] = extension;
+						ht["extension"] = o;
 				}
 				else {
 					ht["extension"] = extension;

@@ -27,7 +27,10 @@ namespace velmeren.fenvozo.admin
 				if (charset == null)
 					charset = "ISO-8859-1";
 			}
-			return Utils.decodeURL((string)obj, charset);
+			string url = Utils.decodeURL((string)obj, charset);
+			if (!(url.StartsWith("/") && (url.Length == 1 || (url[1] != '/' && url[1] != '\\' && url[1] > ' '))))
+				return null;
+			return url;
 		}
 
 		public static string getSessionID(AdminContext context)
@@ -408,7 +411,7 @@ namespace velmeren.fenvozo.admin
 					multihash = getSessionData(context);
 					obj = multihash.get(key);
 					if (obj == null)
-						context.error_message.append(AdminServlet.local_strings.getLocalString("err.was_not_found", "Entry", key));
+						context.error_message.append(AdminServlet.local_strings.getLocalString("err.was_not_found", "Entry", htmlEncode(key)));
 					else {
 						context.data.put("key", key);
 						context.data.put("entry", obj);
@@ -481,7 +484,7 @@ namespace velmeren.fenvozo.admin
 					entry = (string)enumeration.nextElement();
 					if (string.Equals(str, entry, System.StringComparison.OrdinalIgnoreCase)) {
 						_context.error_message.append(AdminServlet.local_strings.getLocalString("err.unable_remove_user_in_use_in_access_control_list",
-													  _key, entry));
+													  htmlEncode(_key), htmlEncode(entry)));
 						return false;
 					}
 				}
@@ -496,7 +499,7 @@ namespace velmeren.fenvozo.admin
 					string members = (string)ht.get(entry);
 					if (DString.findIgnoreCase(members, ',', _key) != -1) {
 						_context.error_message.append(AdminServlet.local_strings.getLocalString("err.unable_remove_user_in_use_in_group",
-													  _key, entry));
+													  htmlEncode(_key), htmlEncode(entry)));
 						return false;
 					}
 				}
@@ -514,7 +517,7 @@ namespace velmeren.fenvozo.admin
 				while (enumeration.hasMoreElements()) {
 					entry = (string)enumeration.nextElement();
 					if (string.Equals(str, entry, System.StringComparison.OrdinalIgnoreCase)) {
-						_context.error_message.append(AdminServlet.local_strings.getLocalString("err.unable_remove_computer_in_use_in_access_control_list", _key, entry));
+						_context.error_message.append(AdminServlet.local_strings.getLocalString("err.unable_remove_computer_in_use_in_access_control_list", htmlEncode(_key), htmlEncode(entry)));
 						return false;
 					}
 				}
@@ -530,7 +533,7 @@ namespace velmeren.fenvozo.admin
 					string entry = (string)enumeration.nextElement();
 					if (string.Equals(str, entry, System.StringComparison.OrdinalIgnoreCase)) {
 						_context.error_message.append(AdminServlet.local_strings.getLocalString("err.unable_remove_group_in_use_in_access_control_list",
-													  _key, entry));
+													  htmlEncode(_key), htmlEncode(entry)));
 						return false;
 					}
 				}
@@ -548,7 +551,7 @@ namespace velmeren.fenvozo.admin
 					string rights = (string) ht.get(entry);
 					if(DString.findIgnoreCase(rights,',',_key) != -1)
 					{
-						_context.error_message.append(AdminServlet.local_strings.getLocalString("err.unable_remove_access_right_in_use_in_access_control_list", _key, entry));
+						_context.error_message.append(AdminServlet.local_strings.getLocalString("err.unable_remove_access_right_in_use_in_access_control_list", htmlEncode(_key), htmlEncode(entry)));
 						return false;
 					}
 				}
@@ -566,7 +569,7 @@ namespace velmeren.fenvozo.admin
 					string acls = resource.Substring(idx + 1);
 					if(DString.findIgnoreCase(acls,',',_key) != -1)
 					{
-						_context.error_message.append(AdminServlet.local_strings.getLocalString("err.unable_remove_access_control_list_in_use_in_resource", _key, entry));
+						_context.error_message.append(AdminServlet.local_strings.getLocalString("err.unable_remove_access_control_list_in_use_in_resource", htmlEncode(_key), htmlEncode(entry)));
 						return false;
 					}
 				}
@@ -585,7 +588,7 @@ namespace velmeren.fenvozo.admin
 					string realm = resource.Substring(0, idx);
 					if(string.Equals(_key, realm, System.StringComparison.OrdinalIgnoreCase))
 					{
-						_context.error_message.append(AdminServlet.local_strings.getLocalString("err.unable_remove_realm_in_use_in_resource", _key, entry));
+						_context.error_message.append(AdminServlet.local_strings.getLocalString("err.unable_remove_realm_in_use_in_resource", htmlEncode(_key), htmlEncode(entry)));
 						return false;
 					}
 				}

@@ -81,15 +81,15 @@ namespace velmeren.fenvozo.admin
 			int index = service.IndexOf('?');
 			if (index == - 1)
 			{
-				template = DString.replace(template, "%class_file%", service);
+				template = DString.replace(template, "%class_file%", System.Net.WebUtility.HtmlEncode(service));
 				template = DString.replace(template, "%parameters%", "");
 			}
 			else
 			{
-				template = DString.replace(template, "%class_file%", service.Substring(0, (index) - (0)));
+				template = DString.replace(template, "%class_file%", System.Net.WebUtility.HtmlEncode(service.Substring(0, (index) - (0))));
 				string s = service.Substring(index + 1);
 				s = DString.replace(s, "&", "\n");
-				template = DString.replace(template, "%parameters%", s);
+				template = DString.replace(template, "%parameters%", System.Net.WebUtility.HtmlEncode(s));
 			}
 
 			temp = session_data.get("ignore_exceptions");
@@ -99,7 +99,7 @@ namespace velmeren.fenvozo.admin
 			}
 			service = (string) temp;
 			service = DString.replace(service, ",", "\n");
-			template = DString.replace(template, "%ignore_exceptions%", service);
+			template = DString.replace(template, "%ignore_exceptions%", System.Net.WebUtility.HtmlEncode(service));
 			
 			AdminUtils.sendItem(context, template);
 		}
@@ -134,7 +134,7 @@ namespace velmeren.fenvozo.admin
 				}
 				else
 				{
-					context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.is_not_valid", "Log Access", (string) temp));
+					context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.is_not_valid", "Log Access", System.Net.WebUtility.HtmlEncode((string) temp)));
 				}
 			}
 			
@@ -158,7 +158,7 @@ namespace velmeren.fenvozo.admin
 				}
 				else
 				{
-					context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.is_not_valid", "Log Events", (string) temp));
+					context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.is_not_valid", "Log Events", System.Net.WebUtility.HtmlEncode((string) temp)));
 				}
 			}
 			
@@ -183,7 +183,7 @@ namespace velmeren.fenvozo.admin
 				}
 				else
 				{
-					context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.is_not_valid", "Log Errors", (string) temp));
+					context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.is_not_valid", "Log Errors", System.Net.WebUtility.HtmlEncode((string) temp)));
 				}
 			}
 			
@@ -234,6 +234,10 @@ namespace velmeren.fenvozo.admin
 					value_Renamed = DString.replace(value_Renamed, "\r", "");
 					service += "?" + value_Renamed;
 				}
+			}
+			else if (index != - 1)
+			{
+				service += ((string) session_data.get("service")).Substring(index);
 			}
 			session_data.put("service", service);
 			

@@ -61,7 +61,7 @@ namespace velmeren.fenvozo.admin
 			{
 				temp = "";
 			}
-			template = DString.replace(template, "%username%", (string) temp);
+			template = DString.replace(template, "%username%", System.Net.WebUtility.HtmlEncode((string) temp));
 			
 			
 			temp = session_data.get("pw");
@@ -69,7 +69,7 @@ namespace velmeren.fenvozo.admin
 			{
 				temp = "";
 			}
-			template = DString.replace(template, "%password%", (string) temp);
+			template = DString.replace(template, "%password%", System.Net.WebUtility.HtmlEncode((string) temp));
 			
 			AdminUtils.sendItem(context, template);
 		}
@@ -79,13 +79,17 @@ namespace velmeren.fenvozo.admin
 			context.setForm("login");
 			
 			string url = context.request.getParameter("url");
+			if (url != null && !(url.StartsWith("/") && (url.Length == 1 || (url[1] != '/' && url[1] != '\\' && url[1] > ' '))))
+			{
+				url = null;
+			}
 			
 			string session_id = context.request.getParameter("session_id");
 			
 			string action = AdminUtils.getAction(context);
 			if (action != null)
 			{
-				if (url == null && !(action.Equals("ok")))
+				if (url != null && !(action.Equals("ok")) && !(action.Equals("help")))
 				{
 					
 					//client ?_action='something bad'

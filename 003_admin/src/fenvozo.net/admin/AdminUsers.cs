@@ -47,14 +47,14 @@ namespace velmeren.fenvozo.admin
 			page = DString.replace(page, "%error_message%", context.error_message.ToString());
 			Object obj = data.get("username" );
 			if (obj == null) obj = "" ;
-			page = DString.replace(page, "%username%", (String)obj);
+			page = DString.replace(page, "%username%", System.Net.WebUtility.HtmlEncode((String)obj));
 			obj = data.get("password" );
 			if (obj == null) obj = "" ;
-			page = DString.replace(page, "%password%", (String)obj);
-			page = DString.replace(page, "%vpassword%", (String)obj);
+			page = DString.replace(page, "%password%", System.Net.WebUtility.HtmlEncode((String)obj));
+			page = DString.replace(page, "%vpassword%", System.Net.WebUtility.HtmlEncode((String)obj));
 			obj = data.get("key" );
 			if (obj == null) obj = "" ;
-			page = DString.replace(page, "%key%", (String)obj);
+			page = DString.replace(page, "%key%", System.Net.WebUtility.HtmlEncode((String)obj));
 			AdminUtils.sendItem(context, page);
 		}
 
@@ -119,7 +119,7 @@ namespace velmeren.fenvozo.admin
 						ht.put("username" , username);
 					}
 					else if (AdminUtils.getFormEntry(context, "users" , username) != null) {
-						context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.already_exists" , "User" , username));
+						context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.already_exists" , "User" , System.Net.WebUtility.HtmlEncode(username)));
 						obj = data.get("username" );
 						if (obj != null) {
 							ht.put("username" , obj);
@@ -275,30 +275,30 @@ namespace velmeren.fenvozo.admin
             Object obj = ht.get("username");
             if (obj == null)
             {
-                context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.was_not_found", "username", line));
+                context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.was_not_found", "username", System.Net.WebUtility.HtmlEncode(line)));
                 return false;
             }
             String str = ((String)obj).Trim();
             if (str.Length == 0)
             {
-                context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.was_not_found", "username", line));
+                context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.was_not_found", "username", System.Net.WebUtility.HtmlEncode(line)));
                 return false;
             }
             if (AdminUtils.getFormEntry(context, "users", (String)obj) != null && !overwrite)
             {
-                context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.already_exists", "username", line));
+                context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.already_exists", "username", System.Net.WebUtility.HtmlEncode(line)));
                 return false;
             }
             obj = ht.get("password");
             if (obj == null)
             {
-                context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.was_not_found", "password", line));
+                context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.was_not_found", "password", System.Net.WebUtility.HtmlEncode(line)));
                 return false;
             }
             str = ((String)obj).Trim();
             if (str.Length == 0)
             {
-                context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.was_not_found", "password", line));
+                context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.was_not_found", "password", System.Net.WebUtility.HtmlEncode(line)));
                 return false;
             }
             updateUserEntry(context);

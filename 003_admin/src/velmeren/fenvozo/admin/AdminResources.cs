@@ -353,7 +353,7 @@ namespace velmeren.fenvozo.admin
                         {
                             context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.already_exists"
                                                                                                   , "Resource"
-                                                                                                  , text));
+                                                                                                  , encodeHtml(text)));
                             obj = resourceEntry.get("alias");
                             if (obj != null)
                             {
@@ -531,7 +531,7 @@ namespace velmeren.fenvozo.admin
             {
                 context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.was_not_found"
                                                                                       , "uri"
-                                                                                      , line));
+                                                                                      , encodeHtml(line)));
                 return false;
             }
             string text = StringImpl.trim((string)obj);
@@ -539,7 +539,7 @@ namespace velmeren.fenvozo.admin
             {
                 context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.was_not_found"
                                                                                       , "uri"
-                                                                                      , line));
+                                                                                      , encodeHtml(line)));
                 return false;
             }
             obj = context.data.get("type");
@@ -547,7 +547,7 @@ namespace velmeren.fenvozo.admin
             {
                 context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.was_not_found"
                                                                                       , "type"
-                                                                                      , line));
+                                                                                      , encodeHtml(line)));
                 return false;
             }
             string text2 = StringImpl.trim((string)obj);
@@ -555,7 +555,7 @@ namespace velmeren.fenvozo.admin
             {
                 context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.was_not_found"
                                                                                       , "type"
-                                                                                      , line));
+                                                                                      , encodeHtml(line)));
                 return false;
             }
             obj = context.data.get("name");
@@ -563,7 +563,7 @@ namespace velmeren.fenvozo.admin
             {
                 context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.was_not_found"
                                                                                       , "name"
-                                                                                      , line));
+                                                                                      , encodeHtml(line)));
                 return false;
             }
             string text3 = StringImpl.trim((string)obj);
@@ -571,7 +571,7 @@ namespace velmeren.fenvozo.admin
             {
                 context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.was_not_found"
                                                                                       , "name"
-                                                                                      , line));
+                                                                                      , encodeHtml(line)));
                 return false;
             }
             text2 = new java.lang.StringBuffer().append(new java.lang.StringBuffer().append(text2).append(".").ToString()).append(text3).ToString();
@@ -581,7 +581,7 @@ namespace velmeren.fenvozo.admin
                 {
                     context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.already_exists"
                                                                                           , "uri"
-                                                                                          , text));
+                                                                                          , encodeHtml(text)));
                     return false;
                 }
             }

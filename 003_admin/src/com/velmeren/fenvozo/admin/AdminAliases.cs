@@ -56,7 +56,7 @@ public sealed class AdminAliases
 			if (val == null)
 				val = "";
 			System.String alias = (System.String) val;
-			html = velmeren.lang.DString.replace(html, "%alias%", alias);
+			html = velmeren.lang.DString.replace(html, "%alias%", System.Net.WebUtility.HtmlEncode(alias));
 			
 			val = data.get("type");
 			if (val == null)
@@ -107,12 +107,12 @@ public sealed class AdminAliases
 			if (val == null)
 				val = "";
 			System.String resource = (System.String) val;
-			html = velmeren.lang.DString.replace(html, "%resource%", resource);
+			html = velmeren.lang.DString.replace(html, "%resource%", System.Net.WebUtility.HtmlEncode(resource));
 			val = data.get("key");
 			if (val == null)
 				val = "";
 			System.String key = (System.String) val;
-			html = velmeren.lang.DString.replace(html, "%key%", key);
+			html = velmeren.lang.DString.replace(html, "%key%", System.Net.WebUtility.HtmlEncode(key));
 			AdminUtils.sendItem(context, html);
 		}
 
@@ -187,7 +187,7 @@ public sealed class AdminAliases
 					data.put("alias", value_Renamed);
 				else if (AdminUtils.getFormEntry(context, "aliases", value_Renamed) != null)
 				{
-					context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.already_exists", "Alias", value_Renamed));
+					context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.already_exists", "Alias", System.Net.WebUtility.HtmlEncode(value_Renamed)));
 					val = orig_data.get("alias");
 					if (val != null)
 						data.put("alias", val);
@@ -235,7 +235,7 @@ public sealed class AdminAliases
 						data.put("resource", val);
 				}
 				else
-					data.put("resource", val);
+					data.put("resource", value_Renamed);
 			}
 			if (context.error_message.length() > 0)
 				return false;

@@ -73,19 +73,19 @@ public sealed class AdminArchives
 				}
 				val = abs;
 			}
-			System.String directory_to_display = Utils.concatPaths(StringImpl.replace(StringImpl.replace(AdminServlet.archivesdir, '/', File.separatorChar), '\\', File.separatorChar), timestamp);
-			html = velmeren.lang.DString.replace(html, "%timestamp%", timestamp);
-			html = velmeren.lang.DString.replace(html, "%directory%", directory_to_display);
+			System.String directory_to_display = data.get("directory") != null ? (System.String) val : Utils.concatPaths(StringImpl.replace(StringImpl.replace(AdminServlet.archivesdir, '/', File.separatorChar), '\\', File.separatorChar), timestamp);
+			html = velmeren.lang.DString.replace(html, "%timestamp%", System.Net.WebUtility.HtmlEncode(timestamp));
+			html = velmeren.lang.DString.replace(html, "%directory%", System.Net.WebUtility.HtmlEncode(directory_to_display));
 			val = data.get("description");
 			if (val == null)
 				val = "";
 			System.String description = (System.String) val;
-			html = velmeren.lang.DString.replace(html, "%description%", description);
+			html = velmeren.lang.DString.replace(html, "%description%", System.Net.WebUtility.HtmlEncode(description));
 			val = data.get("key");
 			if (val == null)
 				val = "";
 			System.String key = (System.String) val;
-			html = velmeren.lang.DString.replace(html, "%key%", key);
+			html = velmeren.lang.DString.replace(html, "%key%", System.Net.WebUtility.HtmlEncode(key));
 			AdminUtils.sendItem(context, html);
 		}
 
@@ -164,7 +164,7 @@ public sealed class AdminArchives
 					data.put("timestamp", value_Renamed);
 				else if (AdminUtils.getFormEntry(context, "archives", value_Renamed) != null)
 				{
-					context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.already_exists", "Archive", value_Renamed));
+					context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.already_exists", "Archive", System.Net.WebUtility.HtmlEncode(value_Renamed)));
 					val = orig_data.get("timestamp");
 					if (val != null)
 						data.put("timestamp", val);
@@ -191,7 +191,7 @@ public sealed class AdminArchives
 						data.put("directory", val);
 				}
 				else
-					data.put("directory", val);
+					data.put("directory", value_Renamed);
 			}
 			val = context.request.getParameter("description");
 			if (val == null)
@@ -301,7 +301,7 @@ public sealed class AdminArchives
 			File source_dir = new File(expand);
 			if (!source_dir.exists())
 			{
-				context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.does_not_exist", "Archive", directory_name));
+				context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.does_not_exist", "Archive", System.Net.WebUtility.HtmlEncode(directory_name)));
 				return ;
 			}
 			File target_dir = new File(fenvozo.getConfigDirectory());

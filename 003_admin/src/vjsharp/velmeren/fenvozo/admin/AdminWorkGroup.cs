@@ -73,32 +73,32 @@ namespace velmeren.fenvozo.admin
             {
                 value = "";
             }
-            page = DString.replace(page, "%server_address%", (string) value);
+            page = DString.replace(page, "%server_address%", System.Net.WebUtility.HtmlEncode((string) value));
             value = hashtable.get("port");
             if (value == null)
             {
                 value = "";
             }
-            page = DString.replace(page, "%port%", (string) value);
+            page = DString.replace(page, "%port%", System.Net.WebUtility.HtmlEncode((string) value));
             value = hashtable.get("username");
             if (value == null)
             {
                 value = "";
             }
-            page = DString.replace(page, "%username%", (string) value);
+            page = DString.replace(page, "%username%", System.Net.WebUtility.HtmlEncode((string) value));
             value = hashtable.get("password");
             if (value == null)
             {
                 value = "";
             }
-            page = DString.replace(page, "%password%", (string) value);
-            page = DString.replace(page, "%vpassword%", (string) value);
+            page = DString.replace(page, "%password%", System.Net.WebUtility.HtmlEncode((string) value));
+            page = DString.replace(page, "%vpassword%", System.Net.WebUtility.HtmlEncode((string) value));
             value = hashtable.get("key");
             if (value == null)
             {
                 value = "";
             }
-            page = DString.replace(page, "%key%", (string) value);
+            page = DString.replace(page, "%key%", System.Net.WebUtility.HtmlEncode((string) value));
             AdminUtils.sendItem(context, page);
         }
 
@@ -296,7 +296,7 @@ namespace velmeren.fenvozo.admin
             string url = (string) data.get("protocol") + "://" + address + ":" + (string) data.get("port");
             if (!StringImpl.equals(url, key) && AdminUtils.getFormEntry(context, "workgroup", url) != null)
             {
-                context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.already_exists", "Server", url));
+                context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.already_exists", "Server", System.Net.WebUtility.HtmlEncode(url)));
                 return false;
             }
             return true;
