@@ -108,6 +108,17 @@ public class LogsAndStoresTests
     }
 
     [Fact]
+    public void FileLoggerWithoutARolloverSettingRollsOverWeekly()
+    {
+        string marker = NewMarker();
+        using var server = new Server("logger.ini: service = velmeren.fenvozo.FileLogger?directory=./logs").Start();
+        string week = DateTime.Now.AddDays(-(int)DateTime.Now.DayOfWeek).ToString("yyyyMMdd");
+        server.Get("/samples/log.html?" + marker);
+        Stop(server);
+        Assert.Contains($"\"GET /samples/log.html?{marker} HTTP/1.1\" 200", File.ReadAllText(Path.Combine(server.Dir, "logs", week + "_access.log")));
+    }
+
+    [Fact]
     public void DatabaseLoggerInsertsAccessEventAndErrorRows()
     {
         string marker = NewMarker();

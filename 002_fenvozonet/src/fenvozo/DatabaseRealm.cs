@@ -123,6 +123,8 @@ namespace velmeren.fenvozo {
         [MethodImpl(MethodImplOptions.Synchronized)]
         private int checkACL(System.String _acl, System.String _username) {
             int dot = StringImpl.indexOf(_acl, '.');
+            if (dot == - 1)
+                return - 1;
             System.String type = StringImpl.substring(_acl, 0, dot);
             System.String name = StringImpl.substring(_acl, dot + 1);
             if (StringImpl.equals(type, "group")) {
@@ -144,6 +146,8 @@ namespace velmeren.fenvozo {
         [MethodImpl(MethodImplOptions.Synchronized)]
         private int checkACL(System.String _acl, System.String _hostname, System.String _ip_address) {
             int dot = StringImpl.indexOf(_acl, '.');
+            if (dot == - 1)
+                return - 1;
             System.String type = StringImpl.substring(_acl, 0, dot);
             System.String name = StringImpl.substring(_acl, dot + 1);
             if (StringImpl.equalsIgnoreCase(type, "hostname")) {

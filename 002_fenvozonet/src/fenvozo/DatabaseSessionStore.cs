@@ -255,8 +255,7 @@ namespace velmeren.fenvozo {
                         removeSession(connection, id);
                     if (!_session.canSerialize())
                         return;
-                    _session.context.sessions.remove(_session.id);
-                    try  {
+                    {
                         java.sql.PreparedStatement statement = connection.prepareStatement("INSERT INTO Sessions (Session_ID, Context, Creation_Time, Last_Accessed_Time, Session_Timeout, Remote_Address, Is_New) VALUES (?, ?, ?, ?, ?, ?, ?)");
                         try  {
                             statement.setString(1, _session.id);
@@ -292,9 +291,8 @@ namespace velmeren.fenvozo {
                             statement.close();
                         }
                     }
-                    finally {
-                        _session._clear();
-                    }
+                    _session.context.sessions.remove(_session.id);
+                    _session._clear();
                 }
                 finally {
                     connection.close();

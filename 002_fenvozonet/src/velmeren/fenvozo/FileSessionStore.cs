@@ -103,9 +103,10 @@ namespace velmeren.fenvozo
                             if (file.exists())
                             {
                                 bool remove = false;
-                                ObjectInputStream @in = new ObjectInputStream(new BufferedInputStream(new FileInputStream(file)));
+                                FileInputStream input = new FileInputStream(file);
                                 try
                                 {
+                                    ObjectInputStream @in = new ObjectInputStream(new BufferedInputStream(input));
                                     // skip
                                     @in.readObject();
                                     @in.readLong();
@@ -114,9 +115,12 @@ namespace velmeren.fenvozo
                                     if (inactive_interval != -1L && System.currentTimeMillis() > last_read + inactive_interval)
                                         remove = true;
                                 }
+                                catch (IOException)
+                                {
+                                }
                                 finally
                                 {
-                                    @in.close();
+                                    input.close();
                                 }
                                 if (remove)
                                     file.delete();
@@ -372,8 +376,6 @@ namespace velmeren.fenvozo
             {
                 if (!_session.canSerialize())
                     return;
-                _session.context.sessions.remove(_session.id);
-                try
                 {
                     ObjectOutputStream @out = new ObjectOutputStream(new BufferedOutputStream(new FileOutputStream(_file)));
                     try
@@ -391,10 +393,8 @@ namespace velmeren.fenvozo
                         @out.close();
                     }
                 }
-                finally
-                {
-                    _session._clear();
-                }
+                _session.context.sessions.remove(_session.id);
+                _session._clear();
             }
         }
 
@@ -403,9 +403,10 @@ namespace velmeren.fenvozo
         {
             if (!_file.exists())
                 return null;
-            ObjectInputStream @in = new ObjectInputStream(new BufferedInputStream(new FileInputStream(_file)));
+            FileInputStream input = new FileInputStream(_file);
             try
             {
+                ObjectInputStream @in = new ObjectInputStream(new BufferedInputStream(input));
                 Session session = new Session((string)@in.readObject(), _context, null);
                 session.creationTime = @in.readLong();
                 session.lastAccessedTime = @in.readLong();
@@ -419,7 +420,7 @@ namespace velmeren.fenvozo
             }
             finally
             {
-                @in.close();
+                input.close();
             }
         }
 

@@ -202,12 +202,13 @@ public sealed class DString {
             num5 = StringImpl.indexOf(@string, old_string, num2);
 
 
-            if (num5 == -1)
+            if (num5 == -1 || index == num4 - 1)
             {
 
                 break;
             }
 
+            sBuffer1.append(StringImpl.substring(@string, num2, num5));
             num2 = num5 + num1;
         }
 

@@ -19,6 +19,9 @@ public sealed class Connection : java.sql.Connection
     [JavaFlags(4)]
     public long timeout;
 
+    /// <summary>True while the connection is back in its pool, so that a second close does not give it back twice.</summary>
+    internal bool closed;
+
     public const int TRANSACTION_NONE = 0;
     public const int TRANSACTION_READ_COMMITTED = 2;
     public const int TRANSACTION_READ_UNCOMMITTED = 1;

@@ -144,7 +144,9 @@ public sealed partial class ConnectionPool
                     throw;
                 }
             }
-            return (Connection)this.connections.pop();
+            Connection pooledConnection = (Connection)this.connections.pop();
+            pooledConnection.closed = false;
+            return pooledConnection;
         }
     }
 
@@ -168,10 +170,18 @@ public sealed partial class ConnectionPool
         this.timeout = timeout;
         this.currentSize = 0;
         this.connections = new java.util.Stack();
-        while (this.currentSize < this.initSize && this.currentSize < this.maxSize)
+        try
         {
-            this.connections.push(new Connection(this, java.sql.DriverManager.getConnection(this.databaseUrl, this.info)));
-            this.currentSize++;
+            while (this.currentSize < this.initSize && this.currentSize < this.maxSize)
+            {
+                this.connections.push(new Connection(this, java.sql.DriverManager.getConnection(this.databaseUrl, this.info)));
+                this.currentSize++;
+            }
+        }
+        catch (java.sql.SQLException)
+        {
+            this.destroy();
+            throw;
         }
     }
 
@@ -181,6 +191,11 @@ public sealed partial class ConnectionPool
     {
         lock (this)
         {
+            if (connection.closed)
+            {
+                return;
+            }
+            connection.closed = true;
             if (this.connections == null)
             {
                 this.currentSize--;
@@ -200,6 +215,10 @@ public sealed partial class ConnectionPool
     {
         lock (this)
         {
+            if (this.connections == null)
+            {
+                return;
+            }
             long now = java.lang.System.currentTimeMillis();
             for (int i = ((java.util.Vector)this.connections).size() - 1; i >= 0; i--)
             {

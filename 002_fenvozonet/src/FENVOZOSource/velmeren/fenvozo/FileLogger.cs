@@ -214,11 +214,11 @@ namespace velmeren.fenvozo{
 		/// <summary>The rollover interval a setting names: none, daily, weekly (the default) or monthly; FileMonitorEventHandler uses it too.</summary>
 		internal static int parseRollover(string rollover)
 		{
-			if (com.ms.vjsharp.lang.StringImpl.equalsIgnoreCase(rollover, "none"))
+			if (com.ms.vjsharp.lang.StringImpl.equalsIgnoreCase("none", rollover))
 				return Constants.NO_LOG_ROLLOVER_INTERVAL;
-			if (com.ms.vjsharp.lang.StringImpl.equalsIgnoreCase(rollover, "daily"))
+			if (com.ms.vjsharp.lang.StringImpl.equalsIgnoreCase("daily", rollover))
 				return Constants.DAILY_LOG_ROLLOVER_INTERVAL;
-			if (com.ms.vjsharp.lang.StringImpl.equalsIgnoreCase(rollover, "monthly"))
+			if (com.ms.vjsharp.lang.StringImpl.equalsIgnoreCase("monthly", rollover))
 				return Constants.MONTHLY_LOG_ROLLOVER_INTERVAL;
 			return Constants.DEFAULT_LOG_ROLLOVER_INTERVAL;
 		}

@@ -161,7 +161,7 @@ namespace velmeren.util
 			
 			for (Entry e = hm_table[index]; e != null; e = e.hm_next)
 			{
-				if (e.hash == hash && item.Equals(e.item))
+				if (e == entry)
 				{
 					return ;
 				}
@@ -181,10 +181,10 @@ namespace velmeren.util
 		}
 		
 		/// <summary>Removes an item from the Hashtable. </summary>
-		private void  hm_remove(System.Object item)
+		private void  hm_remove(Entry entry)
 		{
 			int hash;
-			System.Object test = item;
+			System.Object test = entry.item;
 			if (test is System.String)
 				hash = com.ms.vjsharp.lang.StringImpl.hashCode((System.String) test);
 			else
@@ -195,7 +195,7 @@ namespace velmeren.util
 			
 			for (Entry e = hm_table[index]; e != null; e = e.hm_next)
 			{
-				if ((e.hash == hash) && item.Equals(e.item))
+				if (e == entry)
 				{
 					if (prev != null)
 						prev.hm_next = e.hm_next;
@@ -221,7 +221,7 @@ namespace velmeren.util
 			
 			entry.ll_previous.ll_next = entry.ll_next;
 			entry.ll_next.ll_previous = entry.ll_previous;
-			hm_remove(entry.item);
+			hm_remove(entry);
 			count--;
 		}
 		
@@ -357,7 +357,7 @@ namespace velmeren.util
 			addBefore(item, ll_header);
 		}
 		
-		/// <summary> Removes the first occurrence of the specified Object.
+		/// <summary> Removes an occurrence of the specified Object.
 		/// 
 		/// </summary>
 		/// <param name="item">the Object to remove from the Collection
@@ -447,7 +447,7 @@ namespace velmeren.util
 		{
 			check(item);
 			Entry e = _get(index);
-			hm_remove(e.item);
+			hm_remove(e);
 			System.Object result = e.item;
 			e.item = item;
 			hm_put(item, e);

@@ -159,6 +159,7 @@ public sealed class PosRealm : Realm
 	private String checkACL(String _acl, String _username)
 	{
 		int pos = StringImpl.indexOf(_acl, '.');
+		if (pos == -1) return null;
 		String method = StringImpl.substring(_acl, 0, pos);
 		String entity = StringImpl.substring(_acl, pos + 1);
 		ObjectStoreReference reference = ObjectStore.open(acls_object_store, false);
@@ -218,6 +219,7 @@ public sealed class PosRealm : Realm
 	private String checkACL(String _acl, String _hostname, String _ip_address)
 	{
 		int pos = StringImpl.indexOf(_acl, '.');
+		if (pos == -1) return null;
 		String method = StringImpl.substring(_acl, 0, pos);
 		String entity = StringImpl.substring(_acl, pos + 1);
 		if (StringImpl.equalsIgnoreCase(method, "hostname")) {

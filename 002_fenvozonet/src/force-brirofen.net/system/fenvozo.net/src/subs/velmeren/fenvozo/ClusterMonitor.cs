@@ -160,11 +160,11 @@ namespace velmeren.fenvozo
           if (client.responseTime != -1)
           {
             best = client;
-            if (++nextHost == count) nextHost = 0;
+            nextHost = (nextHost + 1) % count;
             return best;
           }
         }
-        if (++nextHost == count) nextHost = 0;
+        nextHost = (nextHost + 1) % count;
       }
       return null;
     }
