@@ -19,7 +19,7 @@ public sealed class Connection : java.sql.Connection
     [JavaFlags(4)]
     public long timeout;
 
-    /// <summary>True while the connection is back in its pool, so that a second close does not give it back twice.</summary>
+    /// <summary>Set when the connection is given back to its pool, so that a second close does not give it back twice.</summary>
     internal bool closed;
 
     public const int TRANSACTION_NONE = 0;
