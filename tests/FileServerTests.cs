@@ -56,7 +56,7 @@ public class FileServerTests : IClassFixture<DefaultServer>
         Assert.Equal(HttpStatusCode.OK, client.SendAsync(request).Result.StatusCode);
         request = new HttpRequestMessage(HttpMethod.Get, "/index.html");
         request.Headers.IfUnmodifiedSince = lastModified.AddDays(-1);
-        Assert.Equal(HttpStatusCode.NotModified, client.SendAsync(request).Result.StatusCode);
+        Assert.Equal(HttpStatusCode.PreconditionFailed, client.SendAsync(request).Result.StatusCode);
     }
 
     [Fact]
@@ -141,6 +141,14 @@ public class FileServerTests : IClassFixture<DefaultServer>
     }
 
     [Fact]
+    public void AListingShowsATypeWithTheFileExtensionAsText()
+    {
+        using var own = new Server("mimetypes.ini: * = application/octet-stream&/icons/binary.gif&%extension% file");
+        File.WriteAllText(Path.Combine(own.Dir, "wwwroot", "files", "plan.r&d"), "");
+        Assert.Contains("<td>R&amp;D file</td>", own.Start().Get("/files/"));
+    }
+
+    [Fact]
     public void AVirtualHostAndAFileAliasServeAnotherRoot()
     {
         var request = new HttpRequestMessage(HttpMethod.Get, "/");
@@ -171,5 +179,20 @@ public class FileServerTests : IClassFixture<DefaultServer>
         Assert.Equal("gzip", gzip.Content.Headers.ContentEncoding.Single());
         using var unzip = new System.IO.Compression.GZipStream(gzip.Content.ReadAsStream(), System.IO.Compression.CompressionMode.Decompress);
         Assert.Contains("Guten Tag", new StreamReader(unzip).ReadToEnd());
+        string Italian(string uri)
+        {
+            var request = new HttpRequestMessage(HttpMethod.Get, uri);
+            request.Headers.TryAddWithoutValidation("Accept-Language", "it");
+            return own.Client().SendAsync(request).Result.Content.ReadAsStringAsync().Result;
+        }
+        Directory.CreateDirectory(Path.Combine(own.Dir, "wwwroot", "files", "english"));
+        File.WriteAllText(Path.Combine(own.Dir, "wwwroot", "files", "english", "index.html.en"), "english index");
+        File.WriteAllText(Path.Combine(own.Dir, "wwwroot", "ssi", "page.shtml.en"), "english page");
+        File.WriteAllText(Path.Combine(own.Dir, "wwwroot", "ssi", "typed.shtml.html"), "typed page");
+        Assert.Contains("greeting.html.en", Italian("/files/negotiation/greeting.html"));
+        Assert.Contains("greeting.html.en", Italian("/files/negotiation/greeting"));
+        Assert.Contains("english index", Italian("/files/english/"));
+        Assert.Contains("english page", Italian("/ssi/page.shtml"));
+        Assert.Contains("typed page", Italian("/ssi/typed.shtml"));
     }
 }

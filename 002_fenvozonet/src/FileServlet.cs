@@ -159,8 +159,8 @@ namespace velmeren.fenvozo
 					long ifUnmodifiedSinceLong = Utils.parseDate(ifUnmodifiedSince);
 
 					if (io_handler.lastModified() / 1000 * 1000 > ifUnmodifiedSinceLong) {
-						headersOnly = true;
-						lastModifiedFailed = true;
+						_response.sendError(412);
+						return;
 					}
 				}
 			}
@@ -513,10 +513,10 @@ namespace velmeren.fenvozo
 			}
 
 			if (fenvozo.default_content_type != null) {
-				object ext = fenvozo.content_types.get(fenvozo.default_content_type[1]);
+				object ext = fenvozo.content_types.get(fenvozo.default_content_type[0]);
 				if (ext != null) {
 					string mime = fenvozo.default_content_type[0];
-					buf.append(mime);
+					buf.append(fenvozo.default_content_type[1]);
 					int m0 = buf.length();
 
 					buf.append('.');
@@ -619,6 +619,7 @@ namespace velmeren.fenvozo
 						}
 						return io_handler6;
 					}
+					buf.setLength(orig_len);
 				}
 			}
 
@@ -1027,11 +1028,11 @@ namespace velmeren.fenvozo
 			}
 
 			if (fenvozo.default_content_type != null) {
-				object ext = fenvozo.content_types.get(fenvozo.default_content_type[1]);
+				object ext = fenvozo.content_types.get(fenvozo.default_content_type[0]);
 				if (ext != null) {
 					string mime = fenvozo.default_content_type[0];
 
-					buf.append(mime);
+					buf.append(fenvozo.default_content_type[1]);
 					int m0 = buf.length();
 
 					buf.append('.');
@@ -1120,6 +1121,7 @@ namespace velmeren.fenvozo
 						}
 						return io_handler6;
 					}
+					buf.setLength(orig_len);
 				}
 
 			}
@@ -1530,7 +1532,7 @@ namespace velmeren.fenvozo
                 SimpleDateFormat date_fmt = (SimpleDateFormat)DateFormat.getDateInstance(DateFormat.SHORT, locale);
                 SimpleDateFormat time_fmt = (SimpleDateFormat)DateFormat.getTimeInstance(DateFormat.SHORT, locale);
 
-				for(int a = 0, n = fileList.Length; a < n; a++) {
+				for(int a = 0, n = fileList == null ? 0 : fileList.Length; a < n; a++) {
 					string file = fileList[a];
 					if (!include_hidden && file[0] == '.') {
 						continue;
@@ -1562,7 +1564,7 @@ namespace velmeren.fenvozo
                     }
 
 					line = DString.replace(line, "%icon%", file_icon);
-					line = DString.replace(line, "%type%", getType(_handler, file));
+					line = DString.replace(line, "%type%", htmlEncode(getType(_handler, file)));
 					line = DString.replace(line, "%link%", htmlEncode(file_replace_str));
 					line = DString.replace(line, "%name%", htmlEncode(file));
 

@@ -161,6 +161,10 @@ namespace velmeren.fenvozo{
 		{
 			FileCache self = this;
 			sbyte[] bytes = self.getFile(handler);
+			if (bytes == null)
+			{
+				return null;
+			}
 			int length = (int)(handler.length());
 			FileCache.Item item = new FileCache.Item(this);
 			item.bytes = bytes;

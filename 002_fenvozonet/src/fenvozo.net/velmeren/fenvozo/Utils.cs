@@ -808,8 +808,6 @@ namespace velmeren.fenvozo
 						{
 							conf.put(key, value);
 						}
-						
-						conf.put(key, value);
 					}
 				}
 				return conf;
@@ -1571,12 +1569,12 @@ namespace velmeren.fenvozo
 			
 			if (fenvozo.default_content_type != null)
 			{
-				obj = fenvozo.content_types.get(fenvozo.default_content_type[1]);
+				obj = fenvozo.content_types.get(fenvozo.default_content_type[0]);
 				if (obj != null)
 				{
 					System.String mime_type = fenvozo.default_content_type[0];
 					
-					buffer.Append(mime_type);
+					buffer.Append(fenvozo.default_content_type[1]);
 					main_length = buffer.Length;
 					
 					buffer.Append('.');
@@ -1669,6 +1667,8 @@ namespace velmeren.fenvozo
 							response.setHeader("Vary", "negotiate,accept");
 						return target;
 					}
+					
+					buffer.Length = initial_length;
 				}
 			}
 			
