@@ -27,6 +27,17 @@ public class IncludesAndCgiTests : IClassFixture<DefaultServer>
         Assert.Matches(@"last modified: \d\d\.\d\d\.\d{4}", page);
         Assert.Contains("Missing file: [an error occurred while processing this directive]", page);
         Assert.DoesNotContain("<!--#", page);
+
+        string ssi = Path.Combine(server.Dir, "wwwroot", "ssi");
+        File.WriteAllText(Path.Combine(ssi, "open.shtml"), "before<!-- not closed");
+        Assert.Equal("before<!-- not closed", server.Get("/ssi/open.shtml"));
+        File.WriteAllText(Path.Combine(ssi, "percent.shtml"), "<!--#config timefmt=\"%d.%\" --><!--#flastmod file=\"included.html\" -->");
+        Assert.Matches(@"^\d+\.$", server.Get("/ssi/percent.shtml"));
+        // a request header reaches the environment with the HTTP_ prefix, whatever its name begins with
+        File.WriteAllText(Path.Combine(ssi, "header.shtml"), "<!--#echo var=\"HTTP_HTTPS_NOTE\" -->");
+        var request = new HttpRequestMessage(HttpMethod.Get, "/ssi/header.shtml");
+        request.Headers.Add("Https-Note", "yes");
+        Assert.Equal("yes", server.Client().SendAsync(request).Result.Content.ReadAsStringAsync().Result);
     }
 
     [Fact]
@@ -58,6 +69,9 @@ public class IncludesAndCgiTests : IClassFixture<DefaultServer>
         // StatusServlet's report (socket_source = main): time taken, connections, connections in use, start time
         string report = Regex.Match(page, "<pre>(.*)</pre>", RegexOptions.Singleline).Groups[1].Value;
         Assert.Matches(@"^\s*\d+\s+\d+\s+\d+\s+\d{13}\s*$", report);
+
+        File.WriteAllText(Path.Combine(server.Dir, "wwwroot", "servlettag", "empty.jhtml"), "<servlet name=MessageServlet><param name=x value=></servlet>");
+        Assert.Equal("<h1>fenvozo</h1>This is MessageServlet.", server.Get("/servlettag/empty.jhtml"));
     }
 
     [Fact]
@@ -84,6 +98,21 @@ public class IncludesAndCgiTests : IClassFixture<DefaultServer>
         Assert.Contains("body=" + large + "\n", posted);
 
         Assert.Equal(HttpStatusCode.NotFound, client.GetAsync("/cgi-bin/missing.cgi").Result.StatusCode);
+    }
+
+    [Fact]
+    public void ACgiScriptEndsWhenTheClientLeavesBeforeItsOutput()
+    {
+        // the client sends a large body for the script to echo, reads none of the answer and leaves
+        using (var client = new System.Net.Sockets.TcpClient("127.0.0.1", server.Port) { LingerState = new(true, 0) })
+        {
+            var stream = client.GetStream();
+            stream.WriteTimeout = 2000;
+            string body = new string('z', 32 << 20);
+            try { stream.Write(Encoding.ASCII.GetBytes($"POST /cgi-bin/hello.cgi HTTP/1.1\r\nHost: localhost\r\nContent-Length: {body.Length}\r\n\r\n{body}")); } catch (IOException) { }
+        }
+        string Children() => string.Concat(Directory.GetDirectories($"/proc/{server.Pid}/task").Select(task => File.ReadAllText(Path.Combine(task, "children"))));
+        Assert.Equal("", Server.Until(Children, children => children == "", 5000));
     }
 
     [Fact]

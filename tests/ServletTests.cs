@@ -32,6 +32,15 @@ public class ServletTests : IClassFixture<DefaultServer>
     }
 
     [Fact]
+    public void ADefaultContextAliasThatNamesNoContextLeavesTheDefaultContext()
+    {
+        using var own = new Server("aliases.ini: * = servlet:FileServlet").Start();
+        var client = own.Client();
+        client.Timeout = TimeSpan.FromSeconds(10);
+        Assert.Equal(HttpStatusCode.OK, client.GetAsync("/index.html").Result.StatusCode);
+    }
+
+    [Fact]
     public void AServletContextHasItsParametersAttributesRealPathAndTempDir()
     {
         string temp = Path.Combine(server.Dir, "contexts", "Samples", "temp");

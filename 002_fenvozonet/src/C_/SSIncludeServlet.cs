@@ -125,6 +125,7 @@ namespace velmeren.fenvozo
 				if (eos == -1)
 				{
 					eos = context.item.Length;
+					marker = bos;
 					break;
 				}
 				context.statement = context.item.Substring(bos + BOS_LENGTH, eos - (bos + BOS_LENGTH));
@@ -565,7 +566,7 @@ namespace velmeren.fenvozo
 			String sequence;
 			int match;
 			int marker = 0;
-			for (; (match = _mask.IndexOf('%', marker)) != -1; marker = match + 2)
+			for (; (match = _mask.IndexOf('%', marker)) != -1; marker = Math.Min(match + 2, _mask.Length))
 			{
 				sequence = DString.change(_mask.Substring(marker, match - marker), "'", "''");
 				if (sequence.Length > 0)

@@ -27,7 +27,7 @@ namespace velmeren.fenvozo
             if (buffer[bytes_read - 1] == '\n')
             {
                 bytes_read--;
-                if (buffer[bytes_read - 1] == '\r')
+                if (bytes_read > 0 && buffer[bytes_read - 1] == '\r')
                     bytes_read--;
             }
             return bytes_read;

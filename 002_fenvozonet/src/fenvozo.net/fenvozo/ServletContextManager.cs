@@ -83,7 +83,7 @@ namespace velmeren.fenvozo
 
 					    // Look for default match.
 						obj = fenvozo.aliases.get("*");
-						if(obj == null)
+						if(obj == null || !((string)obj).StartsWith("context:"))
 						{
 							string name = "Default";
 							obj = fenvozo.servlet_contexts.get(name);

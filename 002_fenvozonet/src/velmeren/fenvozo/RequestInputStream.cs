@@ -104,8 +104,11 @@ public sealed class RequestInputStream : ServletInputStream {
         int bOffset = 0;
         int length = 1024;
         while (true) {
-            int c = _readLine(buffer, bOffset, length);
+            int c = readLine(buffer, bOffset, length);
             if ((c == -1)) {
+                if ((bOffset == 0)) {
+                    return null;
+                }
                 break;
             }
             else {
@@ -335,9 +338,6 @@ public sealed class RequestInputStream : ServletInputStream {
                 string line = _readLine();
                 if ((line == null)) {
                     bytesAvailable = 0;
-                }
-                else {
-                    bytesAvailable -= line.Length;
                 }
                 return line;
             }

@@ -312,6 +312,7 @@ public sealed partial class ServletTagServlet
 				if (value.Equals(">"))
 				{
 					value = "";
+					token = ">";
 				}
 				else
 				{

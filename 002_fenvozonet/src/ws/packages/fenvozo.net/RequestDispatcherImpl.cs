@@ -74,7 +74,7 @@ namespace velmeren.fenvozo
 				response.responseWriter = savePrintWriter;
 				int mylen = response.getContentLength();
 				response.headers = headers;
-				if (mylen > -1)
+				if (mylen > -1 && content_length > -1)
 				{
 					response.setContentLength(content_length + mylen);
 				}

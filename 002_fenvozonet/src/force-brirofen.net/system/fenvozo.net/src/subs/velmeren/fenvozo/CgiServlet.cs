@@ -81,53 +81,60 @@ namespace velmeren.fenvozo
       });
 
       System.IO.Stream output = process.StandardOutput.BaseStream;
-      bool status = false;
-      string line;
-      while (((line = readLine(output)) != null) && (line.Length > 0))
+      try
       {
-        int colon = line.IndexOf(':');
-        if (colon == -1)
+        bool status = false;
+        string line;
+        while (((line = readLine(output)) != null) && (line.Length > 0))
         {
-          continue;
-        }
-        string name = line.Substring(0, colon).Trim();
-        string value = line.Substring(colon + 1).Trim();
-        if (name.Equals("Status", StringComparison.OrdinalIgnoreCase))
-        {
-          int space = value.IndexOf(' ');
-          response.setStatus(int.Parse((space == -1) ? value : value.Substring(0, space)));
-          status = true;
-        }
-        else if (name.Equals("Content-Type", StringComparison.OrdinalIgnoreCase))
-        {
-          response.setContentType(value);
-        }
-        else if (name.Equals("Location", StringComparison.OrdinalIgnoreCase))
-        {
-          response.setHeader("Location", value);
-          request.location = value;
-          if (status == false)
+          int colon = line.IndexOf(':');
+          if (colon == -1)
           {
-            response.setStatus(HttpServletResponse.SC_MOVED_TEMPORARILY);
+            continue;
+          }
+          string name = line.Substring(0, colon).Trim();
+          string value = line.Substring(colon + 1).Trim();
+          if (name.Equals("Status", StringComparison.OrdinalIgnoreCase))
+          {
+            int space = value.IndexOf(' ');
+            response.setStatus(int.Parse((space == -1) ? value : value.Substring(0, space)));
+            status = true;
+          }
+          else if (name.Equals("Content-Type", StringComparison.OrdinalIgnoreCase))
+          {
+            response.setContentType(value);
+          }
+          else if (name.Equals("Location", StringComparison.OrdinalIgnoreCase))
+          {
+            response.setHeader("Location", value);
+            request.location = value;
+            if (status == false)
+            {
+              response.setStatus(HttpServletResponse.SC_MOVED_TEMPORARILY);
+            }
+          }
+          else
+          {
+            response.addHeader(name, value);
           }
         }
-        else
-        {
-          response.addHeader(name, value);
-        }
-      }
 
-      ServletOutputStream os = response.getOutputStream();
-      byte[] buffer = new byte[8192];
-      int r;
-      while ((r = output.Read(buffer, 0, buffer.Length)) > 0)
-      {
-        os.write((sbyte[]) (Array) buffer, 0, r);
+        ServletOutputStream os = response.getOutputStream();
+        byte[] buffer = new byte[8192];
+        int r;
+        while ((r = output.Read(buffer, 0, buffer.Length)) > 0)
+        {
+          os.write((sbyte[]) (Array) buffer, 0, r);
+        }
+        os.flush();
       }
-      os.flush();
-      System.Threading.Tasks.Task.WaitAny(feeder); // a script that left its input unread breaks the pipe: not an error
-      process.WaitForExit();
-      process.Dispose();
+      finally
+      {
+        output.Close();
+        System.Threading.Tasks.Task.WaitAny(feeder); // a script that left its input unread breaks the pipe: not an error
+        process.WaitForExit();
+        process.Dispose();
+      }
     }
 
     public static System.Diagnostics.Process exec(string program, string[] arguments, string directory, Hashtable env)
@@ -237,7 +244,7 @@ namespace velmeren.fenvozo
         nimi = (string) hnms.nextElement();
         arvo = request.getHeader(nimi);
         nimi = nimi.Replace('-', '_').ToUpper();
-        if (!headers.containsKey(nimi) && !nimi.StartsWith("HTTP_", StringComparison.Ordinal) && !nimi.StartsWith("HTTPS_", StringComparison.Ordinal))
+        if (!headers.containsKey(nimi))
         {
           nimi = "HTTP_" + nimi;
         }
