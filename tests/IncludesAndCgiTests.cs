@@ -33,6 +33,8 @@ public class IncludesAndCgiTests : IClassFixture<DefaultServer>
         Assert.Equal("before<!-- not closed", server.Get("/ssi/open.shtml"));
         File.WriteAllText(Path.Combine(ssi, "percent.shtml"), "<!--#config timefmt=\"%d.%\" --><!--#flastmod file=\"included.html\" -->");
         Assert.Matches(@"^\d+\.$", server.Get("/ssi/percent.shtml"));
+        File.WriteAllText(Path.Combine(ssi, "quotes.shtml"), "<!--#config timefmt=\"it's o'clock %d\" --><!--#flastmod file=\"included.html\" -->");
+        Assert.Matches(@"^it's o'clock \d+$", server.Get("/ssi/quotes.shtml"));
         // a request header reaches the environment with the HTTP_ prefix, whatever its name begins with
         File.WriteAllText(Path.Combine(ssi, "header.shtml"), "<!--#echo var=\"HTTP_HTTPS_NOTE\" -->");
         var request = new HttpRequestMessage(HttpMethod.Get, "/ssi/header.shtml");

@@ -568,7 +568,7 @@ namespace velmeren.fenvozo
 			int marker = 0;
 			for (; (match = _mask.IndexOf('%', marker)) != -1; marker = Math.Min(match + 2, _mask.Length))
 			{
-				sequence = DString.change(_mask.Substring(marker, match - marker), "'", "''");
+				sequence = DString.replace(_mask.Substring(marker, match - marker), "'", "''");
 				if (sequence.Length > 0)
 				{
 					buffer.append("'");
@@ -666,7 +666,7 @@ namespace velmeren.fenvozo
 				}
 			}
 
-			sequence = DString.change(_mask.Substring(marker), "'", "''");
+			sequence = DString.replace(_mask.Substring(marker), "'", "''");
 			if (sequence.Length > 0)
 			{
 				buffer.append("'");

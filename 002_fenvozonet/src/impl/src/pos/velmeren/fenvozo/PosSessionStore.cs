@@ -176,8 +176,7 @@ public sealed partial class PosSessionStore : MemorySessionStore
 		session.lastUpdate = -1;
 		reference.remove(id);
 		if (!session.canSerialize()) return;
-		session.context.sessions.remove(session.id);
-		try {
+		{
 			ByteArrayOutputStream byte_output = new ByteArrayOutputStream();
 			ObjectOutputStream object_output = new ObjectOutputStream(byte_output);
 			object_output.writeUTF(session.id);
@@ -205,9 +204,9 @@ public sealed partial class PosSessionStore : MemorySessionStore
 			object_output.flush();
 			Blob blob = new Blob(byte_output.toByteArray());
 			reference.put(id, blob);
-		} finally {
-			session._clear();
 		}
+		session.context.sessions.remove(session.id);
+		session._clear();
 		}
 		return;
 	}
