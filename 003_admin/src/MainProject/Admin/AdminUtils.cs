@@ -28,9 +28,15 @@ namespace velmeren.fenvozo.admin
 					charset = "ISO-8859-1";
 			}
 			string url = Utils.decodeURL((string)obj, charset);
-			if (!(url.StartsWith("/") && (url.Length == 1 || (url[1] != '/' && url[1] != '\\' && url[1] > ' '))))
+			if (!isSitePath(url))
 				return null;
 			return url;
+		}
+
+		/// <summary>Whether a return address is a path on this site, so that a redirect to it stays here.</summary>
+		public static bool isSitePath(string url)
+		{
+			return url.StartsWith("/") && (url.Length == 1 || (url[1] != '/' && url[1] != '\\' && url[1] > ' '));
 		}
 
 		public static string getSessionID(AdminContext context)

@@ -79,7 +79,7 @@ namespace velmeren.fenvozo.admin
 			context.setForm("login");
 			
 			string url = context.request.getParameter("url");
-			if (url != null && !(url.StartsWith("/") && (url.Length == 1 || (url[1] != '/' && url[1] != '\\' && url[1] > ' '))))
+			if (url != null && !AdminUtils.isSitePath(url))
 			{
 				url = null;
 			}
