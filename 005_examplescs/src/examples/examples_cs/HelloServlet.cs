@@ -12,13 +12,13 @@ namespace fenvozo.net.cs.examples
 	{
 		public override void service(Request _request, Response _response)
 		{
-			PrintWriter out_Renamed = _response.getWriter();
-			out_Renamed.println("<html>");
-			out_Renamed.println("<head><title>C# .NET Example Servlet</title></head>");
-			out_Renamed.println("<body>");
-			out_Renamed.println("<h1>Hello from C# .NET Servlet.</h1>");
-			out_Renamed.println("</body>");
-			out_Renamed.println("</html>");
+			PrintWriter writer = _response.getWriter();
+			writer.println("<html>");
+			writer.println("<head><title>C# .NET Example Servlet</title></head>");
+			writer.println("<body>");
+			writer.println("<h1>Hello from C# .NET Servlet.</h1>");
+			writer.println("</body>");
+			writer.println("</html>");
 		}
 	}
 }
