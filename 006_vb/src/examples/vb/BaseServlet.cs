@@ -15,8 +15,8 @@ namespace fenvozo.net.vb.examples
 			java.util.Locale locale;
 
 			/* NOTE: we assume that classes Request and Response are part of the same web server! */
-			velmeren.fenvozo.Request aRequest = (velmeren.fenvozo.Request)(object)_request;
-			velmeren.fenvozo.Response aResponse = (velmeren.fenvozo.Response)(object)_response;
+			velmeren.fenvozo.Request aRequest = (velmeren.fenvozo.Request)_request;
+			velmeren.fenvozo.Response aResponse = (velmeren.fenvozo.Response)_response;
 
 			/* determine content type including the character set encoding */
 			charset = aRequest.getCharset();
@@ -33,7 +33,7 @@ namespace fenvozo.net.vb.examples
 
 			/* determine content language */
 			locale = aRequest.getLocale();
-			if ((object)locale == null)
+			if (locale == null)
 			{
 				lang = velmeren.fenvozo.fenvozo.getDefaultLanguage();
 			}
