@@ -79,15 +79,15 @@ namespace com.ms.iis.fenvozo_net.samples.servlets
 			}
 
 			writer.print("Cookies received from browser:<br>");
-			Cookie[] z = request.getCookies();
-			if (z == null)
+			Cookie[] cookies = request.getCookies();
+			if (cookies == null)
 				writer.print("None");
 			else
 			{
 				// These now use Utils.decodeURL.
 
-				for (int i = 0, n = z.Length; i < n; i++)
-				writer.print(htmlEncode(Utils.decodeURL(z[i].getName(), encoding)) + " = " + htmlEncode(Utils.decodeURL(z[i].getValue(), encoding)) + "<br>");
+				for (int i = 0, n = cookies.Length; i < n; i++)
+				writer.print(htmlEncode(Utils.decodeURL(cookies[i].getName(), encoding)) + " = " + htmlEncode(Utils.decodeURL(cookies[i].getValue(), encoding)) + "<br>");
 			}
 
 			writer.print("<br><br><form action=\"./cookietester.html\" method=\"get\">");
