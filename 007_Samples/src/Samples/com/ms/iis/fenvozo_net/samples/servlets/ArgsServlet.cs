@@ -40,11 +40,11 @@ namespace com.ms.iis.fenvozo_net.samples.servlets
 			int argCount = 0; // usually all arg counters are 1-based
 			            // but in pure Java fashion this one is 0-based
 			
-			String queryString2 = Utils.decodeURL(Utils.getArgs(_request), _response.getCharacterEncoding());
+			String decodedArgs = Utils.decodeURL(Utils.getArgs(_request), _response.getCharacterEncoding());
 			
-			if (queryString2 != null)
+			if (decodedArgs != null)
 			{
-				StringTokenizer tokenizer = new StringTokenizer(queryString2);
+				StringTokenizer tokenizer = new StringTokenizer(decodedArgs);
 				while (tokenizer.hasMoreElements())
 				{
 					writer.println("args[" + argCount + "] = [" + htmlEncode((String) tokenizer.nextElement()) + "]<br>");
