@@ -26,7 +26,7 @@ namespace com.ms.iis.fenvozo_net.samples.servlets
 				if (cookie == null)
 					counter = 0;
 				else
-					counter = java.lang.Integer.parseInt((String) cookie.getValue());
+					counter = java.lang.Integer.parseInt(cookie.getValue());
 			}
 			
 			_response.addCookie(new Cookie("cookiecounter", StringImpl.valueOf(counter + 1)));
