@@ -31,28 +31,25 @@ public class SessionTesterServlet: BaseServlet
       writer.println("<body>");
       writer.println("<h1>Session Tester Servlet</h1>");
        
-      HttpServletRequest httpServletRequest =
-            (HttpServletRequest) _request;
-      
       {
          writer.println("<h1>Request Information:</h1>");
          writer.println("<lit>");
          
          Object value;
          
-         value = httpServletRequest.getRequestedSessionId();
+         value = _request.getRequestedSessionId();
          writer.println("requestedSessionId = ["
                         + escapeHtml(value) + "]<br>");
          
-         value = httpServletRequest.isRequestedSessionIdValid() ? "true" : "false";
+         value = _request.isRequestedSessionIdValid() ? "true" : "false";
          writer.println("requestedSessionIdValid = ["
                         + value + "]<br>");
          
-         value = httpServletRequest.isRequestedSessionIdFromCookie() ? "true" : "false";
+         value = _request.isRequestedSessionIdFromCookie() ? "true" : "false";
          writer.println("requestedSessionIdFromCookie = ["
                         + value + "]<br>");
          
-         value = httpServletRequest.isRequestedSessionIdFromURL() ? "true" : "false";
+         value = _request.isRequestedSessionIdFromURL() ? "true" : "false";
          writer.println("requestedSessionIdFromURL = ["
                         + value + "]<br>");
        
@@ -61,7 +58,7 @@ public class SessionTesterServlet: BaseServlet
       
       writer.println("<form action=\"./sessiontester.html\" method=\"POST\">");
       
-      HttpSession session = ((HttpServletRequest) _request).getSession(true);
+      HttpSession session = _request.getSession(true);
       writer.println(
             "<P>");
       writer.println("<lit>");
