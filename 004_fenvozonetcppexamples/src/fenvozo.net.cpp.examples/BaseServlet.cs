@@ -12,7 +12,7 @@ namespace fenvozo.net.cpp.examples
         public override void service(javax.servlet.http.HttpServletRequest _request, javax.servlet.http.HttpServletResponse _response)
         {
             string contentType;
-            string contentLangauge;
+            string contentLanguage;
             string charset;
             velmeren.fenvozo.Request request = _request as velmeren.fenvozo.Request;
             velmeren.fenvozo.Response response = _response as velmeren.fenvozo.Response;
@@ -32,14 +32,14 @@ namespace fenvozo.net.cpp.examples
             locale = request.getLocale();
             if (locale == null)
             {
-                contentLangauge = velmeren.fenvozo.fenvozo.getDefaultLanguage();
+                contentLanguage = velmeren.fenvozo.fenvozo.getDefaultLanguage();
             }
             else
             {
-                contentLangauge = locale.ToString();
+                contentLanguage = locale.ToString();
             }
-            if (contentLangauge != null)
-                _response.setHeader("Content-Language", contentLangauge.Replace('_', '-'));
+            if (contentLanguage != null)
+                _response.setHeader("Content-Language", contentLanguage.Replace('_', '-'));
 
             service(request, response);
         }
