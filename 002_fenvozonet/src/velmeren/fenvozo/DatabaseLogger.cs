@@ -40,10 +40,10 @@ namespace velmeren.fenvozo {
             }
             else {
                 /* convert the error's stack trace to a string */
-                CharArrayWriter TheBufferWriter = new CharArrayWriter();
-                PrintWriter TheBufferPrintWriter = new PrintWriter(TheBufferWriter);
-                Utils.printStackTrace(TheBufferPrintWriter, entry.error);
-                error = StringImpl.valueOf(TheBufferWriter);
+                CharArrayWriter writer = new CharArrayWriter();
+                PrintWriter printer = new PrintWriter(writer);
+                Utils.printStackTrace(printer, entry.error);
+                error = StringImpl.valueOf(writer);
             }
             
             /* convert the error to a binary stream */
@@ -70,11 +70,11 @@ namespace velmeren.fenvozo {
             object message = (entry.message != null ? entry.message : DatabaseLogger.NONE);
             
             /* convert the message to a binary stream */
-            ByteArrayOutputStream TheBinaryMessageStream = new ByteArrayOutputStream();
-            ObjectOutputStream TheObjectMessageStream = new ObjectOutputStream(TheBinaryMessageStream);
-            TheObjectMessageStream.writeObject(message);
-            sbyte[] TheMessageBuffer = TheBinaryMessageStream.toByteArray();
-            insertEventStatement.setBinaryStream(2, new ByteArrayInputStream(TheMessageBuffer), TheMessageBuffer.Length);
+            ByteArrayOutputStream message_out = new ByteArrayOutputStream();
+            ObjectOutputStream o_out = new ObjectOutputStream(message_out);
+            o_out.writeObject(message);
+            sbyte[] message_buffer = message_out.toByteArray();
+            insertEventStatement.setBinaryStream(2, new ByteArrayInputStream(message_buffer), message_buffer.Length);
             insertEventStatement.executeUpdate();
         }
         

@@ -27,11 +27,10 @@ namespace velmeren.fenvozo{
 		[JavaFlags(0x12)]
 		private void  openAccessLog(java.util.Calendar cal)
 		{
-			FileLogger self = this;
 			if (fenvozo.logAccess)
 			{
 				accessLogCalendar = cal;
-				string prefix = self.getBaseFileName(accessLogCalendar);
+				string prefix = getBaseFileName(accessLogCalendar);
 				if (accesslog != null)
 				{
 					try
@@ -46,7 +45,7 @@ namespace velmeren.fenvozo{
 				accesslog = new java.io.PrintStream(new java.io.BufferedOutputStream(new java.io.FileOutputStream(Utils.getCanonicalPath(Utils.concatPaths(basedir, new java.lang.StringBuffer().append(prefix).append("access.log").ToString())), true)));
 				if (accessLogHeaderTemplate != null)
 				{
-					accesslog.println(((OutputStreamLogger)this).convertHeaderToString());
+					accesslog.println(convertHeaderToString());
 					accesslog.flush();
 				}
 			}
@@ -55,11 +54,10 @@ namespace velmeren.fenvozo{
 		[JavaThrownExceptions("1;java/io/IOException;")]
 		private void  openErrorsLog(java.util.Calendar cal)
 		{
-			FileLogger self = this;
 			if (fenvozo.logErrors)
 			{
 				errorLogCalendar = cal;
-				string prefix = self.getBaseFileName(errorLogCalendar);
+				string prefix = getBaseFileName(errorLogCalendar);
 				if (errorslog != null)
 				{
 					try
@@ -78,11 +76,10 @@ namespace velmeren.fenvozo{
 		[JavaFlags(0x12)]
 		private void  openEventsLog(java.util.Calendar cal)
 		{
-			FileLogger self = this;
 			if (fenvozo.logEvents)
 			{
 				eventLogCalendar = cal;
-				string prefix = self.getBaseFileName(eventLogCalendar);
+				string prefix = getBaseFileName(eventLogCalendar);
 				if (eventslog != null)
 				{
 					try
@@ -101,32 +98,32 @@ namespace velmeren.fenvozo{
 		private java.util.Calendar getCalendar()
 		{
 			java.util.Calendar cal = java.util.Calendar.getInstance();
-			if (rolloverInterval == 1)
+			if (rolloverInterval == Constants.DAILY_LOG_ROLLOVER_INTERVAL)
 			{
-				cal.set(cal.get(1), cal.get(2), cal.get(5), 0, 0, 0);
+				cal.set(cal.get(java.util.Calendar.YEAR), cal.get(java.util.Calendar.MONTH), cal.get(java.util.Calendar.DAY_OF_MONTH), 0, 0, 0);
 			}
-			else if (rolloverInterval == 3)
+			else if (rolloverInterval == Constants.MONTHLY_LOG_ROLLOVER_INTERVAL)
 			{
-				cal.set(cal.get(1), cal.get(2), 1, 0, 0, 0);
+				cal.set(cal.get(java.util.Calendar.YEAR), cal.get(java.util.Calendar.MONTH), 1, 0, 0, 0);
 			}
 			else
 			{
-				cal.set(cal.get(1), cal.get(2), cal.get(5) - cal.get(7) + 1, 0, 0, 0);
+				cal.set(cal.get(java.util.Calendar.YEAR), cal.get(java.util.Calendar.MONTH), cal.get(java.util.Calendar.DAY_OF_MONTH) - cal.get(java.util.Calendar.DAY_OF_WEEK) + 1, 0, 0, 0);
 			}
 			return cal;
 		}
 		[JavaFlags(0x12)]
 		private bool rollover(java.util.Calendar ocal, java.util.Calendar ncal)
 		{
-			if (ncal.get(1) != ocal.get(1))
+			if (ncal.get(java.util.Calendar.YEAR) != ocal.get(java.util.Calendar.YEAR))
 			{
 				return true;
 			}
-			if (ncal.get(2) != ocal.get(2))
+			if (ncal.get(java.util.Calendar.MONTH) != ocal.get(java.util.Calendar.MONTH))
 			{
 				return true;
 			}
-			if (ncal.get(5) != ocal.get(5))
+			if (ncal.get(java.util.Calendar.DAY_OF_MONTH) != ocal.get(java.util.Calendar.DAY_OF_MONTH))
 			{
 				return true;
 			}
@@ -136,24 +133,22 @@ namespace velmeren.fenvozo{
 		[JavaThrownExceptions("1;java/lang/Exception;")]
 		public sealed override void  output(AccessLogEntry entry)
 		{
-			FileLogger self = this;
-			java.util.Calendar cal = self.getCalendar();
-			if (self.rollover(accessLogCalendar, cal))
+			java.util.Calendar cal = getCalendar();
+			if (rollover(accessLogCalendar, cal))
 			{
-				self.openAccessLog(cal);
+				openAccessLog(cal);
 			}
-			accesslog.println(((OutputStreamLogger)this).convertToString(entry));
+			accesslog.println(convertToString(entry));
 			accesslog.flush();
 		}
 		[JavaFlags(0x11)]
 		[JavaThrownExceptions("1;java/lang/Exception;")]
 		public sealed override void  output(EventLogEntry entry)
 		{
-			FileLogger self = this;
-			java.util.Calendar cal = self.getCalendar();
-			if (self.rollover(eventLogCalendar, cal))
+			java.util.Calendar cal = getCalendar();
+			if (rollover(eventLogCalendar, cal))
 			{
-				self.openEventsLog(cal);
+				openEventsLog(cal);
 			}
 			eventslog.print("[");
 			eventslog.print(new java.util.Date(entry.timestamp).ToString());
@@ -165,13 +160,12 @@ namespace velmeren.fenvozo{
 		[JavaFlags(0x11)]
 		public sealed override void  output(ErrorLogEntry entry)
 		{
-			FileLogger self = this;
 			java.lang.System.err.println(entry.message);
 			Utils.printStackTrace(java.lang.System.err, entry.error);
-			java.util.Calendar cal = self.getCalendar();
-			if (self.rollover(errorLogCalendar, cal))
+			java.util.Calendar cal = getCalendar();
+			if (rollover(errorLogCalendar, cal))
 			{
-				self.openErrorsLog(cal);
+				openErrorsLog(cal);
 			}
 			errorslog.print("[");
 			errorslog.print(new java.util.Date(entry.timestamp).ToString());

@@ -12,16 +12,15 @@ namespace velmeren.fenvozo
         public abstract void output(ErrorLogEntry entry);
         public virtual void  run()
         {
-            Logger thiz = this;
             if (interval == 0)
                 return ;
             while (!fenvozo.termination_flag)
             {
-                while (thiz.queue.size() == 0)
+                while (queue.size() == 0)
                 {
                     try
                     {
-                        java.lang.Thread.sleep((long) (interval));
+                        java.lang.Thread.sleep(interval);
                     }
                     catch (java.lang.InterruptedException)
                     {
@@ -29,7 +28,7 @@ namespace velmeren.fenvozo
                     if (fenvozo.termination_flag)
                         return ;
                 }
-                thiz.outputAll();
+                outputAll();
             }
         }
         [com.ms.vjsharp.cor.JavaThrownExceptions("1;java/lang/Exception;")]
@@ -69,26 +68,23 @@ namespace velmeren.fenvozo
         }
         public virtual void  destroy()
         {
-            Logger thiz = this;
-            thiz.outputAll();
+            outputAll();
         }
         public virtual void  log(AccessLogEntry entry)
         {
-            Logger thiz = this;
             if (!fenvozo.logAccess)
                 return ;
             if (interval == 0)
             {
-                thiz._output(entry);
+                _output(entry);
             }
             else
             {
-                thiz.queue.add(entry);
+                queue.add(entry);
             }
         }
         public virtual void  log(System.String msg)
         {
-            Logger thiz = this;
             if (!fenvozo.logEvents)
                 return ;
             EventLogEntry e = new EventLogEntry();
@@ -96,16 +92,15 @@ namespace velmeren.fenvozo
             e.message = msg;
             if (interval == 0)
             {
-                thiz._output(e);
+                _output(e);
             }
             else
             {
-                thiz.queue.add(e);
+                queue.add(e);
             }
         }
         public virtual void  log(java.lang.Throwable ex, System.String msg)
         {
-            Logger thiz = this;
             if (!fenvozo.logErrors)
                 return ;
             while (ex is java.lang.reflect.InvocationTargetException)
@@ -116,11 +111,11 @@ namespace velmeren.fenvozo
             e.message = msg;
             if (interval == 0)
             {
-                thiz._output(e);
+                _output(e);
             }
             else
             {
-                thiz.queue.add(e);
+                queue.add(e);
             }
         }
         public virtual void  log(java.lang.Throwable ex)
@@ -179,10 +174,10 @@ namespace velmeren.fenvozo
                 return items.size();
             }
             [com.ms.vjsharp.cor.JavaFlags(0)]
-            public Log(Logger a_Logger)
+            public Log(Logger owner)
             {
-                outer = a_Logger;
-                com.ms.vjsharp.lang.ObjectImpl.getClass(a_Logger);
+                outer = owner;
+                com.ms.vjsharp.lang.ObjectImpl.getClass(owner);
                 items = new java.util.Vector();
             }
             private java.util.Vector items;
