@@ -13,19 +13,11 @@ namespace velmeren.fenvozo{
 			users = Utils.getConfig("./users.ini");
 			groups = Utils.getConfig("./groups.ini");
 			java.util.Hashtable aclConfig = Utils.getConfig("./acl.ini");
-			FileRealm self = this;
 			FileRealm.ACL entry;
 			int index;
 			java.util.Enumeration keys;
 			int count = aclConfig.size();
-			if (count >= 0)
-			{
-			}
-			else
-			{
-				throw new java.lang.NegativeArraySizeException();
-			}
-			self.acls = new FileRealm.ACL[count];
+			acls = new FileRealm.ACL[count];
 			index = 0;
 			keys = aclConfig.keys();
 			while (keys.hasMoreElements())
@@ -33,18 +25,14 @@ namespace velmeren.fenvozo{
 				entry = new FileRealm.ACL(this);
 				entry.key = (string)keys.nextElement();
 				entry.rights = (string)aclConfig.get(entry.key);
-				FileRealm.ACL[] list = acls;
-				int slot;
-				index = (slot = index) + 1;
-				list[slot] = entry;
+				acls[index++] = entry;
 			}
 		}
 		[JavaFlags(0x11)]
 		[JavaThrownExceptions("1;java/lang/Exception;")]
 		public sealed override bool authenticateUser(string _acls, string _username, string _password, string _method)
 		{
-			FileRealm self = this;
-			if (!self.isValid(_username, _password))
+			if (!isValid(_username, _password))
 			{
 				return false;
 			}
@@ -55,10 +43,10 @@ namespace velmeren.fenvozo{
 				for (;i < count; i++)
 				{
 					aclName = velmeren.lang.DString.extract(_acls, ',', i).Trim();
-					rights = self.checkACL(aclName, _username);
+					rights = checkACL(aclName, _username);
 					if (rights != null)
 					{
-						return self.canAccess(rights, _method);
+						return canAccess(rights, _method);
 					}
 				}
 			}
@@ -158,7 +146,6 @@ namespace velmeren.fenvozo{
 		[JavaFlags(0x11)]
 		public sealed override bool authenticateComputer(string _acls, string _hostname, string _ip_address, string _method)
 		{
-			FileRealm self = this;
 			{
 				string aclName, rights;
 				int count = velmeren.lang.DString.dcount(_acls, ',');
@@ -166,10 +153,10 @@ namespace velmeren.fenvozo{
 				for (;i < count; i++)
 				{
 					aclName = velmeren.lang.DString.extract(_acls, ',', i).Trim();
-					rights = self.checkACL(aclName, _hostname, _ip_address);
+					rights = checkACL(aclName, _hostname, _ip_address);
 					if (rights != null)
 					{
-						if (self.canAccess(rights, _method))
+						if (canAccess(rights, _method))
 						{
 							return true;
 						}
