@@ -160,20 +160,20 @@ public sealed class PosRealm : Realm
 	{
 		int pos = StringImpl.indexOf(_acl, '.');
 		if (pos == -1) return null;
-		String method = StringImpl.substring(_acl, 0, pos);
+		String type = StringImpl.substring(_acl, 0, pos);
 		String entity = StringImpl.substring(_acl, pos + 1);
 		ObjectStoreReference reference = ObjectStore.open(acls_object_store, false);
 		try {
 			String key;
 			ObjectStoreEnumeration enumeration = reference.keys();
 			while (enumeration.hasMoreElements()) {
-				key = (String)(Object)enumeration.nextElement();
+				key = (String)enumeration.nextElement();
 				if (StringImpl.equals(key, _acl)) {
-					if (StringImpl.equals(method, "group")) {
+					if (StringImpl.equals(type, "group")) {
 						if (checkGroup(entity, _username)) {
 							return (String)reference.get(key);
 						}
-					} else if (StringImpl.equals(method, "user")) {
+					} else if (StringImpl.equals(type, "user")) {
 						if (StringImpl.equals(entity, _username)) {
 							return (String)reference.get(key);
 						}
@@ -220,13 +220,13 @@ public sealed class PosRealm : Realm
 	{
 		int pos = StringImpl.indexOf(_acl, '.');
 		if (pos == -1) return null;
-		String method = StringImpl.substring(_acl, 0, pos);
+		String type = StringImpl.substring(_acl, 0, pos);
 		String entity = StringImpl.substring(_acl, pos + 1);
-		if (StringImpl.equalsIgnoreCase(method, "hostname")) {
+		if (StringImpl.equalsIgnoreCase(type, "hostname")) {
 			if (StringImpl.equalsIgnoreCase(entity, _hostname) == false) return null;
-		} else if (StringImpl.equalsIgnoreCase(method, "ip_address")) {
+		} else if (StringImpl.equalsIgnoreCase(type, "ip_address")) {
 			if (StringImpl.equalsIgnoreCase(entity, _ip_address) == false) return null;
-		} else if (StringImpl.equalsIgnoreCase(method, "ip_range")) {
+		} else if (StringImpl.equalsIgnoreCase(type, "ip_range")) {
 			if (Realm.checkRange(entity, _ip_address) == false) return null;
 		} else {
 			return null;
@@ -236,7 +236,7 @@ public sealed class PosRealm : Realm
 			String key;
 			ObjectStoreEnumeration enumeration = reference.keys();
 			while (enumeration.hasMoreElements()) {
-				key = (String)(Object)enumeration.nextElement();
+				key = (String)enumeration.nextElement();
 				if (StringImpl.equals(key, _acl)) {
 					return (String)reference.get(key);
 				}
