@@ -48,7 +48,7 @@ namespace velmeren.fenvozo {
                 token = StringImpl.trim(DString.extract(_acls, ',', i));
                 acl_id = checkACL(token, _hostname, _ip_address);
                 if (acl_id != - 1) {
-                    return ((canAccess(acl_id, _method) ? true : false));
+                    return (canAccess(acl_id, _method));
                 }
             }
             return (false);

@@ -24,7 +24,7 @@ namespace velmeren.fenvozo
 		[JavaFlags(9)]
 		public static bool checkRange(String range, String ip_address)
 		{{
-			int i = com.ms.vjsharp.lang.StringImpl.indexOf(range, (char) 45);
+			int i = com.ms.vjsharp.lang.StringImpl.indexOf(range, '-');
 			String from = i == (- 1) ? range : com.ms.vjsharp.lang.StringImpl.substring(range, 0, i);
 			String to = i == (- 1) ? range : com.ms.vjsharp.lang.StringImpl.substring(range, i + 1);
 			byte[] low = toBytes(com.ms.vjsharp.lang.StringImpl.trim(from));

@@ -31,7 +31,7 @@ namespace velmeren.fenvozo
 					return null;
 				}}
 				String key = (String) obj;
-				int i = com.ms.vjsharp.lang.StringImpl.indexOf(key, (char) 63);
+				int i = com.ms.vjsharp.lang.StringImpl.indexOf(key, '?');
 				if (i == (- 1))
 				{{
 					parameters = new Hashtable();
@@ -77,7 +77,7 @@ namespace velmeren.fenvozo
 				obj = fenvozo.resources.get(uri);
 				if (obj != null)
 				{{
-					return (String) uri;
+					return uri;
 				}}
 				if (com.ms.vjsharp.lang.StringImpl.endsWith(uri, "/"))
 				{{
@@ -85,7 +85,7 @@ namespace velmeren.fenvozo
 				}}
 				else
 				{{
-					int i = com.ms.vjsharp.lang.StringImpl.lastIndexOf(uri, (char) 47);
+					int i = com.ms.vjsharp.lang.StringImpl.lastIndexOf(uri, '/');
 					if (i == (- 1))
 					{{
 						return null;
@@ -111,7 +111,7 @@ namespace velmeren.fenvozo
 				}}
 				else
 				{{
-					int i = com.ms.vjsharp.lang.StringImpl.lastIndexOf(uri, (char) 47);
+					int i = com.ms.vjsharp.lang.StringImpl.lastIndexOf(uri, '/');
 					if (i == (- 1))
 					{{
 						return null;
