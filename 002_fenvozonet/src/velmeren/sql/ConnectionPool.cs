@@ -71,7 +71,7 @@ public sealed partial class ConnectionPool
     {
         lock (this)
         {
-            return this.maxSize - this.currentSize + ((java.util.Vector)this.connections).size();
+            return this.maxSize - this.currentSize + this.connections.size();
         }
     }
 
@@ -80,7 +80,7 @@ public sealed partial class ConnectionPool
     {
         lock (this)
         {
-            return this.currentSize - ((java.util.Vector)this.connections).size();
+            return this.currentSize - this.connections.size();
         }
     }
 
@@ -121,7 +121,7 @@ public sealed partial class ConnectionPool
             {
                 return null;
             }
-            if (((java.util.Vector)this.connections).size() == 0)
+            if (this.connections.size() == 0)
             {
                 if (this.currentSize >= this.maxSize)
                 {
@@ -220,12 +220,12 @@ public sealed partial class ConnectionPool
                 return;
             }
             long now = java.lang.System.currentTimeMillis();
-            for (int i = ((java.util.Vector)this.connections).size() - 1; i >= 0; i--)
+            for (int i = this.connections.size() - 1; i >= 0; i--)
             {
-                Connection connection = (Connection)((java.util.Vector)this.connections).elementAt(i);
+                Connection connection = (Connection)this.connections.elementAt(i);
                 if (this.timeout > 0L && now > connection.timeout)
                 {
-                    ((java.util.Vector)this.connections).removeElementAt(i);
+                    this.connections.removeElementAt(i);
                     this.currentSize--;
                     try
                     {
@@ -244,7 +244,7 @@ public sealed partial class ConnectionPool
     {
         lock (this)
         {
-            while (((java.util.Vector)this.connections).size() > 0)
+            while (this.connections.size() > 0)
             {
                 Connection connection = (Connection)this.connections.pop();
                 this.currentSize--;
