@@ -70,7 +70,7 @@ namespace velmeren.fenvozo
 
     private void refresh()
     {
-      if ((java.lang.System.currentTimeMillis() - lastRefresh) < 50)
+      if ((java.lang.System.currentTimeMillis() - lastRefresh) < Constants.MONITOR_MIN_INTERVAL)
       {
         return;
       }
@@ -93,7 +93,7 @@ namespace velmeren.fenvozo
 
     private void clear()
     {
-      if ((java.lang.System.currentTimeMillis() - lastRefresh) < 50)
+      if ((java.lang.System.currentTimeMillis() - lastRefresh) < Constants.MONITOR_MIN_INTERVAL)
       {
         return;
       }

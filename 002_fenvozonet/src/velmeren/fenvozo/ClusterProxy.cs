@@ -37,7 +37,7 @@ namespace velmeren.fenvozo
       ClusterClient client = null;
       Cookie[] cookies = _request.getCookies();
       Cookie session = Utils.extractCookie(cookies, fenvozo.sessionName);
-      Cookie server = Utils.extractCookie(cookies, "fenvozoServerID");
+      Cookie server = Utils.extractCookie(cookies, Constants.SERVER_ID);
       if (session != null && session.getValue().Length != 0 && server != null && server.getValue().Length != 0)
       {
         client = monitor.find(server.getValue());
@@ -51,7 +51,7 @@ namespace velmeren.fenvozo
         string name = client.hostname.IndexOf(':') == -1 ? client.hostname : "[" + client.hostname + "]";
         System.Net.Http.HttpRequestMessage message = new System.Net.Http.HttpRequestMessage(
           new System.Net.Http.HttpMethod(_request.getMethod()), "http://" + name + ":" + client.port + path);
-        message.Headers.TryAddWithoutValidation("Cookie", "fenvozoClusterID=" + name + ":" + client.port);
+        message.Headers.TryAddWithoutValidation("Cookie", Constants.CLUSTER_ID + "=" + name + ":" + client.port);
         if (body != null) message.Content = new System.Net.Http.ByteArrayContent(body);
         java.util.Enumeration names = _request.getHeaderNames();
         while (names.hasMoreElements())

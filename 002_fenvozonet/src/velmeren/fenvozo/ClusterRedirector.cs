@@ -20,7 +20,7 @@ namespace velmeren.fenvozo
       }
       else
       {
-        cookie = Utils.extractCookie(cookies, "fenvozoServerID");
+        cookie = Utils.extractCookie(cookies, Constants.SERVER_ID);
         if (cookie == null)
         {
           client = monitor.next();
@@ -92,7 +92,7 @@ namespace velmeren.fenvozo
       }
 
       ((Response) _response).sendSessionID(false);
-      addCookie((Response) _response, "fenvozoClusterID", hostid);
+      addCookie((Response) _response, Constants.CLUSTER_ID, hostid);
       _response.sendRedirect(redirect.ToString());
     }
 
