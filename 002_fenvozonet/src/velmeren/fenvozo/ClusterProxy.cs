@@ -100,7 +100,7 @@ namespace velmeren.fenvozo
         }
         ServletOutputStream output = _response.getOutputStream();
         System.IO.Stream stream = answer.Content.ReadAsStream();
-        byte[] buffer = new byte[8192];
+        byte[] buffer = new byte[Constants.BUF_SIZE];
         for (int r; (r = stream.Read(buffer, 0, buffer.Length)) > 0; )
         {
           output.write((sbyte[]) (object) buffer, 0, r);
