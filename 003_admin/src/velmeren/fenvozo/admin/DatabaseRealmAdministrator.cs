@@ -13,26 +13,25 @@ namespace velmeren.fenvozo.admin
         [JavaThrownExceptions((byte[]) null, false, "1;java/lang/Exception;")]
         public sealed override java.util.Hashtable load(string _form)
         {
-            DatabaseRealmAdministrator administrator = this;
             if (StringImpl.equals(_form, "users"))
             {
-                return administrator.loadUsers();
+                return this.loadUsers();
             }
             if (StringImpl.equals(_form, "computers"))
             {
-                return administrator.loadComputers();
+                return this.loadComputers();
             }
             if (StringImpl.equals(_form, "groups"))
             {
-                return administrator.loadGroups();
+                return this.loadGroups();
             }
             if (StringImpl.equals(_form, "rights"))
             {
-                return administrator.loadRights();
+                return this.loadRights();
             }
             if (StringImpl.equals(_form, "acls"))
             {
-                return administrator.loadACLs();
+                return this.loadACLs();
             }
             throw new java.lang.Exception(AdminServlet.local_strings.getLocalString("err.invalid_form_name", _form));
         }
@@ -41,34 +40,33 @@ namespace velmeren.fenvozo.admin
         [JavaFlags(17)]
         public sealed override void save(string _form, java.util.Hashtable _ht)
         {
-            DatabaseRealmAdministrator administrator = this;
             if (StringImpl.equals(_form, "users"))
             {
-                administrator.saveUsers(_ht);
+                this.saveUsers(_ht);
             }
             else
             {
                 if (StringImpl.equals(_form, "computers"))
                 {
-                    administrator.saveComputers(_ht);
+                    this.saveComputers(_ht);
                 }
                 else
                 {
                     if (StringImpl.equals(_form, "groups"))
                     {
-                        administrator.saveGroups(_ht);
+                        this.saveGroups(_ht);
                     }
                     else
                     {
                         if (StringImpl.equals(_form, "rights"))
                         {
-                            administrator.saveRights(_ht);
+                            this.saveRights(_ht);
                         }
                         else
                         {
                             if (StringImpl.equals(_form, "acls"))
                             {
-                                administrator.saveACLs(_ht);
+                                this.saveACLs(_ht);
                             }
                             else
                             {
@@ -84,14 +82,13 @@ namespace velmeren.fenvozo.admin
         [JavaThrownExceptions((byte[]) null, false, "1;java/lang/Exception;")]
         private void insertACL(string _key, string _entry)
         {
-            DatabaseRealmAdministrator administrator = this;
-            int dot = StringImpl.indexOf(_key, 46);
+            int dot = StringImpl.indexOf(_key, '.');
             string type = StringImpl.substring(_key, 0, dot);
             string name = StringImpl.substring(_key, dot + 1);
             java.lang.StringBuffer stringBuffer = new java.lang.StringBuffer("SELECT ID FROM Types WHERE Type = '");
             stringBuffer.append(escapeSql(type));
             stringBuffer.append("'");
-            string typeId = administrator.getID(stringBuffer.ToString());
+            string typeId = this.getID(stringBuffer.ToString());
             if (typeId == null)
             {
                 throw new java.lang.Exception(AdminServlet.local_strings.getLocalString("err.was_not_found", "Type", type));
@@ -105,7 +102,7 @@ namespace velmeren.fenvozo.admin
                 stringBuffer.append(escapeSql(name));
                 stringBuffer.append("'");
                 entityLabel = "Group";
-                entityId = administrator.getID(stringBuffer.ToString());
+                entityId = this.getID(stringBuffer.ToString());
             }
             else
             {
@@ -115,7 +112,7 @@ namespace velmeren.fenvozo.admin
                     stringBuffer.append(escapeSql(name));
                     stringBuffer.append("'");
                     entityLabel = "User";
-                    entityId = administrator.getID(stringBuffer.ToString());
+                    entityId = this.getID(stringBuffer.ToString());
                 }
                 else
                 {
@@ -125,7 +122,7 @@ namespace velmeren.fenvozo.admin
                         stringBuffer.append(escapeSql(name));
                         stringBuffer.append("'");
                         entityLabel = "Computer";
-                        entityId = administrator.getID(stringBuffer.ToString());
+                        entityId = this.getID(stringBuffer.ToString());
                     }
                     else
                     {
@@ -143,12 +140,12 @@ namespace velmeren.fenvozo.admin
             stringBuffer.append(", ");
             stringBuffer.append(entityId);
             stringBuffer.append(")");
-            administrator.executeUpdate(stringBuffer.ToString());
+            this.executeUpdate(stringBuffer.ToString());
             stringBuffer.setLength(0);
             stringBuffer.append("SELECT ID FROM Select_ACL WHERE ACL = '");
             stringBuffer.append(escapeSql(_key));
             stringBuffer.append("'");
-            string aclId = administrator.getID(stringBuffer.ToString());
+            string aclId = this.getID(stringBuffer.ToString());
             if (aclId == null)
             {
                 throw new java.lang.Exception(AdminServlet.local_strings.getLocalString("err.was_not_found", "Access Control List", _key));
@@ -164,7 +161,7 @@ namespace velmeren.fenvozo.admin
                 stringBuffer.append("SELECT ID FROM AccessRights WHERE Access_Right = '");
                 stringBuffer.append(escapeSql(right));
                 stringBuffer.append("'");
-                rightId = administrator.getID(stringBuffer.ToString());
+                rightId = this.getID(stringBuffer.ToString());
                 if (rightId == null)
                 {
                     throw new java.lang.Exception(AdminServlet.local_strings.getLocalString("err.was_not_found", "Access Right", right));
@@ -175,7 +172,7 @@ namespace velmeren.fenvozo.admin
                 stringBuffer.append(", ");
                 stringBuffer.append(rightId);
                 stringBuffer.append(")");
-                administrator.executeUpdate(stringBuffer.ToString());
+                this.executeUpdate(stringBuffer.ToString());
             }
         }
 
@@ -183,10 +180,9 @@ namespace velmeren.fenvozo.admin
         [JavaFlags(18)]
         private void updateACL(string _id, string _entry)
         {
-            DatabaseRealmAdministrator administrator = this;
             java.lang.StringBuffer stringBuffer = new java.lang.StringBuffer("DELETE FROM ACLRights WHERE ACL_ID = ");
             stringBuffer.append(_id);
-            administrator.executeUpdate(stringBuffer.ToString());
+            this.executeUpdate(stringBuffer.ToString());
             stringBuffer.setLength(0);
             string right;
             string rightId;
@@ -198,7 +194,7 @@ namespace velmeren.fenvozo.admin
                 stringBuffer.append("SELECT ID FROM AccessRights WHERE Access_Right = '");
                 stringBuffer.append(escapeSql(right));
                 stringBuffer.append("'");
-                rightId = administrator.getID(stringBuffer.ToString());
+                rightId = this.getID(stringBuffer.ToString());
                 if (rightId == null)
                 {
                     throw new java.lang.Exception(AdminServlet.local_strings.getLocalString("err.was_not_found", "Access Right", right));
@@ -209,7 +205,7 @@ namespace velmeren.fenvozo.admin
                 stringBuffer.append(", ");
                 stringBuffer.append(rightId);
                 stringBuffer.append(")");
-                administrator.executeUpdate(stringBuffer.ToString());
+                this.executeUpdate(stringBuffer.ToString());
                 stringBuffer.setLength(0);
             }
         }
@@ -218,30 +214,28 @@ namespace velmeren.fenvozo.admin
         [JavaThrownExceptions((byte[]) null, false, "1;java/sql/SQLException;")]
         private void deleteACL(string _id)
         {
-            DatabaseRealmAdministrator administrator = this;
             java.lang.StringBuffer stringBuffer = new java.lang.StringBuffer("DELETE FROM ACLRights WHERE ACL_ID = ");
             stringBuffer.append(_id);
-            administrator.executeUpdate(stringBuffer.ToString());
+            this.executeUpdate(stringBuffer.ToString());
             stringBuffer.setLength(0);
             stringBuffer.append("DELETE FROM ACL WHERE ID = ");
             stringBuffer.append(_id);
-            administrator.executeUpdate(stringBuffer.ToString());
+            this.executeUpdate(stringBuffer.ToString());
         }
 
         [JavaThrownExceptions((byte[]) null, false, "1;java/lang/Exception;")]
         [JavaFlags(18)]
         private void insertGroup(string _key, string _entry)
         {
-            DatabaseRealmAdministrator administrator = this;
             java.lang.StringBuffer stringBuffer = new java.lang.StringBuffer("INSERT INTO Groups (Groupname) VALUES ('");
             stringBuffer.append(escapeSql(_key));
             stringBuffer.append("')");
-            administrator.executeUpdate(stringBuffer.ToString());
+            this.executeUpdate(stringBuffer.ToString());
             stringBuffer.setLength(0);
             stringBuffer.append("SELECT ID FROM Groups WHERE Groupname = '");
             stringBuffer.append(escapeSql(_key));
             stringBuffer.append("'");
-            string groupId = administrator.getID(stringBuffer.ToString());
+            string groupId = this.getID(stringBuffer.ToString());
             if (groupId == null)
             {
                 throw new java.lang.Exception(AdminServlet.local_strings.getLocalString("err.was_not_found", "Group", _key));
@@ -257,7 +251,7 @@ namespace velmeren.fenvozo.admin
                 stringBuffer.append("SELECT ID FROM Users WHERE Username = '");
                 stringBuffer.append(escapeSql(username));
                 stringBuffer.append("'");
-                userId = administrator.getID(stringBuffer.ToString());
+                userId = this.getID(stringBuffer.ToString());
                 if (userId == null)
                 {
                     throw new java.lang.Exception(AdminServlet.local_strings.getLocalString("err.was_not_found", "User", username));
@@ -268,7 +262,7 @@ namespace velmeren.fenvozo.admin
                 stringBuffer.append(", ");
                 stringBuffer.append(userId);
                 stringBuffer.append(")");
-                administrator.executeUpdate(stringBuffer.ToString());
+                this.executeUpdate(stringBuffer.ToString());
                 stringBuffer.setLength(0);
             }
         }
@@ -277,10 +271,9 @@ namespace velmeren.fenvozo.admin
         [JavaThrownExceptions((byte[]) null, false, "1;java/lang/Exception;")]
         private void updateGroup(string _id, string _entry)
         {
-            DatabaseRealmAdministrator administrator = this;
             java.lang.StringBuffer stringBuffer = new java.lang.StringBuffer("DELETE FROM GroupMembers WHERE Group_ID =");
             stringBuffer.append(_id);
-            administrator.executeUpdate(stringBuffer.ToString());
+            this.executeUpdate(stringBuffer.ToString());
             stringBuffer.setLength(0);
             string username;
             string userId;
@@ -292,7 +285,7 @@ namespace velmeren.fenvozo.admin
                 stringBuffer.append("SELECT ID FROM Users WHERE Username = '");
                 stringBuffer.append(escapeSql(username));
                 stringBuffer.append("'");
-                userId = administrator.getID(stringBuffer.ToString());
+                userId = this.getID(stringBuffer.ToString());
                 if (userId == null)
                 {
                     throw new java.lang.Exception(AdminServlet.local_strings.getLocalString("err.was_not_found", "User", username));
@@ -303,7 +296,7 @@ namespace velmeren.fenvozo.admin
                 stringBuffer.append(", ");
                 stringBuffer.append(userId);
                 stringBuffer.append(")");
-                administrator.executeUpdate(stringBuffer.ToString());
+                this.executeUpdate(stringBuffer.ToString());
                 stringBuffer.setLength(0);
             }
         }
@@ -312,14 +305,13 @@ namespace velmeren.fenvozo.admin
         [JavaFlags(18)]
         private void deleteGroup(string _id)
         {
-            DatabaseRealmAdministrator administrator = this;
             java.lang.StringBuffer stringBuffer = new java.lang.StringBuffer("DELETE FROM GroupMembers WHERE Group_ID = ");
             stringBuffer.append(_id);
-            administrator.executeUpdate(stringBuffer.ToString());
+            this.executeUpdate(stringBuffer.ToString());
             stringBuffer.setLength(0);
             stringBuffer.append("DELETE FROM Groups WHERE ID = ");
             stringBuffer.append(_id);
-            administrator.executeUpdate(stringBuffer.ToString());
+            this.executeUpdate(stringBuffer.ToString());
         }
 
         [JavaThrownExceptions((byte[]) null, false, "1;java/sql/SQLException;")]
@@ -377,11 +369,10 @@ namespace velmeren.fenvozo.admin
         [JavaFlags(18)]
         private void insertComputer(string _key, string _entry)
         {
-            DatabaseRealmAdministrator administrator = this;
             java.lang.StringBuffer stringBuffer = new java.lang.StringBuffer("SELECT ID FROM Types WHERE Type = '");
             stringBuffer.append(escapeSql(_entry));
             stringBuffer.append("'");
-            string typeId = administrator.getID(stringBuffer.ToString());
+            string typeId = this.getID(stringBuffer.ToString());
             if (typeId == null)
             {
                 throw new java.lang.Exception(AdminServlet.local_strings.getLocalString("err.was_not_found", "Type", _entry));
@@ -392,18 +383,17 @@ namespace velmeren.fenvozo.admin
             stringBuffer.append("', ");
             stringBuffer.append(typeId);
             stringBuffer.append(")");
-            administrator.executeUpdate(stringBuffer.ToString());
+            this.executeUpdate(stringBuffer.ToString());
         }
 
         [JavaFlags(18)]
         [JavaThrownExceptions((byte[]) null, false, "1;java/lang/Exception;")]
         private void updateComputer(string _id, string _entry)
         {
-            DatabaseRealmAdministrator administrator = this;
             java.lang.StringBuffer stringBuffer = new java.lang.StringBuffer("SELECT ID FROM Types WHERE Type = '");
             stringBuffer.append(escapeSql(_entry));
             stringBuffer.append("'");
-            string typeId = administrator.getID(stringBuffer.ToString());
+            string typeId = this.getID(stringBuffer.ToString());
             if (typeId == null)
             {
                 throw new java.lang.Exception(AdminServlet.local_strings.getLocalString("err.was_not_found", "Type", _entry));
@@ -413,7 +403,7 @@ namespace velmeren.fenvozo.admin
             stringBuffer.append(typeId);
             stringBuffer.append(" WHERE ID = ");
             stringBuffer.append(_id);
-            administrator.executeUpdate(stringBuffer.ToString());
+            this.executeUpdate(stringBuffer.ToString());
         }
 
         [JavaThrownExceptions((byte[]) null, false, "1;java/sql/SQLException;")]

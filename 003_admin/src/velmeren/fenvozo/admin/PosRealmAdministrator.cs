@@ -162,8 +162,7 @@ namespace velmeren.fenvozo.admin
 		[JavaThrownExceptions("1;java/lang/Exception;")]
 		public sealed override java.util.Hashtable load(string _form)
 		{
-			PosRealmAdministrator _this = this;
-			string filename = _this.getFilename(_form);
+			string filename = getFilename(_form);
 			
 			velmeren.xpos.ObjectStoreReference reference = velmeren.xpos.ObjectStore.open(filename, false);
 			try
@@ -191,8 +190,7 @@ namespace velmeren.fenvozo.admin
 		[JavaFlags(0x11)]
 		public sealed override void  save(string _form, java.util.Hashtable _ht)
 		{
-			PosRealmAdministrator _this = this;
-			string filename = _this.getFilename(_form);
+			string filename = getFilename(_form);
 			
 			velmeren.xpos.ObjectStoreReference reference = velmeren.xpos.ObjectStore.open(filename, false);
 			try
