@@ -118,17 +118,17 @@ namespace velmeren.fenvozo.admin
 		public static void doComputerEntry(AdminContext context)
 		{
 			context.setForm("computer_entry");
-			string text = AdminUtils.getAction(context);
-			if (text == null)
+			string action = AdminUtils.getAction(context);
+			if (action == null)
 			{
-				text = "ok";
+				action = "ok";
 			}
-			if (text.Equals("help"))
+			if (action.Equals("help"))
 			{
 				AdminUtils.help(context, "computers", "#entry");
 				return;
 			}
-			if (text.Equals("ok"))
+			if (action.Equals("ok"))
 			{
 				if (AdminComputers.verifyComputerEntry(context))
 				{
@@ -139,7 +139,7 @@ namespace velmeren.fenvozo.admin
 			}
 			else
 			{
-				if (text.Equals("cancel"))
+				if (action.Equals("cancel"))
 				{
 					AdminComputers.displayComputers(context);
 					return;
@@ -157,12 +157,12 @@ namespace velmeren.fenvozo.admin
 			Hashtable computerEntry = AdminComputers.getComputerEntry(context, AdminUtils.getFormData(context, "computers"));
 			context.error_message.setLength(0);
 			Hashtable data = context.data;
-			string text = "";
+			string key = "";
 			object parameter = context.request.getParameter("key");
 			if (parameter != null)
 			{
-				text = (string)parameter;
-				data.put("key", text);
+				key = (string)parameter;
+				data.put("key", key);
 			}
 			parameter = context.request.getParameter("computer");
 			if (parameter == null)
@@ -176,8 +176,8 @@ namespace velmeren.fenvozo.admin
 			}
 			else
 			{
-				string text2 = StringImpl.trim((string)parameter);
-				if (text2.Length == 0)
+				string computer = StringImpl.trim((string)parameter);
+				if (computer.Length == 0)
 				{
 					context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.is_required", "Computer"));
 					parameter = computerEntry.get("computer");
@@ -188,9 +188,9 @@ namespace velmeren.fenvozo.admin
 				}
 				else
 				{
-					if (!text.Equals(text2) && AdminUtils.getFormEntry(context, "computers", text2) != null)
+					if (!key.Equals(computer) && AdminUtils.getFormEntry(context, "computers", computer) != null)
 					{
-						context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.already_exists", "Computer", AdminComputers.htmlEncode(text2)));
+						context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.already_exists", "Computer", AdminComputers.htmlEncode(computer)));
 						parameter = computerEntry.get("computer");
 						if (parameter != null)
 						{
@@ -199,30 +199,30 @@ namespace velmeren.fenvozo.admin
 					}
 					else
 					{
-						string text3 = AdminComputers.getType(context, computerEntry);
-						bool flag;
-						if (text3.Equals("ip_address"))
+						string type = AdminComputers.getType(context, computerEntry);
+						bool valid;
+						if (type.Equals("ip_address"))
 						{
-							flag = AdminComputers.isIPAddress(text2);
+							valid = AdminComputers.isIPAddress(computer);
 						}
 						else
 						{
-							if (text3.Equals("ip_range"))
+							if (type.Equals("ip_range"))
 							{
-								flag = AdminComputers.isIPRange(text2);
+								valid = AdminComputers.isIPRange(computer);
 							}
 							else
 							{
-								flag = true;
+								valid = true;
 							}
 						}
-						if (flag)
+						if (valid)
 						{
-							data.put("computer", text2);
+							data.put("computer", computer);
 						}
 						else
 						{
-							context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.is_not_valid", "Computer", AdminComputers.htmlEncode(text2)));
+							context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.is_not_valid", "Computer", AdminComputers.htmlEncode(computer)));
 							parameter = computerEntry.get("computer");
 							if (parameter != null)
 							{
@@ -244,8 +244,8 @@ namespace velmeren.fenvozo.admin
 			}
 			else
 			{
-				string text2 = StringImpl.trim((string)parameter);
-				if (text2.Length == 0)
+				string type = StringImpl.trim((string)parameter);
+				if (type.Length == 0)
 				{
 					context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.is_required", "Type"));
 					parameter = computerEntry.get("type");
@@ -256,7 +256,7 @@ namespace velmeren.fenvozo.admin
 				}
 				else
 				{
-					data.put("type", StringImpl.equalsIgnoreCase(text2, "host_name") ? "hostname" : text2);
+					data.put("type", StringImpl.equalsIgnoreCase(type, "host_name") ? "hostname" : type);
 				}
 			}
 			if (context.error_message.length() > 0)
@@ -273,20 +273,20 @@ namespace velmeren.fenvozo.admin
 		public static void updateComputerEntry(AdminContext context)
 		{
 			Hashtable data = context.data;
-			object obj = data.get("key");
-			string text = (string)data.get("computer");
+			object key = data.get("key");
+			string computer = (string)data.get("computer");
 			string type = "";
-			object obj2 = data.get("type");
-			if (obj2 != null)
+			object value = data.get("type");
+			if (value != null)
 			{
-				type = (string)obj2;
+				type = (string)value;
 			}
 			data = AdminUtils.getSessionData(context, "computers");
-			if (obj != null)
+			if (key != null)
 			{
-				data.remove(obj);
+				data.remove(key);
 			}
-			data.put(text, type);
+			data.put(computer, type);
 			AdminUtils.putSessionData(context, "computers", data);
 		}
 
@@ -305,11 +305,11 @@ namespace velmeren.fenvozo.admin
 			{
 				return ht;
 			}
-			string text = (string)obj;
-			ht.put("key", text);
-			ht.put("computer", text);
-			string text2 = (string)ht.get("entry");
-			ht.put("type", text2);
+			string key = (string)obj;
+			ht.put("key", key);
+			ht.put("computer", key);
+			string entry = (string)ht.get("entry");
+			ht.put("type", entry);
 			return ht;
 		}
 
@@ -329,36 +329,36 @@ namespace velmeren.fenvozo.admin
 			int result;
 			try
 			{
-				int[] array = new int[2];
-				array[0] = 128;
-				array[1] = 15;
-				string[] array2 = new string[2];
+				int[] field_lengths = new int[FIELD_COUNT];
+				field_lengths[0] = COMPUTER_LENGTH;
+				field_lengths[1] = TYPE_LENGTH;
+				string[] fields = new string[FIELD_COUNT];
 				if (headers)
 				{
-					array2[0] = "Computer";
-					array2[1] = "Type";
-					string str = AdminRealms.buildLine(file_format, array2, array);
-					writer.println(str);
+					fields[0] = "Computer";
+					fields[1] = "Type";
+					string line = AdminRealms.buildLine(file_format, fields, field_lengths);
+					writer.println(line);
 				}
 				Hashtable sessionData = AdminUtils.getSessionData(context);
-				Hashtable hashtable = new Hashtable();
-				int num2 = 0;
+				Hashtable ht = new Hashtable();
+				int count = 0;
 				Enumeration enumerator = sessionData.keys();
 				while (enumerator.hasMoreElements())
 				{
-					string text = (string)enumerator.nextElement();
-					hashtable.put("key", text);
-					string text2 = (string)sessionData.get(text);
-					hashtable.put("entry", text2);
-					hashtable = AdminComputers.getComputerEntry(context, hashtable);
-					array2[0] = (string)hashtable.get("computer");
-					array2[1] = (string)hashtable.get("type");
-					string str2 = AdminRealms.buildLine(file_format, array2, array);
-					writer.println(str2);
-					num2++;
-					hashtable.clear();
+					string key = (string)enumerator.nextElement();
+					ht.put("key", key);
+					string entry = (string)sessionData.get(key);
+					ht.put("entry", entry);
+					ht = AdminComputers.getComputerEntry(context, ht);
+					fields[0] = (string)ht.get("computer");
+					fields[1] = (string)ht.get("type");
+					string line = AdminRealms.buildLine(file_format, fields, field_lengths);
+					writer.println(line);
+					count++;
+					ht.clear();
 				}
-				result = num2;
+				result = count;
 			}
 			finally
 			{
@@ -373,13 +373,13 @@ namespace velmeren.fenvozo.admin
 		})]
 		public static bool importComputer(AdminContext context, string file_format, string line, bool overwrite)
 		{
-			string[] array = new string[2];
-			array[0] = "computer";
-			array[1] = "type";
-			int[] array2 = new int[2];
-			array2[0] = 128;
-			array2[1] = 15;
-			if (!AdminRealms.parseLine(context, file_format, line, array, array2))
+			string[] field_names = new string[FIELD_COUNT];
+			field_names[0] = "computer";
+			field_names[1] = "type";
+			int[] field_lengths = new int[FIELD_COUNT];
+			field_lengths[0] = COMPUTER_LENGTH;
+			field_lengths[1] = TYPE_LENGTH;
+			if (!AdminRealms.parseLine(context, file_format, line, field_names, field_lengths))
 			{
 				return false;
 			}
