@@ -67,13 +67,13 @@ namespace velmeren.fenvozo.admin
             {
                 obj = "";
             }
-            text = DString.replace(text, "%access_right%", encodeHtml((string)((Object)obj)));
+            text = DString.replace(text, "%access_right%", encodeHtml((string)obj));
             obj = data.get("key");
             if (obj == null)
             {
                 obj = "";
             }
-            text = DString.replace(text, "%key%", encodeHtml((string)((Object)obj)));
+            text = DString.replace(text, "%key%", encodeHtml((string)obj));
             AdminUtils.sendItem(context, text);
         }
 
@@ -82,18 +82,18 @@ namespace velmeren.fenvozo.admin
         public static void doRightEntry(AdminContext context)
         {
             context.setForm("right_entry");
-            string text = AdminUtils.getAction(context);
-            if (text == null)
+            string action = AdminUtils.getAction(context);
+            if (action == null)
             {
-                text = "ok";
+                action = "ok";
             }
-            if (StringImpl.equals(text, "help") != false)
+            if (StringImpl.equals(action, "help") != false)
             {
                 AdminUtils.help(context, "rights", "#entry");
             }
             else
             {
-                if (StringImpl.equals(text, "ok") != false)
+                if (StringImpl.equals(action, "ok") != false)
                 {
                     if (verifyRightEntry(context) != false)
                     {
@@ -104,7 +104,7 @@ namespace velmeren.fenvozo.admin
                 }
                 else
                 {
-                    if (StringImpl.equals(text, "cancel") != false)
+                    if (StringImpl.equals(action, "cancel") != false)
                     {
                         displayRights(context);
                         return;
@@ -122,13 +122,13 @@ namespace velmeren.fenvozo.admin
                                                                                          , "rights"));
             context.error_message.setLength(0);
             java.util.Hashtable data = context.data;
-            string text;
-            string text3 = "";
+            string access_right;
+            string key = "";
             Object obj = context.request.getParameter("key");
             if (obj != null)
             {
-                text3 = (string)((Object)obj);
-                data.put("key", text3);
+                key = (string)obj;
+                data.put("key", key);
             }
             obj = context.request.getParameter("access_right");
             if (obj == null)
@@ -143,8 +143,8 @@ namespace velmeren.fenvozo.admin
             }
             else
             {
-                text = StringImpl.trim((string)obj);
-                if (StringImpl.length(text) == 0)
+                access_right = StringImpl.trim((string)obj);
+                if (StringImpl.length(access_right) == 0)
                 {
                     context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.is_required"
                                                                                           , "Access Right"));
@@ -156,17 +156,17 @@ namespace velmeren.fenvozo.admin
                 }
                 else
                 {
-                    if (StringImpl.equals(text3, text) != false)
+                    if (StringImpl.equals(key, access_right) != false)
                     {
-                        data.put("access_right", text);
+                        data.put("access_right", access_right);
                     }
                     else
                     {
-                        if (AdminUtils.getFormEntry(context, "rights", text) != null)
+                        if (AdminUtils.getFormEntry(context, "rights", access_right) != null)
                         {
                             context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.already_exists"
                                                                                                   , "Access Right"
-                                                                                                  , text));
+                                                                                                  , access_right));
                             obj = rightEntry.get("access_right");
                             if (obj != null)
                             {
@@ -175,7 +175,7 @@ namespace velmeren.fenvozo.admin
                         }
                         else
                         {
-                            data.put("access_right", text);
+                            data.put("access_right", access_right);
                         }
                     }
                 }
@@ -193,14 +193,13 @@ namespace velmeren.fenvozo.admin
         {
             java.util.Hashtable data = context.data;
             Object obj = data.get("key");
-            string text = (string)((Object)data.get("access_right"));
-            string text2 = "";
+            string access_right = (string)data.get("access_right");
             data = AdminUtils.getSessionData(context, "rights");
             if (obj != null)
             {
                 data.remove(obj);
             }
-            data.put(text, text2);
+            data.put(access_right, "");
             AdminUtils.putSessionData(context, "rights", data);
         }
 
@@ -219,9 +218,9 @@ namespace velmeren.fenvozo.admin
             {
                 return ht;
             }
-            string text = (string)((Object)obj);
-            ht.put("key", text);
-            ht.put("access_right", text);
+            string key = (string)obj;
+            ht.put("key", key);
+            ht.put("access_right", key);
             return ht;
         }
 
@@ -241,35 +240,35 @@ namespace velmeren.fenvozo.admin
             int result;
             try
             {
-                string text6;
-                int[] array = new int[1];
-                array[0] = ACCESS_RIGHT_LENGTH;
-                string[] array2 = new string[1];
+                string line;
+                int[] field_lengths = new int[FIELD_COUNT];
+                field_lengths[0] = ACCESS_RIGHT_LENGTH;
+                string[] fields = new string[FIELD_COUNT];
                 if (headers != false)
                 {
-                    array2[0] = "Access_Right";
-                    text6 = AdminRealms.buildLine(file_format, array2, array);
-                    printWriter.println(text6);
+                    fields[0] = "Access_Right";
+                    line = AdminRealms.buildLine(file_format, fields, field_lengths);
+                    printWriter.println(line);
                 }
                 java.util.Hashtable sessionData = AdminUtils.getSessionData(context
                                                                           , context.form);
                 java.util.Hashtable entry = new java.util.Hashtable();
-                int num = 0;
+                int count = 0;
                 java.util.Enumeration keys = sessionData.keys();
                 while (keys.hasMoreElements() == true)
                 {
-                    string key = (string)((Object)keys.nextElement());
+                    string key = (string)keys.nextElement();
                     entry.put("key", key);
-                    string value = (string)((Object)sessionData.get(key));
+                    string value = (string)sessionData.get(key);
                     entry.put("entry", value);
                     entry = getRightEntry(context, entry);
-                    array2[0] = (string)((Object)entry.get("access_right"));
-                    text6 = AdminRealms.buildLine(file_format, array2, array);
-                    printWriter.println(text6);
-                    num++;
+                    fields[0] = (string)entry.get("access_right");
+                    line = AdminRealms.buildLine(file_format, fields, field_lengths);
+                    printWriter.println(line);
+                    count++;
                     entry.clear();
                 }
-                result = num;
+                result = count;
             }
             finally
             {
@@ -283,11 +282,11 @@ namespace velmeren.fenvozo.admin
         public static bool importRight(AdminContext context, string file_format
                                      , string line, bool overwrite)
         {
-            string[] array = new string[1];
-            array[0] = "access_right";
-            int[] array2 = new int[1];
-            array2[0] = ACCESS_RIGHT_LENGTH;
-            if (AdminRealms.parseLine(context, file_format, line, array, array2) == false)
+            string[] field_names = new string[FIELD_COUNT];
+            field_names[0] = "access_right";
+            int[] field_lengths = new int[FIELD_COUNT];
+            field_lengths[0] = ACCESS_RIGHT_LENGTH;
+            if (AdminRealms.parseLine(context, file_format, line, field_names, field_lengths) == false)
             {
                 return false;
             }
