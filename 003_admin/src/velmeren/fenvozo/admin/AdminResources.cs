@@ -61,7 +61,7 @@ namespace velmeren.fenvozo.admin
             {
                 obj = AdminUtils.getRealm(context);
             }
-            string realm = (string)((Object)obj);
+            string realm = (string)obj;
             AdminUtils.putRealm(context, realm);
             text = DString.replace(text, "%realm%", encodeHtml(realm));
             java.lang.StringBuffer stringBuffer = new java.lang.StringBuffer();
@@ -71,18 +71,18 @@ namespace velmeren.fenvozo.admin
             java.util.Hashtable sessionData = AdminUtils.getSessionData(adminContext);
             string[] array = new string[sessionData.size()];
             java.util.Enumeration keys = sessionData.keys();
-            string url;
+            string key;
             while (keys.hasMoreElements() == true)
             {
-                url = (string)((Object)keys.nextElement());
-                string message = url;
-                if (StringImpl.length(message) > 50)
+                key = (string)keys.nextElement();
+                string label = key;
+                if (StringImpl.length(label) > 50)
                 {
-                    message = StringImpl.substring(message, 0, 50);
+                    label = StringImpl.substring(label, 0, 50);
                 }
                 stringBuffer.append("<option value = \"");
-                stringBuffer.append(encodeHtml(url));
-                if (StringImpl.equals(url, realm) != false)
+                stringBuffer.append(encodeHtml(key));
+                if (StringImpl.equals(key, realm) != false)
                 {
                     stringBuffer.append("\" SELECTED>");
                 }
@@ -90,7 +90,7 @@ namespace velmeren.fenvozo.admin
                 {
                     stringBuffer.append("\">");
                 }
-                stringBuffer.append(encodeHtml(message));
+                stringBuffer.append(encodeHtml(label));
                 array = AdminUtils.insert(array, stringBuffer.ToString());
                 stringBuffer.setLength(0);
             }
@@ -106,13 +106,13 @@ namespace velmeren.fenvozo.admin
             {
                 obj = "";
             }
-            text = DString.replace(text, "%alias%", encodeHtml((string)((Object)obj)));
+            text = DString.replace(text, "%alias%", encodeHtml((string)obj));
             obj = data.get("acls");
             if (obj == null)
             {
                 obj = "";
             }
-            string text2 = (string)((Object)obj);
+            string text2 = (string)obj;
             adminContext = new AdminContext(context.request, context.response);
             adminContext.setForm("acls");
             java.util.Hashtable sessionData2 = AdminUtils.getSessionData(adminContext);
@@ -121,15 +121,15 @@ namespace velmeren.fenvozo.admin
             keys = sessionData2.keys();
             while (keys.hasMoreElements() == true)
             {
-                url = (string)((Object)keys.nextElement());
-                string message = url;
-                if (StringImpl.length(message) > 50)
+                key = (string)keys.nextElement();
+                string label = key;
+                if (StringImpl.length(label) > 50)
                 {
-                    message = StringImpl.substring(message, 0, 50);
+                    label = StringImpl.substring(label, 0, 50);
                 }
                 stringBuffer.append("<option value = \"");
-                stringBuffer.append(encodeHtml(url));
-                int num = DString.find(text2, ',', url);
+                stringBuffer.append(encodeHtml(key));
+                int num = DString.find(text2, ',', key);
                 if (num == -1)
                 {
                     stringBuffer.append("\">");
@@ -138,7 +138,7 @@ namespace velmeren.fenvozo.admin
                 {
                     stringBuffer.append("\" SELECTED>");
                 }
-                stringBuffer.append(encodeHtml(message));
+                stringBuffer.append(encodeHtml(label));
                 array2 = AdminUtils.insert(array2, stringBuffer.ToString());
                 stringBuffer.setLength(0);
             }
@@ -154,7 +154,7 @@ namespace velmeren.fenvozo.admin
             {
                 obj = "";
             }
-            text = DString.replace(text, "%key%", encodeHtml((string)((Object)obj)));
+            text = DString.replace(text, "%key%", encodeHtml((string)obj));
             AdminUtils.sendItem(context, text);
         }
 
@@ -163,18 +163,18 @@ namespace velmeren.fenvozo.admin
         public static void doResourceEntry(AdminContext context)
         {
             context.setForm("resource_entry");
-            string text = AdminUtils.getAction(context);
-            if (text == null)
+            string action = AdminUtils.getAction(context);
+            if (action == null)
             {
-                text = "ok";
+                action = "ok";
             }
-            if (StringImpl.equals(text, "help") != false)
+            if (StringImpl.equals(action, "help") != false)
             {
                 AdminUtils.help(context, "resources", "#entry");
             }
             else
             {
-                if (StringImpl.equals(text, "ok") != false)
+                if (StringImpl.equals(action, "ok") != false)
                 {
                     if (verifyResourceEntry(context) != false)
                     {
@@ -185,12 +185,12 @@ namespace velmeren.fenvozo.admin
                 }
                 else
                 {
-                    if (StringImpl.equals(text, "cancel") != false)
+                    if (StringImpl.equals(action, "cancel") != false)
                     {
                         displayResources(context);
                         return;
                     }
-                    if (StringImpl.equals(text, "change") != false)
+                    if (StringImpl.equals(action, "change") != false)
                     {
                         changeResourceRealm(context);
                     }
@@ -206,7 +206,7 @@ namespace velmeren.fenvozo.admin
             java.util.Hashtable data = context.data;
             string text;
             java.util.Hashtable entry;
-            string message = "";
+            string key = "";
             Object obj = context.request.getParameter("key");
             if (obj == null)
             {
@@ -214,9 +214,9 @@ namespace velmeren.fenvozo.admin
             }
             else
             {
-                message = (string)((Object)obj);
-                data.put("key", message);
-                if (StringImpl.length(message) > 0)
+                key = (string)obj;
+                data.put("key", key);
+                if (StringImpl.length(key) > 0)
                 {
                     entry = getResourceEntry(context, AdminUtils.getFormData(context, "resources"));
                     context.error_message.setLength(0);
@@ -254,7 +254,7 @@ namespace velmeren.fenvozo.admin
                 }
                 else
                 {
-                    if (StringImpl.equals(message, text) != false)
+                    if (StringImpl.equals(key, text) != false)
                     {
                         data.put("alias", text);
                     }
@@ -311,12 +311,12 @@ namespace velmeren.fenvozo.admin
             context.error_message.setLength(0);
             java.util.Hashtable data = context.data;
             string text;
-            string text5 = "";
+            string key = "";
             Object obj = context.request.getParameter("key");
             if (obj != null)
             {
-                text5 = (string)((Object)obj);
-                data.put("key", text5);
+                key = (string)obj;
+                data.put("key", key);
             }
             data.put("realm", AdminUtils.getRealm(context));
             obj = context.request.getParameter("alias");
@@ -343,7 +343,7 @@ namespace velmeren.fenvozo.admin
                 }
                 else
                 {
-                    if (StringImpl.equals(text5, text) != false)
+                    if (StringImpl.equals(key, text) != false)
                     {
                         data.put("alias", text);
                     }
@@ -398,8 +398,8 @@ namespace velmeren.fenvozo.admin
         {
             java.util.Hashtable data = context.data;
             Object obj = data.get("key");
-            string text = (string)((Object)data.get("alias"));
-            string text2 = new java.lang.StringBuffer().append(new java.lang.StringBuffer().append(AdminUtils.getRealm(context)).append('&').ToString()).append((string)((Object)data.get("acls"))).ToString();
+            string text = (string)data.get("alias");
+            string text2 = new java.lang.StringBuffer().append(new java.lang.StringBuffer().append(AdminUtils.getRealm(context)).append('&').ToString()).append((string)data.get("acls")).ToString();
             data = AdminUtils.getSessionData(context, "resources");
             if (obj != null)
             {
@@ -424,10 +424,10 @@ namespace velmeren.fenvozo.admin
             {
                 return ht;
             }
-            string text = (string)((Object)obj);
+            string text = (string)obj;
             ht.put("key", text);
             ht.put("alias", text);
-            string text2 = (string)((Object)ht.get("entry"));
+            string text2 = (string)ht.get("entry");
             int num = StringImpl.indexOf(text2, '&');
             string value = StringImpl.substring(text2, 0, num);
             ht.put("realm", value);
@@ -452,55 +452,55 @@ namespace velmeren.fenvozo.admin
             int result;
             try
             {
-                string text8;
-                int num7;
-                int[] array = new int[3];
-                array[0] = URI_LENGTH;
-                array[1] = 15;
-                array[2] = 15;
-                string[] array2 = new string[3];
+                string line;
+                int count;
+                int[] field_lengths = new int[FIELD_COUNT];
+                field_lengths[0] = URI_LENGTH;
+                field_lengths[1] = TYPE_LENGTH;
+                field_lengths[2] = NAME_LENGTH;
+                string[] fields = new string[FIELD_COUNT];
                 if (headers != false)
                 {
-                    array2[0] = "URI";
-                    array2[1] = "Type";
-                    array2[2] = "Name";
-                    text8 = AdminRealms.buildLine(file_format, array2, array);
-                    printWriter.println(text8);
+                    fields[0] = "URI";
+                    fields[1] = "Type";
+                    fields[2] = "Name";
+                    line = AdminRealms.buildLine(file_format, fields, field_lengths);
+                    printWriter.println(line);
                 }
                 java.util.Hashtable sessionData = AdminUtils.getSessionData(context
                                                                           , context.form);
                 java.util.Hashtable entry = new java.util.Hashtable();
-                num7 = 0;
+                count = 0;
                 java.util.Enumeration keys = sessionData.keys();
                 while (keys.hasMoreElements() == true)
                 {
-                    string text = (string)((Object)keys.nextElement());
-                    entry.put("key", text);
-                    string value = (string)((Object)sessionData.get(text));
+                    string key = (string)keys.nextElement();
+                    entry.put("key", key);
+                    string value = (string)sessionData.get(key);
                     entry.put("entry", value);
                     entry = getResourceEntry(context
                                            , entry);
-                    array2[0] = (string)((Object)entry.get("alias"));
-                    string text2 = (string)((Object)entry.get("acls"));
-                    int num = DString.dcount(text2, ',');
-                    for (int i = 0; i < num; i++)
+                    fields[0] = (string)entry.get("alias");
+                    string acls = (string)entry.get("acls");
+                    int acl_count = DString.dcount(acls, ',');
+                    for (int i = 0; i < acl_count; i++)
                     {
-                        string text3 = StringImpl.trim(DString.extract(text2, ','
+                        string acl = StringImpl.trim(DString.extract(acls, ','
                                                                      , i));
-                        int num2 = StringImpl.indexOf(text3, '.');
-                        if (num2 != -1)
+                        int index = StringImpl.indexOf(acl, '.');
+                        if (index != -1)
                         {
-                            array2[1] = StringImpl.substring(text3, 0, num2);
-                            array2[2] = StringImpl.substring(text3, num2 + 1);
-                            text8 = AdminRealms.buildLine(file_format, array2
-                                                        , array);
-                            printWriter.println(text8);
-                            num7++;
+                            fields[1] = StringImpl.substring(acl, 0, index);
+                            fields[2] = StringImpl.substring(acl, index + 1);
+                            line = AdminRealms.buildLine(file_format, fields
+                                                        , field_lengths);
+                            printWriter.println(line);
+                            count++;
                         }
                     }
                     entry.clear();
                 }
-                result = num7;
+                result = count;
             }
             finally
             {
@@ -514,15 +514,15 @@ namespace velmeren.fenvozo.admin
         public static bool importResource(AdminContext context, string file_format
                                         , string line, bool overwrite)
         {
-            string[] array = new string[3];
-            array[0] = "uri";
-            array[1] = "type";
-            array[2] = "name";
-            int[] array2 = new int[3];
-            array2[0] = URI_LENGTH;
-            array2[1] = 15;
-            array2[2] = 15;
-            if (AdminRealms.parseLine(context, file_format, line, array, array2) == false)
+            string[] field_names = new string[FIELD_COUNT];
+            field_names[0] = "uri";
+            field_names[1] = "type";
+            field_names[2] = "name";
+            int[] field_lengths = new int[FIELD_COUNT];
+            field_lengths[0] = URI_LENGTH;
+            field_lengths[1] = TYPE_LENGTH;
+            field_lengths[2] = NAME_LENGTH;
+            if (AdminRealms.parseLine(context, file_format, line, field_names, field_lengths) == false)
             {
                 return false;
             }
@@ -585,19 +585,19 @@ namespace velmeren.fenvozo.admin
                     return false;
                 }
             }
-            string text4 = (string)((Object)context.data.get("key"));
-            string text5 = (string)((Object)context.data.get("value"));
-            if (StringImpl.equals(text, text4) != false)
+            string last_key = (string)context.data.get("key");
+            string last_value = (string)context.data.get("value");
+            if (StringImpl.equals(text, last_key) != false)
             {
-                text5 = new java.lang.StringBuffer().append(new java.lang.StringBuffer().append(text5).append(",").ToString()).append(text2).ToString();
-                text2 = text5;
+                last_value = new java.lang.StringBuffer().append(new java.lang.StringBuffer().append(last_value).append(",").ToString()).append(text2).ToString();
+                text2 = last_value;
             }
             else
             {
-                if (StringImpl.length(text4) > 0)
+                if (StringImpl.length(last_key) > 0)
                 {
-                    context.data.put("alias", text4);
-                    context.data.put("acls", text5);
+                    context.data.put("alias", last_key);
+                    context.data.put("acls", last_value);
                     updateResourceEntry(context);
                 }
             }
