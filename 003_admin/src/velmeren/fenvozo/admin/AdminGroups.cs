@@ -64,14 +64,14 @@ namespace velmeren.fenvozo.admin
 			System.String temp;
 			
 			html = DString.replace(html, "%error_message%", context.error_message.ToString());
-			System.Object oTemp_0;
-			if (null == (oTemp_0 = data.get("group")))
-				oTemp_0 = "";
-			temp = (System.String) oTemp_0;
+			System.Object obj;
+			if (null == (obj = data.get("group")))
+				obj = "";
+			temp = (System.String) obj;
 			html = DString.replace(html, "%group%", escapeHtml(temp));
-			if (null == (oTemp_0 = data.get("users")))
-				oTemp_0 = "";
-			System.String users = (System.String) oTemp_0;
+			if (null == (obj = data.get("users")))
+				obj = "";
+			System.String users = (System.String) obj;
 			
 			int i, index;
 			System.Text.StringBuilder option = new System.Text.StringBuilder();
@@ -84,11 +84,9 @@ namespace velmeren.fenvozo.admin
 			java.util.Enumeration keyEnum = ht.keys();
 			while (keyEnum.hasMoreElements())
 			{
-				System.Object tempObject;
-				tempObject = keyEnum.nextElement();
-				htemp = (System.String) tempObject;
+				htemp = (System.String) keyEnum.nextElement();
 				temp = htemp;
-				if (((System.String) temp).Length > 50)
+				if (temp.Length > 50)
 					temp = StringSupport.Substring(temp, 0, 50);
 				
 				index = DString.find(users,',', htemp);
@@ -104,7 +102,7 @@ namespace velmeren.fenvozo.admin
 				}
 				option.Append(escapeHtml(temp));
 				entries = AdminUtils.insert(entries, option.ToString());
-				option.Remove(0, option.Length - 0);
+				option.Remove(0, option.Length);
 			}
 			
 			int entries_count = entries.Length;
@@ -115,9 +113,9 @@ namespace velmeren.fenvozo.admin
 			}
 			
 			html = DString.replace(html, "%users%", option.ToString());
-			if (null == (oTemp_0 = data.get("key")))
-				oTemp_0 = "";
-			temp = (System.String) oTemp_0;
+			if (null == (obj = data.get("key")))
+				obj = "";
+			temp = (System.String) obj;
 			html = DString.replace(html, "%key%", escapeHtml(temp));
 			
 			AdminUtils.sendItem(context, html);
@@ -164,39 +162,39 @@ namespace velmeren.fenvozo.admin
 			
 			java.util.Hashtable Values = context.data;
 
-            System.Object TempPreExistingKey;
+            System.Object obj;
             System.String ExistingKey;
 
-            TempPreExistingKey = "";
+            obj = "";
             ExistingKey = "";
 
             System.String TempKey;
 			
 			// Preexisting Key
-			if ((TempPreExistingKey = context.request.getParameter("key")) != null)
+			if ((obj = context.request.getParameter("key")) != null)
 			{
-				ExistingKey = (System.String) TempPreExistingKey;
+				ExistingKey = (System.String) obj;
 				Values.put("key", ExistingKey);
 			}
 			
 			// Group Name
-			if ((TempPreExistingKey = context.request.getParameter("group")) == null)
+			if ((obj = context.request.getParameter("group")) == null)
 			{
 				context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.is_required", "Group"));
-				if ((TempPreExistingKey = data.get("group")) != null)
+				if ((obj = data.get("group")) != null)
 				{
-					Values.put("group", TempPreExistingKey);
+					Values.put("group", obj);
 				}
 			}
 			else
 			{
-				TempKey = StringSupport.Trim((System.String) TempPreExistingKey);
+				TempKey = StringSupport.Trim((System.String) obj);
 				if (StringSupport.Length(TempKey) == 0)
 				{
 					context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.is_required", "Group"));
-					if ((TempPreExistingKey = data.get("group")) != null)
+					if ((obj = data.get("group")) != null)
 					{
-						Values.put("group", TempPreExistingKey);
+						Values.put("group", obj);
 					}
 				}
 				else
@@ -208,9 +206,9 @@ namespace velmeren.fenvozo.admin
 					else if (AdminUtils.getFormEntry(context, "groups", TempKey) != null)
 					{
 						context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.already_exists", "Group", escapeHtml(TempKey)));
-						if ((TempPreExistingKey = data.get("group")) != null)
+						if ((obj = data.get("group")) != null)
 						{
-							Values.put("group", TempPreExistingKey);
+							Values.put("group", obj);
 						}
 					}
 					else
@@ -220,23 +218,23 @@ namespace velmeren.fenvozo.admin
 				}
 			}
 			// Users
-			if ((TempPreExistingKey = context.request.getParameterValues("users")) == null)
+			if ((obj = context.request.getParameterValues("users")) == null)
 			{
 				context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.are_required", "Users"));
-				if ((TempPreExistingKey = data.get("users")) != null)
+				if ((obj = data.get("users")) != null)
 				{
-					Values.put("users", TempPreExistingKey);
+					Values.put("users", obj);
 				}
 			}
 			else
 			{
-				System.String[] temp = (System.String[]) TempPreExistingKey;
+				System.String[] temp = (System.String[]) obj;
 				if (temp.Length == 0)
 				{
 					context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.are_required", "Users"));
-					if ((TempPreExistingKey = data.get("users")) != null)
+					if ((obj = data.get("users")) != null)
 					{
-						Values.put("users", TempPreExistingKey);
+						Values.put("users", obj);
 					}
 				}
 				else
@@ -325,8 +323,8 @@ namespace velmeren.fenvozo.admin
 					
 					ht.put("key", key);
 					
-					System.String preExistingValue = (System.String) sessionData.get(key);
-					ht.put("entry", preExistingValue);
+					System.String entry = (System.String) sessionData.get(key);
+					ht.put("entry", entry);
 					ht = getGroupEntry(context, ht);
 					items[0] = (System.String) ht.get("group");
 					
@@ -365,28 +363,28 @@ namespace velmeren.fenvozo.admin
 			if (!AdminRealms.parseLine(context, file_format, line, items, maxLength))
 				return false;
 			
-			System.Object preExistingValue = context.data.get("groupname");
-			if (preExistingValue == null)
+			System.Object obj = context.data.get("groupname");
+			if (obj == null)
 			{
 				context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.was_not_found", "groupname", line));
 				return false;
 			}
 			
-			System.String groupname = StringSupport.Trim((System.String) preExistingValue);
+			System.String groupname = StringSupport.Trim((System.String) obj);
 			if (StringSupport.Length(groupname) == 0)
 			{
 				context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.was_not_found", "groupname", line));
 				return false;
 			}
 			
-			preExistingValue = context.data.get("username");
-			if (preExistingValue == null)
+			obj = context.data.get("username");
+			if (obj == null)
 			{
 				context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.was_not_found", "username", line));
 				return false;
 			}
 			
-			System.String username = StringSupport.Trim((System.String) preExistingValue);
+			System.String username = StringSupport.Trim((System.String) obj);
 			if (StringSupport.Length(username) == 0)
 			{
 				context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.was_not_found", "username", line));
@@ -421,11 +419,11 @@ namespace velmeren.fenvozo.admin
 		
 		public static void  importLastGroup(AdminContext context, System.String file_format)
 		{
-			System.Object preExistingValue = context.data.get("key");
-			if (preExistingValue == null)
+			System.Object obj = context.data.get("key");
+			if (obj == null)
 				return;
 			
-			System.String key = StringSupport.Trim((System.String) preExistingValue);
+			System.String key = StringSupport.Trim((System.String) obj);
 			if (StringSupport.Length(key) == 0)
 				return ;
 			
