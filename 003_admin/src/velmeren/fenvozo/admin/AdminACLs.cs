@@ -126,7 +126,7 @@ public sealed class AdminACLs
             String key = "group." + (String) keys.nextElement();
             String text = key;
             if (text.Length > 50)
-                text = text.Substring(0, (Math.Min(50, text.Length)) - (0));
+                text = text.Substring(0, 50);
             
             // append ID parameter
             item_buffer.Append(htmlEncode(key));
@@ -164,7 +164,7 @@ public sealed class AdminACLs
             String key = "user." + (String) keys.nextElement();
             String text = key;
             if (text.Length > 50)
-                text = text.Substring(0, (Math.Min(50, text.Length)) - (0));
+                text = text.Substring(0, 50);
             
             // append ID parameter
             item_buffer.Append(htmlEncode(key));
@@ -202,7 +202,7 @@ public sealed class AdminACLs
             key = (String) session_data.get(key) + '.' + key;
             String text = key;
             if (text.Length > 50)
-                text = text.Substring(0, (Math.Min(50, text.Length)) - (0));
+                text = text.Substring(0, 50);
             
             // append ID parameter
             item_buffer.Append(htmlEncode(key));
@@ -248,7 +248,7 @@ public sealed class AdminACLs
             String key = (String) keys.nextElement();
             String text = key;
             if (text.Length > 50)
-                text = text.Substring(0, (Math.Min(50, text.Length)) - (0));
+                text = text.Substring(0, 50);
             
             // append ID parameter
             item_buffer.Append(htmlEncode(key));
@@ -459,7 +459,7 @@ public sealed class AdminACLs
         Object access_rights = data.get("access_rights");
         if (access_rights == null)
             access_rights = "";
-        String access_righEntry = (String) access_rights;
+        String access_rights_entry = (String) access_rights;
 
         // remove any previous entry
         Hashtable session_data = AdminUtils.getSessionData(context, "acls");
@@ -467,7 +467,7 @@ public sealed class AdminACLs
             session_data.remove(key);
         
         // insert new/changed entry
-        session_data.put(access_list, access_righEntry);
+        session_data.put(access_list, access_rights_entry);
         AdminUtils.putSessionData(context, "acls", session_data);
     }
     
@@ -503,10 +503,10 @@ public sealed class AdminACLs
         ht.put("access_list", keyEntry);
         
         // access access rigths from original data
-        String access_righEntry = (String) ht.get("entry");
+        String access_rights_entry = (String) ht.get("entry");
         
         // reset the rights
-        ht.put("access_rights", access_righEntry);
+        ht.put("access_rights", access_rights_entry);
         
         return ht;
     }
