@@ -154,7 +154,7 @@ namespace velmeren.fenvozo.admin
 			}
 			else
 			{
-				String vpassword_trim = ((String)vpassword).Trim();
+				String vpassword_trim = vpassword.Trim();
 				if (password.Length == 0 && vpassword_trim.Length == 0) {
 					context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.is_required" , "Password" ));
 					obj = data.get("password" );
