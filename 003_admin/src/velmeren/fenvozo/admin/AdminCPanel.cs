@@ -50,7 +50,7 @@ namespace velmeren.fenvozo.admin
 					((Session)context.session).clear();
 				}
 				context.response.shutdown();
-				fenvozo.shutdown(0);
+				fenvozo.shutdown(Constants.STOP);
 			}
 			else
 			if (String.Equals(action, "restart"))
@@ -67,7 +67,7 @@ namespace velmeren.fenvozo.admin
 					((Session)context.session).clear();
 				}
 				context.response.shutdown();
-				fenvozo.shutdown(32767);
+				fenvozo.shutdown(Constants.RESTART);
 			}
 			else
 			if (String.Equals(action, "manage"))
