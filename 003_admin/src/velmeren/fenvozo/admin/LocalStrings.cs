@@ -13,11 +13,7 @@ namespace velmeren.fenvozo.admin
 		[JavaFlags(0x11)]
 		public string getLocalString(string id)
 		{
-			string id0 = id;
-			System.Int32 tempInt4 = 0;
-			System.Object[] tempObject5;
-			tempObject5 = new System.Object[tempInt4];
-			return getLocalString(id0, tempObject5);
+			return getLocalString(id, new System.Object[0]);
 		}
 		
 		[JavaFlags(0x11)]
@@ -25,54 +21,32 @@ namespace velmeren.fenvozo.admin
 		{
 			string message;
 			message = resource_bundle.getString(id);
-			message = System.Convert.ToString(java.text.MessageFormat.format(message, parameters));
+			message = java.text.MessageFormat.format(message, parameters);
 			return message;
 		}
 		
 		[JavaFlags(0x11)]
 		public string getLocalString(string id, string parameter)
 		{
-			System.Object[] tempObject1;
-			System.Int32 tempInt2 = 1;
-			tempObject1 = new System.Object[tempInt2];
-			tempObject1[0] = parameter;
-			return getLocalString(id, tempObject1);
+			return getLocalString(id, new System.Object[]{parameter});
 		}
 		
 		[JavaFlags(0x11)]
 		public string getLocalString(string id, string parameter1, string parameter2)
 		{
-			System.Object[] tempObject1;
-			System.Int32 tempInt2 = 2;
-			tempObject1 = new System.Object[tempInt2];
-			tempObject1[0] = parameter1;
-			tempObject1[1] = parameter2;
-			return getLocalString(id, tempObject1);
+			return getLocalString(id, new System.Object[]{parameter1, parameter2});
 		}
 		
 		[JavaFlags(0x11)]
 		public string getLocalString(string id, string parameter1, string parameter2, string parameter3)
 		{
-			System.Object[] tempObject1;
-			System.Int32 tempInt2 = 3;
-			tempObject1 = new System.Object[tempInt2];
-			tempObject1[0] = parameter1;
-			tempObject1[1] = parameter2;
-			tempObject1[2] = parameter3;
-			return getLocalString(id, tempObject1);
+			return getLocalString(id, new System.Object[]{parameter1, parameter2, parameter3});
 		}
 		
 		[JavaFlags(0x11)]
 		public string getLocalString(string id, string parameter1, string parameter2, string parameter3, string parameter4)
 		{
-			System.Object[] tempObject1;
-			System.Int32 tempInt2 = 4;
-			tempObject1 = new System.Object[tempInt2];
-			tempObject1[0] = parameter1;
-			tempObject1[1] = parameter2;
-			tempObject1[2] = parameter3;
-			tempObject1[3] = parameter4;
-			return getLocalString(id, tempObject1);
+			return getLocalString(id, new System.Object[]{parameter1, parameter2, parameter3, parameter4});
 		}
 
 		[JavaFlags(0x1a)]
@@ -84,9 +58,9 @@ namespace velmeren.fenvozo.admin
 		[JavaFlags(0x1a)]
 		private static java.util.ResourceBundle getBundle(string name, java.util.Locale locale)
 		{
-			name = System.Convert.ToString(new System.Text.StringBuilder().Append('/').Append(com.ms.vjsharp.lang.StringImpl.replace(name, '.', '/')).ToString());
+			name = new System.Text.StringBuilder().Append('/').Append(com.ms.vjsharp.lang.StringImpl.replace(name, '.', '/')).ToString();
 			if (locale == null)
-				return _getBundle(System.Convert.ToString(new System.Text.StringBuilder().Append(name).Append("_").ToString()) + ".properties");
+				return _getBundle(new System.Text.StringBuilder().Append(name).Append("_").ToString() + ".properties");
 			System.Text.StringBuilder language = new System.Text.StringBuilder();
 			System.Text.StringBuilder country = new System.Text.StringBuilder();
 			System.Text.StringBuilder variant = new System.Text.StringBuilder();
@@ -108,7 +82,7 @@ namespace velmeren.fenvozo.admin
 					bundle = _getBundle(System.Convert.ToString(languageName) + ".properties");
 					if (bundle == null)
 					{
-						bundle = _getBundle(System.Convert.ToString(name) + ".properties");
+						bundle = _getBundle(name + ".properties");
 					}
 				}
 			}
