@@ -19,61 +19,61 @@ public sealed partial class AdminServer
 
 			str = DString.replace(str, "%error_message%", context.error_message.ToString());
 
-			Object o = (Object)ht.get((Object)"username");
+			Object o = ht.get("username");
 			if (o == null) o = "";
 			str = DString.replace(str, "%username%", escapeMarkup((String)o));
 
-			o = (Object)ht.get((Object)"password");
+			o = ht.get("password");
 			if (o == null) o = "";
 			str = DString.replace(str, "%password%", escapeMarkup((String)o));
 
 			str = DString.replace(str, "%vpassword%", escapeMarkup((String)o));
 
-			o = (Object)ht.get((Object)"default");
+			o = ht.get("default");
 			if (o == null) o = "";
 			str = DString.replace(str, "%default%", escapeMarkup((String)o));
 
-			o = (Object)ht.get((Object)"input_buffer_size");
+			o = ht.get("input_buffer_size");
 			if (o == null) o = "-1";
 			str = DString.replace(str, "%input_buffer_size%", escapeMarkup((String)o));
 
-			o = (Object)ht.get((Object)"output_buffer_size");
+			o = ht.get("output_buffer_size");
 			if (o == null) o = "8192";
 			str = DString.replace(str, "%output_buffer_size%", escapeMarkup((String)o));
 
-			o = (Object)ht.get((Object)"max_request_header_length");
+			o = ht.get("max_request_header_length");
 			if (o == null) o = "-1";
 			str = DString.replace(str, "%max_request_header_length%", escapeMarkup((String)o));
 
-			o = (Object)ht.get((Object)"max_request_header_count");
+			o = ht.get("max_request_header_count");
 			if (o == null) o = "-1";
 			str = DString.replace(str, "%max_request_header_count%", escapeMarkup((String)o));
 
-			o = (Object)ht.get((Object)"max_request_content_length");
+			o = ht.get("max_request_content_length");
 			if (o == null) o = "-1";
 			str = DString.replace(str, "%max_request_content_length%", escapeMarkup((String)o));
 
-			o = (Object)ht.get((Object)"max_client_requests");
+			o = ht.get("max_client_requests");
 			if (o == null) o = "-1";
 			str = DString.replace(str, "%max_client_requests%", escapeMarkup((String)o));
 
-			o = (Object)ht.get((Object)"contextdir");
+			o = ht.get("contextdir");
 			if (o == null) o = "./contexts";
 			str = DString.replace(str, "%contextdir%", escapeMarkup((String)o));
 
-			o = (Object)ht.get((Object)"templatesdir");
+			o = ht.get("templatesdir");
 			if (o == null) o = "./templates";
 			str = DString.replace(str, "%templatesdir%", escapeMarkup((String)o));
 
-			o = (Object)ht.get((Object)"shutdown_delay");
+			o = ht.get("shutdown_delay");
 			if (o == null) o = "60";
 			str = DString.replace(str, "%shutdown_delay%", escapeMarkup((String)o));
 
-			o = (Object)ht.get((Object)"connection_pool_interval");
+			o = ht.get("connection_pool_interval");
 			if (o == null) o = "5";
 			str = DString.replace(str, "%connection_pool_interval%", escapeMarkup((String)o));
 
-			o = (Object)ht.get((Object)"server_protocol");
+			o = ht.get("server_protocol");
 			int server_protocol;
 
 			if (o == null)
@@ -108,7 +108,7 @@ public sealed partial class AdminServer
 				str = DString.replace(str, "%server_protocol_http_1_1%", "");
 			}
 
-			o = (Object)ht.get((Object)"shell");
+			o = ht.get("shell");
 			if (o == null) o = "n";
 			if (((String)o).Equals("y", StringComparison.OrdinalIgnoreCase)) {
 				str = DString.replace(str, "%shell_n%", "");
@@ -119,7 +119,7 @@ public sealed partial class AdminServer
 				str = DString.replace(str, "%shell_n%", "CHECKED");
 			}
 
-			o = (Object)ht.get((Object)"security");
+			o = ht.get("security");
 			if (o == null) o = "n";
 			if (((String)o).Equals("y", StringComparison.OrdinalIgnoreCase)) {
 				str = DString.replace(str, "%security_n%", "");
@@ -130,7 +130,7 @@ public sealed partial class AdminServer
 				str = DString.replace(str, "%security_n%", "CHECKED");
 			}
 
-			o = (Object)ht.get((Object)"dns_lookup");
+			o = ht.get("dns_lookup");
 			if (o == null) o = "n";
 			if (((String)o).Equals("y", StringComparison.OrdinalIgnoreCase)) {
 				str = DString.replace(str, "%dns_lookup_n%", "");
@@ -141,7 +141,7 @@ public sealed partial class AdminServer
 				str = DString.replace(str, "%dns_lookup_n%", "CHECKED");
 			}
 
-			o = (Object)ht.get((Object)"servlet_chaining");
+			o = ht.get("servlet_chaining");
 			if (o == null) o = "n";
 			if (((String)o).Equals("y", StringComparison.OrdinalIgnoreCase)) {
 				str = DString.replace(str, "%servlet_chaining_n%", "");
@@ -152,7 +152,7 @@ public sealed partial class AdminServer
 				str = DString.replace(str, "%servlet_chaining_n%", "CHECKED");
 			}
 
-			o = (Object)ht.get((Object)"remote_admin");
+			o = ht.get("remote_admin");
 			if (o == null) o = "n";
 			if (((String)o).Equals("y", StringComparison.OrdinalIgnoreCase)) {
 				str = DString.replace(str, "%remote_admin_n%", "");
@@ -163,7 +163,7 @@ public sealed partial class AdminServer
 				str = DString.replace(str, "%remote_admin_n%", "CHECKED");
 			}
 
-			o = (Object)ht.get((Object)"debug");
+			o = ht.get("debug");
 			if (o == null) o = "n";
 			if (((String)o).Equals("y", StringComparison.OrdinalIgnoreCase)) {
 				str = DString.replace(str, "%debug_n%", "");
@@ -174,7 +174,7 @@ public sealed partial class AdminServer
 				str = DString.replace(str, "%debug_n%", "CHECKED");
 			}
 
-			o = (Object)ht.get((Object)"obscure_server");
+			o = ht.get("obscure_server");
 			if (o == null) o = "n";
 			if (((String)o).Equals("y", StringComparison.OrdinalIgnoreCase)) {
 				str = DString.replace(str, "%obscure_server_n%", "");
@@ -185,7 +185,7 @@ public sealed partial class AdminServer
 				str = DString.replace(str, "%obscure_server_n%", "CHECKED");
 			}
 
-			o = (Object)ht.get((Object)"multiline_request_headers");
+			o = ht.get("multiline_request_headers");
 			if (o == null) o = "n";
 			if (((String)o).Equals("y", StringComparison.OrdinalIgnoreCase)) {
 				str = DString.replace(str, "%multiline_request_headers_n%", "");
@@ -196,7 +196,7 @@ public sealed partial class AdminServer
 				str = DString.replace(str, "%multiline_request_headers_n%", "CHECKED");
 			}
 
-			o = (Object)ht.get((Object)"content_negotiation");
+			o = ht.get("content_negotiation");
 			if (o == null) o = "n";
 			if (((String)o).Equals("y", StringComparison.OrdinalIgnoreCase)) {
 				str = DString.replace(str, "%content_negotiation_n%", "");
@@ -207,7 +207,7 @@ public sealed partial class AdminServer
 				str = DString.replace(str, "%content_negotiation_n%", "CHECKED");
 			}
 
-			o = (Object)ht.get((Object)"send_vary");
+			o = ht.get("send_vary");
 			if (o == null) o = "n";
 			if (((String)o).Equals("y", StringComparison.OrdinalIgnoreCase)) {
 				str = DString.replace(str, "%send_vary_n%", "");
@@ -218,36 +218,36 @@ public sealed partial class AdminServer
 				str = DString.replace(str, "%send_vary_n%", "CHECKED");
 			}
 
-			o = (Object)ht.get((Object)"default_language");
+			o = ht.get("default_language");
 			if (o == null) o = "";
 			str = DString.replace(str, "%default_language%", escapeMarkup((String)o));
 
-			o = (Object)ht.get((Object)"default_country");
+			o = ht.get("default_country");
 			if (o == null) o = "";
 			str = DString.replace(str, "%default_country%", escapeMarkup((String)o));
 
-			o = (Object)ht.get((Object)"default_variant");
+			o = ht.get("default_variant");
 			if (o == null) o = "";
 			str = DString.replace(str, "%default_variant%", escapeMarkup((String)o));
 
-			o = (Object)ht.get((Object)"default_charset");
+			o = ht.get("default_charset");
 			if (o == null) o = "";
 			str = DString.replace(str, "%default_charset%", escapeMarkup((String)o));
 
-			o = (Object)ht.get((Object)"default_content_encoding");
+			o = ht.get("default_content_encoding");
 			if (o == null) o = "";
 			str = DString.replace(str, "%default_content_encoding%", escapeMarkup((String)o));
 
-			o = (Object)ht.get((Object)"content_encodings");
+			o = ht.get("content_encodings");
 			if (o == null) o = "";
 			String tmp = DString.replace((String)o, ",", "\n");
 			str = DString.replace(str, "%content_encodings%", escapeMarkup(tmp));
 
-			o = (Object)ht.get((Object)"default_content_type");
+			o = ht.get("default_content_type");
 			if (o == null) o = "";
 			str = DString.replace(str, "%default_content_type%", escapeMarkup((String)o));
 
-			o = (Object)ht.get((Object)"content_types");
+			o = ht.get("content_types");
 			if (o == null) o = "";
 			tmp = DString.replace((String)o, ",", "\n");
 			str = DString.replace(str, "%content_types%", escapeMarkup(tmp));
