@@ -134,7 +134,7 @@ public sealed class AdminArchives
 			Hashtable orig_data = getArchiveEntry(context, AdminUtils.getFormData(context, "archives"));
 			context.error_message.setLength(0);
 			Hashtable data = context.data;
-			System.String value_Renamed;
+			System.String value;
 			System.String orig_key = "";
 			System.Object val = context.request.getParameter("key");
 			if (val != null)
@@ -152,25 +152,25 @@ public sealed class AdminArchives
 			}
 			else
 			{
-				value_Renamed = StringImpl.trim((System.String) val);
-				if (StringImpl.length(value_Renamed) == 0)
+				value = StringImpl.trim((System.String) val);
+				if (StringImpl.length(value) == 0)
 				{
 					context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.is_required", "Timestamp"));
 					val = orig_data.get("timestamp");
 					if (val != null)
 						data.put("timestamp", val);
 				}
-				else if (StringImpl.equals(orig_key, value_Renamed))
-					data.put("timestamp", value_Renamed);
-				else if (AdminUtils.getFormEntry(context, "archives", value_Renamed) != null)
+				else if (StringImpl.equals(orig_key, value))
+					data.put("timestamp", value);
+				else if (AdminUtils.getFormEntry(context, "archives", value) != null)
 				{
-					context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.already_exists", "Archive", System.Net.WebUtility.HtmlEncode(value_Renamed)));
+					context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.already_exists", "Archive", System.Net.WebUtility.HtmlEncode(value)));
 					val = orig_data.get("timestamp");
 					if (val != null)
 						data.put("timestamp", val);
 				}
 				else
-					data.put("timestamp", value_Renamed);
+					data.put("timestamp", value);
 			}
 			val = context.request.getParameter("directory");
 			if (val == null)
@@ -182,8 +182,8 @@ public sealed class AdminArchives
 			}
 			else
 			{
-				value_Renamed = StringImpl.trim((System.String) val);
-				if (StringImpl.length(value_Renamed) == 0)
+				value = StringImpl.trim((System.String) val);
+				if (StringImpl.length(value) == 0)
 				{
 					context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.is_required", "Directory"));
 					val = orig_data.get("directory");
@@ -191,7 +191,7 @@ public sealed class AdminArchives
 						data.put("directory", val);
 				}
 				else
-					data.put("directory", value_Renamed);
+					data.put("directory", value);
 			}
 			val = context.request.getParameter("description");
 			if (val == null)
@@ -203,8 +203,8 @@ public sealed class AdminArchives
 			}
 			else
 			{
-				value_Renamed = StringImpl.trim((System.String) val);
-				if (StringImpl.length(value_Renamed) == 0)
+				value = StringImpl.trim((System.String) val);
+				if (StringImpl.length(value) == 0)
 				{
 					context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.is_required", "Description"));
 					val = orig_data.get("description");
@@ -228,11 +228,11 @@ public sealed class AdminArchives
 			System.Object orig_key = data.get("key");
 			System.String timestamp = (System.String) data.get("timestamp");
 			
-			System.String value_Renamed = ((System.String) data.get("directory")) + "&" + ((System.String) data.get("description"));
+			System.String value = ((System.String) data.get("directory")) + "&" + ((System.String) data.get("description"));
 			data = AdminUtils.getSessionData(context, "archives");
 			if (orig_key != null)
 				data.remove(orig_key);
-			data.put(timestamp, value_Renamed);
+			data.put(timestamp, value);
 			AdminUtils.putSessionData(context, "archives", data);
 		}
 		
@@ -253,14 +253,14 @@ public sealed class AdminArchives
 			System.String key = (System.String) val;
 			ht.put("key", key);
 			ht.put("timestamp", key);
-			System.String value_Renamed = (System.String) ht.get("entry");
-			int index = StringImpl.indexOf(value_Renamed, '&');
+			System.String value = (System.String) ht.get("entry");
+			int index = StringImpl.indexOf(value, '&');
 			if (index == - 1)
-				ht.put("directory", value_Renamed);
+				ht.put("directory", value);
 			else
 			{
-				ht.put("directory", StringImpl.substring(value_Renamed, 0, index));
-				System.String desc = StringImpl.substring(value_Renamed, index + 1);
+				ht.put("directory", StringImpl.substring(value, 0, index));
+				System.String desc = StringImpl.substring(value, index + 1);
 				ht.put("description", desc);
 			}
 			return ht;
@@ -273,7 +273,7 @@ public sealed class AdminArchives
 			{
 				formdate = new java.text.SimpleDateFormat("yyyyMMddHHmmss");
 			}
-			return ((java.text.DateFormat) formdate).format(new java.util.Date());
+			return formdate.format(new java.util.Date());
 		}
 		
 [JavaThrownExceptions("2;java/io/IOException;javax/servlet/ServletException;")]
