@@ -51,7 +51,7 @@ namespace velmeren.fenvozo.admin
 				obj = "";
 			}
 			template = velmeren.lang.DString.replace(template, "%open_item%", (string)obj);
-			context.response.setStatus(200);
+			context.response.setStatus(javax.servlet.http.HttpServletResponse.SC_OK);
 			string text3 = "text/html";
 			string defaultCharset = fenvozo.getDefaultCharset();
 			if (defaultCharset != null)
@@ -967,7 +967,7 @@ namespace velmeren.fenvozo.admin
 				}
 			}
 			string[] array = (string[])sessionData.get("items");
-			context.response.setStatus(200);
+			context.response.setStatus(javax.servlet.http.HttpServletResponse.SC_OK);
 			string text4 = "text/html";
 			string defaultCharset = fenvozo.getDefaultCharset();
 			if (defaultCharset != null)
@@ -1260,7 +1260,7 @@ namespace velmeren.fenvozo.admin
 
 		private static string getShortName(string name)
 		{
-			if (name.Length > 40)
+			if (name.Length > ITEMLEN)
 			{
 				int num = name.LastIndexOf(Path.DirectorySeparatorChar);
 				if (num == -1)
@@ -1278,11 +1278,11 @@ namespace velmeren.fenvozo.admin
 					}
 					else if (text.Length > num2)
 					{
-						name = text.Substring(0, 40 - text2.Length - 3) + ".." + Path.DirectorySeparatorChar + text2;
+						name = text.Substring(0, ITEMLEN - text2.Length - 3) + ".." + Path.DirectorySeparatorChar + text2;
 					}
 					else if (text2.Length > num2)
 					{
-						name = text + Path.DirectorySeparatorChar + text2.Substring(0, 40 - text.Length - 3) + "..";
+						name = text + Path.DirectorySeparatorChar + text2.Substring(0, ITEMLEN - text.Length - 3) + "..";
 					}
 				}
 			}

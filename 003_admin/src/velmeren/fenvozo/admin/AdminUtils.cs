@@ -89,8 +89,8 @@ namespace velmeren.fenvozo.admin
 
 					name = (string)enumeration.nextElement();
 					value = name;
-					if (value.Length > 50)
-						value = value.Substring(0, 50);
+					if (value.Length > AdminConstants.MAX_LIST_LENGTH)
+						value = value.Substring(0, AdminConstants.MAX_LIST_LENGTH);
 
 					buffer.append(htmlEncode(name));
 					buffer.append("\">");
@@ -120,8 +120,8 @@ namespace velmeren.fenvozo.admin
 
 					name = (string)enumeration.nextElement();
 					value = name;
-					if (value.Length > 50)
-						value = value.Substring(0, 50);
+					if (value.Length > AdminConstants.MAX_LIST_LENGTH)
+						value = value.Substring(0, AdminConstants.MAX_LIST_LENGTH);
 
 					buffer.append(htmlEncode(name));
 					if (name.Equals(realm))
@@ -149,8 +149,8 @@ namespace velmeren.fenvozo.admin
 				while (enumeration.hasMoreElements()) {
 					name = (string)enumeration.nextElement();
 					value = name;
-					if (value.Length > 50)
-						value = value.Substring(0, 50);
+					if (value.Length > AdminConstants.MAX_LIST_LENGTH)
+						value = value.Substring(0, AdminConstants.MAX_LIST_LENGTH);
 
 					buffer.append(htmlEncode(name));
 					buffer.append("\">");
@@ -166,7 +166,7 @@ namespace velmeren.fenvozo.admin
 				while (enumeration.hasMoreElements()) {
 					name = (string)enumeration.nextElement();
 					value = name;
-					if (value.Length > 50)
+					if (value.Length > AdminConstants.MAX_LIST_LENGTH)
 						value = value.Substring(0, 48);
 
 					string str = "&nbsp;&nbsp;";
@@ -209,8 +209,8 @@ namespace velmeren.fenvozo.admin
 					value = sb.ToString();
 					sb.setLength(0);
 
-					if (value.Length > 50)
-						value = value.Substring(0, 50);
+					if (value.Length > AdminConstants.MAX_LIST_LENGTH)
+						value = value.Substring(0, AdminConstants.MAX_LIST_LENGTH);
 
 					buffer.append(htmlEncode(name));
 					buffer.append("\">");
@@ -225,8 +225,8 @@ namespace velmeren.fenvozo.admin
 				while (enumeration.hasMoreElements()) {
 					name = (string)enumeration.nextElement();
 					value = name;
-					if (value.Length > 50)
-						value = value.Substring(0, 50);
+					if (value.Length > AdminConstants.MAX_LIST_LENGTH)
+						value = value.Substring(0, AdminConstants.MAX_LIST_LENGTH);
 
 					buffer.append(htmlEncode(name));
 					buffer.append("\">");
@@ -1008,7 +1008,7 @@ namespace velmeren.fenvozo.admin
 
 		public static void sendItem(AdminContext _context, string _item)
 		{
-			_context.response.setStatus(200);
+			_context.response.setStatus(HttpServletResponse.SC_OK);
 
 			string	type = "text/html";
 
