@@ -25,12 +25,12 @@ namespace velmeren.fenvozo.admin
 			{
 				obj = fenvozo.getBaseDirectory();
 			}
-			string text = (string)obj;
-			if (text.Length > 1 && text.EndsWith("/"))
+			string basedir = (string)obj;
+			if (basedir.Length > 1 && basedir.EndsWith("/"))
 			{
-				text = text.Substring(0, text.Length - 1);
+				basedir = basedir.Substring(0, basedir.Length - 1);
 			}
-			java.io.File fileInfo = new java.io.File(text);
+			java.io.File fileInfo = new java.io.File(basedir);
 			string fullName = fileInfo.getCanonicalPath();
 			template = velmeren.lang.DString.replace(template, "%basedir%", fullName);
 			fullName = AdminFileSystem.getShortName(fullName);
@@ -41,7 +41,7 @@ namespace velmeren.fenvozo.admin
 				string template2 = AdminUtils.getTemplate("./filesys_open.tf");
 				string text2 = (string)obj;
 				template2 = velmeren.lang.DString.replace(template2, "%filename%", text2);
-				template2 = velmeren.lang.DString.replace(template2, "%basedir%", Utils.encodeURL(text));
+				template2 = velmeren.lang.DString.replace(template2, "%basedir%", Utils.encodeURL(basedir));
 				template2 = velmeren.lang.DString.replace(template2, "%key%", text2);
 				obj = template2;
 				sessionData.remove("filename");
@@ -89,7 +89,7 @@ namespace velmeren.fenvozo.admin
 			}
 			string text4 = "..";
 			string item = velmeren.lang.DString.replace(template3, "%key%", text4);
-			item = velmeren.lang.DString.replace(item, "%basedir%", text);
+			item = velmeren.lang.DString.replace(item, "%basedir%", basedir);
 			item = velmeren.lang.DString.replace(item, "%name%", "..");
 			item = velmeren.lang.DString.replace(item, "%size%", "&nbsp;");
 			item = velmeren.lang.DString.replace(item, "%type%", "DIR");
@@ -120,7 +120,7 @@ namespace velmeren.fenvozo.admin
 					text4 = stringBuilder.ToString();
 					stringBuilder.Length = 0;
 					item = velmeren.lang.DString.replace(template3, "%key%", text4);
-					item = velmeren.lang.DString.replace(item, "%basedir%", text);
+					item = velmeren.lang.DString.replace(item, "%basedir%", basedir);
 					fullName = AdminFileSystem.getShortName(fullName);
 					item = velmeren.lang.DString.replace(item, "%name%", fullName);
 					java.io.File fileInfo2 = new java.io.File(fileInfo, files[i]);
@@ -163,7 +163,7 @@ namespace velmeren.fenvozo.admin
 						text4 = stringBuilder2.ToString();
 						stringBuilder2.Length = 0;
 						item = velmeren.lang.DString.replace(template3, "%key%", text4);
-						item = velmeren.lang.DString.replace(item, "%basedir%", text);
+						item = velmeren.lang.DString.replace(item, "%basedir%", basedir);
 						item = velmeren.lang.DString.replace(item, "%name%", fullName);
 						item = velmeren.lang.DString.replace(item, "%size%", "&nbsp;");
 						item = velmeren.lang.DString.replace(item, "%type%", "DRV");
@@ -554,8 +554,8 @@ namespace velmeren.fenvozo.admin
 			java.util.Hashtable sessionData = AdminUtils.getSessionData(context);
 			string template = AdminUtils.getTemplate(AdminConstants.FILE_SYSTEM_CREATE_DIRECTORY_TEMPLATE);
 			template = velmeren.lang.DString.replace(template, "%error_message%", context.error_message.ToString());
-			string text = (string)sessionData.get("basedir");
-			template = velmeren.lang.DString.replace(template, "%basedir%", text);
+			string basedir = (string)sessionData.get("basedir");
+			template = velmeren.lang.DString.replace(template, "%basedir%", basedir);
 			template = velmeren.lang.DString.replace(template, "%operation%", "create");
 			template = velmeren.lang.DString.replace(template, "%message%", "");
 			template = velmeren.lang.DString.replace(template, "%field_name%", "Directory Name");
@@ -572,7 +572,7 @@ namespace velmeren.fenvozo.admin
 		{
 			context.setForm("filesys");
 			java.util.Hashtable sessionData = AdminUtils.getSessionData(context);
-			string parameter = context.request.getParameter("basedir");
+			string basedir = context.request.getParameter("basedir");
 			string text = context.request.getParameter("value");
 			if (text == null)
 			{
@@ -585,7 +585,7 @@ namespace velmeren.fenvozo.admin
 				context.error_message.append(AdminServlet.local_strings.getLocalString("err.was_not_specified", "Directory Name"));
 				return false;
 			}
-			java.io.File directoryInfo = new java.io.File(new java.io.File(parameter, text).getCanonicalPath());
+			java.io.File directoryInfo = new java.io.File(new java.io.File(basedir, text).getCanonicalPath());
 			if (directoryInfo.exists())
 			{
 				context.error_message.append(AdminServlet.local_strings.getLocalString("err.directory_already_exists", directoryInfo.getCanonicalPath()));
@@ -605,8 +605,8 @@ namespace velmeren.fenvozo.admin
 			java.util.Hashtable sessionData = AdminUtils.getSessionData(context);
 			string template = AdminUtils.getTemplate(AdminConstants.FILE_SYSTEM_FILE_UPLOAD_TEMPLATE);
 			template = velmeren.lang.DString.replace(template, "%error_message%", context.error_message.ToString());
-			string text = (string)sessionData.get("basedir");
-			template = velmeren.lang.DString.replace(template, "%basedir%", text);
+			string basedir = (string)sessionData.get("basedir");
+			template = velmeren.lang.DString.replace(template, "%basedir%", basedir);
 			object obj = sessionData.get("overwrite");
 			if (obj == null)
 			{
@@ -626,9 +626,9 @@ namespace velmeren.fenvozo.admin
 
 		private static void exportItem(AdminContext context)
 		{
-			string parameter = context.request.getParameter("basedir");
+			string basedir = context.request.getParameter("basedir");
 			string path = context.request.getParameter("key");
-			java.io.File fileInfo = new java.io.File(parameter, path);
+			java.io.File fileInfo = new java.io.File(basedir, path);
 			context.response.reset();
 			context.response.setContentType(fenvozo.getMimeType(path));
 			context.response.setContentLength((int)fileInfo.length());
@@ -653,24 +653,24 @@ namespace velmeren.fenvozo.admin
 		{
 			context.setForm("filesys");
 			java.util.Hashtable sessionData = AdminUtils.getSessionData(context);
-			string text = context.request.getParameter("basedir");
+			string basedir = context.request.getParameter("basedir");
 			string text2 = ((string[])sessionData.remove("items"))[0];
 			if (text2.Equals(".."))
 			{
-				int num = text.LastIndexOf(Path.DirectorySeparatorChar);
+				int num = basedir.LastIndexOf(Path.DirectorySeparatorChar);
 				if (num == -1)
 				{
-					text = Path.DirectorySeparatorChar.ToString();
+					basedir = Path.DirectorySeparatorChar.ToString();
 				}
 				else if (num > 0)
 				{
-					text = text.Substring(0, num + 1);
+					basedir = basedir.Substring(0, num + 1);
 				}
 				else
 				{
-					text = Path.DirectorySeparatorChar.ToString();
+					basedir = Path.DirectorySeparatorChar.ToString();
 				}
-				java.io.File fileInfo = new java.io.File(text);
+				java.io.File fileInfo = new java.io.File(basedir);
 				sessionData.put("basedir", fileInfo.getCanonicalPath());
 				return;
 			}
@@ -689,7 +689,7 @@ namespace velmeren.fenvozo.admin
 				}
 				return;
 			}
-			java.io.File fileInfo3 = new java.io.File(text, text2);
+			java.io.File fileInfo3 = new java.io.File(basedir, text2);
 			if (!fileInfo3.exists())
 			{
 				context.error_message.append(AdminServlet.local_strings.getLocalString("err.item_was_not_found", text2));
@@ -707,14 +707,14 @@ namespace velmeren.fenvozo.admin
 		{
 			context.setForm("filesys");
 			java.util.Hashtable sessionData = AdminUtils.getSessionData(context);
-			string text = context.request.getParameter("nbasedir");
-			if (text == null)
+			string nbasedir = context.request.getParameter("nbasedir");
+			if (nbasedir == null)
 			{
 				context.error_message.append(AdminServlet.local_strings.getLocalString("err.basedir_was_not_found"));
 				return;
 			}
-			text = text.Trim();
-			if (text.Length == 0)
+			nbasedir = nbasedir.Trim();
+			if (nbasedir.Length == 0)
 			{
 				context.error_message.append(AdminServlet.local_strings.getLocalString("err.basedir_was_not_found"));
 				return;
@@ -733,20 +733,20 @@ namespace velmeren.fenvozo.admin
 			}
 			if (text2.Equals(".."))
 			{
-				int num = text.LastIndexOf(Path.DirectorySeparatorChar);
+				int num = nbasedir.LastIndexOf(Path.DirectorySeparatorChar);
 				if (num == -1)
 				{
-					text = Path.DirectorySeparatorChar.ToString();
+					nbasedir = Path.DirectorySeparatorChar.ToString();
 				}
 				else if (num > 0)
 				{
-					text = text.Substring(0, num + 1);
+					nbasedir = nbasedir.Substring(0, num + 1);
 				}
 				else
 				{
-					text = Path.DirectorySeparatorChar.ToString();
+					nbasedir = Path.DirectorySeparatorChar.ToString();
 				}
-				java.io.File fileInfo = new java.io.File(text);
+				java.io.File fileInfo = new java.io.File(nbasedir);
 				sessionData.put("nbasedir", fileInfo.getCanonicalPath());
 				return;
 			}
@@ -765,7 +765,7 @@ namespace velmeren.fenvozo.admin
 				}
 				return;
 			}
-			java.io.File fileInfo3 = new java.io.File(text, text2);
+			java.io.File fileInfo3 = new java.io.File(nbasedir, text2);
 			if (!fileInfo3.exists())
 			{
 				context.error_message.append(AdminServlet.local_strings.getLocalString("err.item_was_not_found", text2));
@@ -785,8 +785,8 @@ namespace velmeren.fenvozo.admin
 			java.util.Hashtable sessionData = AdminUtils.getSessionData(context);
 			string template = AdminUtils.getTemplate(AdminConstants.FILE_SYSTEM_DELETE_ITEMS_TEMPLATE);
 			template = velmeren.lang.DString.replace(template, "%error_message%", context.error_message.ToString());
-			string text = (string)sessionData.get("basedir");
-			template = velmeren.lang.DString.replace(template, "%basedir%", text);
+			string basedir = (string)sessionData.get("basedir");
+			template = velmeren.lang.DString.replace(template, "%basedir%", basedir);
 			template = velmeren.lang.DString.replace(template, "%operation%", "delete");
 			StringBuilder stringBuilder = new StringBuilder(AdminServlet.local_strings.getLocalString("html_filesys.delete"));
 			stringBuilder.Append("<br>\n"); // the heading on a line of its own, above the items
@@ -794,7 +794,7 @@ namespace velmeren.fenvozo.admin
 			int num = array.Length;
 			for (int i = 0; i < num; i++)
 			{
-				string shortName = AdminFileSystem.getShortName(Utils.concatPaths(text, array[i].Substring(1)));
+				string shortName = AdminFileSystem.getShortName(Utils.concatPaths(basedir, array[i].Substring(1)));
 				stringBuilder.Append(shortName);
 				stringBuilder.Append("<br>\n");
 			}
@@ -820,7 +820,7 @@ namespace velmeren.fenvozo.admin
 		{
 			context.setForm("filesys");
 			java.util.Hashtable sessionData = AdminUtils.getSessionData(context);
-			string parameter = context.request.getParameter("basedir");
+			string basedir = context.request.getParameter("basedir");
 			string[] array = (string[])sessionData.get("items");
 			bool flag;
 			string text = context.request.getParameter("subdirectories");
@@ -844,7 +844,7 @@ namespace velmeren.fenvozo.admin
 			{
 				string text2 = array[i];
 				string path = text2.Substring(1);
-				java.io.File fileInfo = new java.io.File(parameter, path);
+				java.io.File fileInfo = new java.io.File(basedir, path);
 				if (flag && fileInfo.isDirectory())
 				{
 					AdminFileSystem.delete(fileInfo);
@@ -855,11 +855,11 @@ namespace velmeren.fenvozo.admin
 					arrayList.Add(text2);
 					if (fileInfo.isDirectory())
 					{
-						context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.unable_to_delete_directory", Utils.concatPaths(parameter, path)));
+						context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.unable_to_delete_directory", Utils.concatPaths(basedir, path)));
 					}
 					else
 					{
-						context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.unable_to_delete_file", Utils.concatPaths(parameter, path)));
+						context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.unable_to_delete_file", Utils.concatPaths(basedir, path)));
 					}
 				}
 			}
@@ -887,8 +887,8 @@ namespace velmeren.fenvozo.admin
 			java.util.Hashtable sessionData = AdminUtils.getSessionData(context);
 			string template = AdminUtils.getTemplate(AdminConstants.FILE_SYSTEM_RENAME_ITEM_TEMPLATE);
 			template = velmeren.lang.DString.replace(template, "%error_message%", context.error_message.ToString());
-			string text = (string)sessionData.get("basedir");
-			template = velmeren.lang.DString.replace(template, "%basedir%", text);
+			string basedir = (string)sessionData.get("basedir");
+			template = velmeren.lang.DString.replace(template, "%basedir%", basedir);
 			template = velmeren.lang.DString.replace(template, "%operation%", "rename");
 			string shortName = AdminFileSystem.getShortName(((string[])sessionData.get("items"))[0].Substring(1));
 			template = velmeren.lang.DString.replace(template, "%message%", AdminServlet.local_strings.getLocalString("html_filesys.rename", shortName));
@@ -923,16 +923,16 @@ namespace velmeren.fenvozo.admin
 			java.util.Hashtable sessionData = AdminUtils.getSessionData(context);
 			string template = AdminUtils.getTemplate(template_filename);
 			template = velmeren.lang.DString.replace(template, "%error_message%", context.error_message.ToString());
-			string text = (string)sessionData.get("basedir");
-			template = velmeren.lang.DString.replace(template, "%basedir%", text);
+			string basedir = (string)sessionData.get("basedir");
+			template = velmeren.lang.DString.replace(template, "%basedir%", basedir);
 			object obj = sessionData.get("nbasedir");
 			if (obj == null)
 			{
-				obj = text;
+				obj = basedir;
 			}
-			string text2 = (string)obj;
-			template = velmeren.lang.DString.replace(template, "%nbasedir%", text2);
-			string shortName = AdminFileSystem.getShortName(text2);
+			string nbasedir = (string)obj;
+			template = velmeren.lang.DString.replace(template, "%nbasedir%", nbasedir);
+			string shortName = AdminFileSystem.getShortName(nbasedir);
 			template = velmeren.lang.DString.replace(template, "%name%", shortName);
 			template = velmeren.lang.DString.replace(template, "%operation%", action);
 			obj = sessionData.get("overwrite");
@@ -986,7 +986,7 @@ namespace velmeren.fenvozo.admin
 			int num = array.Length;
 			for (int i = 0; i < num; i++)
 			{
-				shortName = AdminFileSystem.getShortName(Utils.concatPaths(text, array[i].Substring(1)));
+				shortName = AdminFileSystem.getShortName(Utils.concatPaths(basedir, array[i].Substring(1)));
 				stringBuilder.Append(shortName);
 				stringBuilder.Append("<br>\n");
 			}
@@ -1015,12 +1015,12 @@ namespace velmeren.fenvozo.admin
 			writer.flush();
 			string template2 = AdminUtils.getTemplate("./filesys_diritem.tf");
 			string item = velmeren.lang.DString.replace(template2, "%value%", "..");
-			item = velmeren.lang.DString.replace(item, "%basedir%", text);
-			item = velmeren.lang.DString.replace(item, "%nbasedir%", text2);
+			item = velmeren.lang.DString.replace(item, "%basedir%", basedir);
+			item = velmeren.lang.DString.replace(item, "%nbasedir%", nbasedir);
 			item = velmeren.lang.DString.replace(item, "%operation%", action);
 			item = velmeren.lang.DString.replace(item, "%name%", "..");
 			writer.print(item);
-			java.io.File fileInfo = new java.io.File(text2);
+			java.io.File fileInfo = new java.io.File(nbasedir);
 			string[] files = fileInfo.list();
 			if (files != null && files.Length > 0)
 			{
@@ -1030,15 +1030,15 @@ namespace velmeren.fenvozo.admin
 				int num3 = files.Length;
 				for (int i = 0; i < num3; i++)
 				{
-					java.io.File fileInfo2 = new java.io.File(text2, files[i]);
+					java.io.File fileInfo2 = new java.io.File(nbasedir, files[i]);
 					if (fileInfo2.isDirectory())
 					{
 						shortName = files[i];
 						stringBuilder.Append('I');
 						stringBuilder.Append(shortName);
 						item = velmeren.lang.DString.replace(template2, "%value%", stringBuilder.ToString());
-						item = velmeren.lang.DString.replace(item, "%basedir%", text);
-						item = velmeren.lang.DString.replace(item, "%nbasedir%", text2);
+						item = velmeren.lang.DString.replace(item, "%basedir%", basedir);
+						item = velmeren.lang.DString.replace(item, "%nbasedir%", nbasedir);
 						item = velmeren.lang.DString.replace(item, "%operation%", action);
 						shortName = AdminFileSystem.getShortName(shortName);
 						item = velmeren.lang.DString.replace(item, "%name%", shortName);
@@ -1060,8 +1060,8 @@ namespace velmeren.fenvozo.admin
 						stringBuilder.Append('D');
 						stringBuilder.Append(shortName);
 						item = velmeren.lang.DString.replace(template2, "%value%", stringBuilder.ToString());
-						item = velmeren.lang.DString.replace(item, "%basedir%", text);
-						item = velmeren.lang.DString.replace(item, "%nbasedir%", text2);
+						item = velmeren.lang.DString.replace(item, "%basedir%", basedir);
+						item = velmeren.lang.DString.replace(item, "%nbasedir%", nbasedir);
 						item = velmeren.lang.DString.replace(item, "%operation%", action);
 						item = velmeren.lang.DString.replace(item, "%name%", shortName);
 						writer.print(item);
@@ -1176,19 +1176,19 @@ namespace velmeren.fenvozo.admin
 		{
 			context.setForm("filesys");
 			java.util.Hashtable sessionData = AdminUtils.getSessionData(context);
-			string text = context.request.getParameter("basedir");
-			if (text == null)
+			string basedir = context.request.getParameter("basedir");
+			if (basedir == null)
 			{
 				context.error_message.append(AdminServlet.local_strings.getLocalString("err.basedir_was_not_found"));
 				return false;
 			}
-			text = text.Trim();
-			if (text.Length == 0)
+			basedir = basedir.Trim();
+			if (basedir.Length == 0)
 			{
 				context.error_message.append(AdminServlet.local_strings.getLocalString("err.basedir_was_not_found"));
 				return false;
 			}
-			sessionData.put("basedir", text);
+			sessionData.put("basedir", basedir);
 			int num;
 			string[] array = context.request.getParameterValues("key");
 			if (array == null)
@@ -1293,7 +1293,7 @@ namespace velmeren.fenvozo.admin
 		{
 			context.setForm("filesys");
 			java.util.Hashtable sessionData = AdminUtils.getSessionData(context);
-			string parameter = context.request.getParameter("basedir");
+			string basedir = context.request.getParameter("basedir");
 			AdminFileSystem.preserveValues(context, "upload");
 			string text = (string)sessionData.get("overwrite");
 			FileUpload fileUpload = context.request.getAttribute("file") as FileUpload;
@@ -1304,7 +1304,7 @@ namespace velmeren.fenvozo.admin
 			}
 			string name = fileUpload.remoteFilePath.Replace('\\', '/');
 			name = name.Substring(name.LastIndexOf('/') + 1);
-			java.io.File fileInfo = new java.io.File(parameter, name);
+			java.io.File fileInfo = new java.io.File(basedir, name);
 			if (fileInfo.exists() && !text.Equals("y", StringComparison.OrdinalIgnoreCase))
 			{
 				context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.already_exists", "File", name));
@@ -1326,7 +1326,7 @@ namespace velmeren.fenvozo.admin
 		{
 			context.setForm("filesys");
 			java.util.Hashtable sessionData = AdminUtils.getSessionData(context);
-			string parameter = context.request.getParameter("basedir");
+			string basedir = context.request.getParameter("basedir");
 			string text = context.request.getParameter("value");
 			if (text == null || text.Trim().Length == 0)
 			{
@@ -1335,8 +1335,8 @@ namespace velmeren.fenvozo.admin
 			}
 			text = text.Trim();
 			string text2 = ((string[])sessionData.get("items"))[0].Substring(1);
-			java.io.File fileInfo = new java.io.File(parameter, text2);
-			java.io.File fileInfo2 = new java.io.File(parameter, text);
+			java.io.File fileInfo = new java.io.File(basedir, text2);
+			java.io.File fileInfo2 = new java.io.File(basedir, text);
 			if (fileInfo2.exists())
 			{
 				context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.already_exists", "Item", text));
@@ -1355,24 +1355,24 @@ namespace velmeren.fenvozo.admin
 			context.setForm("filesys");
 			java.util.Hashtable sessionData = AdminUtils.getSessionData(context);
 			AdminFileSystem.preserveValues(context, op);
-			string parameter = context.request.getParameter("basedir");
-			string text = context.request.getParameter("nbasedir");
+			string basedir = context.request.getParameter("basedir");
+			string nbasedir = context.request.getParameter("nbasedir");
 			bool overwrite = "y".Equals(sessionData.get("overwrite"));
 			bool subdirectories = "y".Equals(sessionData.get("subdirectories"));
-			if (text == null || !new java.io.File(text).isDirectory())
+			if (nbasedir == null || !new java.io.File(nbasedir).isDirectory())
 			{
-				context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.must_be_a_directory", "Target", text));
+				context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.must_be_a_directory", "Target", nbasedir));
 				return false;
 			}
-			sessionData.put("nbasedir", text);
+			sessionData.put("nbasedir", nbasedir);
 			string[] array = (string[])sessionData.get("items");
 			ArrayList arrayList = new ArrayList();
 			int num = array.Length;
 			for (int i = 0; i < num; i++)
 			{
 				string text2 = array[i].Substring(1);
-				java.io.File fileInfo = new java.io.File(parameter, text2);
-				java.io.File fileInfo2 = new java.io.File(text, text2);
+				java.io.File fileInfo = new java.io.File(basedir, text2);
+				java.io.File fileInfo2 = new java.io.File(nbasedir, text2);
 				bool flag;
 				if (fileInfo.getCanonicalPath().Equals(fileInfo2.getCanonicalPath()) || (fileInfo2.exists() && !overwrite))
 				{
