@@ -78,14 +78,14 @@ namespace velmeren.fenvozo.admin
 			writer.flush();
 			string template3 = AdminUtils.getTemplate("./filesys_item.tf");
 			obj = sessionData.get("items");
-			string[] array;
+			string[] items;
 			if (obj != null)
 			{
-				array = (string[])obj;
+				items = (string[])obj;
 			}
 			else
 			{
-				array = null;
+				items = null;
 			}
 			string text4 = "..";
 			string item = velmeren.lang.DString.replace(template3, "%key%", text4);
@@ -95,7 +95,7 @@ namespace velmeren.fenvozo.admin
 			item = velmeren.lang.DString.replace(item, "%type%", "DIR");
 			item = velmeren.lang.DString.replace(item, "%modified%", "&nbsp;");
 			item = velmeren.lang.DString.replace(item, "%link%", "");
-			if (AdminFileSystem.contains(array, text4))
+			if (AdminFileSystem.contains(items, text4))
 			{
 				item = velmeren.lang.DString.replace(item, "%checked%", "CHECKED");
 			}
@@ -137,7 +137,7 @@ namespace velmeren.fenvozo.admin
 						item = velmeren.lang.DString.replace(item, "%link%", files[i]);
 					}
 					item = velmeren.lang.DString.replace(item, "%modified%", dateTimeInstance.format(new java.util.Date(fileInfo2.lastModified())));
-					if (AdminFileSystem.contains(array, text4))
+					if (AdminFileSystem.contains(items, text4))
 					{
 						item = velmeren.lang.DString.replace(item, "%checked%", "CHECKED");
 					}
@@ -169,7 +169,7 @@ namespace velmeren.fenvozo.admin
 						item = velmeren.lang.DString.replace(item, "%type%", "DRV");
 						item = velmeren.lang.DString.replace(item, "%modified%", "&nbsp;");
 						item = velmeren.lang.DString.replace(item, "%link%", "");
-						if (AdminFileSystem.contains(array, text4))
+						if (AdminFileSystem.contains(items, text4))
 						{
 							item = velmeren.lang.DString.replace(item, "%checked%", "CHECKED");
 						}
@@ -633,14 +633,14 @@ namespace velmeren.fenvozo.admin
 			context.response.setContentType(fenvozo.getMimeType(path));
 			context.response.setContentLength((int)fileInfo.length());
 			java.io.OutputStream outputStream = context.response.getOutputStream();
-			sbyte[] array = new sbyte[8192];
+			sbyte[] buffer = new sbyte[8192];
 			java.io.BufferedInputStream bufferedStream = new java.io.BufferedInputStream(new java.io.FileInputStream(fileInfo));
 			try
 			{
 				int num;
-				while ((num = bufferedStream.read(array)) != -1)
+				while ((num = bufferedStream.read(buffer)) != -1)
 				{
-					outputStream.write(array, 0, num);
+					outputStream.write(buffer, 0, num);
 				}
 			}
 			finally
@@ -790,11 +790,11 @@ namespace velmeren.fenvozo.admin
 			template = velmeren.lang.DString.replace(template, "%operation%", "delete");
 			StringBuilder stringBuilder = new StringBuilder(AdminServlet.local_strings.getLocalString("html_filesys.delete"));
 			stringBuilder.Append("<br>\n"); // the heading on a line of its own, above the items
-			string[] array = (string[])sessionData.get("items");
-			int num = array.Length;
+			string[] items = (string[])sessionData.get("items");
+			int num = items.Length;
 			for (int i = 0; i < num; i++)
 			{
-				string shortName = AdminFileSystem.getShortName(Utils.concatPaths(basedir, array[i].Substring(1)));
+				string shortName = AdminFileSystem.getShortName(Utils.concatPaths(basedir, items[i].Substring(1)));
 				stringBuilder.Append(shortName);
 				stringBuilder.Append("<br>\n");
 			}
@@ -821,31 +821,31 @@ namespace velmeren.fenvozo.admin
 			context.setForm("filesys");
 			java.util.Hashtable sessionData = AdminUtils.getSessionData(context);
 			string basedir = context.request.getParameter("basedir");
-			string[] array = (string[])sessionData.get("items");
-			bool flag;
+			string[] items = (string[])sessionData.get("items");
+			bool subdirectories;
 			string text = context.request.getParameter("subdirectories");
 			if (text == null)
 			{
-				flag = false;
+				subdirectories = false;
 				text = "n";
 			}
 			else if (text.Equals("y", StringComparison.OrdinalIgnoreCase))
 			{
-				flag = true;
+				subdirectories = true;
 			}
 			else
 			{
-				flag = false;
+				subdirectories = false;
 			}
 			sessionData.put("subdirectories", text);
 			ArrayList arrayList = new ArrayList();
-			int num = array.Length;
+			int num = items.Length;
 			for (int i = 0; i < num; i++)
 			{
-				string text2 = array[i];
+				string text2 = items[i];
 				string path = text2.Substring(1);
 				java.io.File fileInfo = new java.io.File(basedir, path);
-				if (flag && fileInfo.isDirectory())
+				if (subdirectories && fileInfo.isDirectory())
 				{
 					AdminFileSystem.delete(fileInfo);
 				}
@@ -868,13 +868,13 @@ namespace velmeren.fenvozo.admin
 				if (arrayList.Count > 0)
 				{
 					int num2 = arrayList.Count;
-					array = new string[num2];
+					items = new string[num2];
 					int num3 = arrayList.Count;
 					for (int i = 0; i < num3; i++)
 					{
-						array[i] = (string)arrayList[i];
+						items[i] = (string)arrayList[i];
 					}
-					sessionData.put("items", array);
+					sessionData.put("items", items);
 				}
 				return false;
 			}
@@ -966,7 +966,7 @@ namespace velmeren.fenvozo.admin
 					template = velmeren.lang.DString.replace(template, "%subdirectories%", "");
 				}
 			}
-			string[] array = (string[])sessionData.get("items");
+			string[] items = (string[])sessionData.get("items");
 			context.response.setStatus(javax.servlet.http.HttpServletResponse.SC_OK);
 			string text4 = "text/html";
 			string defaultCharset = fenvozo.getDefaultCharset();
@@ -983,10 +983,10 @@ namespace velmeren.fenvozo.admin
 			context.response.setDateHeader("Date", java.lang.System.currentTimeMillis());
 			StringBuilder stringBuilder = new StringBuilder(AdminServlet.local_strings.getLocalString("html_filesys." + action));
 			stringBuilder.Append("<br>\n");
-			int num = array.Length;
+			int num = items.Length;
 			for (int i = 0; i < num; i++)
 			{
-				shortName = AdminFileSystem.getShortName(Utils.concatPaths(basedir, array[i].Substring(1)));
+				shortName = AdminFileSystem.getShortName(Utils.concatPaths(basedir, items[i].Substring(1)));
 				stringBuilder.Append(shortName);
 				stringBuilder.Append("<br>\n");
 			}
@@ -1190,14 +1190,14 @@ namespace velmeren.fenvozo.admin
 			}
 			sessionData.put("basedir", basedir);
 			int num;
-			string[] array = context.request.getParameterValues("key");
-			if (array == null)
+			string[] items = context.request.getParameterValues("key");
+			if (items == null)
 			{
 				num = 0;
 			}
 			else
 			{
-				num = array.Length;
+				num = items.Length;
 			}
 			if (num == 0 && must_have != 0)
 			{
@@ -1209,15 +1209,15 @@ namespace velmeren.fenvozo.admin
 				context.error_message.append(AdminServlet.local_strings.getLocalString("err.too_many_items_were_selected"));
 				return false;
 			}
-			if (array != null)
+			if (items != null)
 			{
 				ArrayList arrayList = new ArrayList();
 				if (!all_items)
 				{
-					int num2 = array.Length;
+					int num2 = items.Length;
 					for (int i = 0; i < num2; i++)
 					{
-						string text2 = array[i];
+						string text2 = items[i];
 						if (text2.Equals(".."))
 						{
 							context.error_message.append(AdminServlet.local_strings.getLocalString("err.unable_to_" + context.action + "_item", text2));
@@ -1234,14 +1234,14 @@ namespace velmeren.fenvozo.admin
 						}
 					}
 					int num3 = arrayList.Count;
-					array = new string[num3];
+					items = new string[num3];
 					int num4 = arrayList.Count;
 					for (int i = 0; i < num4; i++)
 					{
-						array[i] = (string)arrayList[i];
+						items[i] = (string)arrayList[i];
 					}
 				}
-				sessionData.put("items", array);
+				sessionData.put("items", items);
 			}
 			if (context.error_message.length() > 0)
 			{
@@ -1365,18 +1365,18 @@ namespace velmeren.fenvozo.admin
 				return false;
 			}
 			sessionData.put("nbasedir", nbasedir);
-			string[] array = (string[])sessionData.get("items");
+			string[] items = (string[])sessionData.get("items");
 			ArrayList arrayList = new ArrayList();
-			int num = array.Length;
+			int num = items.Length;
 			for (int i = 0; i < num; i++)
 			{
-				string text2 = array[i].Substring(1);
+				string text2 = items[i].Substring(1);
 				java.io.File fileInfo = new java.io.File(basedir, text2);
 				java.io.File fileInfo2 = new java.io.File(nbasedir, text2);
-				bool flag;
+				bool done;
 				if (fileInfo.getCanonicalPath().Equals(fileInfo2.getCanonicalPath()) || (fileInfo2.exists() && !overwrite))
 				{
-					flag = false;
+					done = false;
 				}
 				else if (op.Equals("move"))
 				{
@@ -1384,7 +1384,7 @@ namespace velmeren.fenvozo.admin
 					{
 						fileInfo2.delete();
 					}
-					flag = fileInfo.renameTo(fileInfo2);
+					done = fileInfo.renameTo(fileInfo2);
 				}
 				else if (fileInfo.isDirectory())
 				{
@@ -1397,16 +1397,16 @@ namespace velmeren.fenvozo.admin
 						fileInfo2.mkdirs();
 						AdminArchives.copyFiles(fileInfo, fileInfo2);
 					}
-					flag = true;
+					done = true;
 				}
 				else
 				{
 					AdminFileSystem.copyFile(fileInfo, fileInfo2);
-					flag = true;
+					done = true;
 				}
-				if (!flag)
+				if (!done)
 				{
-					arrayList.Add(array[i]);
+					arrayList.Add(items[i]);
 					context.error_message.append(AdminServlet.local_strings.getLocalString("err.unable_to_" + op + "_item", text2));
 					context.error_message.append("<br>");
 				}
