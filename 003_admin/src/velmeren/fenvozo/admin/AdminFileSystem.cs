@@ -39,10 +39,10 @@ namespace velmeren.fenvozo.admin
 			if (obj != null)
 			{
 				string template2 = AdminUtils.getTemplate("./filesys_open.tf");
-				string text2 = (string)obj;
-				template2 = velmeren.lang.DString.replace(template2, "%filename%", text2);
+				string filename = (string)obj;
+				template2 = velmeren.lang.DString.replace(template2, "%filename%", filename);
 				template2 = velmeren.lang.DString.replace(template2, "%basedir%", Utils.encodeURL(basedir));
-				template2 = velmeren.lang.DString.replace(template2, "%key%", text2);
+				template2 = velmeren.lang.DString.replace(template2, "%key%", filename);
 				obj = template2;
 				sessionData.remove("filename");
 			}
@@ -52,13 +52,13 @@ namespace velmeren.fenvozo.admin
 			}
 			template = velmeren.lang.DString.replace(template, "%open_item%", (string)obj);
 			context.response.setStatus(javax.servlet.http.HttpServletResponse.SC_OK);
-			string text3 = "text/html";
+			string contentType = "text/html";
 			string defaultCharset = fenvozo.getDefaultCharset();
 			if (defaultCharset != null)
 			{
-				text3 = text3 + "; charset=" + defaultCharset;
+				contentType = contentType + "; charset=" + defaultCharset;
 			}
-			context.response.setContentType(text3);
+			context.response.setContentType(contentType);
 			string defaultLanguage = fenvozo.getDefaultLanguage();
 			if (defaultLanguage != null)
 			{
@@ -87,15 +87,15 @@ namespace velmeren.fenvozo.admin
 			{
 				items = null;
 			}
-			string text4 = "..";
-			string item = velmeren.lang.DString.replace(template3, "%key%", text4);
+			string key = "..";
+			string item = velmeren.lang.DString.replace(template3, "%key%", key);
 			item = velmeren.lang.DString.replace(item, "%basedir%", basedir);
 			item = velmeren.lang.DString.replace(item, "%name%", "..");
 			item = velmeren.lang.DString.replace(item, "%size%", "&nbsp;");
 			item = velmeren.lang.DString.replace(item, "%type%", "DIR");
 			item = velmeren.lang.DString.replace(item, "%modified%", "&nbsp;");
 			item = velmeren.lang.DString.replace(item, "%link%", "");
-			if (AdminFileSystem.contains(items, text4))
+			if (AdminFileSystem.contains(items, key))
 			{
 				item = velmeren.lang.DString.replace(item, "%checked%", "CHECKED");
 			}
@@ -117,9 +117,9 @@ namespace velmeren.fenvozo.admin
 					fullName = files[i];
 					stringBuilder.Append('I');
 					stringBuilder.Append(fullName);
-					text4 = stringBuilder.ToString();
+					key = stringBuilder.ToString();
 					stringBuilder.Length = 0;
-					item = velmeren.lang.DString.replace(template3, "%key%", text4);
+					item = velmeren.lang.DString.replace(template3, "%key%", key);
 					item = velmeren.lang.DString.replace(item, "%basedir%", basedir);
 					fullName = AdminFileSystem.getShortName(fullName);
 					item = velmeren.lang.DString.replace(item, "%name%", fullName);
@@ -137,7 +137,7 @@ namespace velmeren.fenvozo.admin
 						item = velmeren.lang.DString.replace(item, "%link%", files[i]);
 					}
 					item = velmeren.lang.DString.replace(item, "%modified%", dateTimeInstance.format(new java.util.Date(fileInfo2.lastModified())));
-					if (AdminFileSystem.contains(items, text4))
+					if (AdminFileSystem.contains(items, key))
 					{
 						item = velmeren.lang.DString.replace(item, "%checked%", "CHECKED");
 					}
@@ -160,16 +160,16 @@ namespace velmeren.fenvozo.admin
 						fullName = logicalDrives[j];
 						stringBuilder2.Append('D');
 						stringBuilder2.Append(fullName);
-						text4 = stringBuilder2.ToString();
+						key = stringBuilder2.ToString();
 						stringBuilder2.Length = 0;
-						item = velmeren.lang.DString.replace(template3, "%key%", text4);
+						item = velmeren.lang.DString.replace(template3, "%key%", key);
 						item = velmeren.lang.DString.replace(item, "%basedir%", basedir);
 						item = velmeren.lang.DString.replace(item, "%name%", fullName);
 						item = velmeren.lang.DString.replace(item, "%size%", "&nbsp;");
 						item = velmeren.lang.DString.replace(item, "%type%", "DRV");
 						item = velmeren.lang.DString.replace(item, "%modified%", "&nbsp;");
 						item = velmeren.lang.DString.replace(item, "%link%", "");
-						if (AdminFileSystem.contains(items, text4))
+						if (AdminFileSystem.contains(items, key))
 						{
 							item = velmeren.lang.DString.replace(item, "%checked%", "CHECKED");
 						}
@@ -573,19 +573,19 @@ namespace velmeren.fenvozo.admin
 			context.setForm("filesys");
 			java.util.Hashtable sessionData = AdminUtils.getSessionData(context);
 			string basedir = context.request.getParameter("basedir");
-			string text = context.request.getParameter("value");
-			if (text == null)
+			string name = context.request.getParameter("value");
+			if (name == null)
 			{
 				context.error_message.append(AdminServlet.local_strings.getLocalString("err.was_not_specified", "Directory Name"));
 				return false;
 			}
-			text = text.Trim();
-			if (text.Length == 0)
+			name = name.Trim();
+			if (name.Length == 0)
 			{
 				context.error_message.append(AdminServlet.local_strings.getLocalString("err.was_not_specified", "Directory Name"));
 				return false;
 			}
-			java.io.File directoryInfo = new java.io.File(new java.io.File(basedir, text).getCanonicalPath());
+			java.io.File directoryInfo = new java.io.File(new java.io.File(basedir, name).getCanonicalPath());
 			if (directoryInfo.exists())
 			{
 				context.error_message.append(AdminServlet.local_strings.getLocalString("err.directory_already_exists", directoryInfo.getCanonicalPath()));
@@ -593,7 +593,7 @@ namespace velmeren.fenvozo.admin
 			}
 			if (!directoryInfo.mkdirs())
 			{
-				context.error_message.append(AdminServlet.local_strings.getLocalString("err.unable_to_create_directory", text));
+				context.error_message.append(AdminServlet.local_strings.getLocalString("err.unable_to_create_directory", name));
 				return false;
 			}
 			return true;
@@ -612,8 +612,8 @@ namespace velmeren.fenvozo.admin
 			{
 				obj = "n";
 			}
-			string text2 = (string)obj;
-			if (text2.Equals("y", StringComparison.OrdinalIgnoreCase))
+			string overwrite = (string)obj;
+			if (overwrite.Equals("y", StringComparison.OrdinalIgnoreCase))
 			{
 				template = velmeren.lang.DString.replace(template, "%overwrite%", "CHECKED");
 			}
@@ -803,8 +803,8 @@ namespace velmeren.fenvozo.admin
 			{
 				obj = "n";
 			}
-			string text2 = (string)obj;
-			if (text2.Equals("y"))
+			string subdirectories = (string)obj;
+			if (subdirectories.Equals("y"))
 			{
 				template = velmeren.lang.DString.replace(template, "%subdirectories%", "CHECKED");
 			}
@@ -842,8 +842,8 @@ namespace velmeren.fenvozo.admin
 			int num = items.Length;
 			for (int i = 0; i < num; i++)
 			{
-				string text2 = items[i];
-				string path = text2.Substring(1);
+				string item = items[i];
+				string path = item.Substring(1);
 				java.io.File fileInfo = new java.io.File(basedir, path);
 				if (subdirectories && fileInfo.isDirectory())
 				{
@@ -852,7 +852,7 @@ namespace velmeren.fenvozo.admin
 				fileInfo.delete();
 				if (fileInfo.exists())
 				{
-					arrayList.Add(text2);
+					arrayList.Add(item);
 					if (fileInfo.isDirectory())
 					{
 						context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.unable_to_delete_directory", Utils.concatPaths(basedir, path)));
@@ -940,8 +940,8 @@ namespace velmeren.fenvozo.admin
 			{
 				obj = "n";
 			}
-			string text3 = (string)obj;
-			if (text3.Equals("y"))
+			string value = (string)obj;
+			if (value.Equals("y"))
 			{
 				template = velmeren.lang.DString.replace(template, "%overwrite%", "CHECKED");
 			}
@@ -956,8 +956,8 @@ namespace velmeren.fenvozo.admin
 				{
 					obj = "n";
 				}
-				text3 = (string)obj;
-				if (text3.Equals("y"))
+				value = (string)obj;
+				if (value.Equals("y"))
 				{
 					template = velmeren.lang.DString.replace(template, "%subdirectories%", "CHECKED");
 				}
@@ -968,13 +968,13 @@ namespace velmeren.fenvozo.admin
 			}
 			string[] items = (string[])sessionData.get("items");
 			context.response.setStatus(javax.servlet.http.HttpServletResponse.SC_OK);
-			string text4 = "text/html";
+			string contentType = "text/html";
 			string defaultCharset = fenvozo.getDefaultCharset();
 			if (defaultCharset != null)
 			{
-				text4 = text4 + "; charset=" + defaultCharset;
+				contentType = contentType + "; charset=" + defaultCharset;
 			}
-			context.response.setContentType(text4);
+			context.response.setContentType(contentType);
 			string defaultLanguage = fenvozo.getDefaultLanguage();
 			if (defaultLanguage != null)
 			{
@@ -1217,20 +1217,20 @@ namespace velmeren.fenvozo.admin
 					int num2 = items.Length;
 					for (int i = 0; i < num2; i++)
 					{
-						string text2 = items[i];
-						if (text2.Equals(".."))
+						string item = items[i];
+						if (item.Equals(".."))
 						{
-							context.error_message.append(AdminServlet.local_strings.getLocalString("err.unable_to_" + context.action + "_item", text2));
+							context.error_message.append(AdminServlet.local_strings.getLocalString("err.unable_to_" + context.action + "_item", item));
 							context.error_message.append("<br>");
 						}
-						else if (text2[0] == 'D')
+						else if (item[0] == 'D')
 						{
-							context.error_message.append(AdminServlet.local_strings.getLocalString("err.unable_to_" + context.action + "_item", text2));
+							context.error_message.append(AdminServlet.local_strings.getLocalString("err.unable_to_" + context.action + "_item", item));
 							context.error_message.append("<br>");
 						}
 						else
 						{
-							arrayList.Add(text2);
+							arrayList.Add(item);
 						}
 					}
 					int num3 = arrayList.Count;
@@ -1295,7 +1295,7 @@ namespace velmeren.fenvozo.admin
 			java.util.Hashtable sessionData = AdminUtils.getSessionData(context);
 			string basedir = context.request.getParameter("basedir");
 			AdminFileSystem.preserveValues(context, "upload");
-			string text = (string)sessionData.get("overwrite");
+			string overwrite = (string)sessionData.get("overwrite");
 			FileUpload fileUpload = context.request.getAttribute("file") as FileUpload;
 			if (fileUpload == null || fileUpload.remoteFilePath == null || fileUpload.remoteFilePath.Trim().Length == 0)
 			{
@@ -1305,7 +1305,7 @@ namespace velmeren.fenvozo.admin
 			string name = fileUpload.remoteFilePath.Replace('\\', '/');
 			name = name.Substring(name.LastIndexOf('/') + 1);
 			java.io.File fileInfo = new java.io.File(basedir, name);
-			if (fileInfo.exists() && !text.Equals("y", StringComparison.OrdinalIgnoreCase))
+			if (fileInfo.exists() && !overwrite.Equals("y", StringComparison.OrdinalIgnoreCase))
 			{
 				context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.already_exists", "File", name));
 				return false;
@@ -1327,24 +1327,24 @@ namespace velmeren.fenvozo.admin
 			context.setForm("filesys");
 			java.util.Hashtable sessionData = AdminUtils.getSessionData(context);
 			string basedir = context.request.getParameter("basedir");
-			string text = context.request.getParameter("value");
-			if (text == null || text.Trim().Length == 0)
+			string newName = context.request.getParameter("value");
+			if (newName == null || newName.Trim().Length == 0)
 			{
 				context.error_message.append(AdminServlet.local_strings.getLocalString("err.was_not_specified", AdminServlet.local_strings.getLocalString("html_filesys.new_name")));
 				return false;
 			}
-			text = text.Trim();
-			string text2 = ((string[])sessionData.get("items"))[0].Substring(1);
-			java.io.File fileInfo = new java.io.File(basedir, text2);
-			java.io.File fileInfo2 = new java.io.File(basedir, text);
+			newName = newName.Trim();
+			string name = ((string[])sessionData.get("items"))[0].Substring(1);
+			java.io.File fileInfo = new java.io.File(basedir, name);
+			java.io.File fileInfo2 = new java.io.File(basedir, newName);
 			if (fileInfo2.exists())
 			{
-				context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.already_exists", "Item", text));
+				context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.already_exists", "Item", newName));
 				return false;
 			}
 			if (!fileInfo.renameTo(fileInfo2))
 			{
-				context.error_message.append(AdminServlet.local_strings.getLocalString("err.unable_to_rename_item", text2));
+				context.error_message.append(AdminServlet.local_strings.getLocalString("err.unable_to_rename_item", name));
 				return false;
 			}
 			return true;
@@ -1370,9 +1370,9 @@ namespace velmeren.fenvozo.admin
 			int num = items.Length;
 			for (int i = 0; i < num; i++)
 			{
-				string text2 = items[i].Substring(1);
-				java.io.File fileInfo = new java.io.File(basedir, text2);
-				java.io.File fileInfo2 = new java.io.File(nbasedir, text2);
+				string name = items[i].Substring(1);
+				java.io.File fileInfo = new java.io.File(basedir, name);
+				java.io.File fileInfo2 = new java.io.File(nbasedir, name);
 				bool done;
 				if (fileInfo.getCanonicalPath().Equals(fileInfo2.getCanonicalPath()) || (fileInfo2.exists() && !overwrite))
 				{
@@ -1407,7 +1407,7 @@ namespace velmeren.fenvozo.admin
 				if (!done)
 				{
 					arrayList.Add(items[i]);
-					context.error_message.append(AdminServlet.local_strings.getLocalString("err.unable_to_" + op + "_item", text2));
+					context.error_message.append(AdminServlet.local_strings.getLocalString("err.unable_to_" + op + "_item", name));
 					context.error_message.append("<br>");
 				}
 			}
