@@ -654,8 +654,8 @@ namespace velmeren.fenvozo.admin
 			context.setForm("filesys");
 			java.util.Hashtable sessionData = AdminUtils.getSessionData(context);
 			string basedir = context.request.getParameter("basedir");
-			string text2 = ((string[])sessionData.remove("items"))[0];
-			if (text2.Equals(".."))
+			string item = ((string[])sessionData.remove("items"))[0];
+			if (item.Equals(".."))
 			{
 				int num = basedir.LastIndexOf(Path.DirectorySeparatorChar);
 				if (num == -1)
@@ -674,14 +674,14 @@ namespace velmeren.fenvozo.admin
 				sessionData.put("basedir", fileInfo.getCanonicalPath());
 				return;
 			}
-			char c = text2[0];
-			text2 = text2.Substring(1);
+			char c = item[0];
+			item = item.Substring(1);
 			if (c == 'D')
 			{
-				java.io.File fileInfo2 = new java.io.File(text2);
+				java.io.File fileInfo2 = new java.io.File(item);
 				if (!fileInfo2.exists())
 				{
-					context.error_message.append(AdminServlet.local_strings.getLocalString("err.item_was_not_found", text2));
+					context.error_message.append(AdminServlet.local_strings.getLocalString("err.item_was_not_found", item));
 				}
 				else if (fileInfo2.isDirectory())
 				{
@@ -689,10 +689,10 @@ namespace velmeren.fenvozo.admin
 				}
 				return;
 			}
-			java.io.File fileInfo3 = new java.io.File(basedir, text2);
+			java.io.File fileInfo3 = new java.io.File(basedir, item);
 			if (!fileInfo3.exists())
 			{
-				context.error_message.append(AdminServlet.local_strings.getLocalString("err.item_was_not_found", text2));
+				context.error_message.append(AdminServlet.local_strings.getLocalString("err.item_was_not_found", item));
 				return;
 			}
 			if (fileInfo3.isDirectory())
@@ -700,7 +700,7 @@ namespace velmeren.fenvozo.admin
 				sessionData.put("basedir", fileInfo3.getCanonicalPath());
 				return;
 			}
-			sessionData.put("filename", text2);
+			sessionData.put("filename", item);
 		}
 
 		private static void openDirectory(AdminContext context)
@@ -719,19 +719,19 @@ namespace velmeren.fenvozo.admin
 				context.error_message.append(AdminServlet.local_strings.getLocalString("err.basedir_was_not_found"));
 				return;
 			}
-			string text2 = context.request.getParameter("value");
-			if (text2 == null)
+			string item = context.request.getParameter("value");
+			if (item == null)
 			{
 				context.error_message.append(AdminServlet.local_strings.getLocalString("err.an_entry_was_not_selected"));
 				return;
 			}
-			text2 = text2.Trim();
-			if (text2.Length == 0)
+			item = item.Trim();
+			if (item.Length == 0)
 			{
 				context.error_message.append(AdminServlet.local_strings.getLocalString("err.an_entry_was_not_selected"));
 				return;
 			}
-			if (text2.Equals(".."))
+			if (item.Equals(".."))
 			{
 				int num = nbasedir.LastIndexOf(Path.DirectorySeparatorChar);
 				if (num == -1)
@@ -750,14 +750,14 @@ namespace velmeren.fenvozo.admin
 				sessionData.put("nbasedir", fileInfo.getCanonicalPath());
 				return;
 			}
-			char c = text2[0];
-			text2 = text2.Substring(1);
+			char c = item[0];
+			item = item.Substring(1);
 			if (c == 'D')
 			{
-				java.io.File fileInfo2 = new java.io.File(text2);
+				java.io.File fileInfo2 = new java.io.File(item);
 				if (!fileInfo2.exists())
 				{
-					context.error_message.append(AdminServlet.local_strings.getLocalString("err.item_was_not_found", text2));
+					context.error_message.append(AdminServlet.local_strings.getLocalString("err.item_was_not_found", item));
 				}
 				else if (fileInfo2.isDirectory())
 				{
@@ -765,10 +765,10 @@ namespace velmeren.fenvozo.admin
 				}
 				return;
 			}
-			java.io.File fileInfo3 = new java.io.File(nbasedir, text2);
+			java.io.File fileInfo3 = new java.io.File(nbasedir, item);
 			if (!fileInfo3.exists())
 			{
-				context.error_message.append(AdminServlet.local_strings.getLocalString("err.item_was_not_found", text2));
+				context.error_message.append(AdminServlet.local_strings.getLocalString("err.item_was_not_found", item));
 				return;
 			}
 			if (fileInfo3.isDirectory())
@@ -776,7 +776,7 @@ namespace velmeren.fenvozo.admin
 				sessionData.put("nbasedir", fileInfo3.getCanonicalPath());
 				return;
 			}
-			context.error_message.append(AdminServlet.local_strings.getLocalString("err.unable_to_open_file", text2));
+			context.error_message.append(AdminServlet.local_strings.getLocalString("err.unable_to_open_file", item));
 		}
 
 		private static void displayDeleteItemsForm(AdminContext context)
@@ -1105,9 +1105,9 @@ namespace velmeren.fenvozo.admin
 			int num = files.Length;
 			for (int i = 0; i < num; i++)
 			{
-				string text = files[i];
-				java.io.File fileInfo = new java.io.File(from, text);
-				java.io.File fileInfo2 = new java.io.File(to, text);
+				string name = files[i];
+				java.io.File fileInfo = new java.io.File(from, name);
+				java.io.File fileInfo2 = new java.io.File(to, name);
 				if (fileInfo.isDirectory())
 				{
 					AdminFileSystem.copyDirectory(fileInfo, fileInfo2);
@@ -1129,8 +1129,8 @@ namespace velmeren.fenvozo.admin
 			int num = files.Length;
 			for (int i = 0; i < num; i++)
 			{
-				string text = files[i];
-				java.io.File fileInfo = new java.io.File(file, text);
+				string name = files[i];
+				java.io.File fileInfo = new java.io.File(file, name);
 				if (fileInfo.isDirectory())
 				{
 					AdminFileSystem.delete(fileInfo);
@@ -1269,20 +1269,20 @@ namespace velmeren.fenvozo.admin
 				}
 				else
 				{
-					string text = name.Substring(0, num);
-					string text2 = name.Substring(num + 1);
+					string directory = name.Substring(0, num);
+					string filename = name.Substring(num + 1);
 					int num2 = 20;
-					if (text.Length > num2 && text2.Length > num2)
+					if (directory.Length > num2 && filename.Length > num2)
 					{
-						name = text.Substring(0, num2 - 3) + ".." + Path.DirectorySeparatorChar + text2.Substring(0, num2 - 2) + "..";
+						name = directory.Substring(0, num2 - 3) + ".." + Path.DirectorySeparatorChar + filename.Substring(0, num2 - 2) + "..";
 					}
-					else if (text.Length > num2)
+					else if (directory.Length > num2)
 					{
-						name = text.Substring(0, ITEMLEN - text2.Length - 3) + ".." + Path.DirectorySeparatorChar + text2;
+						name = directory.Substring(0, ITEMLEN - filename.Length - 3) + ".." + Path.DirectorySeparatorChar + filename;
 					}
-					else if (text2.Length > num2)
+					else if (filename.Length > num2)
 					{
-						name = text + Path.DirectorySeparatorChar + text2.Substring(0, ITEMLEN - text.Length - 3) + "..";
+						name = directory + Path.DirectorySeparatorChar + filename.Substring(0, ITEMLEN - directory.Length - 3) + "..";
 					}
 				}
 			}
