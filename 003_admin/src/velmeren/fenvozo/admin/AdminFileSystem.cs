@@ -25,12 +25,12 @@ namespace velmeren.fenvozo.admin
 			{
 				obj = fenvozo.getBaseDirectory();
 			}
-			string text = (string)obj;
-			if (text.Length > 1 && text.EndsWith("/"))
+			string basedir = (string)obj;
+			if (basedir.Length > 1 && basedir.EndsWith("/"))
 			{
-				text = text.Substring(0, text.Length - 1);
+				basedir = basedir.Substring(0, basedir.Length - 1);
 			}
-			java.io.File fileInfo = new java.io.File(text);
+			java.io.File fileInfo = new java.io.File(basedir);
 			string fullName = fileInfo.getCanonicalPath();
 			template = velmeren.lang.DString.replace(template, "%basedir%", fullName);
 			fullName = AdminFileSystem.getShortName(fullName);
@@ -39,10 +39,10 @@ namespace velmeren.fenvozo.admin
 			if (obj != null)
 			{
 				string template2 = AdminUtils.getTemplate("./filesys_open.tf");
-				string text2 = (string)obj;
-				template2 = velmeren.lang.DString.replace(template2, "%filename%", text2);
-				template2 = velmeren.lang.DString.replace(template2, "%basedir%", Utils.encodeURL(text));
-				template2 = velmeren.lang.DString.replace(template2, "%key%", text2);
+				string filename = (string)obj;
+				template2 = velmeren.lang.DString.replace(template2, "%filename%", filename);
+				template2 = velmeren.lang.DString.replace(template2, "%basedir%", Utils.encodeURL(basedir));
+				template2 = velmeren.lang.DString.replace(template2, "%key%", filename);
 				obj = template2;
 				sessionData.remove("filename");
 			}
@@ -51,14 +51,14 @@ namespace velmeren.fenvozo.admin
 				obj = "";
 			}
 			template = velmeren.lang.DString.replace(template, "%open_item%", (string)obj);
-			context.response.setStatus(200);
-			string text3 = "text/html";
+			context.response.setStatus(javax.servlet.http.HttpServletResponse.SC_OK);
+			string contentType = "text/html";
 			string defaultCharset = fenvozo.getDefaultCharset();
 			if (defaultCharset != null)
 			{
-				text3 = text3 + "; charset=" + defaultCharset;
+				contentType = contentType + "; charset=" + defaultCharset;
 			}
-			context.response.setContentType(text3);
+			context.response.setContentType(contentType);
 			string defaultLanguage = fenvozo.getDefaultLanguage();
 			if (defaultLanguage != null)
 			{
@@ -78,24 +78,24 @@ namespace velmeren.fenvozo.admin
 			writer.flush();
 			string template3 = AdminUtils.getTemplate("./filesys_item.tf");
 			obj = sessionData.get("items");
-			string[] array;
+			string[] items;
 			if (obj != null)
 			{
-				array = (string[])obj;
+				items = (string[])obj;
 			}
 			else
 			{
-				array = null;
+				items = null;
 			}
-			string text4 = "..";
-			string item = velmeren.lang.DString.replace(template3, "%key%", text4);
-			item = velmeren.lang.DString.replace(item, "%basedir%", text);
+			string key = "..";
+			string item = velmeren.lang.DString.replace(template3, "%key%", key);
+			item = velmeren.lang.DString.replace(item, "%basedir%", basedir);
 			item = velmeren.lang.DString.replace(item, "%name%", "..");
 			item = velmeren.lang.DString.replace(item, "%size%", "&nbsp;");
 			item = velmeren.lang.DString.replace(item, "%type%", "DIR");
 			item = velmeren.lang.DString.replace(item, "%modified%", "&nbsp;");
 			item = velmeren.lang.DString.replace(item, "%link%", "");
-			if (AdminFileSystem.contains(array, text4))
+			if (AdminFileSystem.contains(items, key))
 			{
 				item = velmeren.lang.DString.replace(item, "%checked%", "CHECKED");
 			}
@@ -117,10 +117,10 @@ namespace velmeren.fenvozo.admin
 					fullName = files[i];
 					stringBuilder.Append('I');
 					stringBuilder.Append(fullName);
-					text4 = stringBuilder.ToString();
+					key = stringBuilder.ToString();
 					stringBuilder.Length = 0;
-					item = velmeren.lang.DString.replace(template3, "%key%", text4);
-					item = velmeren.lang.DString.replace(item, "%basedir%", text);
+					item = velmeren.lang.DString.replace(template3, "%key%", key);
+					item = velmeren.lang.DString.replace(item, "%basedir%", basedir);
 					fullName = AdminFileSystem.getShortName(fullName);
 					item = velmeren.lang.DString.replace(item, "%name%", fullName);
 					java.io.File fileInfo2 = new java.io.File(fileInfo, files[i]);
@@ -137,7 +137,7 @@ namespace velmeren.fenvozo.admin
 						item = velmeren.lang.DString.replace(item, "%link%", files[i]);
 					}
 					item = velmeren.lang.DString.replace(item, "%modified%", dateTimeInstance.format(new java.util.Date(fileInfo2.lastModified())));
-					if (AdminFileSystem.contains(array, text4))
+					if (AdminFileSystem.contains(items, key))
 					{
 						item = velmeren.lang.DString.replace(item, "%checked%", "CHECKED");
 					}
@@ -160,16 +160,16 @@ namespace velmeren.fenvozo.admin
 						fullName = logicalDrives[j];
 						stringBuilder2.Append('D');
 						stringBuilder2.Append(fullName);
-						text4 = stringBuilder2.ToString();
+						key = stringBuilder2.ToString();
 						stringBuilder2.Length = 0;
-						item = velmeren.lang.DString.replace(template3, "%key%", text4);
-						item = velmeren.lang.DString.replace(item, "%basedir%", text);
+						item = velmeren.lang.DString.replace(template3, "%key%", key);
+						item = velmeren.lang.DString.replace(item, "%basedir%", basedir);
 						item = velmeren.lang.DString.replace(item, "%name%", fullName);
 						item = velmeren.lang.DString.replace(item, "%size%", "&nbsp;");
 						item = velmeren.lang.DString.replace(item, "%type%", "DRV");
 						item = velmeren.lang.DString.replace(item, "%modified%", "&nbsp;");
 						item = velmeren.lang.DString.replace(item, "%link%", "");
-						if (AdminFileSystem.contains(array, text4))
+						if (AdminFileSystem.contains(items, key))
 						{
 							item = velmeren.lang.DString.replace(item, "%checked%", "CHECKED");
 						}
@@ -554,8 +554,8 @@ namespace velmeren.fenvozo.admin
 			java.util.Hashtable sessionData = AdminUtils.getSessionData(context);
 			string template = AdminUtils.getTemplate(AdminConstants.FILE_SYSTEM_CREATE_DIRECTORY_TEMPLATE);
 			template = velmeren.lang.DString.replace(template, "%error_message%", context.error_message.ToString());
-			string text = (string)sessionData.get("basedir");
-			template = velmeren.lang.DString.replace(template, "%basedir%", text);
+			string basedir = (string)sessionData.get("basedir");
+			template = velmeren.lang.DString.replace(template, "%basedir%", basedir);
 			template = velmeren.lang.DString.replace(template, "%operation%", "create");
 			template = velmeren.lang.DString.replace(template, "%message%", "");
 			template = velmeren.lang.DString.replace(template, "%field_name%", "Directory Name");
@@ -572,20 +572,20 @@ namespace velmeren.fenvozo.admin
 		{
 			context.setForm("filesys");
 			java.util.Hashtable sessionData = AdminUtils.getSessionData(context);
-			string parameter = context.request.getParameter("basedir");
-			string text = context.request.getParameter("value");
-			if (text == null)
+			string basedir = context.request.getParameter("basedir");
+			string name = context.request.getParameter("value");
+			if (name == null)
 			{
 				context.error_message.append(AdminServlet.local_strings.getLocalString("err.was_not_specified", "Directory Name"));
 				return false;
 			}
-			text = text.Trim();
-			if (text.Length == 0)
+			name = name.Trim();
+			if (name.Length == 0)
 			{
 				context.error_message.append(AdminServlet.local_strings.getLocalString("err.was_not_specified", "Directory Name"));
 				return false;
 			}
-			java.io.File directoryInfo = new java.io.File(new java.io.File(parameter, text).getCanonicalPath());
+			java.io.File directoryInfo = new java.io.File(new java.io.File(basedir, name).getCanonicalPath());
 			if (directoryInfo.exists())
 			{
 				context.error_message.append(AdminServlet.local_strings.getLocalString("err.directory_already_exists", directoryInfo.getCanonicalPath()));
@@ -593,7 +593,7 @@ namespace velmeren.fenvozo.admin
 			}
 			if (!directoryInfo.mkdirs())
 			{
-				context.error_message.append(AdminServlet.local_strings.getLocalString("err.unable_to_create_directory", text));
+				context.error_message.append(AdminServlet.local_strings.getLocalString("err.unable_to_create_directory", name));
 				return false;
 			}
 			return true;
@@ -605,15 +605,15 @@ namespace velmeren.fenvozo.admin
 			java.util.Hashtable sessionData = AdminUtils.getSessionData(context);
 			string template = AdminUtils.getTemplate(AdminConstants.FILE_SYSTEM_FILE_UPLOAD_TEMPLATE);
 			template = velmeren.lang.DString.replace(template, "%error_message%", context.error_message.ToString());
-			string text = (string)sessionData.get("basedir");
-			template = velmeren.lang.DString.replace(template, "%basedir%", text);
+			string basedir = (string)sessionData.get("basedir");
+			template = velmeren.lang.DString.replace(template, "%basedir%", basedir);
 			object obj = sessionData.get("overwrite");
 			if (obj == null)
 			{
 				obj = "n";
 			}
-			string text2 = (string)obj;
-			if (text2.Equals("y", StringComparison.OrdinalIgnoreCase))
+			string overwrite = (string)obj;
+			if (overwrite.Equals("y", StringComparison.OrdinalIgnoreCase))
 			{
 				template = velmeren.lang.DString.replace(template, "%overwrite%", "CHECKED");
 			}
@@ -626,21 +626,21 @@ namespace velmeren.fenvozo.admin
 
 		private static void exportItem(AdminContext context)
 		{
-			string parameter = context.request.getParameter("basedir");
+			string basedir = context.request.getParameter("basedir");
 			string path = context.request.getParameter("key");
-			java.io.File fileInfo = new java.io.File(parameter, path);
+			java.io.File fileInfo = new java.io.File(basedir, path);
 			context.response.reset();
 			context.response.setContentType(fenvozo.getMimeType(path));
 			context.response.setContentLength((int)fileInfo.length());
 			java.io.OutputStream outputStream = context.response.getOutputStream();
-			sbyte[] array = new sbyte[8192];
+			sbyte[] buffer = new sbyte[8192];
 			java.io.BufferedInputStream bufferedStream = new java.io.BufferedInputStream(new java.io.FileInputStream(fileInfo));
 			try
 			{
 				int num;
-				while ((num = bufferedStream.read(array)) != -1)
+				while ((num = bufferedStream.read(buffer)) != -1)
 				{
-					outputStream.write(array, 0, num);
+					outputStream.write(buffer, 0, num);
 				}
 			}
 			finally
@@ -653,35 +653,35 @@ namespace velmeren.fenvozo.admin
 		{
 			context.setForm("filesys");
 			java.util.Hashtable sessionData = AdminUtils.getSessionData(context);
-			string text = context.request.getParameter("basedir");
-			string text2 = ((string[])sessionData.remove("items"))[0];
-			if (text2.Equals(".."))
+			string basedir = context.request.getParameter("basedir");
+			string item = ((string[])sessionData.remove("items"))[0];
+			if (item.Equals(".."))
 			{
-				int num = text.LastIndexOf(Path.DirectorySeparatorChar);
+				int num = basedir.LastIndexOf(Path.DirectorySeparatorChar);
 				if (num == -1)
 				{
-					text = Path.DirectorySeparatorChar.ToString();
+					basedir = Path.DirectorySeparatorChar.ToString();
 				}
 				else if (num > 0)
 				{
-					text = text.Substring(0, num + 1);
+					basedir = basedir.Substring(0, num + 1);
 				}
 				else
 				{
-					text = Path.DirectorySeparatorChar.ToString();
+					basedir = Path.DirectorySeparatorChar.ToString();
 				}
-				java.io.File fileInfo = new java.io.File(text);
+				java.io.File fileInfo = new java.io.File(basedir);
 				sessionData.put("basedir", fileInfo.getCanonicalPath());
 				return;
 			}
-			char c = text2[0];
-			text2 = text2.Substring(1);
+			char c = item[0];
+			item = item.Substring(1);
 			if (c == 'D')
 			{
-				java.io.File fileInfo2 = new java.io.File(text2);
+				java.io.File fileInfo2 = new java.io.File(item);
 				if (!fileInfo2.exists())
 				{
-					context.error_message.append(AdminServlet.local_strings.getLocalString("err.item_was_not_found", text2));
+					context.error_message.append(AdminServlet.local_strings.getLocalString("err.item_was_not_found", item));
 				}
 				else if (fileInfo2.isDirectory())
 				{
@@ -689,10 +689,10 @@ namespace velmeren.fenvozo.admin
 				}
 				return;
 			}
-			java.io.File fileInfo3 = new java.io.File(text, text2);
+			java.io.File fileInfo3 = new java.io.File(basedir, item);
 			if (!fileInfo3.exists())
 			{
-				context.error_message.append(AdminServlet.local_strings.getLocalString("err.item_was_not_found", text2));
+				context.error_message.append(AdminServlet.local_strings.getLocalString("err.item_was_not_found", item));
 				return;
 			}
 			if (fileInfo3.isDirectory())
@@ -700,64 +700,64 @@ namespace velmeren.fenvozo.admin
 				sessionData.put("basedir", fileInfo3.getCanonicalPath());
 				return;
 			}
-			sessionData.put("filename", text2);
+			sessionData.put("filename", item);
 		}
 
 		private static void openDirectory(AdminContext context)
 		{
 			context.setForm("filesys");
 			java.util.Hashtable sessionData = AdminUtils.getSessionData(context);
-			string text = context.request.getParameter("nbasedir");
-			if (text == null)
+			string nbasedir = context.request.getParameter("nbasedir");
+			if (nbasedir == null)
 			{
 				context.error_message.append(AdminServlet.local_strings.getLocalString("err.basedir_was_not_found"));
 				return;
 			}
-			text = text.Trim();
-			if (text.Length == 0)
+			nbasedir = nbasedir.Trim();
+			if (nbasedir.Length == 0)
 			{
 				context.error_message.append(AdminServlet.local_strings.getLocalString("err.basedir_was_not_found"));
 				return;
 			}
-			string text2 = context.request.getParameter("value");
-			if (text2 == null)
+			string item = context.request.getParameter("value");
+			if (item == null)
 			{
 				context.error_message.append(AdminServlet.local_strings.getLocalString("err.an_entry_was_not_selected"));
 				return;
 			}
-			text2 = text2.Trim();
-			if (text2.Length == 0)
+			item = item.Trim();
+			if (item.Length == 0)
 			{
 				context.error_message.append(AdminServlet.local_strings.getLocalString("err.an_entry_was_not_selected"));
 				return;
 			}
-			if (text2.Equals(".."))
+			if (item.Equals(".."))
 			{
-				int num = text.LastIndexOf(Path.DirectorySeparatorChar);
+				int num = nbasedir.LastIndexOf(Path.DirectorySeparatorChar);
 				if (num == -1)
 				{
-					text = Path.DirectorySeparatorChar.ToString();
+					nbasedir = Path.DirectorySeparatorChar.ToString();
 				}
 				else if (num > 0)
 				{
-					text = text.Substring(0, num + 1);
+					nbasedir = nbasedir.Substring(0, num + 1);
 				}
 				else
 				{
-					text = Path.DirectorySeparatorChar.ToString();
+					nbasedir = Path.DirectorySeparatorChar.ToString();
 				}
-				java.io.File fileInfo = new java.io.File(text);
+				java.io.File fileInfo = new java.io.File(nbasedir);
 				sessionData.put("nbasedir", fileInfo.getCanonicalPath());
 				return;
 			}
-			char c = text2[0];
-			text2 = text2.Substring(1);
+			char c = item[0];
+			item = item.Substring(1);
 			if (c == 'D')
 			{
-				java.io.File fileInfo2 = new java.io.File(text2);
+				java.io.File fileInfo2 = new java.io.File(item);
 				if (!fileInfo2.exists())
 				{
-					context.error_message.append(AdminServlet.local_strings.getLocalString("err.item_was_not_found", text2));
+					context.error_message.append(AdminServlet.local_strings.getLocalString("err.item_was_not_found", item));
 				}
 				else if (fileInfo2.isDirectory())
 				{
@@ -765,10 +765,10 @@ namespace velmeren.fenvozo.admin
 				}
 				return;
 			}
-			java.io.File fileInfo3 = new java.io.File(text, text2);
+			java.io.File fileInfo3 = new java.io.File(nbasedir, item);
 			if (!fileInfo3.exists())
 			{
-				context.error_message.append(AdminServlet.local_strings.getLocalString("err.item_was_not_found", text2));
+				context.error_message.append(AdminServlet.local_strings.getLocalString("err.item_was_not_found", item));
 				return;
 			}
 			if (fileInfo3.isDirectory())
@@ -776,7 +776,7 @@ namespace velmeren.fenvozo.admin
 				sessionData.put("nbasedir", fileInfo3.getCanonicalPath());
 				return;
 			}
-			context.error_message.append(AdminServlet.local_strings.getLocalString("err.unable_to_open_file", text2));
+			context.error_message.append(AdminServlet.local_strings.getLocalString("err.unable_to_open_file", item));
 		}
 
 		private static void displayDeleteItemsForm(AdminContext context)
@@ -785,16 +785,16 @@ namespace velmeren.fenvozo.admin
 			java.util.Hashtable sessionData = AdminUtils.getSessionData(context);
 			string template = AdminUtils.getTemplate(AdminConstants.FILE_SYSTEM_DELETE_ITEMS_TEMPLATE);
 			template = velmeren.lang.DString.replace(template, "%error_message%", context.error_message.ToString());
-			string text = (string)sessionData.get("basedir");
-			template = velmeren.lang.DString.replace(template, "%basedir%", text);
+			string basedir = (string)sessionData.get("basedir");
+			template = velmeren.lang.DString.replace(template, "%basedir%", basedir);
 			template = velmeren.lang.DString.replace(template, "%operation%", "delete");
 			StringBuilder stringBuilder = new StringBuilder(AdminServlet.local_strings.getLocalString("html_filesys.delete"));
 			stringBuilder.Append("<br>\n"); // the heading on a line of its own, above the items
-			string[] array = (string[])sessionData.get("items");
-			int num = array.Length;
+			string[] items = (string[])sessionData.get("items");
+			int num = items.Length;
 			for (int i = 0; i < num; i++)
 			{
-				string shortName = AdminFileSystem.getShortName(Utils.concatPaths(text, array[i].Substring(1)));
+				string shortName = AdminFileSystem.getShortName(Utils.concatPaths(basedir, items[i].Substring(1)));
 				stringBuilder.Append(shortName);
 				stringBuilder.Append("<br>\n");
 			}
@@ -803,8 +803,8 @@ namespace velmeren.fenvozo.admin
 			{
 				obj = "n";
 			}
-			string text2 = (string)obj;
-			if (text2.Equals("y"))
+			string subdirectories = (string)obj;
+			if (subdirectories.Equals("y"))
 			{
 				template = velmeren.lang.DString.replace(template, "%subdirectories%", "CHECKED");
 			}
@@ -820,46 +820,46 @@ namespace velmeren.fenvozo.admin
 		{
 			context.setForm("filesys");
 			java.util.Hashtable sessionData = AdminUtils.getSessionData(context);
-			string parameter = context.request.getParameter("basedir");
-			string[] array = (string[])sessionData.get("items");
-			bool flag;
+			string basedir = context.request.getParameter("basedir");
+			string[] items = (string[])sessionData.get("items");
+			bool subdirectories;
 			string text = context.request.getParameter("subdirectories");
 			if (text == null)
 			{
-				flag = false;
+				subdirectories = false;
 				text = "n";
 			}
 			else if (text.Equals("y", StringComparison.OrdinalIgnoreCase))
 			{
-				flag = true;
+				subdirectories = true;
 			}
 			else
 			{
-				flag = false;
+				subdirectories = false;
 			}
 			sessionData.put("subdirectories", text);
 			ArrayList arrayList = new ArrayList();
-			int num = array.Length;
+			int num = items.Length;
 			for (int i = 0; i < num; i++)
 			{
-				string text2 = array[i];
-				string path = text2.Substring(1);
-				java.io.File fileInfo = new java.io.File(parameter, path);
-				if (flag && fileInfo.isDirectory())
+				string item = items[i];
+				string path = item.Substring(1);
+				java.io.File fileInfo = new java.io.File(basedir, path);
+				if (subdirectories && fileInfo.isDirectory())
 				{
 					AdminFileSystem.delete(fileInfo);
 				}
 				fileInfo.delete();
 				if (fileInfo.exists())
 				{
-					arrayList.Add(text2);
+					arrayList.Add(item);
 					if (fileInfo.isDirectory())
 					{
-						context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.unable_to_delete_directory", Utils.concatPaths(parameter, path)));
+						context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.unable_to_delete_directory", Utils.concatPaths(basedir, path)));
 					}
 					else
 					{
-						context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.unable_to_delete_file", Utils.concatPaths(parameter, path)));
+						context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.unable_to_delete_file", Utils.concatPaths(basedir, path)));
 					}
 				}
 			}
@@ -868,13 +868,13 @@ namespace velmeren.fenvozo.admin
 				if (arrayList.Count > 0)
 				{
 					int num2 = arrayList.Count;
-					array = new string[num2];
+					items = new string[num2];
 					int num3 = arrayList.Count;
 					for (int i = 0; i < num3; i++)
 					{
-						array[i] = (string)arrayList[i];
+						items[i] = (string)arrayList[i];
 					}
-					sessionData.put("items", array);
+					sessionData.put("items", items);
 				}
 				return false;
 			}
@@ -887,8 +887,8 @@ namespace velmeren.fenvozo.admin
 			java.util.Hashtable sessionData = AdminUtils.getSessionData(context);
 			string template = AdminUtils.getTemplate(AdminConstants.FILE_SYSTEM_RENAME_ITEM_TEMPLATE);
 			template = velmeren.lang.DString.replace(template, "%error_message%", context.error_message.ToString());
-			string text = (string)sessionData.get("basedir");
-			template = velmeren.lang.DString.replace(template, "%basedir%", text);
+			string basedir = (string)sessionData.get("basedir");
+			template = velmeren.lang.DString.replace(template, "%basedir%", basedir);
 			template = velmeren.lang.DString.replace(template, "%operation%", "rename");
 			string shortName = AdminFileSystem.getShortName(((string[])sessionData.get("items"))[0].Substring(1));
 			template = velmeren.lang.DString.replace(template, "%message%", AdminServlet.local_strings.getLocalString("html_filesys.rename", shortName));
@@ -923,16 +923,16 @@ namespace velmeren.fenvozo.admin
 			java.util.Hashtable sessionData = AdminUtils.getSessionData(context);
 			string template = AdminUtils.getTemplate(template_filename);
 			template = velmeren.lang.DString.replace(template, "%error_message%", context.error_message.ToString());
-			string text = (string)sessionData.get("basedir");
-			template = velmeren.lang.DString.replace(template, "%basedir%", text);
+			string basedir = (string)sessionData.get("basedir");
+			template = velmeren.lang.DString.replace(template, "%basedir%", basedir);
 			object obj = sessionData.get("nbasedir");
 			if (obj == null)
 			{
-				obj = text;
+				obj = basedir;
 			}
-			string text2 = (string)obj;
-			template = velmeren.lang.DString.replace(template, "%nbasedir%", text2);
-			string shortName = AdminFileSystem.getShortName(text2);
+			string nbasedir = (string)obj;
+			template = velmeren.lang.DString.replace(template, "%nbasedir%", nbasedir);
+			string shortName = AdminFileSystem.getShortName(nbasedir);
 			template = velmeren.lang.DString.replace(template, "%name%", shortName);
 			template = velmeren.lang.DString.replace(template, "%operation%", action);
 			obj = sessionData.get("overwrite");
@@ -940,8 +940,8 @@ namespace velmeren.fenvozo.admin
 			{
 				obj = "n";
 			}
-			string text3 = (string)obj;
-			if (text3.Equals("y"))
+			string value = (string)obj;
+			if (value.Equals("y"))
 			{
 				template = velmeren.lang.DString.replace(template, "%overwrite%", "CHECKED");
 			}
@@ -956,8 +956,8 @@ namespace velmeren.fenvozo.admin
 				{
 					obj = "n";
 				}
-				text3 = (string)obj;
-				if (text3.Equals("y"))
+				value = (string)obj;
+				if (value.Equals("y"))
 				{
 					template = velmeren.lang.DString.replace(template, "%subdirectories%", "CHECKED");
 				}
@@ -966,15 +966,15 @@ namespace velmeren.fenvozo.admin
 					template = velmeren.lang.DString.replace(template, "%subdirectories%", "");
 				}
 			}
-			string[] array = (string[])sessionData.get("items");
-			context.response.setStatus(200);
-			string text4 = "text/html";
+			string[] items = (string[])sessionData.get("items");
+			context.response.setStatus(javax.servlet.http.HttpServletResponse.SC_OK);
+			string contentType = "text/html";
 			string defaultCharset = fenvozo.getDefaultCharset();
 			if (defaultCharset != null)
 			{
-				text4 = text4 + "; charset=" + defaultCharset;
+				contentType = contentType + "; charset=" + defaultCharset;
 			}
-			context.response.setContentType(text4);
+			context.response.setContentType(contentType);
 			string defaultLanguage = fenvozo.getDefaultLanguage();
 			if (defaultLanguage != null)
 			{
@@ -983,10 +983,10 @@ namespace velmeren.fenvozo.admin
 			context.response.setDateHeader("Date", java.lang.System.currentTimeMillis());
 			StringBuilder stringBuilder = new StringBuilder(AdminServlet.local_strings.getLocalString("html_filesys." + action));
 			stringBuilder.Append("<br>\n");
-			int num = array.Length;
+			int num = items.Length;
 			for (int i = 0; i < num; i++)
 			{
-				shortName = AdminFileSystem.getShortName(Utils.concatPaths(text, array[i].Substring(1)));
+				shortName = AdminFileSystem.getShortName(Utils.concatPaths(basedir, items[i].Substring(1)));
 				stringBuilder.Append(shortName);
 				stringBuilder.Append("<br>\n");
 			}
@@ -1015,12 +1015,12 @@ namespace velmeren.fenvozo.admin
 			writer.flush();
 			string template2 = AdminUtils.getTemplate("./filesys_diritem.tf");
 			string item = velmeren.lang.DString.replace(template2, "%value%", "..");
-			item = velmeren.lang.DString.replace(item, "%basedir%", text);
-			item = velmeren.lang.DString.replace(item, "%nbasedir%", text2);
+			item = velmeren.lang.DString.replace(item, "%basedir%", basedir);
+			item = velmeren.lang.DString.replace(item, "%nbasedir%", nbasedir);
 			item = velmeren.lang.DString.replace(item, "%operation%", action);
 			item = velmeren.lang.DString.replace(item, "%name%", "..");
 			writer.print(item);
-			java.io.File fileInfo = new java.io.File(text2);
+			java.io.File fileInfo = new java.io.File(nbasedir);
 			string[] files = fileInfo.list();
 			if (files != null && files.Length > 0)
 			{
@@ -1030,15 +1030,15 @@ namespace velmeren.fenvozo.admin
 				int num3 = files.Length;
 				for (int i = 0; i < num3; i++)
 				{
-					java.io.File fileInfo2 = new java.io.File(text2, files[i]);
+					java.io.File fileInfo2 = new java.io.File(nbasedir, files[i]);
 					if (fileInfo2.isDirectory())
 					{
 						shortName = files[i];
 						stringBuilder.Append('I');
 						stringBuilder.Append(shortName);
 						item = velmeren.lang.DString.replace(template2, "%value%", stringBuilder.ToString());
-						item = velmeren.lang.DString.replace(item, "%basedir%", text);
-						item = velmeren.lang.DString.replace(item, "%nbasedir%", text2);
+						item = velmeren.lang.DString.replace(item, "%basedir%", basedir);
+						item = velmeren.lang.DString.replace(item, "%nbasedir%", nbasedir);
 						item = velmeren.lang.DString.replace(item, "%operation%", action);
 						shortName = AdminFileSystem.getShortName(shortName);
 						item = velmeren.lang.DString.replace(item, "%name%", shortName);
@@ -1060,8 +1060,8 @@ namespace velmeren.fenvozo.admin
 						stringBuilder.Append('D');
 						stringBuilder.Append(shortName);
 						item = velmeren.lang.DString.replace(template2, "%value%", stringBuilder.ToString());
-						item = velmeren.lang.DString.replace(item, "%basedir%", text);
-						item = velmeren.lang.DString.replace(item, "%nbasedir%", text2);
+						item = velmeren.lang.DString.replace(item, "%basedir%", basedir);
+						item = velmeren.lang.DString.replace(item, "%nbasedir%", nbasedir);
 						item = velmeren.lang.DString.replace(item, "%operation%", action);
 						item = velmeren.lang.DString.replace(item, "%name%", shortName);
 						writer.print(item);
@@ -1105,9 +1105,9 @@ namespace velmeren.fenvozo.admin
 			int num = files.Length;
 			for (int i = 0; i < num; i++)
 			{
-				string text = files[i];
-				java.io.File fileInfo = new java.io.File(from, text);
-				java.io.File fileInfo2 = new java.io.File(to, text);
+				string name = files[i];
+				java.io.File fileInfo = new java.io.File(from, name);
+				java.io.File fileInfo2 = new java.io.File(to, name);
 				if (fileInfo.isDirectory())
 				{
 					AdminFileSystem.copyDirectory(fileInfo, fileInfo2);
@@ -1129,8 +1129,8 @@ namespace velmeren.fenvozo.admin
 			int num = files.Length;
 			for (int i = 0; i < num; i++)
 			{
-				string text = files[i];
-				java.io.File fileInfo = new java.io.File(file, text);
+				string name = files[i];
+				java.io.File fileInfo = new java.io.File(file, name);
 				if (fileInfo.isDirectory())
 				{
 					AdminFileSystem.delete(fileInfo);
@@ -1176,28 +1176,28 @@ namespace velmeren.fenvozo.admin
 		{
 			context.setForm("filesys");
 			java.util.Hashtable sessionData = AdminUtils.getSessionData(context);
-			string text = context.request.getParameter("basedir");
-			if (text == null)
+			string basedir = context.request.getParameter("basedir");
+			if (basedir == null)
 			{
 				context.error_message.append(AdminServlet.local_strings.getLocalString("err.basedir_was_not_found"));
 				return false;
 			}
-			text = text.Trim();
-			if (text.Length == 0)
+			basedir = basedir.Trim();
+			if (basedir.Length == 0)
 			{
 				context.error_message.append(AdminServlet.local_strings.getLocalString("err.basedir_was_not_found"));
 				return false;
 			}
-			sessionData.put("basedir", text);
+			sessionData.put("basedir", basedir);
 			int num;
-			string[] array = context.request.getParameterValues("key");
-			if (array == null)
+			string[] items = context.request.getParameterValues("key");
+			if (items == null)
 			{
 				num = 0;
 			}
 			else
 			{
-				num = array.Length;
+				num = items.Length;
 			}
 			if (num == 0 && must_have != 0)
 			{
@@ -1209,39 +1209,39 @@ namespace velmeren.fenvozo.admin
 				context.error_message.append(AdminServlet.local_strings.getLocalString("err.too_many_items_were_selected"));
 				return false;
 			}
-			if (array != null)
+			if (items != null)
 			{
 				ArrayList arrayList = new ArrayList();
 				if (!all_items)
 				{
-					int num2 = array.Length;
+					int num2 = items.Length;
 					for (int i = 0; i < num2; i++)
 					{
-						string text2 = array[i];
-						if (text2.Equals(".."))
+						string item = items[i];
+						if (item.Equals(".."))
 						{
-							context.error_message.append(AdminServlet.local_strings.getLocalString("err.unable_to_" + context.action + "_item", text2));
+							context.error_message.append(AdminServlet.local_strings.getLocalString("err.unable_to_" + context.action + "_item", item));
 							context.error_message.append("<br>");
 						}
-						else if (text2[0] == 'D')
+						else if (item[0] == 'D')
 						{
-							context.error_message.append(AdminServlet.local_strings.getLocalString("err.unable_to_" + context.action + "_item", text2));
+							context.error_message.append(AdminServlet.local_strings.getLocalString("err.unable_to_" + context.action + "_item", item));
 							context.error_message.append("<br>");
 						}
 						else
 						{
-							arrayList.Add(text2);
+							arrayList.Add(item);
 						}
 					}
 					int num3 = arrayList.Count;
-					array = new string[num3];
+					items = new string[num3];
 					int num4 = arrayList.Count;
 					for (int i = 0; i < num4; i++)
 					{
-						array[i] = (string)arrayList[i];
+						items[i] = (string)arrayList[i];
 					}
 				}
-				sessionData.put("items", array);
+				sessionData.put("items", items);
 			}
 			if (context.error_message.length() > 0)
 			{
@@ -1260,7 +1260,7 @@ namespace velmeren.fenvozo.admin
 
 		private static string getShortName(string name)
 		{
-			if (name.Length > 40)
+			if (name.Length > ITEMLEN)
 			{
 				int num = name.LastIndexOf(Path.DirectorySeparatorChar);
 				if (num == -1)
@@ -1269,20 +1269,20 @@ namespace velmeren.fenvozo.admin
 				}
 				else
 				{
-					string text = name.Substring(0, num);
-					string text2 = name.Substring(num + 1);
+					string directory = name.Substring(0, num);
+					string filename = name.Substring(num + 1);
 					int num2 = 20;
-					if (text.Length > num2 && text2.Length > num2)
+					if (directory.Length > num2 && filename.Length > num2)
 					{
-						name = text.Substring(0, num2 - 3) + ".." + Path.DirectorySeparatorChar + text2.Substring(0, num2 - 2) + "..";
+						name = directory.Substring(0, num2 - 3) + ".." + Path.DirectorySeparatorChar + filename.Substring(0, num2 - 2) + "..";
 					}
-					else if (text.Length > num2)
+					else if (directory.Length > num2)
 					{
-						name = text.Substring(0, 40 - text2.Length - 3) + ".." + Path.DirectorySeparatorChar + text2;
+						name = directory.Substring(0, ITEMLEN - filename.Length - 3) + ".." + Path.DirectorySeparatorChar + filename;
 					}
-					else if (text2.Length > num2)
+					else if (filename.Length > num2)
 					{
-						name = text + Path.DirectorySeparatorChar + text2.Substring(0, 40 - text.Length - 3) + "..";
+						name = directory + Path.DirectorySeparatorChar + filename.Substring(0, ITEMLEN - directory.Length - 3) + "..";
 					}
 				}
 			}
@@ -1293,9 +1293,9 @@ namespace velmeren.fenvozo.admin
 		{
 			context.setForm("filesys");
 			java.util.Hashtable sessionData = AdminUtils.getSessionData(context);
-			string parameter = context.request.getParameter("basedir");
+			string basedir = context.request.getParameter("basedir");
 			AdminFileSystem.preserveValues(context, "upload");
-			string text = (string)sessionData.get("overwrite");
+			string overwrite = (string)sessionData.get("overwrite");
 			FileUpload fileUpload = context.request.getAttribute("file") as FileUpload;
 			if (fileUpload == null || fileUpload.remoteFilePath == null || fileUpload.remoteFilePath.Trim().Length == 0)
 			{
@@ -1304,8 +1304,8 @@ namespace velmeren.fenvozo.admin
 			}
 			string name = fileUpload.remoteFilePath.Replace('\\', '/');
 			name = name.Substring(name.LastIndexOf('/') + 1);
-			java.io.File fileInfo = new java.io.File(parameter, name);
-			if (fileInfo.exists() && !text.Equals("y", StringComparison.OrdinalIgnoreCase))
+			java.io.File fileInfo = new java.io.File(basedir, name);
+			if (fileInfo.exists() && !overwrite.Equals("y", StringComparison.OrdinalIgnoreCase))
 			{
 				context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.already_exists", "File", name));
 				return false;
@@ -1326,25 +1326,25 @@ namespace velmeren.fenvozo.admin
 		{
 			context.setForm("filesys");
 			java.util.Hashtable sessionData = AdminUtils.getSessionData(context);
-			string parameter = context.request.getParameter("basedir");
-			string text = context.request.getParameter("value");
-			if (text == null || text.Trim().Length == 0)
+			string basedir = context.request.getParameter("basedir");
+			string newName = context.request.getParameter("value");
+			if (newName == null || newName.Trim().Length == 0)
 			{
 				context.error_message.append(AdminServlet.local_strings.getLocalString("err.was_not_specified", AdminServlet.local_strings.getLocalString("html_filesys.new_name")));
 				return false;
 			}
-			text = text.Trim();
-			string text2 = ((string[])sessionData.get("items"))[0].Substring(1);
-			java.io.File fileInfo = new java.io.File(parameter, text2);
-			java.io.File fileInfo2 = new java.io.File(parameter, text);
+			newName = newName.Trim();
+			string name = ((string[])sessionData.get("items"))[0].Substring(1);
+			java.io.File fileInfo = new java.io.File(basedir, name);
+			java.io.File fileInfo2 = new java.io.File(basedir, newName);
 			if (fileInfo2.exists())
 			{
-				context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.already_exists", "Item", text));
+				context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.already_exists", "Item", newName));
 				return false;
 			}
 			if (!fileInfo.renameTo(fileInfo2))
 			{
-				context.error_message.append(AdminServlet.local_strings.getLocalString("err.unable_to_rename_item", text2));
+				context.error_message.append(AdminServlet.local_strings.getLocalString("err.unable_to_rename_item", name));
 				return false;
 			}
 			return true;
@@ -1355,28 +1355,28 @@ namespace velmeren.fenvozo.admin
 			context.setForm("filesys");
 			java.util.Hashtable sessionData = AdminUtils.getSessionData(context);
 			AdminFileSystem.preserveValues(context, op);
-			string parameter = context.request.getParameter("basedir");
-			string text = context.request.getParameter("nbasedir");
+			string basedir = context.request.getParameter("basedir");
+			string nbasedir = context.request.getParameter("nbasedir");
 			bool overwrite = "y".Equals(sessionData.get("overwrite"));
 			bool subdirectories = "y".Equals(sessionData.get("subdirectories"));
-			if (text == null || !new java.io.File(text).isDirectory())
+			if (nbasedir == null || !new java.io.File(nbasedir).isDirectory())
 			{
-				context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.must_be_a_directory", "Target", text));
+				context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.must_be_a_directory", "Target", nbasedir));
 				return false;
 			}
-			sessionData.put("nbasedir", text);
-			string[] array = (string[])sessionData.get("items");
+			sessionData.put("nbasedir", nbasedir);
+			string[] items = (string[])sessionData.get("items");
 			ArrayList arrayList = new ArrayList();
-			int num = array.Length;
+			int num = items.Length;
 			for (int i = 0; i < num; i++)
 			{
-				string text2 = array[i].Substring(1);
-				java.io.File fileInfo = new java.io.File(parameter, text2);
-				java.io.File fileInfo2 = new java.io.File(text, text2);
-				bool flag;
+				string name = items[i].Substring(1);
+				java.io.File fileInfo = new java.io.File(basedir, name);
+				java.io.File fileInfo2 = new java.io.File(nbasedir, name);
+				bool done;
 				if (fileInfo.getCanonicalPath().Equals(fileInfo2.getCanonicalPath()) || (fileInfo2.exists() && !overwrite))
 				{
-					flag = false;
+					done = false;
 				}
 				else if (op.Equals("move"))
 				{
@@ -1384,7 +1384,7 @@ namespace velmeren.fenvozo.admin
 					{
 						fileInfo2.delete();
 					}
-					flag = fileInfo.renameTo(fileInfo2);
+					done = fileInfo.renameTo(fileInfo2);
 				}
 				else if (fileInfo.isDirectory())
 				{
@@ -1397,17 +1397,17 @@ namespace velmeren.fenvozo.admin
 						fileInfo2.mkdirs();
 						AdminArchives.copyFiles(fileInfo, fileInfo2);
 					}
-					flag = true;
+					done = true;
 				}
 				else
 				{
 					AdminFileSystem.copyFile(fileInfo, fileInfo2);
-					flag = true;
+					done = true;
 				}
-				if (!flag)
+				if (!done)
 				{
-					arrayList.Add(array[i]);
-					context.error_message.append(AdminServlet.local_strings.getLocalString("err.unable_to_" + op + "_item", text2));
+					arrayList.Add(items[i]);
+					context.error_message.append(AdminServlet.local_strings.getLocalString("err.unable_to_" + op + "_item", name));
 					context.error_message.append("<br>");
 				}
 			}
