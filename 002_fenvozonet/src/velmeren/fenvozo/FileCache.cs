@@ -35,10 +35,9 @@ namespace velmeren.fenvozo{
 		[JavaFlags(0x31)]
 		public void  resize(int size)
 		{
-			FileCache self = this;
 			if (size < maxSize)
 			{
-				self.makeSpace(maxSize - size);
+				makeSpace(maxSize - size);
 			}
 			maxSize = size;
 		}
@@ -71,7 +70,6 @@ namespace velmeren.fenvozo{
 		[JavaFlags(0x31)]
 		public sbyte[] get(IOHandler handler)
 		{
-			FileCache self = this;
 			string path = handler.getCanonicalPath();
 			System.Object cached = ht.get(path);
 			int length = (int)(handler.length());
@@ -81,7 +79,7 @@ namespace velmeren.fenvozo{
 				{
 					return null;
 				}
-				return self.addItem(path, handler);
+				return addItem(path, handler);
 			}
 			FileCache.Item item = (FileCache.Item)cached;
 			if (handler.lastModified() != item.lastModified || length != item.bytes.Length)
@@ -93,7 +91,7 @@ namespace velmeren.fenvozo{
 				{
 					return null;
 				}
-				return self.addItem(path, handler);
+				return addItem(path, handler);
 			}
 			ll.moveLast(item);
 			item.lastAccessed = java.lang.System.currentTimeMillis();
@@ -159,8 +157,7 @@ namespace velmeren.fenvozo{
 		[JavaFlags(0x12)]
 		private sbyte[] addItem(string fname, IOHandler handler)
 		{
-			FileCache self = this;
-			sbyte[] bytes = self.getFile(handler);
+			sbyte[] bytes = getFile(handler);
 			if (bytes == null)
 			{
 				return null;
@@ -171,7 +168,7 @@ namespace velmeren.fenvozo{
 			item.lastModified = handler.lastModified();
 			item.fname = fname;
 			item.lastAccessed = java.lang.System.currentTimeMillis();
-			self.makeSpace(length);
+			makeSpace(length);
 			currentSize += length;
 			ll.addLast(item);
 			ht.put(fname, item);
