@@ -11,7 +11,7 @@ namespace velmeren.fenvozo
     private ZipEntry zip_entry = null;
     public string archive;
     public string path;
-    public bool ae;
+    public bool absolute;
 
     public ArchiveIOHandler(string path)
     {
@@ -51,15 +51,15 @@ namespace velmeren.fenvozo
       string t = _path.Replace('\\', '/');
       if (t.Length == 0)
       {
-        ae = true;
+        absolute = true;
       }
       else if (t[0] == '/')
       {
-        ae = true;
+        absolute = true;
       }
       else
       {
-        ae = false;
+        absolute = false;
       }
       bool flag;
       do
@@ -204,9 +204,8 @@ namespace velmeren.fenvozo
 
     public bool isFile()
     {
-      bool flag = true;
       if (zip_entry == null) return false;
-      return (zip_entry.isDirectory() ^ flag);
+      return !zip_entry.isDirectory();
     }
 
     public bool isAbsolute()
