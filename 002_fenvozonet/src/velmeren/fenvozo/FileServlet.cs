@@ -144,7 +144,7 @@ namespace velmeren.fenvozo
 			if (ifModifiedSince != null) {
 				long ifModifiedSinceLong = Utils.parseDate(ifModifiedSince);
 				
-			    if (io_handler.lastModified() / 1000 * 1000 <= ifModifiedSinceLong) {
+			    if (io_handler.lastModified() / Constants.SECOND * Constants.SECOND <= ifModifiedSinceLong) {
 					headersOnly = true;
 					lastModifiedFailed = true;
 				}
@@ -158,7 +158,7 @@ namespace velmeren.fenvozo
 				if (ifUnmodifiedSince != null) {
 					long ifUnmodifiedSinceLong = Utils.parseDate(ifUnmodifiedSince);
 
-					if (io_handler.lastModified() / 1000 * 1000 > ifUnmodifiedSinceLong) {
+					if (io_handler.lastModified() / Constants.SECOND * Constants.SECOND > ifUnmodifiedSinceLong) {
 						_response.sendError(412);
 						return;
 					}
@@ -1704,7 +1704,7 @@ namespace velmeren.fenvozo
 			}
 
 			public string[] sort(string[] sArray) {
-				return (string[])base.sort((object)sArray);
+				return (string[])base.sort(sArray);
 			}
 
 			/**
@@ -1712,7 +1712,7 @@ namespace velmeren.fenvozo
 			 */
 			public sealed override int compare(object object1, object object2) {
 				int result;
-				if (sort_by == 1) {
+				if (sort_by == SORT_BY_TYPE) {
 					result = string.CompareOrdinal(file_servlet.getType(io_handler, (string)object1).ToLower(), file_servlet.getType(io_handler, (string)object2).ToLower());
 					if (result == 0) {
 						if (ignore_case) {
@@ -1721,7 +1721,7 @@ namespace velmeren.fenvozo
 							result = string.CompareOrdinal((string)object1, (string)object2);
 						}
 					}
-				} else if (sort_by == 2) {
+				} else if (sort_by == SORT_BY_SIZE) {
 					try {
                         long tmp = IOManager.getHandler(io_handler, (string)object1).length() - IOManager.getHandler(io_handler, (string)object2).length();
 						if (tmp == 0) {
@@ -1738,7 +1738,7 @@ namespace velmeren.fenvozo
 					} catch (java.io.IOException) {
 						result = 0;
 					}
-				} else if (sort_by == 3) {
+				} else if (sort_by == SORT_BY_MODIFIED) {
 				    try {
                         long tmp = IOManager.getHandler(io_handler, (string)object1).lastModified() - IOManager.getHandler(io_handler, (string)object2).lastModified();
 
