@@ -113,7 +113,7 @@ namespace velmeren.fenvozo
 			for (i = 0; i < count; i++)
 			{
 				item = velmeren.lang.DString.extract(header, "; ", i);
-				j = item.IndexOf((System.Char) '=');
+				j = item.IndexOf('=');
 				if (j == - 1)
 				{
 					name = item;
@@ -121,7 +121,7 @@ namespace velmeren.fenvozo
 				}
 				else
 				{
-					name = item.Substring(0, (j) - (0));
+					name = item.Substring(0, j);
 					value = item.Substring(j + 1);
 				}
 				cookies[i] = new javax.servlet.http.Cookie(name, value);
@@ -199,7 +199,7 @@ namespace velmeren.fenvozo
 						d = new java.util.Date(java.lang.System.currentTimeMillis() + max_age * 1000L);
 					
 					java.text.SimpleDateFormat formatter = new java.text.SimpleDateFormat("EEE, dd-MMM-yyyy HH:mm:ss z", java.util.Locale.US);
-					((java.text.DateFormat) formatter).setTimeZone(java.util.TimeZone.getTimeZone("GMT"));
+					formatter.setTimeZone(java.util.TimeZone.getTimeZone("GMT"));
 					
 					buf.Append(formatter.format(d));
 				}
@@ -283,14 +283,14 @@ namespace velmeren.fenvozo
 			}
 			i = i + 8;
 			
-			int j = contentType.IndexOf((System.Char) ';', i);
+			int j = contentType.IndexOf(';', i);
 			if (j == - 1)
 			{
 				return contentType.Substring(i).Trim();
 			}
 			else
 			{
-				return contentType.Substring(i, (j) - (i));
+				return contentType.Substring(i, j - i);
 			}
 		}
 		
@@ -307,7 +307,7 @@ namespace velmeren.fenvozo
 				return _args_expanded;
 			}
 			
-			int i = _query.IndexOf((System.Char) '=');
+			int i = _query.IndexOf('=');
 			
 			if (i == - 1)
 			{
@@ -317,9 +317,9 @@ namespace velmeren.fenvozo
 				return buf.ToString();
 			}
 			
-			System.String tmp = _query.Substring(0, (i) - (0));
+			System.String tmp = _query.Substring(0, i);
 			
-			i = tmp.LastIndexOf((System.Char) '&');
+			i = tmp.LastIndexOf('&');
 			if (i == - 1)
 			{
 				return _args_expanded;
@@ -327,7 +327,7 @@ namespace velmeren.fenvozo
 			
 			System.Text.StringBuilder buf2 = new System.Text.StringBuilder(_args_expanded);
 			buf2.Append('+');
-			buf2.Append(_query.Substring(0, (i) - (0)));
+			buf2.Append(_query.Substring(0, i));
 			
 			return buf2.ToString();
 		}
@@ -341,16 +341,16 @@ namespace velmeren.fenvozo
 				return null;
 			}
 			
-			int i = _query.IndexOf((System.Char) '=');
+			int i = _query.IndexOf('=');
 			
 			if (i == - 1)
 			{
 				return null;
 			}
 			
-			System.String tmp = _query.Substring(0, (i) - (0));
+			System.String tmp = _query.Substring(0, i);
 			
-			i = tmp.LastIndexOf((System.Char) '&');
+			i = tmp.LastIndexOf('&');
 			
 			if (i == - 1)
 			{
@@ -380,7 +380,7 @@ namespace velmeren.fenvozo
 				if (token.Equals(".."))
 				{
 					tmp = buf.ToString();
-					i = tmp.LastIndexOf((System.Char) '/');
+					i = tmp.LastIndexOf('/');
 					if (i == - 1)
 						i = 0;
 					buf.Length = i;
@@ -396,7 +396,7 @@ namespace velmeren.fenvozo
 				if (token.Equals(".."))
 				{
 					tmp = buf.ToString();
-					i = tmp.LastIndexOf((System.Char) '/');
+					i = tmp.LastIndexOf('/');
 					if (i == - 1)
 						i = 0;
 					buf.Length = i;
@@ -452,7 +452,7 @@ namespace velmeren.fenvozo
 					if (token.Equals(".."))
 					{
 						tmp = buf.ToString();
-						i = tmp.LastIndexOf((System.Char) java.io.File.separatorChar);
+						i = tmp.LastIndexOf(java.io.File.separatorChar);
 						if (i == - 1)
 							i = 0;
 						buf.Length = i;
@@ -468,7 +468,7 @@ namespace velmeren.fenvozo
 					if (token.Equals(".."))
 					{
 						tmp = buf.ToString();
-						i = tmp.LastIndexOf((System.Char) java.io.File.separatorChar);
+						i = tmp.LastIndexOf(java.io.File.separatorChar);
 						if (i == - 1)
 							i = 0;
 						buf.Length = i;
@@ -622,16 +622,16 @@ namespace velmeren.fenvozo
 				}
 				if (uri.EndsWith("/"))
 				{
-					uri = uri.Substring(0, (uri.Length - 1) - (0));
+					uri = uri.Substring(0, uri.Length - 1);
 				}
 				else
 				{
-					i = uri.LastIndexOf((System.Char) '/');
+					i = uri.LastIndexOf('/');
 					if (i == - 1)
 					{
 						return null;
 					}
-					uri = uri.Substring(0, (i + 1) - (0));
+					uri = uri.Substring(0, i + 1);
 				}
 			}
 		}
@@ -784,7 +784,7 @@ namespace velmeren.fenvozo
 							row = velmeren.lang.DString.replace(row, "\\n", "\n");
 						}
 
-						int j = row.IndexOf((System.Char) '=');
+						int j = row.IndexOf('=');
 						if (j == - 1)
 						{
 							key = row;
@@ -792,7 +792,7 @@ namespace velmeren.fenvozo
 						}
 						else
 						{
-							key = row.Substring(0, (j) - (0)).Trim();
+							key = row.Substring(0, j).Trim();
 							value = row.Substring(j + 1).Trim();
 						}
 
@@ -879,10 +879,10 @@ namespace velmeren.fenvozo
 				{
 					enc_name_value = velmeren.lang.DString.extract(_parameters, '&', j);
 
-					i = enc_name_value.IndexOf((System.Char) '=');
+					i = enc_name_value.IndexOf('=');
 					if (i != - 1)
 					{
-						enc_key = enc_name_value.Substring(0, (i) - (0));
+						enc_key = enc_name_value.Substring(0, i);
 						enc_value = enc_name_value.Substring(i + 1);
 
 						System.String key = decodeURL(enc_key, charset);
@@ -926,10 +926,10 @@ namespace velmeren.fenvozo
 				{
 					name_value = velmeren.lang.DString.extract(_parameters, '&', j);
 
-					i = name_value.IndexOf((System.Char) '=');
+					i = name_value.IndexOf('=');
 					if (i != - 1)
 					{
-						Key = name_value.Substring(0, (i) - (0));
+						Key = name_value.Substring(0, i);
 						Value = name_value.Substring(i + 1);
 
 						System.Object old = ht.get(Key);
@@ -986,7 +986,7 @@ namespace velmeren.fenvozo
 			
 			if (File.separatorChar == '\\')
 			{
-				int i = path.IndexOf((System.Char) ':');
+				int i = path.IndexOf(':');
 				if (i != - 1 && i + 1 < path.Length)
 				{
 					char c = path[i + 1];
@@ -1019,10 +1019,10 @@ namespace velmeren.fenvozo
 			
 			if (File.separatorChar == '\\')
 			{
-				int i = path.IndexOf((System.Char) ':');
+				int i = path.IndexOf(':');
 				if (i != - 1)
 				{
-					path = path.Substring(0, (i) - (0)).ToUpper() + path.Substring(i);
+					path = path.Substring(0, i).ToUpper() + path.Substring(i);
 				}
 			}
 
@@ -1038,12 +1038,12 @@ namespace velmeren.fenvozo
 					return parseDrive();
 				}
 				
-				int i = path.IndexOf((System.Char) ':');
+				int i = path.IndexOf(':');
 				if (i == - 1)
 				{
 					return parseDrive();
 				}
-				return path.Substring(0, (i + 1) - (0));
+				return path.Substring(0, i + 1);
 			}
 			
 			return "";
@@ -1053,28 +1053,28 @@ namespace velmeren.fenvozo
 		{
 			System.String @base = fenvozo.basedir;
 
-			int i = @base.IndexOf((System.Char) ':');
+			int i = @base.IndexOf(':');
 			if (i == - 1)
 			{
 				System.String dir_os = new File(".").getCanonicalPath();
 				
-				i = dir_os.IndexOf((System.Char) ':');
+				i = dir_os.IndexOf(':');
 				if (i == - 1)
 				{
 					return "";
 				}
 				
-				return dir_os.Substring(0, (i + 1) - (0));
+				return dir_os.Substring(0, i + 1);
 			}
 			
-			return @base.Substring(0, (i + 1) - (0));
+			return @base.Substring(0, i + 1);
 		}
 		
 		public static System.String parsePath(System.String path)
 		{
 			if (File.separatorChar == '\\')
 			{
-				int i = path.IndexOf((System.Char) ':');
+				int i = path.IndexOf(':');
 				if (i != - 1)
 				{
 					return path.Substring(i + 1);
@@ -1147,12 +1147,12 @@ namespace velmeren.fenvozo
 		
 		public static void  setHeader(java.util.Hashtable ht, System.String key, System.String value)
 		{
-			int i = value.IndexOf((System.Char) '\n');
+			int i = value.IndexOf('\n');
 			if (i != - 1)
 			{
 				char[] tmp = value.ToCharArray();
 				tmp[i] = ' ';
-				while ((i = value.IndexOf((System.Char) '\n', i + 1)) != - 1)
+				while ((i = value.IndexOf('\n', i + 1)) != - 1)
 				{
 					tmp[i] = ' ';
 				}
