@@ -636,7 +636,7 @@ namespace velmeren.fenvozo
 			}
 		}
 		
-		public static int readLine(java.io.InputStream @is, sbyte[] buffer, int sOffset, int length)
+		public static int readLine(java.io.InputStream input, sbyte[] buffer, int sOffset, int length)
 		{
 			if (length <= 0)
 			{
@@ -655,7 +655,7 @@ namespace velmeren.fenvozo
 			
 			for (index = sOffset; index < length_max; index++)
 			{
-				read = @is.read();
+				read = input.read();
 				if (read == - 1)
 				{
 					break;
@@ -683,7 +683,7 @@ namespace velmeren.fenvozo
 			char[] buffer;
 			System.Text.StringBuilder buf;
 			
-			buffer = new char[8192];
+			buffer = new char[Constants.BUF_SIZE];
 			int read;
 
 			buf = new System.Text.StringBuilder();
@@ -696,13 +696,13 @@ namespace velmeren.fenvozo
 			return buf.ToString();
 		}
 		
-		public static System.String getItem(java.io.InputStream @is)
+		public static System.String getItem(java.io.InputStream input)
 		{
 			System.String charset = fenvozo.default_charset;
 			if (charset == null)
 				charset = fenvozo.file_encoding;
 			
-			java.io.InputStreamReader reader = new java.io.InputStreamReader(@is, charset);
+			java.io.InputStreamReader reader = new java.io.InputStreamReader(input, charset);
 			try
 			{
 				return getItem(reader);
@@ -768,12 +768,12 @@ namespace velmeren.fenvozo
 				throw new java.io.FileNotFoundException(fenvozo.local_strings.getLocalString("err.file_was_not_found", filename));
 			}
 
-			java.io.BufferedReader _in = new java.io.BufferedReader(new java.io.InputStreamReader(handler.getInputStream(), fenvozo.file_encoding));
+			java.io.BufferedReader reader = new java.io.BufferedReader(new java.io.InputStreamReader(handler.getInputStream(), fenvozo.file_encoding));
 			try
 			{
 				java.util.Hashtable conf = new java.util.Hashtable();
 				System.String key, value, row;
-				while ((row = _in.readLine()) != null)
+				while ((row = reader.readLine()) != null)
 				{
 					row = row.Trim();
 					
@@ -814,18 +814,18 @@ namespace velmeren.fenvozo
 			}
 			finally
 			{
-				_in.close();
+				reader.close();
 			}
 		}
 		
-		public static java.util.Hashtable decodeParameters(java.io.InputStream @is, int content_length)
+		public static java.util.Hashtable decodeParameters(java.io.InputStream input, int content_length)
 		{
-			return decodeParameters(@is, content_length, null);
+			return decodeParameters(input, content_length, null);
 		}
 		
-		public static java.util.Hashtable decodeParameters(java.io.InputStream @is, int content_length, System.String charset)
+		public static java.util.Hashtable decodeParameters(java.io.InputStream input, int content_length, System.String charset)
 		{
-			if (@is == null || content_length <= 0)
+			if (input == null || content_length <= 0)
 			{
 				return new java.util.Hashtable();
 			}
@@ -840,7 +840,7 @@ namespace velmeren.fenvozo
 				offset = 0;
 				do 
 				{
-					read = @is.read(buffer, offset, content_length - offset);
+					read = input.read(buffer, offset, content_length - offset);
 					if (read <= 0)
 					{
 						throw new java.lang.IllegalArgumentException(fenvozo.local_strings.getLocalString("err.short_read"));
