@@ -1443,29 +1443,18 @@ namespace velmeren.fenvozo
 				}
 			}
 			
-			int languages_size2;
-			int charsets_size2;
-			
-			languages_size2 = languages.size();
-			charsets_size2 = charsets.size();
-			
-			java.util.Vector languages2 = languages;
-			java.util.Vector charsets2 = charsets;
-			
-			int ii_j, ii_k;
-			
-			for (ii_j = 0; ii_j < languages_size2; ii_j++)
+			for (i = 0; i < languages_size; i++)
 			{
-				locale = (java.util.Locale) languages2.elementAt(ii_j);
+				locale = (java.util.Locale) languages.elementAt(i);
 				language = locale.getLanguage();
 
 				buffer.Append('.');
 				buffer.Append(language);
 				main_length = buffer.Length;
 				
-				for (jj = 0; jj < charsets_size2; jj++)
+				for (jj = 0; jj < charsets_size; jj++)
 				{
-					charset = (System.String) charsets2.elementAt(jj);
+					charset = (System.String) charsets.elementAt(jj);
 					
 					buffer.Append('.');
 					buffer.Append(charset);
@@ -1522,9 +1511,9 @@ namespace velmeren.fenvozo
 					{
 						encoding_exts = (System.String[]) obj;
 						exts_size = encoding_exts.Length;
-						for (ii_k = 0; ii_k < exts_size; ii_k++)
+						for (k = 0; k < exts_size; k++)
 						{
-							buffer.Append(encoding_exts[ii_k]);
+							buffer.Append(encoding_exts[k]);
 							
 							target = IOManager.getHandler(buffer.ToString());
 							if (target.exists() && !target.isDirectory())
