@@ -10,143 +10,143 @@ public sealed class DString {
     [JavaFlags(0x19)]
     public static int count(string @string, string delimiter)
     {
-        int num1 = 0;
-        int num2 = 0;
-        int num3 = StringImpl.length(@string);
-        if (num3 == 0)
+        int matches = 0;
+        int index = 0;
+        int length = StringImpl.length(@string);
+        if (length == 0)
         {
             return 0;
         }
-        int num4 = StringImpl.length(delimiter);
-        while (num2 < num3)
+        int delimiter_length = StringImpl.length(delimiter);
+        while (index < length)
         {
-            if (StringImpl.startsWith(@string, delimiter, num2))
+            if (StringImpl.startsWith(@string, delimiter, index))
             {
-                num1++;
-                num2 += num4;
+                matches++;
+                index += delimiter_length;
             }
             else
             {
-                num2++;
+                index++;
             }
         }
-        return num1;
+        return matches;
     }
 
     [JavaFlags(0x19)]
     public static int count(string @string, char delimiter)
     {
-        int num1 = 0;
-        int num2 = 0;
-        int num3 = StringImpl.length(@string);
-        if (num3 == 0)
+        int matches = 0;
+        int index = 0;
+        int length = StringImpl.length(@string);
+        if (length == 0)
         {
             return 0;
         }
-        while (num2 < num3)
+        while (index < length)
         {
-            if (((int)StringImpl.charAt(@string, num2)) == ((int)delimiter))
+            if (((int)StringImpl.charAt(@string, index)) == ((int)delimiter))
             {
-                num1++;
-                num2++;
+                matches++;
+                index++;
             }
             else
             {
-                num2++;
+                index++;
             }
         }
-        return num1;
+        return matches;
     }
 
     [JavaFlags(0x19)]
     public static int dcount(string @string, string delimiter)
     {
-        int num1 = count(@string, delimiter);
-        if (num1 != 0 || StringImpl.length(@string) != 0)
+        int fields = count(@string, delimiter);
+        if (fields != 0 || StringImpl.length(@string) != 0)
         {
-            num1++;
+            fields++;
         }
-        return num1;
+        return fields;
     }
 
     [JavaFlags(0x19)]
     public static int dcount(string @string, char delimiter)
     {
-        int num1 = count(@string, delimiter);
-        if (num1 != 0 || StringImpl.length(@string) != 0)
+        int fields = count(@string, delimiter);
+        if (fields != 0 || StringImpl.length(@string) != 0)
         {
-            num1++;
+            fields++;
         }
-        return num1;
+        return fields;
     }
 
     [JavaFlags(0x19)]
     public static string extract(string @string, string delimiter, int offset)
     {
-        int num1 = 0;
-        int num2;
-        for (num2 = 0; num2 < offset; num2++)
+        int start = 0;
+        int i;
+        for (i = 0; i < offset; i++)
         {
-            num1 = StringImpl.indexOf(@string, delimiter, num1);
-            if (num1 == -1)
+            start = StringImpl.indexOf(@string, delimiter, start);
+            if (start == -1)
             {
                 break;
             }
-            num1 += StringImpl.length(delimiter);
+            start += StringImpl.length(delimiter);
         }
-        if (num1 == -1)
+        if (start == -1)
         {
             return null;
         }
-        int num3 = StringImpl.indexOf(@string, delimiter, num1);
-        if (num3 == -1)
+        int end = StringImpl.indexOf(@string, delimiter, start);
+        if (end == -1)
         {
-            return StringImpl.substring(@string, num1, StringImpl.length(@string));
+            return StringImpl.substring(@string, start, StringImpl.length(@string));
         }
-        return StringImpl.substring(@string, num1, num3);
+        return StringImpl.substring(@string, start, end);
     }
 
     [JavaFlags(0x19)]
     public static string extract(string @string, char delimiter, int offset)
     {
-        int num1 = 0;
-        int num2;
-        for (num2 = 0; num2 < offset; num2++)
+        int start = 0;
+        int i;
+        for (i = 0; i < offset; i++)
         {
-            num1 = StringImpl.indexOf(@string, (int)delimiter, num1);
-            if (num1 == -1)
+            start = StringImpl.indexOf(@string, (int)delimiter, start);
+            if (start == -1)
             {
                 break;
             }
-            num1 = num1 + 1;
+            start = start + 1;
         }
-        if (num1 == -1)
+        if (start == -1)
         {
             return null;
         }
-        int num3 = StringImpl.indexOf(@string, (int)delimiter, num1);
-        if (num3 == -1)
+        int end = StringImpl.indexOf(@string, (int)delimiter, start);
+        if (end == -1)
         {
-            return StringImpl.substring(@string, num1, StringImpl.length(@string));
+            return StringImpl.substring(@string, start, StringImpl.length(@string));
         }
-        return StringImpl.substring(@string, num1, num3);
+        return StringImpl.substring(@string, start, end);
     }
 
     [JavaFlags(0x19)]
     public static string replace(string @string, string old_string, string new_string)
     {
-        int num1 = StringImpl.length(new_string);
-        int num2 = StringImpl.length(old_string);
-        int num3 = StringImpl.indexOf(@string, old_string);
-        StringBuffer sBuffer1 = new StringBuffer();
-        while (num3 != -1)
+        int new_length = StringImpl.length(new_string);
+        int old_length = StringImpl.length(old_string);
+        int index = StringImpl.indexOf(@string, old_string);
+        StringBuffer buffer = new StringBuffer();
+        while (index != -1)
         {
-            sBuffer1.append(StringImpl.substring(@string, 0, num3));
-            sBuffer1.append(new_string);
-            sBuffer1.append(StringImpl.substring(@string, num3 + num2));
-            @string = sBuffer1.ToString();
-            sBuffer1.setLength(0);
-            num3 = StringImpl.indexOf(@string, old_string, num3 + num1);
+            buffer.append(StringImpl.substring(@string, 0, index));
+            buffer.append(new_string);
+            buffer.append(StringImpl.substring(@string, index + old_length));
+            @string = buffer.ToString();
+            buffer.setLength(0);
+            index = StringImpl.indexOf(@string, old_string, index + new_length);
         }
         return @string;
     }
@@ -164,157 +164,157 @@ public sealed class DString {
         {
             throw new IllegalArgumentException("Starting index exceeds ending index.");
         }
-        int num1 = StringImpl.length(old_string);
+        int old_length = StringImpl.length(old_string);
 
-        int num2 = 0;
-        int num3;
-        for (num3 = 0; num3 < sindex; num3++)
+        int start = 0;
+        int i;
+        for (i = 0; i < sindex; i++)
         {
-            num2 = StringImpl.indexOf(@string, old_string, num2);
+            start = StringImpl.indexOf(@string, old_string, start);
 
-            if (num2 == -1)
+            if (start == -1)
             {
 
                 return @string;
             }
 
-            num2 += num1;
+            start += old_length;
         }
 
-        num2 = StringImpl.indexOf(@string, old_string, num2);
+        start = StringImpl.indexOf(@string, old_string, start);
 
-        if (num2 == -1)
+        if (start == -1)
         {
 
             return @string;
         }
 
-        StringBuffer sBuffer1 = new StringBuffer(StringImpl.substring(@string, 0, num2));
+        StringBuffer buffer = new StringBuffer(StringImpl.substring(@string, 0, start));
 
-        num2 += num1;
+        start += old_length;
 
-        int num4 = eindex - sindex + 1;
-        int num5;
-        for (int index = 0; index < num4; index++)
+        int changes = eindex - sindex + 1;
+        int next;
+        for (int index = 0; index < changes; index++)
         {
-            sBuffer1.append(new_string);
+            buffer.append(new_string);
 
-            num5 = StringImpl.indexOf(@string, old_string, num2);
+            next = StringImpl.indexOf(@string, old_string, start);
 
 
-            if (num5 == -1 || index == num4 - 1)
+            if (next == -1 || index == changes - 1)
             {
 
                 break;
             }
 
-            sBuffer1.append(StringImpl.substring(@string, num2, num5));
-            num2 = num5 + num1;
+            buffer.append(StringImpl.substring(@string, start, next));
+            start = next + old_length;
         }
 
-        sBuffer1.append(StringImpl.substring(@string, num2));
+        buffer.append(StringImpl.substring(@string, start));
 
-        return sBuffer1.ToString();
+        return buffer.ToString();
     }
 
     [JavaFlags(0x19)]
     public static string pad(string @string, string delimiter, int size, char justification)
     {
-        StringBuffer sBuffer1 = new StringBuffer(@string);
+        StringBuffer buffer = new StringBuffer(@string);
         justification = Character.toLowerCase(justification);
-        while (sBuffer1.length() < size)
+        while (buffer.length() < size)
         {
             if (((int)justification) == ((int)'r'))
             {
-                sBuffer1.insert(0, delimiter);
+                buffer.insert(0, delimiter);
             }
             else
             {
-                sBuffer1.append(delimiter);
+                buffer.append(delimiter);
             }
         }
         if (((int)justification) == ((int)'r'))
         {
-            return StringImpl.substring(sBuffer1.ToString(), sBuffer1.length() - size, sBuffer1.length());
+            return StringImpl.substring(buffer.ToString(), buffer.length() - size, buffer.length());
         }
-        return StringImpl.substring(sBuffer1.ToString(), 0, size);
+        return StringImpl.substring(buffer.ToString(), 0, size);
     }
 
     [JavaFlags(0x19)]
     public static string pad(string @string, char delimiter, int size, char justification)
     {
-        StringBuffer sBuffer1 = new StringBuffer(@string);
+        StringBuffer buffer = new StringBuffer(@string);
         justification = Character.toLowerCase(justification);
-        while (sBuffer1.length() < size)
+        while (buffer.length() < size)
         {
             if (((int)justification) == ((int)'r'))
             {
-                sBuffer1.insert(0, delimiter);
+                buffer.insert(0, delimiter);
             }
             else
             {
-                sBuffer1.append(delimiter);
+                buffer.append(delimiter);
             }
         }
         if (((int)justification) == ((int)'r'))
         {
-            return StringImpl.substring(sBuffer1.ToString(), sBuffer1.length() - size, sBuffer1.length());
+            return StringImpl.substring(buffer.ToString(), buffer.length() - size, buffer.length());
         }
-        return StringImpl.substring(sBuffer1.ToString(), 0, size);
+        return StringImpl.substring(buffer.ToString(), 0, size);
     }
 
     [JavaFlags(0x19)]
     public static string trim(string @string)
     {
-        int num1 = StringImpl.length(@string);
-        if (num1 == 0)
+        int length = StringImpl.length(@string);
+        if (length == 0)
         {
 
             return @string;
         }
-        int num2 = 0;
-        while (num2 < num1)
+        int start = 0;
+        while (start < length)
         {
-            if (((int)StringImpl.charAt(@string, num2)) != ((int)' '))
+            if (((int)StringImpl.charAt(@string, start)) != ((int)' '))
             {
 
                 break;
             }
-            num2++;
+            start++;
         }
-        int num3 = num1 - 1;
-        while (num3 >= num2)
+        int end = length - 1;
+        while (end >= start)
         {
-            if (((int)StringImpl.charAt(@string, num3)) != ((int)' '))
+            if (((int)StringImpl.charAt(@string, end)) != ((int)' '))
             {
 
                 break;
             }
-            num3 += -1;
+            end += -1;
         }
-        StringBuffer sBuffer1 = new StringBuffer();
-        bool flag1 = false;
-        int num4;
-        for (int index = num2; index <= num3; index++)
+        StringBuffer buffer = new StringBuffer();
+        bool after_space = false;
+        int c;
+        for (int index = start; index <= end; index++)
         {
-            num4 = StringImpl.charAt(@string, index);
+            c = StringImpl.charAt(@string, index);
 
-            if (((int)num4) == ((int)' '))
+            if (((int)c) == ((int)' '))
             {
-                if (!(flag1))
+                if (!(after_space))
                 {
 
-                    flag1 = true;
+                    after_space = true;
 
-                    sBuffer1.append((char)num4);
+                    buffer.append((char)c);
                 }
                 continue;
             }
-            flag1 = false;
+            after_space = false;
 
-            sBuffer1.append((char)num4);
+            buffer.append((char)c);
         }
-        return sBuffer1.ToString();
+        return buffer.ToString();
     }
 
     [JavaFlags(0x19)]
@@ -332,8 +332,8 @@ public sealed class DString {
     [JavaFlags(0x19)]
     public static int find(string @string, string delimiter, int offset, string substring)
     {
-        int num1 = dcount(@string, delimiter);
-        for (int index = offset; index < num1; index++)
+        int fields = dcount(@string, delimiter);
+        for (int index = offset; index < fields; index++)
         {
             if (StringImpl.equals(extract(@string, delimiter, index), (object)substring))
             {
@@ -346,8 +346,8 @@ public sealed class DString {
     [JavaFlags(0x19)]
     public static int find(string @string, char delimiter, int offset, string substring)
     {
-        int num1 = dcount(@string, delimiter);
-        for (int index = offset; index < num1; index++)
+        int fields = dcount(@string, delimiter);
+        for (int index = offset; index < fields; index++)
         {
             if (StringImpl.equals(extract(@string, delimiter, index), (object)substring))
             {
@@ -372,8 +372,8 @@ public sealed class DString {
     [JavaFlags(0x19)]
     public static int findIgnoreCase(string @string, string delimiter, int offset, string substring)
     {
-        int num1 = dcount(@string, delimiter);
-        for (int index = offset; index < num1; index++)
+        int fields = dcount(@string, delimiter);
+        for (int index = offset; index < fields; index++)
         {
             if (StringImpl.equalsIgnoreCase(extract(@string, delimiter, index), substring))
             {
@@ -386,8 +386,8 @@ public sealed class DString {
     [JavaFlags(0x19)]
     public static int findIgnoreCase(string @string, char delimiter, int offset, string substring)
     {
-        int num1 = dcount(@string, delimiter);
-        for (int index = offset; index < num1; index++)
+        int fields = dcount(@string, delimiter);
+        for (int index = offset; index < fields; index++)
         {
             if (StringImpl.equalsIgnoreCase(extract(@string, delimiter, index), substring))
             {
@@ -400,77 +400,77 @@ public sealed class DString {
     [JavaFlags(0x19)]
     public static string trimT(string @string)
     {
-        int num1 = StringImpl.length(@string);
-        if (num1 == 0)
+        int length = StringImpl.length(@string);
+        if (length == 0)
         {
 
             return @string;
         }
-        int num2 = num1 - 1;
-        while (num2 >= 0)
+        int end = length - 1;
+        while (end >= 0)
         {
-            if (((int)StringImpl.charAt(@string, num2)) != ((int)' '))
+            if (((int)StringImpl.charAt(@string, end)) != ((int)' '))
             {
 
                 break;
             }
-            num2 += -1;
+            end += -1;
         }
-        return StringImpl.substring(@string, 0, num2 + 1);
+        return StringImpl.substring(@string, 0, end + 1);
     }
 
     [JavaFlags(0x19)]
     public static string trimL(string @string)
     {
-        int num1 = StringImpl.length(@string);
-        if (num1 == 0)
+        int length = StringImpl.length(@string);
+        if (length == 0)
         {
 
             return @string;
         }
-        int num2 = 0;
-        while (num2 < num1)
+        int start = 0;
+        while (start < length)
         {
-            if (((int)StringImpl.charAt(@string, num2)) != ((int)' '))
+            if (((int)StringImpl.charAt(@string, start)) != ((int)' '))
             {
 
                 break;
             }
-            num2++;
+            start++;
         }
 
-        return StringImpl.substring(@string, num2, num1);
+        return StringImpl.substring(@string, start, length);
     }
 
     [JavaFlags(0x19)]
     public static string trimB(string @string)
     {
-        int num1 = StringImpl.length(@string);
-        if (num1 == 0)
+        int length = StringImpl.length(@string);
+        if (length == 0)
         {
 
             return @string;
         }
-        int num2 = 0;
-        while (num2 < num1)
+        int start = 0;
+        while (start < length)
         {
-            if (((int)StringImpl.charAt(@string, num2)) != ((int)' '))
+            if (((int)StringImpl.charAt(@string, start)) != ((int)' '))
             {
 
                 break;
             }
-            num2++;
+            start++;
         }
-        int num3 = num1 - 1;
-        while (num3 >= num2)
+        int end = length - 1;
+        while (end >= start)
         {
-            if (((int)StringImpl.charAt(@string, num3)) != ((int)' '))
+            if (((int)StringImpl.charAt(@string, end)) != ((int)' '))
             {
 
                 break;
             }
-            num3 += -1;
+            end += -1;
         }
-        return StringImpl.substring(@string, num2, num3 + 1);
+        return StringImpl.substring(@string, start, end + 1);
     }
 }
