@@ -114,7 +114,7 @@ namespace velmeren.util
 				Entry old = oldMap[i];
 				while (old != null)
 				{
-					Entry current = (Entry) old;
+					Entry current = old;
 					old = old.hm_next;
 					
 					int index = ((current.hash & MASK) % newCapacity);
@@ -128,11 +128,10 @@ namespace velmeren.util
 		private System.Object hm_get(System.Object item)
 		{
 			int hash;
-			System.Object test = item;
-			if (test is System.String)
-				hash = com.ms.vjsharp.lang.StringImpl.hashCode((System.String) test);
+			if (item is System.String)
+				hash = com.ms.vjsharp.lang.StringImpl.hashCode((System.String) item);
 			else
-				hash = test.GetHashCode();
+				hash = item.GetHashCode();
 			
 			int index = ((hash & MASK) % hm_table.Length);
 			
@@ -151,11 +150,10 @@ namespace velmeren.util
 		{
 			int hash;
 			int index;
-			System.Object test = item;
-			if (test is System.String)
-				hash = com.ms.vjsharp.lang.StringImpl.hashCode((System.String) test);
+			if (item is System.String)
+				hash = com.ms.vjsharp.lang.StringImpl.hashCode((System.String) item);
 			else
-				hash = test.GetHashCode();
+				hash = item.GetHashCode();
 			
 			index = ((hash & MASK) % hm_table.Length);
 			
@@ -306,11 +304,10 @@ namespace velmeren.util
 		{
 			check(item);
 			int hash;
-			System.Object test = item;
-			if (test is System.String)
-				hash = com.ms.vjsharp.lang.StringImpl.hashCode((System.String) test);
+			if (item is System.String)
+				hash = com.ms.vjsharp.lang.StringImpl.hashCode((System.String) item);
 			else
-				hash = test.GetHashCode();
+				hash = item.GetHashCode();
 			
 			int index = ((hash & MASK) % hm_table.Length);
 			
