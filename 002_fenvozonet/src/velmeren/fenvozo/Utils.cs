@@ -7,7 +7,7 @@ namespace velmeren.fenvozo
 	{
 		public static bool[] raw_chars = new bool[]{false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, true, true, false, false, false, false, false, false, false, false, false, false, false, true, true, true, true, true, true, true, true, true, true, true, true, false, true, false, true, false, true, true, true, true, true, true, true, true, true, true, true, true, true, true, true, true, true, true, true, true, true, true, true, true, true, true, true, false, false, false, false, true, false, true, true, true, true, true, true, true, true, true, true, true, true, true, true, true, true, true, true, true, true, true, true, true, true, true, true, true, true, true, true, false, false, false, true, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false, false};
 		
-		private const System.String tokens = "()<>@,;:\\\"/[]?={} \t";
+		private const System.String separators = "()<>@,;:\\\"/[]?={} \t";
 		
 		public static System.String encodeURL(System.String value)
 		{
@@ -113,7 +113,7 @@ namespace velmeren.fenvozo
 			for (i = 0; i < count; i++)
 			{
 				item = velmeren.lang.DString.extract(header, "; ", i);
-				j = item.IndexOf((System.Char) '=');
+				j = item.IndexOf('=');
 				if (j == - 1)
 				{
 					name = item;
@@ -121,7 +121,7 @@ namespace velmeren.fenvozo
 				}
 				else
 				{
-					name = item.Substring(0, (j) - (0));
+					name = item.Substring(0, j);
 					value = item.Substring(j + 1);
 				}
 				cookies[i] = new javax.servlet.http.Cookie(name, value);
@@ -138,7 +138,7 @@ namespace velmeren.fenvozo
 			{
 				char c = value[i];
 				
-				if (c < 0x20 || c >= 0x7f || tokens.IndexOf(c) != - 1)
+				if (c < 0x20 || c >= 0x7f || separators.IndexOf(c) != - 1)
 					return false;
 			}
 
@@ -199,7 +199,7 @@ namespace velmeren.fenvozo
 						d = new java.util.Date(java.lang.System.currentTimeMillis() + max_age * 1000L);
 					
 					java.text.SimpleDateFormat formatter = new java.text.SimpleDateFormat("EEE, dd-MMM-yyyy HH:mm:ss z", java.util.Locale.US);
-					((java.text.DateFormat) formatter).setTimeZone(java.util.TimeZone.getTimeZone("GMT"));
+					formatter.setTimeZone(java.util.TimeZone.getTimeZone("GMT"));
 					
 					buf.Append(formatter.format(d));
 				}
@@ -283,14 +283,14 @@ namespace velmeren.fenvozo
 			}
 			i = i + 8;
 			
-			int j = contentType.IndexOf((System.Char) ';', i);
+			int j = contentType.IndexOf(';', i);
 			if (j == - 1)
 			{
 				return contentType.Substring(i).Trim();
 			}
 			else
 			{
-				return contentType.Substring(i, (j) - (i));
+				return contentType.Substring(i, j - i);
 			}
 		}
 		
@@ -307,7 +307,7 @@ namespace velmeren.fenvozo
 				return _args_expanded;
 			}
 			
-			int i = _query.IndexOf((System.Char) '=');
+			int i = _query.IndexOf('=');
 			
 			if (i == - 1)
 			{
@@ -317,9 +317,9 @@ namespace velmeren.fenvozo
 				return buf.ToString();
 			}
 			
-			System.String tmp = _query.Substring(0, (i) - (0));
+			System.String tmp = _query.Substring(0, i);
 			
-			i = tmp.LastIndexOf((System.Char) '&');
+			i = tmp.LastIndexOf('&');
 			if (i == - 1)
 			{
 				return _args_expanded;
@@ -327,7 +327,7 @@ namespace velmeren.fenvozo
 			
 			System.Text.StringBuilder buf2 = new System.Text.StringBuilder(_args_expanded);
 			buf2.Append('+');
-			buf2.Append(_query.Substring(0, (i) - (0)));
+			buf2.Append(_query.Substring(0, i));
 			
 			return buf2.ToString();
 		}
@@ -341,16 +341,16 @@ namespace velmeren.fenvozo
 				return null;
 			}
 			
-			int i = _query.IndexOf((System.Char) '=');
+			int i = _query.IndexOf('=');
 			
 			if (i == - 1)
 			{
 				return null;
 			}
 			
-			System.String tmp = _query.Substring(0, (i) - (0));
+			System.String tmp = _query.Substring(0, i);
 			
-			i = tmp.LastIndexOf((System.Char) '&');
+			i = tmp.LastIndexOf('&');
 			
 			if (i == - 1)
 			{
@@ -380,7 +380,7 @@ namespace velmeren.fenvozo
 				if (token.Equals(".."))
 				{
 					tmp = buf.ToString();
-					i = tmp.LastIndexOf((System.Char) '/');
+					i = tmp.LastIndexOf('/');
 					if (i == - 1)
 						i = 0;
 					buf.Length = i;
@@ -396,7 +396,7 @@ namespace velmeren.fenvozo
 				if (token.Equals(".."))
 				{
 					tmp = buf.ToString();
-					i = tmp.LastIndexOf((System.Char) '/');
+					i = tmp.LastIndexOf('/');
 					if (i == - 1)
 						i = 0;
 					buf.Length = i;
@@ -452,7 +452,7 @@ namespace velmeren.fenvozo
 					if (token.Equals(".."))
 					{
 						tmp = buf.ToString();
-						i = tmp.LastIndexOf((System.Char) java.io.File.separatorChar);
+						i = tmp.LastIndexOf(java.io.File.separatorChar);
 						if (i == - 1)
 							i = 0;
 						buf.Length = i;
@@ -468,7 +468,7 @@ namespace velmeren.fenvozo
 					if (token.Equals(".."))
 					{
 						tmp = buf.ToString();
-						i = tmp.LastIndexOf((System.Char) java.io.File.separatorChar);
+						i = tmp.LastIndexOf(java.io.File.separatorChar);
 						if (i == - 1)
 							i = 0;
 						buf.Length = i;
@@ -622,21 +622,21 @@ namespace velmeren.fenvozo
 				}
 				if (uri.EndsWith("/"))
 				{
-					uri = uri.Substring(0, (uri.Length - 1) - (0));
+					uri = uri.Substring(0, uri.Length - 1);
 				}
 				else
 				{
-					i = uri.LastIndexOf((System.Char) '/');
+					i = uri.LastIndexOf('/');
 					if (i == - 1)
 					{
 						return null;
 					}
-					uri = uri.Substring(0, (i + 1) - (0));
+					uri = uri.Substring(0, i + 1);
 				}
 			}
 		}
 		
-		public static int readLine(java.io.InputStream @is, sbyte[] buffer, int sOffset, int length)
+		public static int readLine(java.io.InputStream input, sbyte[] buffer, int sOffset, int length)
 		{
 			if (length <= 0)
 			{
@@ -655,7 +655,7 @@ namespace velmeren.fenvozo
 			
 			for (index = sOffset; index < length_max; index++)
 			{
-				read = @is.read();
+				read = input.read();
 				if (read == - 1)
 				{
 					break;
@@ -683,7 +683,7 @@ namespace velmeren.fenvozo
 			char[] buffer;
 			System.Text.StringBuilder buf;
 			
-			buffer = new char[8192];
+			buffer = new char[Constants.BUF_SIZE];
 			int read;
 
 			buf = new System.Text.StringBuilder();
@@ -696,13 +696,13 @@ namespace velmeren.fenvozo
 			return buf.ToString();
 		}
 		
-		public static System.String getItem(java.io.InputStream @is)
+		public static System.String getItem(java.io.InputStream input)
 		{
 			System.String charset = fenvozo.default_charset;
 			if (charset == null)
 				charset = fenvozo.file_encoding;
 			
-			java.io.InputStreamReader reader = new java.io.InputStreamReader(@is, charset);
+			java.io.InputStreamReader reader = new java.io.InputStreamReader(input, charset);
 			try
 			{
 				return getItem(reader);
@@ -768,12 +768,12 @@ namespace velmeren.fenvozo
 				throw new java.io.FileNotFoundException(fenvozo.local_strings.getLocalString("err.file_was_not_found", filename));
 			}
 
-			java.io.BufferedReader _in = new java.io.BufferedReader(new java.io.InputStreamReader(handler.getInputStream(), fenvozo.file_encoding));
+			java.io.BufferedReader reader = new java.io.BufferedReader(new java.io.InputStreamReader(handler.getInputStream(), fenvozo.file_encoding));
 			try
 			{
 				java.util.Hashtable conf = new java.util.Hashtable();
 				System.String key, value, row;
-				while ((row = _in.readLine()) != null)
+				while ((row = reader.readLine()) != null)
 				{
 					row = row.Trim();
 					
@@ -784,7 +784,7 @@ namespace velmeren.fenvozo
 							row = velmeren.lang.DString.replace(row, "\\n", "\n");
 						}
 
-						int j = row.IndexOf((System.Char) '=');
+						int j = row.IndexOf('=');
 						if (j == - 1)
 						{
 							key = row;
@@ -792,7 +792,7 @@ namespace velmeren.fenvozo
 						}
 						else
 						{
-							key = row.Substring(0, (j) - (0)).Trim();
+							key = row.Substring(0, j).Trim();
 							value = row.Substring(j + 1).Trim();
 						}
 
@@ -814,18 +814,18 @@ namespace velmeren.fenvozo
 			}
 			finally
 			{
-				_in.close();
+				reader.close();
 			}
 		}
 		
-		public static java.util.Hashtable decodeParameters(java.io.InputStream @is, int content_length)
+		public static java.util.Hashtable decodeParameters(java.io.InputStream input, int content_length)
 		{
-			return decodeParameters(@is, content_length, null);
+			return decodeParameters(input, content_length, null);
 		}
 		
-		public static java.util.Hashtable decodeParameters(java.io.InputStream @is, int content_length, System.String charset)
+		public static java.util.Hashtable decodeParameters(java.io.InputStream input, int content_length, System.String charset)
 		{
-			if (@is == null || content_length <= 0)
+			if (input == null || content_length <= 0)
 			{
 				return new java.util.Hashtable();
 			}
@@ -840,7 +840,7 @@ namespace velmeren.fenvozo
 				offset = 0;
 				do 
 				{
-					read = @is.read(buffer, offset, content_length - offset);
+					read = input.read(buffer, offset, content_length - offset);
 					if (read <= 0)
 					{
 						throw new java.lang.IllegalArgumentException(fenvozo.local_strings.getLocalString("err.short_read"));
@@ -879,10 +879,10 @@ namespace velmeren.fenvozo
 				{
 					enc_name_value = velmeren.lang.DString.extract(_parameters, '&', j);
 
-					i = enc_name_value.IndexOf((System.Char) '=');
+					i = enc_name_value.IndexOf('=');
 					if (i != - 1)
 					{
-						enc_key = enc_name_value.Substring(0, (i) - (0));
+						enc_key = enc_name_value.Substring(0, i);
 						enc_value = enc_name_value.Substring(i + 1);
 
 						System.String key = decodeURL(enc_key, charset);
@@ -926,10 +926,10 @@ namespace velmeren.fenvozo
 				{
 					name_value = velmeren.lang.DString.extract(_parameters, '&', j);
 
-					i = name_value.IndexOf((System.Char) '=');
+					i = name_value.IndexOf('=');
 					if (i != - 1)
 					{
-						Key = name_value.Substring(0, (i) - (0));
+						Key = name_value.Substring(0, i);
 						Value = name_value.Substring(i + 1);
 
 						System.Object old = ht.get(Key);
@@ -986,7 +986,7 @@ namespace velmeren.fenvozo
 			
 			if (File.separatorChar == '\\')
 			{
-				int i = path.IndexOf((System.Char) ':');
+				int i = path.IndexOf(':');
 				if (i != - 1 && i + 1 < path.Length)
 				{
 					char c = path[i + 1];
@@ -1019,10 +1019,10 @@ namespace velmeren.fenvozo
 			
 			if (File.separatorChar == '\\')
 			{
-				int i = path.IndexOf((System.Char) ':');
+				int i = path.IndexOf(':');
 				if (i != - 1)
 				{
-					path = path.Substring(0, (i) - (0)).ToUpper() + path.Substring(i);
+					path = path.Substring(0, i).ToUpper() + path.Substring(i);
 				}
 			}
 
@@ -1038,12 +1038,12 @@ namespace velmeren.fenvozo
 					return parseDrive();
 				}
 				
-				int i = path.IndexOf((System.Char) ':');
+				int i = path.IndexOf(':');
 				if (i == - 1)
 				{
 					return parseDrive();
 				}
-				return path.Substring(0, (i + 1) - (0));
+				return path.Substring(0, i + 1);
 			}
 			
 			return "";
@@ -1053,28 +1053,28 @@ namespace velmeren.fenvozo
 		{
 			System.String @base = fenvozo.basedir;
 
-			int i = @base.IndexOf((System.Char) ':');
+			int i = @base.IndexOf(':');
 			if (i == - 1)
 			{
 				System.String dir_os = new File(".").getCanonicalPath();
 				
-				i = dir_os.IndexOf((System.Char) ':');
+				i = dir_os.IndexOf(':');
 				if (i == - 1)
 				{
 					return "";
 				}
 				
-				return dir_os.Substring(0, (i + 1) - (0));
+				return dir_os.Substring(0, i + 1);
 			}
 			
-			return @base.Substring(0, (i + 1) - (0));
+			return @base.Substring(0, i + 1);
 		}
 		
 		public static System.String parsePath(System.String path)
 		{
 			if (File.separatorChar == '\\')
 			{
-				int i = path.IndexOf((System.Char) ':');
+				int i = path.IndexOf(':');
 				if (i != - 1)
 				{
 					return path.Substring(i + 1);
@@ -1147,12 +1147,12 @@ namespace velmeren.fenvozo
 		
 		public static void  setHeader(java.util.Hashtable ht, System.String key, System.String value)
 		{
-			int i = value.IndexOf((System.Char) '\n');
+			int i = value.IndexOf('\n');
 			if (i != - 1)
 			{
 				char[] tmp = value.ToCharArray();
 				tmp[i] = ' ';
-				while ((i = value.IndexOf((System.Char) '\n', i + 1)) != - 1)
+				while ((i = value.IndexOf('\n', i + 1)) != - 1)
 				{
 					tmp[i] = ' ';
 				}
@@ -1443,29 +1443,18 @@ namespace velmeren.fenvozo
 				}
 			}
 			
-			int languages_size2;
-			int charsets_size2;
-			
-			languages_size2 = languages.size();
-			charsets_size2 = charsets.size();
-			
-			java.util.Vector languages2 = languages;
-			java.util.Vector charsets2 = charsets;
-			
-			int ii_j, ii_k;
-			
-			for (ii_j = 0; ii_j < languages_size2; ii_j++)
+			for (i = 0; i < languages_size; i++)
 			{
-				locale = (java.util.Locale) languages2.elementAt(ii_j);
+				locale = (java.util.Locale) languages.elementAt(i);
 				language = locale.getLanguage();
 
 				buffer.Append('.');
 				buffer.Append(language);
 				main_length = buffer.Length;
 				
-				for (jj = 0; jj < charsets_size2; jj++)
+				for (jj = 0; jj < charsets_size; jj++)
 				{
-					charset = (System.String) charsets2.elementAt(jj);
+					charset = (System.String) charsets.elementAt(jj);
 					
 					buffer.Append('.');
 					buffer.Append(charset);
@@ -1522,9 +1511,9 @@ namespace velmeren.fenvozo
 					{
 						encoding_exts = (System.String[]) obj;
 						exts_size = encoding_exts.Length;
-						for (ii_k = 0; ii_k < exts_size; ii_k++)
+						for (k = 0; k < exts_size; k++)
 						{
-							buffer.Append(encoding_exts[ii_k]);
+							buffer.Append(encoding_exts[k]);
 							
 							target = IOManager.getHandler(buffer.ToString());
 							if (target.exists() && !target.isDirectory())
