@@ -231,24 +231,24 @@ namespace velmeren.fenvozo
     {
       Hashtable env = new Hashtable();
 
-      foreach (System.Collections.DictionaryEntry mme in Environment.GetEnvironmentVariables())
+      foreach (System.Collections.DictionaryEntry entry in Environment.GetEnvironmentVariables())
       {
-        env.put(mme.Key, mme.Value);
+        env.put(entry.Key, entry.Value);
       }
 
-      string nimi;
-      string arvo;
-      Enumeration hnms = request.headers.keys();
-      while (hnms.hasMoreElements())
+      string name;
+      string value;
+      Enumeration names = request.headers.keys();
+      while (names.hasMoreElements())
       {
-        nimi = (string) hnms.nextElement();
-        arvo = request.getHeader(nimi);
-        nimi = nimi.Replace('-', '_').ToUpper();
-        if (!headers.containsKey(nimi))
+        name = (string) names.nextElement();
+        value = request.getHeader(name);
+        name = name.Replace('-', '_').ToUpper();
+        if (!headers.containsKey(name))
         {
-          nimi = "HTTP_" + nimi;
+          name = "HTTP_" + name;
         }
-        env.put(nimi, arvo);
+        env.put(name, value);
       }
 
       addServerVariable(env, "AUTH_TYPE",        request.auth_type       );
