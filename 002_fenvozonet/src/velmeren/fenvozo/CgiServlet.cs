@@ -120,7 +120,7 @@ namespace velmeren.fenvozo
         }
 
         ServletOutputStream os = response.getOutputStream();
-        byte[] buffer = new byte[8192];
+        byte[] buffer = new byte[Constants.BUF_SIZE];
         int r;
         while ((r = output.Read(buffer, 0, buffer.Length)) > 0)
         {
@@ -217,7 +217,7 @@ namespace velmeren.fenvozo
 
       int r;
       int i = _length;
-      sbyte[] buffer = new sbyte[8192];
+      sbyte[] buffer = new sbyte[Constants.BUF_SIZE];
       while ((r = _sis.read(buffer, 0, Math.Min(i, buffer.Length))) != -1)
       {
         _os.write(buffer, 0, r);

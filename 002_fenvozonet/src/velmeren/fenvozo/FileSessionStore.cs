@@ -551,7 +551,7 @@ namespace velmeren.fenvozo
         {
             try
             {
-                int buffer_size = 8192;
+                int buffer_size = Constants.BUF_SIZE;
                 sbyte[] buffer = new sbyte[buffer_size];
                 int buffer_length = buffer.Length;
                 int bytes_read;
