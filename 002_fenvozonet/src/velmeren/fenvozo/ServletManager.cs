@@ -67,11 +67,11 @@ namespace velmeren.fenvozo
 				return null;
 			}
 
-			string topPart = (string)obj;
+			string classname = (string)obj;
 
 			Hashtable parameters;
 
-			int qmark = topPart.IndexOf('?');
+			int qmark = classname.IndexOf('?');
 
 			if (qmark == -1)
 			{
@@ -79,16 +79,16 @@ namespace velmeren.fenvozo
 			}
 			else
 			{
-				parameters = Utils.parseParameters(topPart.Substring(qmark + 1));
+				parameters = Utils.parseParameters(classname.Substring(qmark + 1));
 
-				topPart = topPart.Substring(0, qmark);
+				classname = classname.Substring(0, qmark);
 			}
 
 			if (ht != null) parameters = Utils.mergeParameters(parameters, ht);
 
-			topPart = topPart.Trim();
+			classname = classname.Trim();
 
-			java.lang.Class cls = java.lang.Class.forName(topPart);
+			java.lang.Class cls = java.lang.Class.forName(classname);
 
 			obj = cls.newInstance();
 
