@@ -26,7 +26,7 @@ namespace velmeren.fenvozo
 		const int BYTES = 1;
 		const int KILOBYTES = 1024;
 
-		private sealed class ServletContext
+		private sealed class ParseContext
 		{
 			SSIncludeServlet outer;
 			public java.io.PrintWriter writer;
@@ -48,7 +48,7 @@ namespace velmeren.fenvozo
 			public Response response;
 			public String charset;
 
-			public ServletContext(SSIncludeServlet outer, Request _request, Response _response)
+			public ParseContext(SSIncludeServlet outer, Request _request, Response _response)
 			{
 				this.outer = outer;
 
@@ -61,7 +61,7 @@ namespace velmeren.fenvozo
 		{
 			Request request = (Request) _request;
 			Response response = (Response) _response;
-			ServletContext context = new ServletContext(this, request, response);
+			ParseContext context = new ParseContext(this, request, response);
 
 			context.path = context.request.getRealPath(context.request.getRequestURI());
 
@@ -112,7 +112,7 @@ namespace velmeren.fenvozo
 
 		public SSIncludeServlet() {}
 
-		private void process(ServletContext context)
+		private void process(ParseContext context)
 		{
 			int bos;
 			int eos;
@@ -140,7 +140,7 @@ namespace velmeren.fenvozo
 			context.writer.print(context.item.Substring(marker));
 		}
 
-		private bool processStatement(ServletContext context)
+		private bool processStatement(ParseContext context)
 		{
 			context.st = new java.util.StringTokenizer(context.statement);
 			if (context.st.hasMoreElements())
@@ -162,7 +162,7 @@ namespace velmeren.fenvozo
 			return false;
 		}
 
-		private bool parseStatement(ServletContext context)
+		private bool parseStatement(ParseContext context)
 		{
 			if (context.st.hasMoreElements())
 			{
@@ -186,7 +186,7 @@ namespace velmeren.fenvozo
 			return false;
 		}
 
-		private bool processEcho(ServletContext context)
+		private bool processEcho(ParseContext context)
 		{
 			if (parseStatement(context))
 			{
@@ -204,7 +204,7 @@ namespace velmeren.fenvozo
 			return false;
 		}
 
-		private int getPath(ServletContext context)
+		private int getPath(ParseContext context)
 		{
 			if (context.var.Equals("file", StringComparison.CurrentCultureIgnoreCase))
 			{
@@ -259,7 +259,7 @@ namespace velmeren.fenvozo
 			return TRUE;
 		}
 
-		private bool processInclude(ServletContext context)
+		private bool processInclude(ParseContext context)
 		{
 			if (parseStatement(context))
 			{
@@ -275,7 +275,7 @@ namespace velmeren.fenvozo
 					return true;
 				}
 
-				ServletContext fileContext = new ServletContext(this, context.request, context.response);
+				ParseContext fileContext = new ParseContext(this, context.request, context.response);
 				fileContext.errmsg = context.errmsg;
 				fileContext.timefmt = context.timefmt;
 				fileContext.sizefmt = context.sizefmt;
@@ -304,7 +304,7 @@ namespace velmeren.fenvozo
 			return false;
 		}
 
-		private bool processExec(ServletContext context)
+		private bool processExec(ParseContext context)
 		{
 			if (parseStatement(context))
 			{
@@ -329,7 +329,7 @@ namespace velmeren.fenvozo
 			return false;
 		}
 
-		private void processCgi(ServletContext context)
+		private void processCgi(ParseContext context)
 		{
 			context.var = "virtual";
 			if (getPath(context) != TRUE)
@@ -358,7 +358,7 @@ namespace velmeren.fenvozo
 			process.Dispose();
 		}
 
-		private void processCmd(ServletContext context)
+		private void processCmd(ParseContext context)
 		{
 			String document = (String) context.vars.get("DOCUMENT_NAME");
 			bool windows = java.io.File.separatorChar == '\\';
@@ -371,7 +371,7 @@ namespace velmeren.fenvozo
 			process.Dispose();
 		}
 
-		private System.Diagnostics.Process exec(ServletContext context, String program, String[] arguments, String directory, java.util.Hashtable env)
+		private System.Diagnostics.Process exec(ParseContext context, String program, String[] arguments, String directory, java.util.Hashtable env)
 		{
 			try
 			{
@@ -386,14 +386,14 @@ namespace velmeren.fenvozo
 			}
 		}
 
-		private void printOutput(ServletContext context, System.IO.Stream output)
+		private void printOutput(ParseContext context, System.IO.Stream output)
 		{
 			System.IO.MemoryStream bytes = new System.IO.MemoryStream();
 			output.CopyTo(bytes);
 			context.writer.print(System.Text.Encoding.GetEncoding(context.charset).GetString(bytes.ToArray()));
 		}
 
-		private bool processConfig(ServletContext context)
+		private bool processConfig(ParseContext context)
 		{
 			if (parseStatement(context))
 			{
@@ -426,7 +426,7 @@ namespace velmeren.fenvozo
 			return false;
 		}
 
-		private bool processFSIZE(ServletContext context)
+		private bool processFSIZE(ParseContext context)
 		{
 			if (parseStatement(context))
 			{
@@ -456,13 +456,13 @@ namespace velmeren.fenvozo
 			return false;
 		}
 
-		private String getFileDate(ServletContext context)
+		private String getFileDate(ParseContext context)
 		{
 			java.util.Date date = new java.util.Date(context.handler.lastModified());
 			return formatDate(date, context.timefmt);
 		}
 
-		private bool processFLASTMOD(ServletContext context)
+		private bool processFLASTMOD(ParseContext context)
 		{
 			if (parseStatement(context))
 			{
@@ -505,7 +505,7 @@ namespace velmeren.fenvozo
 			}
 		}
 
-		private java.util.Hashtable getEnvironmentalVariables(ServletContext context)
+		private java.util.Hashtable getEnvironmentalVariables(ParseContext context)
 		{
 			Request request = context.request;
 			java.util.Hashtable hashtable = CgiServlet.getEnvironmentalVariables(request);
@@ -538,7 +538,7 @@ namespace velmeren.fenvozo
 			return hashtable;
 		}
 
-		private void outputError(ServletContext context, String msg)
+		private void outputError(ParseContext context, String msg)
 		{
 			if (context.errmsg == null)
 				context.writer.print(msg);
@@ -546,7 +546,7 @@ namespace velmeren.fenvozo
 				context.writer.print(context.errmsg);
 		}
 
-		private static String format(ServletContext context, Object obj)
+		private static String format(ParseContext context, Object obj)
 		{
 			if (obj == null)
 				return null;
