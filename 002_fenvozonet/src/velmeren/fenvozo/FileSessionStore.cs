@@ -667,7 +667,7 @@ namespace velmeren.fenvozo
             string path_info = request.getPathInfo();
             if (path_info == null || StringImpl.length(path_info) < 2)
             {
-                _response.sendError(404);
+                _response.sendError(HttpServletResponse.SC_NOT_FOUND);
                 return;
             }
             int slash = StringImpl.indexOf(path_info, '/', 1);
@@ -679,7 +679,7 @@ namespace velmeren.fenvozo
             }
             catch (ClassNotFoundException)
             {
-                _response.sendError(404, fenvozo.local_strings.getLocalString("err.was_not_found", fenvozo.local_strings.getLocalString("Servlet"), script_name));
+                _response.sendError(HttpServletResponse.SC_NOT_FOUND, fenvozo.local_strings.getLocalString("err.was_not_found", fenvozo.local_strings.getLocalString("Servlet"), script_name));
                 return;
             }
             catch (ServletException x)

@@ -57,11 +57,11 @@ public sealed partial class ServletTagServlet
 			{
 				if (fenvozo.content_negotiation)
 				{
-					_response.sendError(406);
+					_response.sendError(HttpServletResponse.SC_NOT_ACCEPTABLE);
 				}
 				else
 				{
-					_response.sendError(404);
+					_response.sendError(HttpServletResponse.SC_NOT_FOUND);
 				}
 				return;
 			}
@@ -89,7 +89,7 @@ public sealed partial class ServletTagServlet
 		}
 		if (item == null)
 		{
-			_response.sendError(404);
+			_response.sendError(HttpServletResponse.SC_NOT_FOUND);
 		}
 		else
 		{
