@@ -147,7 +147,7 @@ namespace velmeren.fenvozo
 
 		public int getMajorVersion()
 		{
-			return 2;
+			return Constants.MAJOR_VERSION;
 		}
 
 
@@ -156,7 +156,7 @@ namespace velmeren.fenvozo
 
 		public int getMinorVersion()
 		{
-			return 2;
+			return Constants.MINOR_VERSION;
 		}
 
 
