@@ -81,7 +81,7 @@ public sealed partial class Session
 		{
 			return -1;
 		}
-		return (int)(sessionTimeout / 1000L);
+		return (int)(sessionTimeout / Constants.SECOND);
 	}
 
 	[MethodImpl(MethodImplOptions.Synchronized)]
@@ -93,7 +93,7 @@ public sealed partial class Session
 		}
 		else
 		{
-			sessionTimeout = timeout * 1000L;
+			sessionTimeout = (long)timeout * Constants.SECOND;
 		}
 		lastUpdate = java.lang.System.currentTimeMillis();
 	}
@@ -302,25 +302,25 @@ public sealed partial class Session
 	[MethodImpl(MethodImplOptions.Synchronized)]
 	public void useURL()
 	{
-		session_source = 1;
+		session_source = Constants.SESSION_SOURCE_URL;
 	}
 
 	[MethodImpl(MethodImplOptions.Synchronized)]
 	public void useCookie()
 	{
-		session_source = 2;
+		session_source = Constants.SESSION_SOURCE_COOKIE;
 	}
 
 	[MethodImpl(MethodImplOptions.Synchronized)]
 	public bool isSessionSourceCookie()
 	{
-		return session_source == 2;
+		return session_source == Constants.SESSION_SOURCE_COOKIE;
 	}
 
 	[MethodImpl(MethodImplOptions.Synchronized)]
 	public bool isSessionSourceURL()
 	{
-		return session_source == 1;
+		return session_source == Constants.SESSION_SOURCE_URL;
 	}
 
 	private static bool isSerializable(object value)
