@@ -45,13 +45,13 @@ namespace velmeren.fenvozo
       {
         @out.println("200");
         @out.flush();
-        fenvozo.shutdown(0);
+        fenvozo.shutdown(Constants.STOP);
       }
       else if (string.Equals(action, "restart", StringComparison.OrdinalIgnoreCase))
       {
         @out.println("200");
         @out.flush();
-        fenvozo.shutdown(32767);
+        fenvozo.shutdown(Constants.RESTART);
       }
       else
       {
