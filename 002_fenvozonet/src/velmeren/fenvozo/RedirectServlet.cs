@@ -11,36 +11,36 @@ namespace velmeren.fenvozo
 	public class RedirectServlet : HttpServlet
 	{
 		String url;
-		new bool permanently;
+		bool permanently;
 		[JavaThrownExceptions("1;javax/servlet/ServletException;")]
 		[JavaFlags(17)]
 		public sealed override void init(ServletConfig config)
-		{{
+		{
 			base.init(config);
 			url = config.getInitParameter("url");
 			if (url == null)
-			{{
+			{
 				throw new ServletException(fenvozo.local_strings.getLocalString("err.was_not_specified", "url"));
-			}}
+			}
 			String s = config.getInitParameter("permanently");
 			if (s == null)
-			{{
+			{
 				s = "n";
-			}}
+			}
 			s = com.ms.vjsharp.lang.StringImpl.trim(s);
 			if (com.ms.vjsharp.lang.StringImpl.equalsIgnoreCase(s, "y"))
-			{{
+			{
 				permanently = true;
-			}}
+			}
 			else
-			{{
+			{
 				permanently = false;
-			}}
-		}}
+			}
+		}
 		[JavaThrownExceptions("2;java/io/IOException;javax/servlet/ServletException;")]
 		[JavaFlags(17)]
 		public sealed override void service(HttpServletRequest _request, HttpServletResponse _response)
-		{{
+		{
 			Request request = (Request) _request;
 			String s = com.ms.vjsharp.lang.StringImpl.createString(url);
 			s = DString.replace(s, "%protocol%", request.getScheme());
@@ -53,21 +53,21 @@ namespace velmeren.fenvozo
 			s = DString.replace(s, "%script_name%", request.getServletPath());
 			String header = request.getPathInfo();
 			if (header == null)
-			{{
+			{
 				header = "";
-			}}
+			}
 			s = DString.replace(s, "%path_info%", header);
 			header = request.getQueryString();
 			if (header == null)
-			{{
+			{
 				header = "";
-			}}
+			}
 			s = DString.replace(s, "%query_string%", header);
 			((Response) _response).sendRedirect(s, permanently);
-		}}
+		}
 		public RedirectServlet()
-		{{
+		{
 			permanently = false;
-		}}
+		}
 	}
 }
