@@ -15,10 +15,10 @@ namespace velmeren.fenvozo
 
       if (!fenvozo.remote_admin)
       {
-        string rad = _request.getRemoteAddr();
-        string lad = ((Request) _request).getLocalAddr();
+        string remote_addr = _request.getRemoteAddr();
+        string local_addr = ((Request) _request).getLocalAddr();
 
-        if (!string.Equals(rad, lad) && !string.Equals(rad, "127.0.0.1") && !string.Equals(rad, "0:0:0:0:0:0:0:1"))
+        if (!string.Equals(remote_addr, local_addr) && !string.Equals(remote_addr, "127.0.0.1") && !string.Equals(remote_addr, "0:0:0:0:0:0:0:1"))
         {
           @out.println("403");
           @out.flush();
