@@ -95,7 +95,7 @@ namespace velmeren.fenvozo
                     string file_name = file_names[i];
                     string session_id = StringImpl.substring(file_name, 0, StringImpl.length(file_name) - FileSessionStore.FILE_EXT_LENGTH);
                     object mutex = this.locks.@lock(session_id);
-                    lock(RuntimeHelpers.GetObjectValue(mutex))
+                    lock(mutex)
                     {
                         try
                         {
@@ -140,7 +140,7 @@ namespace velmeren.fenvozo
         public sealed override void checkSession(Session _session)
         {
             object mutex = this.locks.@lock(_session.id);
-            lock(RuntimeHelpers.GetObjectValue(mutex))
+            lock(mutex)
             {
                 try
                 {
@@ -166,7 +166,7 @@ namespace velmeren.fenvozo
         {
             Session @s = null;
             object mutex = this.locks.@lock(_session_id);
-            lock(RuntimeHelpers.GetObjectValue(mutex))
+            lock(mutex)
             {
                 try
                 {
@@ -233,7 +233,7 @@ namespace velmeren.fenvozo
         private void saveSession(Session _session, File _basedir)
         {
             object mutex = this.locks.@lock(_session.id);
-            lock(RuntimeHelpers.GetObjectValue(mutex))
+            lock(mutex)
             {
                 try
                 {
@@ -256,7 +256,7 @@ namespace velmeren.fenvozo
         public sealed override void removeSession(Session _session)
         {
             object mutex = this.locks.@lock(_session.id);
-            lock(RuntimeHelpers.GetObjectValue(mutex))
+            lock(mutex)
             {
                 try
                 {
@@ -276,7 +276,7 @@ namespace velmeren.fenvozo
         public sealed override void removeResidentSession(Session _session)
         {
             object mutex = this.locks.@lock(_session.id);
-            lock(RuntimeHelpers.GetObjectValue(mutex))
+            lock(mutex)
             {
                 try
                 {
@@ -315,7 +315,7 @@ namespace velmeren.fenvozo
                 string file_name = file_names[i];
                 string session_id = StringImpl.substring(file_name, 0, StringImpl.length(file_name) - FileSessionStore.FILE_EXT_LENGTH);
                 object mutex = this.locks.@lock(session_id);
-                lock(RuntimeHelpers.GetObjectValue(mutex))
+                lock(mutex)
                 {
                     try
                     {
