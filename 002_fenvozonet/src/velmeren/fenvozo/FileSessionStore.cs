@@ -164,18 +164,18 @@ namespace velmeren.fenvozo
         [JavaFlags(17), JavaThrownExceptions("1;java/lang/Exception;")]
         public sealed override Session getSession(ServletContextImpl _context, string _session_id)
         {
-            Session @s = null;
+            Session session = null;
             object mutex = this.locks.@lock(_session_id);
             lock(mutex)
             {
                 try
                 {
-                    @s = base.getSession(_context, _session_id);
-                    if (@s == null)
+                    session = base.getSession(_context, _session_id);
+                    if (session == null)
                     {
                         File basedir = this.getFileStore(_context);
                         File session_file = new File(basedir, "" + _session_id + ".ser");
-                        @s = this._getSession(_context, session_file);
+                        session = this._getSession(_context, session_file);
                     }
                 }
                 finally
@@ -183,7 +183,7 @@ namespace velmeren.fenvozo
                     this.locks.unlock(mutex);
                 }
             }
-            return @s;
+            return session;
         }
 
         [JavaFlags(17), JavaThrownExceptions("1;java/lang/Exception;")]
