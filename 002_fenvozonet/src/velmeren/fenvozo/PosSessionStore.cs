@@ -39,7 +39,7 @@ public sealed partial class PosSessionStore : MemorySessionStore
 			String id;
 			ObjectStoreEnumeration enumeration = reference.keys();
 			while (enumeration.hasMoreElements()) {
-				id = (String)(Object)enumeration.nextElement();
+				id = (String)enumeration.nextElement();
 				Object @lock = locks.@lock(id);
 				lock (@lock) {
 				try {
@@ -188,8 +188,8 @@ public sealed partial class PosSessionStore : MemorySessionStore
 			Vector values = new Vector();
 			Enumeration enumeration = session.sessionData.keys();
 			while (enumeration.hasMoreElements()) {
-				Object key = (Object)enumeration.nextElement();
-				Object value = (Object)session.sessionData.get(key);
+				Object key = enumeration.nextElement();
+				Object value = session.sessionData.get(key);
 				Object[] entry = new Object[2];
 				entry[0] = key;
 				entry[1] = value;
@@ -250,7 +250,7 @@ public sealed partial class PosSessionStore : MemorySessionStore
 		Session session;
 		Enumeration enumeration = _context.sessions.elements();
 		while (enumeration.hasMoreElements()) {
-			session = (Session)(Object)enumeration.nextElement();
+			session = (Session)enumeration.nextElement();
 			saveSession(reference, session);
 		}
 	}
@@ -261,7 +261,7 @@ public sealed partial class PosSessionStore : MemorySessionStore
 		String prefix = getID(_context, "");
 		ObjectStoreEnumeration enumeration = reference.keys();
 		while (enumeration.hasMoreElements()) {
-			key = (String)(Object)enumeration.nextElement();
+			key = (String)enumeration.nextElement();
 			@lock = locks.@lock(key);
 			lock (@lock) {
 			try {
