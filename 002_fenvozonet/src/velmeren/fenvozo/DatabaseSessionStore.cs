@@ -10,7 +10,7 @@ namespace velmeren.fenvozo {
     /// store session state and information.
     /// </summary>
     /// 
-    /// <see cref="ServletSessionImpl">
+    /// <see cref="Session">
     /// </see>
     public sealed partial class DatabaseSessionStore : MemorySessionStore {
         
