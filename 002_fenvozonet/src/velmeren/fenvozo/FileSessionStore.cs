@@ -636,8 +636,8 @@ namespace velmeren.fenvozo
                     return new ServletImpl((ServletInstance)entry, servlet_context);
                 }
                 Hashtable initArgs = new Hashtable();
-                Class self_class = Class.forName(classname);
-                entry = self_class.newInstance();
+                Class servlet_class = Class.forName(classname);
+                entry = servlet_class.newInstance();
                 ServletInstance servlet_instance = new ServletInstance(script_name, (Servlet)entry, initArgs);
                 ServletImpl servlet = new ServletImpl(servlet_instance, servlet_context);
                 try
