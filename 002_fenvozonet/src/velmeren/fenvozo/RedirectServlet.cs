@@ -51,18 +51,18 @@ namespace velmeren.fenvozo
 			s = DString.replace(s, "%request_method%", request.getMethod());
 			s = DString.replace(s, "%context_path%", request.getContextPath());
 			s = DString.replace(s, "%script_name%", request.getServletPath());
-			String header = request.getPathInfo();
-			if (header == null)
+			String value = request.getPathInfo();
+			if (value == null)
 			{
-				header = "";
+				value = "";
 			}
-			s = DString.replace(s, "%path_info%", header);
-			header = request.getQueryString();
-			if (header == null)
+			s = DString.replace(s, "%path_info%", value);
+			value = request.getQueryString();
+			if (value == null)
 			{
-				header = "";
+				value = "";
 			}
-			s = DString.replace(s, "%query_string%", header);
+			s = DString.replace(s, "%query_string%", value);
 			((Response) _response).sendRedirect(s, permanently);
 		}
 		public RedirectServlet()
