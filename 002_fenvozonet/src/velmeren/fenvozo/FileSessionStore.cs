@@ -95,7 +95,7 @@ namespace velmeren.fenvozo
                     string file_name = file_names[i];
                     string session_id = StringImpl.substring(file_name, 0, StringImpl.length(file_name) - FileSessionStore.FILE_EXT_LENGTH);
                     object mutex = this.locks.@lock(session_id);
-                    lock(RuntimeHelpers.GetObjectValue(mutex))
+                    lock(mutex)
                     {
                         try
                         {
@@ -140,7 +140,7 @@ namespace velmeren.fenvozo
         public sealed override void checkSession(Session _session)
         {
             object mutex = this.locks.@lock(_session.id);
-            lock(RuntimeHelpers.GetObjectValue(mutex))
+            lock(mutex)
             {
                 try
                 {
@@ -164,18 +164,18 @@ namespace velmeren.fenvozo
         [JavaFlags(17), JavaThrownExceptions("1;java/lang/Exception;")]
         public sealed override Session getSession(ServletContextImpl _context, string _session_id)
         {
-            Session @s = null;
+            Session session = null;
             object mutex = this.locks.@lock(_session_id);
-            lock(RuntimeHelpers.GetObjectValue(mutex))
+            lock(mutex)
             {
                 try
                 {
-                    @s = base.getSession(_context, _session_id);
-                    if (@s == null)
+                    session = base.getSession(_context, _session_id);
+                    if (session == null)
                     {
                         File basedir = this.getFileStore(_context);
                         File session_file = new File(basedir, "" + _session_id + ".ser");
-                        @s = this._getSession(_context, session_file);
+                        session = this._getSession(_context, session_file);
                     }
                 }
                 finally
@@ -183,7 +183,7 @@ namespace velmeren.fenvozo
                     this.locks.unlock(mutex);
                 }
             }
-            return @s;
+            return session;
         }
 
         [JavaFlags(17), JavaThrownExceptions("1;java/lang/Exception;")]
@@ -233,7 +233,7 @@ namespace velmeren.fenvozo
         private void saveSession(Session _session, File _basedir)
         {
             object mutex = this.locks.@lock(_session.id);
-            lock(RuntimeHelpers.GetObjectValue(mutex))
+            lock(mutex)
             {
                 try
                 {
@@ -256,7 +256,7 @@ namespace velmeren.fenvozo
         public sealed override void removeSession(Session _session)
         {
             object mutex = this.locks.@lock(_session.id);
-            lock(RuntimeHelpers.GetObjectValue(mutex))
+            lock(mutex)
             {
                 try
                 {
@@ -276,7 +276,7 @@ namespace velmeren.fenvozo
         public sealed override void removeResidentSession(Session _session)
         {
             object mutex = this.locks.@lock(_session.id);
-            lock(RuntimeHelpers.GetObjectValue(mutex))
+            lock(mutex)
             {
                 try
                 {
@@ -315,7 +315,7 @@ namespace velmeren.fenvozo
                 string file_name = file_names[i];
                 string session_id = StringImpl.substring(file_name, 0, StringImpl.length(file_name) - FileSessionStore.FILE_EXT_LENGTH);
                 object mutex = this.locks.@lock(session_id);
-                lock(RuntimeHelpers.GetObjectValue(mutex))
+                lock(mutex)
                 {
                     try
                     {
@@ -551,7 +551,7 @@ namespace velmeren.fenvozo
         {
             try
             {
-                int buffer_size = 8192;
+                int buffer_size = Constants.BUF_SIZE;
                 sbyte[] buffer = new sbyte[buffer_size];
                 int buffer_length = buffer.Length;
                 int bytes_read;
@@ -636,8 +636,8 @@ namespace velmeren.fenvozo
                     return new ServletImpl((ServletInstance)entry, servlet_context);
                 }
                 Hashtable initArgs = new Hashtable();
-                Class self_class = Class.forName(classname);
-                entry = self_class.newInstance();
+                Class servlet_class = Class.forName(classname);
+                entry = servlet_class.newInstance();
                 ServletInstance servlet_instance = new ServletInstance(script_name, (Servlet)entry, initArgs);
                 ServletImpl servlet = new ServletImpl(servlet_instance, servlet_context);
                 try
@@ -667,7 +667,7 @@ namespace velmeren.fenvozo
             string path_info = request.getPathInfo();
             if (path_info == null || StringImpl.length(path_info) < 2)
             {
-                _response.sendError(404);
+                _response.sendError(HttpServletResponse.SC_NOT_FOUND);
                 return;
             }
             int slash = StringImpl.indexOf(path_info, '/', 1);
@@ -679,7 +679,7 @@ namespace velmeren.fenvozo
             }
             catch (ClassNotFoundException)
             {
-                _response.sendError(404, fenvozo.local_strings.getLocalString("err.was_not_found", fenvozo.local_strings.getLocalString("Servlet"), script_name));
+                _response.sendError(HttpServletResponse.SC_NOT_FOUND, fenvozo.local_strings.getLocalString("err.was_not_found", fenvozo.local_strings.getLocalString("Servlet"), script_name));
                 return;
             }
             catch (ServletException x)
