@@ -45,16 +45,14 @@ namespace velmeren.net
 		[JavaThrownExceptions("1;java/io/IOException;")]
 		public Mailer(java.net.InetAddress _ip, int _port)
 		{
-			Mailer _this = this;
-			_this._mailer(new java.net.Socket(_ip, _port));
+			_mailer(new java.net.Socket(_ip, _port));
 		}
 		
         /// <summary> Create an instance of this class with the specified smtp service information </summary>
 		[JavaThrownExceptions("1;java/io/IOException;")]
 		public Mailer(string _ip, int _port)
 		{
-			Mailer _this = this;
-			_this._mailer(new java.net.Socket(_ip, _port));
+			_mailer(new java.net.Socket(_ip, _port));
 		}
 		
         /// <summary> Send an internet message.
@@ -63,9 +61,8 @@ namespace velmeren.net
 		[JavaFlags(0x11)]
 		public void  send(Message _message)
 		{
-			Mailer _this = this;
-			_this.writeln(os, FROM + _message.getFrom(), READY);
-			_this.writeln(os, TO + _message.getTo(), READY);
+			writeln(os, FROM + _message.getFrom(), READY);
+			writeln(os, TO + _message.getTo(), READY);
 			
 			// CC
 			System.String cc = _message.getCC();
@@ -76,25 +73,24 @@ namespace velmeren.net
 				for (int i = 0; i < count; i++)
 				{
 					rcpt = com.ms.vjsharp.lang.StringImpl.trim(velmeren.lang.DString.extract(cc, ";", i));
-					_this.writeln(os, TO + rcpt, READY);
+					writeln(os, TO + rcpt, READY);
 				}
 			}
 			
 			// DATA
-			_this.writeln(os, DATA, START_BODY);
+			writeln(os, DATA, START_BODY);
 
 			_message.send(os);
-			_this.writeln(os, EOD, READY);
+			writeln(os, EOD, READY);
 		}
 		
         /// <summary> Closes quitty </summary>
 		[JavaFlags(0x11)]
 		public void  close()
 		{
-			Mailer _this = this;
 			try
 			{
-				_this.writeln(os, "QUIT", CLOSING);
+				writeln(os, "QUIT", CLOSING);
 				s.close();
 				s = null;
 			}
@@ -108,13 +104,12 @@ namespace velmeren.net
 		[JavaFlags(0x12)]
 		private void  writeln(java.io.PrintStream _ps, System.String _message, System.String _rc)
 		{
-			Mailer _this = this;
-			_this.write(_ps, _message);
+			write(_ps, _message);
 			_ps.print(EOL);
 			_ps.flush();
 			
 			// Extract the ready code
-			System.String line = _this.readLine(@is);
+			System.String line = readLine(@is);
 			if (line == null || !com.ms.vjsharp.lang.StringImpl.startsWith(line, _rc))
 				throw new java.net.ProtocolException(line);
 		}
