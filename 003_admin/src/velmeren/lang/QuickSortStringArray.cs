@@ -9,16 +9,15 @@ namespace velmeren.lang
 		[JavaFlags(0x11)]
 		public string[] sort(string[] array)
 		{
-			QuickSortStringArray _this = this;
-			_this.ignoreCase = false;
-			return (string[]) base.sort((object) array);
+			ignoreCase = false;
+			return (string[]) base.sort(array);
 		}
 		
 		[JavaFlags(0x11)]
 		public string[] sortIgnoreCase(string[] array)
 		{
 			ignoreCase = true;
-			return (string[]) base.sort((object) array);
+			return (string[]) base.sort(array);
 		}
 		
 		[JavaFlags(0x11)]
