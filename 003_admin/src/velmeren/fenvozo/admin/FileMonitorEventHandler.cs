@@ -16,14 +16,14 @@ namespace velmeren.fenvozo.admin
         private string getBaseFileName(java.util.Calendar cal)
         {
             string name;
-            if (rolloverInterval == 0)
+            if (rolloverInterval == Constants.NO_LOG_ROLLOVER_INTERVAL)
             {
                 name = "";
             }
             else
             {
                 java.text.SimpleDateFormat simpleDateFormat = new java.text.SimpleDateFormat("yyyyMMdd", java.util.Locale.US);
-                name = new java.lang.StringBuffer().append(((java.text.DateFormat) simpleDateFormat).format(cal.getTime())).append("_").ToString();
+                name = new java.lang.StringBuffer().append(simpleDateFormat.format(cal.getTime())).append("_").ToString();
             }
             return name;
         }
@@ -32,33 +32,32 @@ namespace velmeren.fenvozo.admin
         [JavaThrownExceptions((byte[]) null, false, "1;java/io/IOException;")]
         private void openMonitorEventHandlerLog(java.util.Calendar cal)
         {
-            FileMonitorEventHandler handler = this;
-            handler.monitorEventHandlerLogCalendar = cal;
-            string baseName = handler.getBaseFileName(handler.monitorEventHandlerLogCalendar);
-            if (handler.writer != null)
+            monitorEventHandlerLogCalendar = cal;
+            string baseName = getBaseFileName(monitorEventHandlerLogCalendar);
+            if (writer != null)
             {
-                handler.writer.close();
+                writer.close();
             }
-            handler.writer = new java.io.PrintStream(new java.io.BufferedOutputStream(new java.io.FileOutputStream(Utils.getCanonicalPath(Utils.concatPaths(handler.basedir, new java.lang.StringBuffer().append(baseName).append("monitor.log").ToString())), true)));
+            writer = new java.io.PrintStream(new java.io.BufferedOutputStream(new java.io.FileOutputStream(Utils.getCanonicalPath(Utils.concatPaths(basedir, new java.lang.StringBuffer().append(baseName).append("monitor.log").ToString())), true)));
         }
 
         [JavaFlags(18)]
         private java.util.Calendar getCalendar()
         {
             java.util.Calendar calendar = java.util.Calendar.getInstance();
-            if (rolloverInterval == 1)
+            if (rolloverInterval == Constants.DAILY_LOG_ROLLOVER_INTERVAL)
             {
-                calendar.@set(calendar.@get(1), calendar.@get(2), calendar.@get(5), 0, 0, 0);
+                calendar.@set(calendar.@get(java.util.Calendar.YEAR), calendar.@get(java.util.Calendar.MONTH), calendar.@get(java.util.Calendar.DATE), 0, 0, 0);
             }
             else
             {
-                if (rolloverInterval == 3)
+                if (rolloverInterval == Constants.MONTHLY_LOG_ROLLOVER_INTERVAL)
                 {
-                    calendar.@set(calendar.@get(1), calendar.@get(2), 1, 0, 0, 0);
+                    calendar.@set(calendar.@get(java.util.Calendar.YEAR), calendar.@get(java.util.Calendar.MONTH), 1, 0, 0, 0);
                 }
                 else
                 {
-                    calendar.@set(calendar.@get(1), calendar.@get(2), calendar.@get(5) - calendar.@get(7) + 1, 0, 0, 0);
+                    calendar.@set(calendar.@get(java.util.Calendar.YEAR), calendar.@get(java.util.Calendar.MONTH), calendar.@get(java.util.Calendar.DATE) - calendar.@get(java.util.Calendar.DAY_OF_WEEK) + 1, 0, 0, 0);
                 }
             }
             return calendar;
@@ -67,15 +66,15 @@ namespace velmeren.fenvozo.admin
         [JavaFlags(18)]
         private bool rollover(java.util.Calendar ocal, java.util.Calendar ncal)
         {
-            if (ncal.@get(1) != ocal.@get(1))
+            if (ncal.@get(java.util.Calendar.YEAR) != ocal.@get(java.util.Calendar.YEAR))
             {
                 return true;
             }
-            if (ncal.@get(2) != ocal.@get(2))
+            if (ncal.@get(java.util.Calendar.MONTH) != ocal.@get(java.util.Calendar.MONTH))
             {
                 return true;
             }
-            if (ncal.@get(5) != ocal.@get(5))
+            if (ncal.@get(java.util.Calendar.DATE) != ocal.@get(java.util.Calendar.DATE))
             {
                 return true;
             }
@@ -86,19 +85,18 @@ namespace velmeren.fenvozo.admin
         [JavaFlags(17)]
         public sealed override void processEvent(long _timestamp, string _server, string _message)
         {
-            FileMonitorEventHandler handler = this;
-            java.util.Calendar calendar = handler.getCalendar();
-            if (handler.rollover(handler.monitorEventHandlerLogCalendar, calendar))
+            java.util.Calendar calendar = getCalendar();
+            if (rollover(monitorEventHandlerLogCalendar, calendar))
             {
-                handler.openMonitorEventHandlerLog(calendar);
+                openMonitorEventHandlerLog(calendar);
             }
-            handler.writer.print("[");
-            handler.writer.print(new java.util.Date(_timestamp).ToString());
-            handler.writer.print("] ");
-            handler.writer.print(_server);
-            handler.writer.print(": ");
-            handler.writer.println(_message);
-            handler.writer.flush();
+            writer.print("[");
+            writer.print(new java.util.Date(_timestamp).ToString());
+            writer.print("] ");
+            writer.print(_server);
+            writer.print(": ");
+            writer.println(_message);
+            writer.flush();
         }
 
         /// <summary>Opens monitor.log (yyyyMMdd_monitor.log when it rolls over) under directory (default ./logs);
