@@ -157,7 +157,7 @@ public sealed class AdminAliases
 			Hashtable orig_data = getAliasEntry(context, AdminUtils.getFormData(context, "aliases"));
 			context.error_message.setLength(0);
 			Hashtable data = context.data;
-			System.String value_Renamed;
+			System.String value;
 			System.String orig_key = "";
 			System.Object val = context.request.getParameter("key");
 			if (val != null)
@@ -175,25 +175,25 @@ public sealed class AdminAliases
 			}
 			else
 			{
-				value_Renamed = StringImpl.trim((System.String) val);
-				if (StringImpl.length(value_Renamed) == 0)
+				value = StringImpl.trim((System.String) val);
+				if (StringImpl.length(value) == 0)
 				{
 					context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.is_required", "Alias"));
 					val = orig_data.get("alias");
 					if (val != null)
 						data.put("alias", val);
 				}
-				else if (StringImpl.equals(orig_key, value_Renamed))
-					data.put("alias", value_Renamed);
-				else if (AdminUtils.getFormEntry(context, "aliases", value_Renamed) != null)
+				else if (StringImpl.equals(orig_key, value))
+					data.put("alias", value);
+				else if (AdminUtils.getFormEntry(context, "aliases", value) != null)
 				{
-					context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.already_exists", "Alias", System.Net.WebUtility.HtmlEncode(value_Renamed)));
+					context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.already_exists", "Alias", System.Net.WebUtility.HtmlEncode(value)));
 					val = orig_data.get("alias");
 					if (val != null)
 						data.put("alias", val);
 				}
 				else
-					data.put("alias", value_Renamed);
+					data.put("alias", value);
 			}
 			val = context.request.getParameter("type");
 			if (val == null)
@@ -205,8 +205,8 @@ public sealed class AdminAliases
 			}
 			else
 			{
-				value_Renamed = StringImpl.trim((System.String) val);
-				if (StringImpl.length(value_Renamed) == 0)
+				value = StringImpl.trim((System.String) val);
+				if (StringImpl.length(value) == 0)
 				{
 					context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.is_required", "Type"));
 					val = orig_data.get("type");
@@ -226,8 +226,8 @@ public sealed class AdminAliases
 			}
 			else
 			{
-				value_Renamed = StringImpl.trim((System.String) val);
-				if (StringImpl.length(value_Renamed) == 0)
+				value = StringImpl.trim((System.String) val);
+				if (StringImpl.length(value) == 0)
 				{
 					context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.is_required", "Resource"));
 					val = orig_data.get("resource");
@@ -235,7 +235,7 @@ public sealed class AdminAliases
 						data.put("resource", val);
 				}
 				else
-					data.put("resource", value_Renamed);
+					data.put("resource", value);
 			}
 			if (context.error_message.length() > 0)
 				return false;
@@ -250,11 +250,11 @@ public sealed class AdminAliases
 			System.Object orig_key = data.get("key");
 			System.String key = (System.String) data.get("alias");
 			
-			System.String value_Renamed = ((System.String) data.get("type")) + ((System.String) data.get("resource"));
+			System.String value = ((System.String) data.get("type")) + ((System.String) data.get("resource"));
 			data = AdminUtils.getSessionData(context, "aliases");
 			if (orig_key != null)
 				data.remove(orig_key);
-			data.put(key, value_Renamed);
+			data.put(key, value);
 			AdminUtils.putSessionData(context, "aliases", data);
 		}
 
@@ -276,36 +276,36 @@ public sealed class AdminAliases
 			System.String key = (System.String) val;
 			ht.put("key", key);
 			ht.put("alias", key);
-			System.String value_Renamed = (System.String) ht.get("entry");
-			if (StringImpl.startsWith(value_Renamed, "servlet:"))
+			System.String value = (System.String) ht.get("entry");
+			if (StringImpl.startsWith(value, "servlet:"))
 			{
 				ht.put("type", "servlet:");
-				ht.put("resource", StringImpl.substring(value_Renamed, StringImpl.length("servlet:")));
+				ht.put("resource", StringImpl.substring(value, StringImpl.length("servlet:")));
 			}
-			else if (StringImpl.startsWith(value_Renamed, "context:"))
+			else if (StringImpl.startsWith(value, "context:"))
 			{
 				ht.put("type", "context:");
-				ht.put("resource", StringImpl.substring(value_Renamed, StringImpl.length("context:")));
+				ht.put("resource", StringImpl.substring(value, StringImpl.length("context:")));
 			}
-			else if (StringImpl.startsWith(value_Renamed, "file:"))
+			else if (StringImpl.startsWith(value, "file:"))
 			{
 				ht.put("type", "file:");
-				ht.put("resource", StringImpl.substring(value_Renamed, StringImpl.length("file:")));
+				ht.put("resource", StringImpl.substring(value, StringImpl.length("file:")));
 			}
-			else if (StringImpl.startsWith(value_Renamed, "mime:"))
+			else if (StringImpl.startsWith(value, "mime:"))
 			{
 				ht.put("type", "mime:");
-				ht.put("resource", StringImpl.substring(value_Renamed, StringImpl.length("mime:")));
+				ht.put("resource", StringImpl.substring(value, StringImpl.length("mime:")));
 			}
-			else if (StringImpl.startsWith(value_Renamed, "filter:"))
+			else if (StringImpl.startsWith(value, "filter:"))
 			{
 				ht.put("type", "filter:");
-				ht.put("resource", StringImpl.substring(value_Renamed, StringImpl.length("filter:")));
+				ht.put("resource", StringImpl.substring(value, StringImpl.length("filter:")));
 			}
 			else
 			{
 				ht.put("type", "file:");
-				ht.put("resource", value_Renamed);
+				ht.put("resource", value);
 			}
 			return ht;
 		}

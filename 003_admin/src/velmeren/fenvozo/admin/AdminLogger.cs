@@ -113,7 +113,7 @@ namespace velmeren.fenvozo.admin
 			//  Any parameter that the user submits as null will be ignored, previously saved
 			//  information will be preserved.
 			
-			string value_Renamed;
+			string value;
 			Hashtable session_data = AdminUtils.getSessionData(context);
 			// Verify "log_access"
 			object temp = context.request.getParameter("log_access");
@@ -123,12 +123,12 @@ namespace velmeren.fenvozo.admin
 			}
 			else
 			{
-				value_Renamed = (string) temp;
-				if (String.Compare(value_Renamed, "y", StringComparison.OrdinalIgnoreCase) == 0)
+				value = (string) temp;
+				if (String.Compare(value, "y", StringComparison.OrdinalIgnoreCase) == 0)
 				{
 					session_data.put("log_access", "y");
 				}
-				else if (String.Compare(value_Renamed, "n", StringComparison.OrdinalIgnoreCase) == 0)
+				else if (String.Compare(value, "n", StringComparison.OrdinalIgnoreCase) == 0)
 				{
 					session_data.put("log_access", "n");
 				}
@@ -147,12 +147,12 @@ namespace velmeren.fenvozo.admin
 			}
 			else
 			{
-				value_Renamed = (string) temp;
-				if (String.Compare(value_Renamed, "y", StringComparison.OrdinalIgnoreCase) == 0)
+				value = (string) temp;
+				if (String.Compare(value, "y", StringComparison.OrdinalIgnoreCase) == 0)
 				{
 					session_data.put("log_events", "y");
 				}
-				else if (String.Compare(value_Renamed, "n", StringComparison.OrdinalIgnoreCase) == 0)
+				else if (String.Compare(value, "n", StringComparison.OrdinalIgnoreCase) == 0)
 				{
 					session_data.put("log_events", "n");
 				}
@@ -171,13 +171,13 @@ namespace velmeren.fenvozo.admin
 			}
 			else
 			{
-				value_Renamed = (string) temp;
+				value = (string) temp;
 				
-				if (String.Compare(value_Renamed, "y", StringComparison.OrdinalIgnoreCase) == 0)
+				if (String.Compare(value, "y", StringComparison.OrdinalIgnoreCase) == 0)
 				{
 					session_data.put("log_errors", "y");
 				}
-				else if (String.Compare(value_Renamed, "n", StringComparison.OrdinalIgnoreCase) == 0)
+				else if (String.Compare(value, "n", StringComparison.OrdinalIgnoreCase) == 0)
 				{
 					session_data.put("log_errors", "n");
 				}
@@ -211,8 +211,8 @@ namespace velmeren.fenvozo.admin
 			}
 			else
 			{
-				value_Renamed = ((string) temp).Trim();
-				if (value_Renamed.Length == 0)
+				value = ((string) temp).Trim();
+				if (value.Length == 0)
 				{
 					context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.is_required", "Class File"));
 				}
@@ -227,12 +227,12 @@ namespace velmeren.fenvozo.admin
 			temp = context.request.getParameter("parameters");
 			if (temp != null) // Else don't save new paraemters (optional)
 			{
-				value_Renamed = ((string) temp).Trim();
-				if (value_Renamed.Length > 0)
+				value = ((string) temp).Trim();
+				if (value.Length > 0)
 				{
-					value_Renamed = DString.replace(value_Renamed, "\n", "&");
-					value_Renamed = DString.replace(value_Renamed, "\r", "");
-					service += "?" + value_Renamed;
+					value = DString.replace(value, "\n", "&");
+					value = DString.replace(value, "\r", "");
+					service += "?" + value;
 				}
 			}
 			else if (index != - 1)
@@ -246,13 +246,13 @@ namespace velmeren.fenvozo.admin
 			temp = context.request.getParameter("ignore_exceptions");
 			if (temp != null) // Else don't save new ignore_exceptions (optional)
 			{
-				value_Renamed = ((string) temp).Trim();
-				if (value_Renamed.Length > 0)
+				value = ((string) temp).Trim();
+				if (value.Length > 0)
 				{
-					value_Renamed = DString.replace(value_Renamed, "\n", ",");
-					value_Renamed = DString.replace(value_Renamed, "\r", "");
+					value = DString.replace(value, "\n", ",");
+					value = DString.replace(value, "\r", "");
 				}
-				session_data.put("ignore_exceptions", value_Renamed);
+				session_data.put("ignore_exceptions", value);
 			}
 			
 			AdminUtils.putSessionData(context, session_data);

@@ -150,7 +150,7 @@ namespace velmeren.fenvozo.admin
 			
 			Hashtable session_data = context.data;
 			
-			string value_Renamed;
+			string value;
 			string key = "";
 			
 			
@@ -178,8 +178,8 @@ namespace velmeren.fenvozo.admin
 			}
 			else
 			{
-				value_Renamed = ((string) temp).Trim();
-				if (value_Renamed.Length == 0)
+				value = ((string) temp).Trim();
+				if (value.Length == 0)
 				{
 					context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.is_required", "Error Code"));
 					temp = entry.get("error_code");
@@ -188,13 +188,13 @@ namespace velmeren.fenvozo.admin
 						session_data.put("error_code", temp);
 					}
 				}	
-				else if (key.Equals(value_Renamed))
+				else if (key.Equals(value))
 				{
-					session_data.put("error_code", value_Renamed);
+					session_data.put("error_code", value);
 				}
-				else if (AdminUtils.getFormEntry(context, "messages", value_Renamed) != null)
+				else if (AdminUtils.getFormEntry(context, "messages", value) != null)
 				{				
-					context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.already_exists", "Message", value_Renamed));
+					context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.already_exists", "Message", value));
 					temp = entry.get("error_code");
 					if (temp != null)
 					{
@@ -203,7 +203,7 @@ namespace velmeren.fenvozo.admin
 				}
 				else
 				{
-					session_data.put("error_code", value_Renamed);
+					session_data.put("error_code", value);
 				}
 			}
 			
@@ -220,8 +220,8 @@ namespace velmeren.fenvozo.admin
 			}
 			else
 			{
-				value_Renamed = ((string) temp).Trim();
-				if (value_Renamed.Length == 0)
+				value = ((string) temp).Trim();
+				if (value.Length == 0)
 				{
 					context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.is_required", "Title"));
 					temp = entry.get("title");
@@ -242,8 +242,8 @@ namespace velmeren.fenvozo.admin
 			temp = context.request.getParameter("message");
 			if (temp != null) // Else don't save new paraemters (optional)
 			{
-				value_Renamed = ((string) temp).Trim();
-				if (value_Renamed.Length > 0)
+				value = ((string) temp).Trim();
+				if (value.Length > 0)
 				{
 					session_data.put("message", temp);
 				}
@@ -261,7 +261,7 @@ namespace velmeren.fenvozo.admin
 		
 		public static void  updateMessageEntry(AdminContext context)
 		{
-			string value_Renamed;
+			string value;
 
 			Hashtable session_data = context.data;
 			object key = session_data.get("key");
@@ -271,10 +271,10 @@ namespace velmeren.fenvozo.admin
 
 			if (@object != null)
 			{
-				value_Renamed = ((string) @object).Trim();
-				if (value_Renamed.Length > 0)
+				value = ((string) @object).Trim();
+				if (value.Length > 0)
 				{
-					title += ";" + value_Renamed;
+					title += ";" + value;
 				}
 			}
 
@@ -322,8 +322,8 @@ namespace velmeren.fenvozo.admin
 			else
 			{
 				ht.put("title", s.Substring(0, (index) - (0)));
-				string value_Renamed = s.Substring(index + 1);
-				ht.put("message", value_Renamed);
+				string value = s.Substring(index + 1);
+				ht.put("message", value);
 			}
 			
 			
