@@ -86,7 +86,7 @@ namespace velmeren.fenvozo.admin
 			}
 			else
 			{
-				template = DString.replace(template, "%class_file%", System.Net.WebUtility.HtmlEncode(service.Substring(0, (index) - (0))));
+				template = DString.replace(template, "%class_file%", System.Net.WebUtility.HtmlEncode(service.Substring(0, index)));
 				string s = service.Substring(index + 1);
 				s = DString.replace(s, "&", "\n");
 				template = DString.replace(template, "%parameters%", System.Net.WebUtility.HtmlEncode(s));
@@ -200,7 +200,7 @@ namespace velmeren.fenvozo.admin
 			// separate the parameters
 			if (index != - 1)
 			{
-				service = service.Substring(0, (index) - (0));
+				service = service.Substring(0, index);
 			}
 			
 			// verify the class_file parameter

@@ -267,11 +267,11 @@ namespace velmeren.fenvozo.admin
 			object key = session_data.get("key");
 			string error_code = (string) session_data.get("error_code");
 			string title = (string) session_data.get("title");
-			object @object = session_data.get("message");
+			object message = session_data.get("message");
 
-			if (@object != null)
+			if (message != null)
 			{
-				value = ((string) @object).Trim();
+				value = ((string) message).Trim();
 				if (value.Length > 0)
 				{
 					title += ";" + value;
@@ -321,7 +321,7 @@ namespace velmeren.fenvozo.admin
 			}
 			else
 			{
-				ht.put("title", s.Substring(0, (index) - (0)));
+				ht.put("title", s.Substring(0, index));
 				string value = s.Substring(index + 1);
 				ht.put("message", value);
 			}
