@@ -1,6 +1,5 @@
 using System;
 using System.Text;
-using iw=velmeren.fenvozo;
 
 namespace velmeren.fenvozo.admin
 {
@@ -99,13 +98,13 @@ namespace velmeren.fenvozo.admin
 				StringBuilder rows = new StringBuilder();
 				context.responseTime = 0;
 				context.actualTime = 0;
-				context.connections = iw.fenvozo.connections;
-				context.maxConnections = iw.fenvozo.maxConnections;
-				context.actualConnections = iw.fenvozo.actualConnections;
-				context.usedConnections = iw.fenvozo.usedConnections;
-				context.startTime = iw.fenvozo.start_time;
-				context.inuse = iw.fenvozo.get_inuse();
-				rows.Append(getRow(context, row, "local", "running", iw.fenvozo.socket_source != 0));
+				context.connections = fenvozo.connections;
+				context.maxConnections = fenvozo.maxConnections;
+				context.actualConnections = fenvozo.actualConnections;
+				context.usedConnections = fenvozo.usedConnections;
+				context.startTime = fenvozo.start_time;
+				context.inuse = fenvozo.get_inuse();
+				rows.Append(getRow(context, row, "local", "running", fenvozo.socket_source != 0));
 				java.util.Hashtable servers = AdminUtils.load(context, "workgroup");
 				String[] keys = new String[servers.size()];
 				java.util.Enumeration e = servers.keys();
