@@ -15,7 +15,7 @@ namespace velmeren.fenvozo.admin
           context.setForm("session");
           java.util.Hashtable data = AdminUtils.getSessionData(context);
           System.String s = AdminUtils.getTemplate(context.template);
-          s = DString.replace(s, "%error_message%", System.Convert.ToString(context.error_message.ToString()));
+          s = DString.replace(s, "%error_message%", context.error_message.ToString());
 
           object v = data.get("timeout");
           if (v == null) v = StringImpl.valueOf(30);
@@ -39,7 +39,7 @@ namespace velmeren.fenvozo.admin
           }
           
           v = data.get("name");
-          if (v == null) v = ((System.String) "fenvozoSessionID");
+          if (v == null) v = Constants.DEFAULT_SESSION_ID;
           s = DString.replace(s, "%name%", htmlEncode((System.String) v));
 
           v = data.get("comment");
@@ -124,12 +124,12 @@ namespace velmeren.fenvozo.admin
           context.setForm("session");
           context.action = AdminUtils.getAction(context);
           if (context.action == null) context.action = "save";
-          if (StringImpl.equals((System.String) context.action, "help"))
+          if (StringImpl.equals(context.action, "help"))
           {
               AdminUtils.help(context);
               return;
           }
-          if (StringImpl.equals((System.String) context.action, "save"))
+          if (StringImpl.equals(context.action, "save"))
           {
               if (verifySession(context))
               {
@@ -141,7 +141,7 @@ namespace velmeren.fenvozo.admin
               displaySession(context);
               return;
           }
-          if (StringImpl.equals((System.String) context.action, "cancel"))
+          if (StringImpl.equals(context.action, "cancel"))
           {
               AdminUtils.removeAll(context.session);
               AdminCPanel.displayCPanel(context);

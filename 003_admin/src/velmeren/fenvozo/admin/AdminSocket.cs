@@ -15,7 +15,7 @@ namespace velmeren.fenvozo.admin
           context.setForm("socket");
           java.util.Hashtable data = AdminUtils.getSessionData(context);
           System.String s = AdminUtils.getTemplate(context.template);
-          s = DString.replace(s, "%error_message%", System.Convert.ToString(context.error_message.ToString()));
+          s = DString.replace(s, "%error_message%", context.error_message.ToString());
           
           object v = data.get("ip_address");
           if (v == null) v = "*";
@@ -184,12 +184,12 @@ namespace velmeren.fenvozo.admin
           context.setForm("socket");
           context.action = AdminUtils.getAction(context);
           if (context.action == null) context.action = "save";
-          if (StringImpl.equals((System.String) context.action, "help"))
+          if (StringImpl.equals(context.action, "help"))
           {
               AdminUtils.help(context);
               return;
           }
-          if (StringImpl.equals((System.String) context.action, "save"))
+          if (StringImpl.equals(context.action, "save"))
           {
               if (verifySocket(context))
               {
@@ -201,7 +201,7 @@ namespace velmeren.fenvozo.admin
               displaySocket(context);
               return;
           }
-          if (StringImpl.equals((System.String) context.action, "cancel"))
+          if (StringImpl.equals(context.action, "cancel"))
           {
               AdminUtils.removeAll(context.session);
               AdminCPanel.displayCPanel(context);

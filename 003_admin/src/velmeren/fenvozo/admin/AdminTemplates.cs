@@ -24,9 +24,9 @@ namespace velmeren.fenvozo.admin
             context.setForm("templates");
           if (AdminUtils.doListAction(context))
                 return;
-            if (StringImpl.equals((System.String) context.action, "add"))
+            if (StringImpl.equals(context.action, "add"))
                 displayTemplateEntry(context);
-            else if (StringImpl.equals((System.String) context.action, "edit"))
+            else if (StringImpl.equals(context.action, "edit"))
             {
                 if (AdminUtils.doEdit(context))
                 {
@@ -46,7 +46,7 @@ namespace velmeren.fenvozo.admin
           context.setForm("template_entry");
           java.util.Hashtable data = context.data;
           System.String s = AdminUtils.getTemplate(context.template);
-          s = DString.replace(s, "%error_message%", System.Convert.ToString(context.error_message.ToString()));
+          s = DString.replace(s, "%error_message%", context.error_message.ToString());
           
           object v = data.get("name");
           if (v == null) v = "";
@@ -196,10 +196,10 @@ namespace velmeren.fenvozo.admin
        [JavaFlags(28)]
        public static java.util.Hashtable getTemplateEntry(AdminContext context, java.util.Hashtable ht)
       {
-            System.Object var_key = (System.Object) ht.get("key");
-            if (var_key == null)
+            System.Object value = ht.get("key");
+            if (value == null)
                 return ht;
-            System.String key = (System.String) var_key;
+            System.String key = (System.String) value;
             ht.put("key", key);
             ht.put("name", key);
             System.String template = (System.String) ht.get("entry");
