@@ -55,7 +55,7 @@ namespace velmeren.fenvozo.admin
           s = DString.replace(s, "%path%", htmlEncode((System.String) v));
 
           v = data.get("max_age");
-          if (v == null) v = StringImpl.valueOf(-1);
+          if (v == null) v = StringImpl.valueOf(Constants.DEFAULT_SESSION_MAX_AGE);
           s = DString.replace(s, "%max_age%", htmlEncode((System.String) v));
           
           v = data.get("secure");

@@ -22,11 +22,11 @@ namespace velmeren.fenvozo.admin
           s = DString.replace(s, "%ip_address%", htmlEncode((System.String) v));
           
           v = data.get("port");
-          if (v == null) v = StringImpl.valueOf(8080);
+          if (v == null) v = StringImpl.valueOf(Constants.DEFAULT_PORT);
           s = DString.replace(s, "%port%", htmlEncode((System.String) v));
 
           v = data.get("connections");
-          if (v == null) v = StringImpl.valueOf(25);
+          if (v == null) v = StringImpl.valueOf(Constants.DEFAULT_CONNECTIONS);
           s = DString.replace(s, "%connections%", htmlEncode((System.String) v));
           System.Object default_max_connections = v;
           
@@ -35,7 +35,7 @@ namespace velmeren.fenvozo.admin
           s = DString.replace(s, "%max_connections%", htmlEncode((System.String) v));
 
           v = data.get("backlog");
-          if (v == null) v = StringImpl.valueOf(50);
+          if (v == null) v = StringImpl.valueOf(Constants.DEFAULT_BACKLOG);
           s = DString.replace(s, "%backlog%", htmlEncode((System.String) v));
 
           v = data.get("server_socket_timeout");
@@ -43,7 +43,7 @@ namespace velmeren.fenvozo.admin
           s = DString.replace(s, "%server_socket_timeout%", htmlEncode((System.String) v));
           
           v = data.get("socket_timeout");
-          if (v == null) v = StringImpl.valueOf(300000);
+          if (v == null) v = StringImpl.valueOf(Constants.DEFAULT_SOCKET_TIMEOUT);
           s = DString.replace(s, "%socket_timeout%", htmlEncode((System.String) v));
 
           v = data.get("socket_send_buffer_size");
@@ -127,11 +127,11 @@ namespace velmeren.fenvozo.admin
           }
 
           v = data.get("keep_alive_requests");
-          if (v == null) v = StringImpl.valueOf(5);
+          if (v == null) v = StringImpl.valueOf(Constants.MIN_KEEP_ALIVE_REQUESTS);
           s = DString.replace(s, "%keep_alive_requests%", htmlEncode((System.String) v));
           
           v = data.get("keep_alive_timeout");
-          if (v == null) v = StringImpl.valueOf(15);
+          if (v == null) v = StringImpl.valueOf(Constants.MIN_KEEP_ALIVE_TIMEOUT);
           s = DString.replace(s, "%keep_alive_timeout%", htmlEncode((System.String) v));
 
           v = data.get("socket_source");

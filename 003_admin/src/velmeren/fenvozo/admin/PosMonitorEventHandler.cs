@@ -59,13 +59,13 @@ namespace velmeren.fenvozo.admin
 			// calculate size
 			int server_length = velmeren.pos.ByteArray.getUtf8StringLength(_server);
 			int message_length = velmeren.pos.ByteArray.getUtf8StringLength(_message);
-			int length = 8 + server_length + message_length;
+			int length = TIMESTAMP_LENGTH + server_length + message_length;
 
 			// encode
 			byte[] buffer = new byte[length];
 			int offset = 0;
 			velmeren.pos.ByteArray.setLong(buffer, offset, _timestamp);
-			offset += 8;
+			offset += TIMESTAMP_LENGTH;
 			velmeren.pos.ByteArray.setUtf8String(buffer, offset, _server);
 			offset += server_length;
 			velmeren.pos.ByteArray.setUtf8String(buffer, offset, _message);
