@@ -40,15 +40,15 @@ public sealed class AdminServletContexts
 
 			str = DString.replace(str, "%error_message%", context.error_message.ToString());
 
-			Object o = (Object)ht.get((Object)"alias");
+			Object o = ht.get("alias");
 			if (o == null) o = "";
 			str = DString.replace(str, "%alias%", escapeMarkup((String)o));
 
-			o = (Object)ht.get((Object)"parameters");
+			o = ht.get("parameters");
 			if (o == null) o = "";
 			str = DString.replace(str, "%parameters%", escapeMarkup((String)o));
 
-			o = (Object)ht.get((Object)"key");
+			o = ht.get("key");
 			if (o == null) o = "";
 			str = DString.replace(str, "%key%", escapeMarkup((String)o));
 
@@ -87,34 +87,34 @@ public sealed class AdminServletContexts
 			Object o = context.request.getParameter("key");
 			if (o != null) {
 				key = (String)o;
-				ht.put((Object)"key", (Object)key);
+				ht.put("key", key);
 			}
 			o = context.request.getParameter("alias");
 			if (o == null) {
 				context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.is_required", "Alias"));
-				o = (Object)by_form.get((Object)"alias");
-				if (o != null) ht.put((Object)"alias", o);
+				o = by_form.get("alias");
+				if (o != null) ht.put("alias", o);
 			}
 			else {
 				str = ((String)o).Trim();
 				if (str.Length == 0) {
 					context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.is_required", "Alias"));
-					o = (Object)by_form.get((Object)"alias");
-					if (o != null) ht.put((Object)"alias", o);
+					o = by_form.get("alias");
+					if (o != null) ht.put("alias", o);
 				}
 				else if (key.Equals(str))
-					ht.put((Object)"alias", (Object)str);
+					ht.put("alias", str);
 				else if (AdminUtils.getFormEntry(context, "contexts", str) != null) {
 					context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.already_exists", "Servlet Context", escapeMarkup(str)));
-					o = (Object)by_form.get((Object)"alias");
-					if (o != null) ht.put((Object)"alias", o);
+					o = by_form.get("alias");
+					if (o != null) ht.put("alias", o);
 				}
 				else
-					ht.put((Object)"alias", (Object)str);
+					ht.put("alias", str);
 			}
 			o = context.request.getParameter("parameters");
 			if (o != null) {
-				ht.put((Object)"parameters", o);
+				ht.put("parameters", o);
 			}
 			if (context.error_message.length() > 0)
 				return false;
@@ -123,10 +123,10 @@ public sealed class AdminServletContexts
     public static void  updateServletContextEntry(AdminContext context) 
 		{
 			Hashtable ht = context.data;
-			Object key = (Object)ht.get((Object)"key");
-			String alias = (String)ht.get((Object)"alias");
+			Object key = ht.get("key");
+			String alias = (String)ht.get("alias");
 			String entry = "";
-			Object o = (Object)ht.get((Object)"parameters");
+			Object o = ht.get("parameters");
 			if (o != null) {
 				String parameters = ((String)o).Trim();
 				if (parameters.Length > 0) {
@@ -137,7 +137,7 @@ public sealed class AdminServletContexts
 			}
 			ht = AdminUtils.getSessionData(context, "contexts");
 			if (key != null) ht.remove(key);
-			ht.put((Object)alias, (Object)entry);
+			ht.put(alias, entry);
 			AdminUtils.putSessionData(context, "contexts", ht);
 		}
     
@@ -148,15 +148,15 @@ public sealed class AdminServletContexts
 		}
     public static Hashtable getServletContextEntry(AdminContext context, Hashtable ht) 
 		{
-			Object o = (Object)ht.get((Object)"key");
+			Object o = ht.get("key");
 			if (o == null) return ht;
 			String alias = (String)o;
-			ht.put((Object)"key", (Object)alias);
-			ht.put((Object)"alias", (Object)alias);
+			ht.put("key", alias);
+			ht.put("alias", alias);
 
-			String entry = (String)ht.get((Object)"entry");
+			String entry = (String)ht.get("entry");
 			entry = DString.replace(entry, "&", "\n");
-			ht.put((Object)"parameters", (Object)entry);
+			ht.put("parameters", entry);
 
 			return ht;
 		}

@@ -25,19 +25,19 @@ public sealed class AdminServlets
 
 			str = DString.replace(str, "%error_message%", context.error_message.ToString());
 
-			Object o = (Object)ht.get((Object)"alias");
+			Object o = ht.get("alias");
 			if (o == null) o = "";
 			str = DString.replace(str, "%alias%", escapeMarkup((String)o));
 
-			o = (Object)ht.get((Object)"class_file");
+			o = ht.get("class_file");
 			if (o == null) o = "";
 			str = DString.replace(str, "%class_file%", escapeMarkup((String)o));
 
-			o = (Object)ht.get((Object)"parameters");
+			o = ht.get("parameters");
 			if (o == null) o = "";
 			str = DString.replace(str, "%parameters%", escapeMarkup((String)o));
 
-			o = (Object)ht.get((Object)"preload");
+			o = ht.get("preload");
 			if (o == null) o = "n";
 			if (((String)o).Equals("y", StringComparison.OrdinalIgnoreCase)) {
 				str = DString.replace(str, "%preload_n%", "");
@@ -48,7 +48,7 @@ public sealed class AdminServlets
 				str = DString.replace(str, "%preload_n%", "CHECKED");
 			}
 
-			o = (Object)ht.get((Object)"key");
+			o = ht.get("key");
 			if (o == null) o = "";
 			str = DString.replace(str, "%key%", escapeMarkup((String)o));
 
@@ -88,56 +88,56 @@ public sealed class AdminServlets
 			Object o = context.request.getParameter("key");
 			if (o != null) {
 				key = (String)o;
-				ht.put((Object)"key", (Object)key);
+				ht.put("key", key);
 			}
 			o = context.request.getParameter("alias");
 			if (o == null) {
 				context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.is_required", "Alias"));
-				o = (Object)by_form.get((Object)"alias");
-				if (o != null) ht.put((Object)"alias", o);
+				o = by_form.get("alias");
+				if (o != null) ht.put("alias", o);
 			}
 			else {
 				str = ((String)o).Trim();
 				if (str.Length == 0) {
 					context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.is_required", "Alias"));
-					o = (Object)by_form.get((Object)"alias");
-					if (o != null) ht.put((Object)"alias", o);
+					o = by_form.get("alias");
+					if (o != null) ht.put("alias", o);
 				}
 				else if (key.Equals(str))
-					ht.put((Object)"alias", (Object)str);
+					ht.put("alias", str);
 				else if (AdminUtils.getFormEntry(context, "servlets", str) != null) {
 					context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.already_exists", "Servlet", escapeMarkup(str)));
-					o = (Object)by_form.get((Object)"alias");
-					if (o != null) ht.put((Object)"alias", o);
+					o = by_form.get("alias");
+					if (o != null) ht.put("alias", o);
 				}
 				else
-					ht.put((Object)"alias", (Object)str);
+					ht.put("alias", str);
 			}
 			o = context.request.getParameter("class_file");
 			if (o == null) {
 				context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.is_required", "Class File"));
-				o = (Object)by_form.get((Object)"class_file");
-				if (o != null) ht.put((Object)"class_file", o);
+				o = by_form.get("class_file");
+				if (o != null) ht.put("class_file", o);
 			}
 			else {
 				str = ((String)o).Trim();
 				if (str.Length == 0) {
 					context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.is_required", "Class File"));
-					o = (Object)by_form.get((Object)"class_file");
-					if (o != null) ht.put((Object)"class_file", o);
+					o = by_form.get("class_file");
+					if (o != null) ht.put("class_file", o);
 				}
 				else
-					ht.put((Object)"class_file", o);
+					ht.put("class_file", o);
 			}
 			o = context.request.getParameter("parameters");
 			if (o != null) {
-				ht.put((Object)"parameters", o);
+				ht.put("parameters", o);
 			}
 			o = context.request.getParameter("preload");
 			if (o == null) {
 				o = "n";
 			}
-			ht.put((Object)"preload", o);
+			ht.put("preload", o);
 			if (context.error_message.length() > 0)
 				return false;
 			return true;
@@ -145,10 +145,10 @@ public sealed class AdminServlets
     public static void  updateServletEntry(AdminContext context) 
 		{
 			Hashtable ht = context.data;
-			Object key = (Object)ht.get((Object)"key");
-			String alias = (String)ht.get((Object)"alias");
-			String class_file = (String)ht.get((Object)"class_file");
-			Object o = (Object)ht.get((Object)"parameters");
+			Object key = ht.get("key");
+			String alias = (String)ht.get("alias");
+			String class_file = (String)ht.get("class_file");
+			Object o = ht.get("parameters");
 			if (o != null) {
 				String parameters = ((String)o).Trim();
 				if (parameters.Length > 0) {
@@ -157,11 +157,11 @@ public sealed class AdminServlets
 					class_file = class_file + "?" + parameters;
 				}
 			}
-			String preload = (String)ht.get((Object)"preload");
+			String preload = (String)ht.get("preload");
 			AdminUtils.updatePreloaded(context.session, "servlets", alias, preload.Equals("y", StringComparison.OrdinalIgnoreCase));
 			ht = AdminUtils.getSessionData(context, "servlets");
 			if (key != null) ht.remove(key);
-			ht.put((Object)alias, (Object)class_file);
+			ht.put(alias, class_file);
 			AdminUtils.putSessionData(context, "servlets", ht);
 		}
     public static void  parseServletEntry(AdminContext context) 
@@ -171,25 +171,25 @@ public sealed class AdminServlets
 		}
     public static Hashtable getServletEntry(AdminContext context, Hashtable ht) 
 		{
-			Object o = (Object)ht.get((Object)"key");
+			Object o = ht.get("key");
 			if (o == null) return ht;
 			String alias = (String)o;
-			ht.put((Object)"key", (Object)alias);
-			ht.put((Object)"alias", (Object)alias);
+			ht.put("key", alias);
+			ht.put("alias", alias);
 
-			String entry = (String)ht.get((Object)"entry");
+			String entry = (String)ht.get("entry");
 			int index = entry.IndexOf('?');
 			if (index == -1)
-				ht.put((Object)"class_file", (Object)entry);
+				ht.put("class_file", entry);
 			else {
-				ht.put((Object)"class_file", (Object)entry.Substring(0, index));
+				ht.put("class_file", entry.Substring(0, index));
 				String parameters = entry.Substring(index + 1);
 				parameters = DString.replace(parameters, "&", "\n");
-				ht.put((Object)"parameters", (Object)parameters);
+				ht.put("parameters", parameters);
 			}
 
-			if (AdminUtils.isPreloaded(context.session, "servlets", alias)) ht.put((Object)"preload", (Object)"y");
-			else ht.put((Object)"preload", (Object)"n");
+			if (AdminUtils.isPreloaded(context.session, "servlets", alias)) ht.put("preload", "y");
+			else ht.put("preload", "n");
 
 			return ht;
 		}
