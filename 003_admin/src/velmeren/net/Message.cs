@@ -276,82 +276,82 @@ namespace velmeren.net
 		public static string getDate()
 		{
 			java.util.Date _date = new java.util.Date();
-			string stateDate;
-			java.lang.StringBuffer _date2 = new java.lang.StringBuffer();
+			string field;
+			java.lang.StringBuffer buffer = new java.lang.StringBuffer();
 
-			_date2.
+			buffer.
 				append(Message.DAY[_date.getDay()]);
-			_date2.
+			buffer.
 				append(", ");
-			_date2.
+			buffer.
 				append(_date.getDate());
-			_date2.
+			buffer.
 				append(" ");
-			_date2.
+			buffer.
 				append(Message.MONTH[_date.getMonth()]);
-			_date2.
+			buffer.
 				append(" ");
 
 			if (_date.getYear() > 99)
 			{
-				stateDate = (1900 + _date.getYear()) + " ";
+				field = (1900 + _date.getYear()) + " ";
 			}
 			else
 			{
-				stateDate = _date.getYear() + " ";
+				field = _date.getYear() + " ";
 			}
-			_date2.
-				append(stateDate);
+			buffer.
+				append(field);
 
 			if (_date.getHours() < 10)
 			{
-				stateDate = "0" + _date.getHours();
+				field = "0" + _date.getHours();
 			}
 			else
 			{
-				stateDate = _date.getHours().ToString();
+				field = _date.getHours().ToString();
 			}
-			_date2.
-				append(stateDate);
-			_date2.
+			buffer.
+				append(field);
+			buffer.
 				append(":");
 
 			if (_date.getMinutes() < 10)
 			{
-				stateDate = "0" + _date.getMinutes();
+				field = "0" + _date.getMinutes();
 			}
 			else
 			{
-				stateDate = _date.getMinutes().ToString();
+				field = _date.getMinutes().ToString();
 			}
-			_date2.
-				append(stateDate);
-			_date2.
+			buffer.
+				append(field);
+			buffer.
 				append(":");
 
 			if (_date.getSeconds() < 10)
 			{
-				stateDate = "0" + _date.getSeconds();
+				field = "0" + _date.getSeconds();
 			}
 			else
 			{
-				stateDate = _date.getSeconds().ToString();
+				field = _date.getSeconds().ToString();
 			}
-			_date2.
-				append(stateDate);
-			_date2.
+			buffer.
+				append(field);
+			buffer.
 				append(" ");
 
 			int i = _date.getTimezoneOffset();
 
 			if (i > 0)
 			{
-				_date2.
+				buffer.
 					append("-");
 			}
 			else
 			{
-				_date2.
+				buffer.
 					append("+");
 			}
 
@@ -359,21 +359,21 @@ namespace velmeren.net
 
 			if (i / 60 < 10)
 			{
-				_date2.
+				buffer.
 					append("0");
 			}
-			_date2.
+			buffer.
 				append((i / 60).ToString());
 
 			if (i % 60 < 10)
 			{
-				_date2.
+				buffer.
 					append("0");
 			}
-			_date2.
+			buffer.
 				append((i % 60).ToString());
 
-			return _date2.ToString();
+			return buffer.ToString();
 		}
 
 		public new object MemberwiseClone()
