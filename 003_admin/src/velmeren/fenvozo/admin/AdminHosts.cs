@@ -112,38 +112,38 @@ namespace velmeren.fenvozo.admin
 			context.error_message.setLength(0);
 			
 			java.util.Hashtable Values = context.data;
-            System.String ExistingKeyTemp;
+            System.String FieldValue;
             System.String ExistingKey;
             System.String TempValue;
 
 			// Preexisting Key
-            ExistingKeyTemp = "";
+            FieldValue = "";
 			ExistingKey = "";
 
-            if ((ExistingKeyTemp = context.request.getParameter("key")) != null)
+            if ((FieldValue = context.request.getParameter("key")) != null)
 			{
-                ExistingKey = (System.String)ExistingKeyTemp;
+                ExistingKey = (System.String)FieldValue;
 				Values.put("key", ExistingKey);
 			}
 
 			// Hostname
-            if ((ExistingKeyTemp = context.request.getParameter("hostname")) == null)
+            if ((FieldValue = context.request.getParameter("hostname")) == null)
 			{
 				context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.is_required", "Hostname"));
-                if ((ExistingKeyTemp = (System.String)data.get("hostname")) != null)
+                if ((FieldValue = (System.String)data.get("hostname")) != null)
 				{
-                    Values.put("hostname", ExistingKeyTemp);
+                    Values.put("hostname", FieldValue);
 				}
 			}
 			else
 			{
-                TempValue = StringSupport.Trim(ExistingKeyTemp);
+                TempValue = StringSupport.Trim(FieldValue);
                 if (StringSupport.Length(TempValue) == 0)
 				{
 					context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.is_required", "Hostname"));
-                    if ((ExistingKeyTemp = (System.String)data.get("hostname")) != null)
+                    if ((FieldValue = (System.String)data.get("hostname")) != null)
 					{
-                        Values.put("hostname", ExistingKeyTemp);
+                        Values.put("hostname", FieldValue);
 					}
 				}
 				else
@@ -155,9 +155,9 @@ namespace velmeren.fenvozo.admin
                     else if (AdminUtils.getFormEntry(context, "hosts", TempValue) != null)
 					{
                         context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.already_exists", "Hostname", escapeHtml(TempValue)));
-                        if ((ExistingKeyTemp = (System.String)data.get("hostname")) != null)
+                        if ((FieldValue = (System.String)data.get("hostname")) != null)
 						{
-                            Values.put("hostname", ExistingKeyTemp);
+                            Values.put("hostname", FieldValue);
 						}
 					}
 					else
@@ -167,23 +167,23 @@ namespace velmeren.fenvozo.admin
 				}
 			}
 			// Root Directory
-			if ((ExistingKeyTemp = context.request.getParameter("root_directory")) == null)
+			if ((FieldValue = context.request.getParameter("root_directory")) == null)
 			{
 				context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.is_required", "Root Directory"));
-                if ((ExistingKeyTemp = (System.String)data.get("root_directory")) != null)
+                if ((FieldValue = (System.String)data.get("root_directory")) != null)
 				{
-                    Values.put("root_directory", ExistingKeyTemp);
+                    Values.put("root_directory", FieldValue);
 				}
 			}
 			else
 			{
-                TempValue = StringSupport.Trim(ExistingKeyTemp);
+                TempValue = StringSupport.Trim(FieldValue);
                 if (StringSupport.Length(TempValue) == 0)
 				{
 					context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.is_required", "Root Directory"));
-                    if ((ExistingKeyTemp = (System.String)data.get("root_directory")) != null)
+                    if ((FieldValue = (System.String)data.get("root_directory")) != null)
 					{
-                        Values.put("root_directory", ExistingKeyTemp);
+                        Values.put("root_directory", FieldValue);
 					}
 				}
 				else
@@ -200,7 +200,7 @@ namespace velmeren.fenvozo.admin
 					}
 					else
 					{
-                        Values.put("root_directory", StringSupport.Trim(ExistingKeyTemp));
+                        Values.put("root_directory", StringSupport.Trim(FieldValue));
 					}
 				}
 			}

@@ -112,36 +112,36 @@ namespace velmeren.fenvozo.admin
 			context.error_message.setLength(0);
 			
 			java.util.Hashtable Values = context.data;
-			System.String TempKey;
+			System.String FieldValue;
 			System.String TempValue;
             System.String ExistingKey;
 			
             ExistingKey = "";
 			// Preexisting Key
-            if ((TempKey = context.request.getParameter("key")) != null)
+            if ((FieldValue = context.request.getParameter("key")) != null)
 			{
-                ExistingKey = (System.String)TempKey;
+                ExistingKey = (System.String)FieldValue;
 				Values.put("key", ExistingKey);
 			}
 			
 			// Locale
-            if ((TempKey = context.request.getParameter("locale")) == null)
+            if ((FieldValue = context.request.getParameter("locale")) == null)
 			{
 				context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.is_required", "Locale"));
-                if ((TempKey = (System.String)data.get("locale")) != null)
+                if ((FieldValue = (System.String)data.get("locale")) != null)
 				{
-                    Values.put("locale", TempKey);
+                    Values.put("locale", FieldValue);
 				}
 			}
 			else
 			{
-                TempValue = StringSupport.Trim(TempKey);
+                TempValue = StringSupport.Trim(FieldValue);
                 if (StringSupport.Length(TempValue) == 0)
 				{
 					context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.is_required", "Locale"));
-                    if ((TempKey = (System.String)data.get("locale")) != null)
+                    if ((FieldValue = (System.String)data.get("locale")) != null)
 					{
-                        Values.put("locale", TempKey);
+                        Values.put("locale", FieldValue);
 					}
 				}
 				else
@@ -153,9 +153,9 @@ namespace velmeren.fenvozo.admin
                     else if (AdminUtils.getFormEntry(context, "locales", TempValue) != null)
 					{
                         context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.already_exists", "Locale", escapeHtml(TempValue)));
-                        if ((TempKey = (System.String)data.get("locale")) != null)
+                        if ((FieldValue = (System.String)data.get("locale")) != null)
 						{
-                            Values.put("locale", TempKey);
+                            Values.put("locale", FieldValue);
 						}
 					}
 					else
@@ -166,28 +166,28 @@ namespace velmeren.fenvozo.admin
 			}
 			
 			// Encoding
-            if ((TempKey = context.request.getParameter("encoding")) == null)
+            if ((FieldValue = context.request.getParameter("encoding")) == null)
 			{
 				context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.is_required", "Encoding"));
-                if ((TempKey = (System.String)data.get("encoding")) != null)
+                if ((FieldValue = (System.String)data.get("encoding")) != null)
 				{
-                    Values.put("encoding", TempKey);
+                    Values.put("encoding", FieldValue);
 				}
 			}
 			else
 			{
-                TempValue = StringSupport.Trim(TempKey);
+                TempValue = StringSupport.Trim(FieldValue);
                 if (StringSupport.Length(TempValue) == 0)
 				{
 					context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.is_required", "Encoding"));
-                    if ((TempKey = (System.String)data.get("encoding")) != null)
+                    if ((FieldValue = (System.String)data.get("encoding")) != null)
 					{
-                        Values.put("encoding", TempKey);
+                        Values.put("encoding", FieldValue);
 					}
 				}
 				else
 				{
-                    Values.put("encoding", TempKey);
+                    Values.put("encoding", FieldValue);
 				}
 			}
 			if (context.error_message.length() > 0)
