@@ -232,11 +232,11 @@ namespace velmeren.net
 						print(Message.EOL);
 
 
-					int k = _attachment.item.Length;
-					int i1 = k / Message.MAXLINESIZE;
+					int length = _attachment.item.Length;
+					int lines = length / Message.MAXLINESIZE;
 					int l;
 
-					for (l = 0; l < i1; l++)
+					for (l = 0; l < lines; l++)
 					{
 						_ps.
 							write(_attachment.item, l * Message.MAXLINESIZE,
@@ -245,11 +245,11 @@ namespace velmeren.net
 							print(Message.EOL);
 					}
 
-					if (i1 * Message.MAXLINESIZE < k)
+					if (lines * Message.MAXLINESIZE < length)
 					{
 						_ps.
 							write(_attachment.item, l * Message.MAXLINESIZE,
-								  k - l * Message.MAXLINESIZE);
+								  length - l * Message.MAXLINESIZE);
 						_ps.
 							print(Message.EOL);
 					}
