@@ -122,7 +122,7 @@ namespace velmeren.fenvozo.admin
 
             if ((FieldValue = context.request.getParameter("key")) != null)
 			{
-                ExistingKey = (System.String)FieldValue;
+                ExistingKey = FieldValue;
 				Values.put("key", ExistingKey);
 			}
 

@@ -120,7 +120,7 @@ namespace velmeren.fenvozo.admin
 			// Preexisting Key
             if ((FieldValue = context.request.getParameter("key")) != null)
 			{
-                ExistingKey = (System.String)FieldValue;
+                ExistingKey = FieldValue;
 				Values.put("key", ExistingKey);
 			}
 			
