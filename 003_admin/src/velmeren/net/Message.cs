@@ -232,11 +232,11 @@ namespace velmeren.net
 						print(Message.EOL);
 
 
-					int k = _attachment.item.Length;
-					int i1 = k / Message.MAXLINESIZE;
+					int length = _attachment.item.Length;
+					int lines = length / Message.MAXLINESIZE;
 					int l;
 
-					for (l = 0; l < i1; l++)
+					for (l = 0; l < lines; l++)
 					{
 						_ps.
 							write(_attachment.item, l * Message.MAXLINESIZE,
@@ -245,11 +245,11 @@ namespace velmeren.net
 							print(Message.EOL);
 					}
 
-					if (i1 * Message.MAXLINESIZE < k)
+					if (lines * Message.MAXLINESIZE < length)
 					{
 						_ps.
 							write(_attachment.item, l * Message.MAXLINESIZE,
-								  k - l * Message.MAXLINESIZE);
+								  length - l * Message.MAXLINESIZE);
 						_ps.
 							print(Message.EOL);
 					}
@@ -276,82 +276,82 @@ namespace velmeren.net
 		public static string getDate()
 		{
 			java.util.Date _date = new java.util.Date();
-			string stateDate;
-			java.lang.StringBuffer _date2 = new java.lang.StringBuffer();
+			string field;
+			java.lang.StringBuffer buffer = new java.lang.StringBuffer();
 
-			_date2.
+			buffer.
 				append(Message.DAY[_date.getDay()]);
-			_date2.
+			buffer.
 				append(", ");
-			_date2.
+			buffer.
 				append(_date.getDate());
-			_date2.
+			buffer.
 				append(" ");
-			_date2.
+			buffer.
 				append(Message.MONTH[_date.getMonth()]);
-			_date2.
+			buffer.
 				append(" ");
 
 			if (_date.getYear() > 99)
 			{
-				stateDate = (1900 + _date.getYear()) + " ";
+				field = (1900 + _date.getYear()) + " ";
 			}
 			else
 			{
-				stateDate = _date.getYear() + " ";
+				field = _date.getYear() + " ";
 			}
-			_date2.
-				append(stateDate);
+			buffer.
+				append(field);
 
 			if (_date.getHours() < 10)
 			{
-				stateDate = "0" + _date.getHours();
+				field = "0" + _date.getHours();
 			}
 			else
 			{
-				stateDate = _date.getHours().ToString();
+				field = _date.getHours().ToString();
 			}
-			_date2.
-				append(stateDate);
-			_date2.
+			buffer.
+				append(field);
+			buffer.
 				append(":");
 
 			if (_date.getMinutes() < 10)
 			{
-				stateDate = "0" + _date.getMinutes();
+				field = "0" + _date.getMinutes();
 			}
 			else
 			{
-				stateDate = _date.getMinutes().ToString();
+				field = _date.getMinutes().ToString();
 			}
-			_date2.
-				append(stateDate);
-			_date2.
+			buffer.
+				append(field);
+			buffer.
 				append(":");
 
 			if (_date.getSeconds() < 10)
 			{
-				stateDate = "0" + _date.getSeconds();
+				field = "0" + _date.getSeconds();
 			}
 			else
 			{
-				stateDate = _date.getSeconds().ToString();
+				field = _date.getSeconds().ToString();
 			}
-			_date2.
-				append(stateDate);
-			_date2.
+			buffer.
+				append(field);
+			buffer.
 				append(" ");
 
 			int i = _date.getTimezoneOffset();
 
 			if (i > 0)
 			{
-				_date2.
+				buffer.
 					append("-");
 			}
 			else
 			{
-				_date2.
+				buffer.
 					append("+");
 			}
 
@@ -359,21 +359,21 @@ namespace velmeren.net
 
 			if (i / 60 < 10)
 			{
-				_date2.
+				buffer.
 					append("0");
 			}
-			_date2.
+			buffer.
 				append((i / 60).ToString());
 
 			if (i % 60 < 10)
 			{
-				_date2.
+				buffer.
 					append("0");
 			}
-			_date2.
+			buffer.
 				append((i % 60).ToString());
 
-			return _date2.ToString();
+			return buffer.ToString();
 		}
 
 		public new object MemberwiseClone()

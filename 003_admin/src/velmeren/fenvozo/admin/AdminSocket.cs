@@ -15,18 +15,18 @@ namespace velmeren.fenvozo.admin
           context.setForm("socket");
           java.util.Hashtable data = AdminUtils.getSessionData(context);
           System.String s = AdminUtils.getTemplate(context.template);
-          s = DString.replace(s, "%error_message%", System.Convert.ToString(context.error_message.ToString()));
+          s = DString.replace(s, "%error_message%", context.error_message.ToString());
           
           object v = data.get("ip_address");
           if (v == null) v = "*";
           s = DString.replace(s, "%ip_address%", htmlEncode((System.String) v));
           
           v = data.get("port");
-          if (v == null) v = StringImpl.valueOf(8080);
+          if (v == null) v = StringImpl.valueOf(Constants.DEFAULT_PORT);
           s = DString.replace(s, "%port%", htmlEncode((System.String) v));
 
           v = data.get("connections");
-          if (v == null) v = StringImpl.valueOf(25);
+          if (v == null) v = StringImpl.valueOf(Constants.DEFAULT_CONNECTIONS);
           s = DString.replace(s, "%connections%", htmlEncode((System.String) v));
           System.Object default_max_connections = v;
           
@@ -35,7 +35,7 @@ namespace velmeren.fenvozo.admin
           s = DString.replace(s, "%max_connections%", htmlEncode((System.String) v));
 
           v = data.get("backlog");
-          if (v == null) v = StringImpl.valueOf(50);
+          if (v == null) v = StringImpl.valueOf(Constants.DEFAULT_BACKLOG);
           s = DString.replace(s, "%backlog%", htmlEncode((System.String) v));
 
           v = data.get("server_socket_timeout");
@@ -43,7 +43,7 @@ namespace velmeren.fenvozo.admin
           s = DString.replace(s, "%server_socket_timeout%", htmlEncode((System.String) v));
           
           v = data.get("socket_timeout");
-          if (v == null) v = StringImpl.valueOf(300000);
+          if (v == null) v = StringImpl.valueOf(Constants.DEFAULT_SOCKET_TIMEOUT);
           s = DString.replace(s, "%socket_timeout%", htmlEncode((System.String) v));
 
           v = data.get("socket_send_buffer_size");
@@ -127,11 +127,11 @@ namespace velmeren.fenvozo.admin
           }
 
           v = data.get("keep_alive_requests");
-          if (v == null) v = StringImpl.valueOf(5);
+          if (v == null) v = StringImpl.valueOf(Constants.MIN_KEEP_ALIVE_REQUESTS);
           s = DString.replace(s, "%keep_alive_requests%", htmlEncode((System.String) v));
           
           v = data.get("keep_alive_timeout");
-          if (v == null) v = StringImpl.valueOf(15);
+          if (v == null) v = StringImpl.valueOf(Constants.MIN_KEEP_ALIVE_TIMEOUT);
           s = DString.replace(s, "%keep_alive_timeout%", htmlEncode((System.String) v));
 
           v = data.get("socket_source");
@@ -184,12 +184,12 @@ namespace velmeren.fenvozo.admin
           context.setForm("socket");
           context.action = AdminUtils.getAction(context);
           if (context.action == null) context.action = "save";
-          if (StringImpl.equals((System.String) context.action, "help"))
+          if (StringImpl.equals(context.action, "help"))
           {
               AdminUtils.help(context);
               return;
           }
-          if (StringImpl.equals((System.String) context.action, "save"))
+          if (StringImpl.equals(context.action, "save"))
           {
               if (verifySocket(context))
               {
@@ -201,7 +201,7 @@ namespace velmeren.fenvozo.admin
               displaySocket(context);
               return;
           }
-          if (StringImpl.equals((System.String) context.action, "cancel"))
+          if (StringImpl.equals(context.action, "cancel"))
           {
               AdminUtils.removeAll(context.session);
               AdminCPanel.displayCPanel(context);
