@@ -49,7 +49,7 @@ namespace velmeren.fenvozo
         return;
       }
 
-      while (!fenvozo.m)
+      while (!fenvozo.stop_flag)
       {
         if (useBest)
         {
@@ -78,7 +78,7 @@ namespace velmeren.fenvozo
       ClusterClient o;
       for (int l = clients.Length, i = 0; i < l; i++)
       {
-        if (fenvozo.m)
+        if (fenvozo.stop_flag)
         {
           return;
         }
@@ -101,7 +101,7 @@ namespace velmeren.fenvozo
       ClusterClient o;
       for (int l = clients.Length, i = 0; i < l; i++)
       {
-        if (fenvozo.m)
+        if (fenvozo.stop_flag)
         {
           return;
         }

@@ -28,7 +28,7 @@ public sealed class RequestQueue {
                 com.ms.vjsharp.lang.ObjectImpl.wait(this);
             }
             catch (java.lang.InterruptedException) {
-                if (fenvozo.m) {
+                if (fenvozo.stop_flag) {
                     return null;
                 }
             }

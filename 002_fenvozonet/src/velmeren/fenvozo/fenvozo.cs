@@ -53,7 +53,7 @@ namespace velmeren.fenvozo
 
 		// run time state
 		public static velmeren.fenvozo.admin.LocalStrings local_strings;
-		public static volatile bool stop_request_processor, termination_flag, m;
+		public static volatile bool stop_request_processor, termination_flag, stop_flag;
 		public static long start_time;
 		public static SocketHandler socketHandler;
 		public static java.net.ServerSocket serverSocket;
@@ -103,14 +103,14 @@ namespace velmeren.fenvozo
 			lock (stop_lock)
 			{
 				exit_code = code;
-				stop_request_processor = termination_flag = m = true;
+				stop_request_processor = termination_flag = stop_flag = true;
 				Monitor.PulseAll(stop_lock);
 			}
 		}
 
 		private static void start()
 		{
-			stop_request_processor = termination_flag = m = false;
+			stop_request_processor = termination_flag = stop_flag = false;
 			exit_code = Constants.STOP;
 			local_strings = new velmeren.fenvozo.admin.LocalStrings("velmeren.fenvozo.LocalStrings");
 			configdir = Utils.concatPaths(basedir, Constants.DEFAULT_CONFIG_DIR);
