@@ -54,10 +54,9 @@ namespace velmeren.fenvozo
 		[JavaFlags(0x4)]
 		public RequestHandler(java.net.ServerSocket _server_socket)
 		{
-			RequestHandler _this = this;
 			this.request = new Request(this);
 			this.response = new Response(this);
-			_this.reset_keep_alive();
+			this.reset_keep_alive();
 			this.server_socket = _server_socket;
 		}
 
@@ -72,8 +71,7 @@ namespace velmeren.fenvozo
 		[JavaFlags(0x12), JavaThrownExceptions("1;java/lang/Exception;")]
 		private void processRequest()
 		{
-			RequestHandler _this = this;
-			if (_this.canKeepAlive())
+			if (this.canKeepAlive())
 			{
 				if (fenvozo.keepAliveTimeoutMillis == -1)
 				{
@@ -85,14 +83,14 @@ namespace velmeren.fenvozo
 				}
 				this.keepAliveRequests = fenvozo.keepAliveRequests;
 			}
-			_this.init();
+			this.init();
 			while (!fenvozo.stop_request_processor)
 			{
-				if (!_this.nextRequest())
+				if (!this.nextRequest())
 				{
 					break;
 				}
-				if (!_this.canKeepAlive() || !this.keepAlive)
+				if (!this.canKeepAlive() || !this.keepAlive)
 				{
 					break;
 				}
@@ -102,7 +100,6 @@ namespace velmeren.fenvozo
 		[JavaFlags(0x12), JavaThrownExceptions("1;java/lang/Exception;")]
 		private bool process_servlet(string path_info, string script_name, string servlet)
 		{
-			RequestHandler _this = this;
 			this.request.path_info = path_info;
 			this.request.script_name = script_name;
 			if (servlet == null)
@@ -134,7 +131,7 @@ namespace velmeren.fenvozo
 				this.response.sendError(404, fenvozo.local_strings.getLocalString("err.was_not_found", fenvozo.local_strings.getLocalString("Servlet"), servlet));
 				return false;
 			}
-			_this.processExpect();
+			this.processExpect();
 			this.response.setStatus(200);
 			try
 			{
@@ -179,7 +176,6 @@ namespace velmeren.fenvozo
 		[JavaFlags(0x12), JavaThrownExceptions("1;java/lang/Exception;")]
 		private bool process_servlet(string uri)
 		{
-			RequestHandler _this = this;
 			string filter_uri = ServletManager.findFilter(uri);
 			if (filter_uri != null)
 			{
@@ -200,7 +196,7 @@ namespace velmeren.fenvozo
 				{
 					filter_uri = Utils.concatURIs("/", StringImpl.substring(filter_uri, StringImpl.length(this.servlet_context.uri)));
 				}
-				return _this.process_servlet(uri, filter_uri, filter_servlet);
+				return this.process_servlet(uri, filter_uri, filter_servlet);
 			}
 			string servlet_uri = ServletManager.findServlet(uri);
 			if (servlet_uri != null)
@@ -222,7 +218,7 @@ namespace velmeren.fenvozo
 				{
 					servlet_uri = Utils.concatURIs("/", StringImpl.substring(servlet_uri, StringImpl.length(this.servlet_context.uri)));
 				}
-				return _this.process_servlet(uri, servlet_uri, servlet);
+				return this.process_servlet(uri, servlet_uri, servlet);
 			}
 			this.response.sendError(501);
 			return false;
@@ -231,8 +227,7 @@ namespace velmeren.fenvozo
 		[JavaFlags(0x12), JavaThrownExceptions("1;java/lang/Exception;")]
 		private bool process_servlet_chain(string path_info, string script_name, string servlets)
 		{
-			RequestHandler _this = this;
-			_this.processExpect();
+			this.processExpect();
 			java.io.InputStream inputStream = this.request.requestInputStream.getInputStream();
 			java.io.OutputStream outputStream = this.response.responseOutputStream.getOutputStream();
 			long bytesAvailable = this.request.requestInputStream.getBytesAvailable();
@@ -352,7 +347,7 @@ namespace velmeren.fenvozo
 				}
 				if (this.in_servlet_chain)
 				{
-					_this.process_mime_chain(byteArrayOutputStream);
+					this.process_mime_chain(byteArrayOutputStream);
 				}
 				this.response.responseOutputStream._init(outputStream);
 				this.in_servlet_chain = false;
@@ -379,7 +374,6 @@ namespace velmeren.fenvozo
 		[JavaFlags(0x12), JavaThrownExceptions("1;java/lang/Exception;")]
 		private bool process_servlet_chain(string uri)
 		{
-			RequestHandler _this = this;
 			string filter_uri = ServletManager.findFilter(uri);
 			if (filter_uri != null)
 			{
@@ -400,7 +394,7 @@ namespace velmeren.fenvozo
 				{
 					filter_uri = Utils.concatURIs("/", StringImpl.substring(filter_uri, StringImpl.length(this.servlet_context.uri)));
 				}
-				return _this.process_servlet_chain(uri, filter_uri, filter_servlets);
+				return this.process_servlet_chain(uri, filter_uri, filter_servlets);
 			}
 			string servlet_uri = ServletManager.findServlet(uri);
 			if (servlet_uri != null)
@@ -422,7 +416,7 @@ namespace velmeren.fenvozo
 				{
 					servlet_uri = Utils.concatURIs("/", StringImpl.substring(servlet_uri, StringImpl.length(this.servlet_context.uri)));
 				}
-				return _this.process_servlet_chain(uri, servlet_uri, servlets);
+				return this.process_servlet_chain(uri, servlet_uri, servlets);
 			}
 			this.response.sendError(501);
 			return false;
@@ -753,7 +747,6 @@ namespace velmeren.fenvozo
 		[JavaFlags(0x12), JavaThrownExceptions("1;java/lang/Exception;")]
 		private Session getCookieSession()
 		{
-			RequestHandler _this = this;
 			javax.servlet.http.Cookie[] cookies = this.request.cookies;
 			if (cookies == null || cookies.Length == 0)
 			{
@@ -771,7 +764,7 @@ namespace velmeren.fenvozo
 				Session session = fenvozo.sessionStore.getSession(this.servlet_context, value);
 				if (session != null)
 				{
-					if (_this.isSessionValid(value, session, 2))
+					if (this.isSessionValid(value, session, 2))
 					{
 						return session;
 					}
@@ -784,11 +777,10 @@ namespace velmeren.fenvozo
 		[JavaFlags(0x12), JavaThrownExceptions("1;java/lang/Exception;")]
 		private void setSession()
 		{
-			RequestHandler _this = this;
-			this.request.session = _this.getCookieSession();
+			this.request.session = this.getCookieSession();
 			if (this.request.session == null)
 			{
-				this.request.session = _this.getUrlSession();
+				this.request.session = this.getUrlSession();
 				if (this.request.session == null)
 				{
 					this.request.session_source = 0;
@@ -989,7 +981,6 @@ namespace velmeren.fenvozo
 		[JavaFlags(0x12), JavaThrownExceptions("1;java/lang/Exception;")]
 		private bool nextRequest()
 		{
-			RequestHandler _this = this;
 			string line;
 			this.response.iStatus = 200;
 			this.request.getServerProtocolVersion(0);
@@ -1035,8 +1026,8 @@ namespace velmeren.fenvozo
 				this.keepAlive = false;
 				this.response.sendError(this.response.iStatus);
 				this.response.flush();
-				_this.log();
-				_this._wrapup();
+				this.log();
+				this._wrapup();
 				return false;
 			}
 			try
@@ -1099,17 +1090,17 @@ namespace velmeren.fenvozo
 						this.keepAlive = false;
 					}
 					this.servlet_context = ServletContextManager.getServletContext(this.request.request_uri);
-					if (_this.canAccess(this.request.request_uri))
+					if (this.canAccess(this.request.request_uri))
 					{
 						this.isAuthenticated = this.realm_instance != null;
-						_this.setSession();
+						this.setSession();
 						if (fenvozo.servlet_chaining)
 						{
-							_this.process_servlet_chain(this.request.request_uri);
+							this.process_servlet_chain(this.request.request_uri);
 						}
 						else
 						{
-							_this.process_servlet(this.request.request_uri);
+							this.process_servlet(this.request.request_uri);
 						}
 					}
 				}
@@ -1131,14 +1122,14 @@ namespace velmeren.fenvozo
 				}
 			}
 			this.response.flush();
-			_this.log();
+			this.log();
 			if (this.keepAlive)
 			{
 				while (this.request.requestInputStream.skip(Constants.BUF_SIZE) > 0)
 				{
 				}
 			}
-			_this._wrapup();
+			this._wrapup();
 			return true;
 		}
 
@@ -1153,7 +1144,6 @@ namespace velmeren.fenvozo
 		[JavaFlags(0x12), JavaThrownExceptions("1;java/lang/Exception;")]
 		private Session getUrlSession()
 		{
-			RequestHandler _this = this;
 			if (this.url_session_id == null)
 			{
 				return null;
@@ -1163,7 +1153,7 @@ namespace velmeren.fenvozo
 			{
 				return null;
 			}
-			if (_this.isSessionValid(this.url_session_id, session, 1))
+			if (this.isSessionValid(this.url_session_id, session, 1))
 			{
 				return session;
 			}
