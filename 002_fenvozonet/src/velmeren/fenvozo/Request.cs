@@ -102,7 +102,7 @@ namespace velmeren.fenvozo
 			inputRead = false;
 			cookies = null;
 			servletReader = null;
-			session_source = 0;
+			session_source = Constants.SESSION_SOURCE_UNKNOWN;
 			session = null;
 			whichInputStream = Request.NONE;
 			handler = _handler;
@@ -322,7 +322,7 @@ namespace velmeren.fenvozo
 		[JavaFlags(17)]
 		public bool isRequestedSessionIdFromCookie()
 		{{
-			return (session_source == 2?1:0) != 0;
+			return session_source == Constants.SESSION_SOURCE_COOKIE;
 		}}
 		[JavaFlags(17)]
 		public bool isRequestedSessionIdFromUrl()
@@ -332,7 +332,7 @@ namespace velmeren.fenvozo
 		[JavaFlags(17)]
 		public bool isRequestedSessionIdFromURL()
 		{{
-			return (session_source == 1?1:0) != 0;
+			return session_source == Constants.SESSION_SOURCE_URL;
 		}}
 		[JavaFlags(17)]
 		public System.Object getAttribute(String name)
@@ -655,7 +655,7 @@ namespace velmeren.fenvozo
 				return null;
 			}}
 			session = fenvozo.sessionStore.createSession(handler);
-			session_source = 0;
+			session_source = Constants.SESSION_SOURCE_UNKNOWN;
 			return session;
 		}}
 		public int getContentLength()
@@ -818,7 +818,7 @@ namespace velmeren.fenvozo
 			inputRead = false;
 			cookies = null;
 			servletReader = null;
-			session_source = 0;
+			session_source = Constants.SESSION_SOURCE_UNKNOWN;
 			session = null;
 			whichInputStream = Request.NONE;
 			auth_type = auth_user = auth_password = location = null;

@@ -33,7 +33,7 @@ namespace velmeren.fenvozo
 			{
 				response.reset ();
 			}
-			else if (response.whichOutputStream != 0)
+			else if (response.whichOutputStream != Response.NONE)
 			{
 				throw new java.lang.IllegalStateException(fenvozo.local_strings.getLocalString("err.unable_to_use"));
 			}
@@ -56,7 +56,7 @@ namespace velmeren.fenvozo
 			int saveWhichWriter = response.whichOutputStream;
 			java.io.PrintWriter savePrintWriter = response.responseWriter;
 
-			response.whichOutputStream = 0;
+			response.whichOutputStream = Response.NONE;
 			response.responseWriter = null;
 			
 			// hide the header of the included servlet
@@ -97,7 +97,7 @@ namespace velmeren.fenvozo
 			// flush client data that might already have been written to the
 			// response stream...
 			// otherwise its gonna be at the WRONG place in the response!!
-			if (response.whichOutputStream != 0)
+			if (response.whichOutputStream != Response.NONE)
 			response.flush();
 			int saveWhichWriter = response.whichOutputStream;
 			java.io.PrintWriter savePrintWriter = response.responseWriter;

@@ -4,6 +4,7 @@ using System.Threading;
 using com.ms.vjsharp.cor;
 using com.ms.vjsharp.lang;
 using java.lang;
+using javax.servlet.http;
 using velmeren.lang;
 
 namespace velmeren.fenvozo
@@ -104,7 +105,7 @@ namespace velmeren.fenvozo
 			this.request.script_name = script_name;
 			if (servlet == null)
 			{
-				this.response.sendError(404);
+				this.response.sendError(HttpServletResponse.SC_NOT_FOUND);
 				return false;
 			}
 			try
@@ -113,7 +114,7 @@ namespace velmeren.fenvozo
 			}
 			catch (ClassNotFoundException)
 			{
-				this.response.sendError(404, fenvozo.local_strings.getLocalString("err.was_not_found", fenvozo.local_strings.getLocalString("Servlet"), servlet));
+				this.response.sendError(HttpServletResponse.SC_NOT_FOUND, fenvozo.local_strings.getLocalString("err.was_not_found", fenvozo.local_strings.getLocalString("Servlet"), servlet));
 				return false;
 			}
 			catch (javax.servlet.UnavailableException x)
@@ -128,11 +129,11 @@ namespace velmeren.fenvozo
 			}
 			if (this.servlet_instance == null)
 			{
-				this.response.sendError(404, fenvozo.local_strings.getLocalString("err.was_not_found", fenvozo.local_strings.getLocalString("Servlet"), servlet));
+				this.response.sendError(HttpServletResponse.SC_NOT_FOUND, fenvozo.local_strings.getLocalString("err.was_not_found", fenvozo.local_strings.getLocalString("Servlet"), servlet));
 				return false;
 			}
 			this.processExpect();
-			this.response.setStatus(200);
+			this.response.setStatus(HttpServletResponse.SC_OK);
 			try
 			{
 				object servlet_lock = this.servlet_instance.servlet;
@@ -220,7 +221,7 @@ namespace velmeren.fenvozo
 				}
 				return this.process_servlet(uri, servlet_uri, servlet);
 			}
-			this.response.sendError(501);
+			this.response.sendError(HttpServletResponse.SC_NOT_IMPLEMENTED);
 			return false;
 		}
 
@@ -237,13 +238,13 @@ namespace velmeren.fenvozo
 				this.request.script_name = script_name;
 				if (servlets == null)
 				{
-					this.response.sendError(404);
+					this.response.sendError(HttpServletResponse.SC_NOT_FOUND);
 					return false;
 				}
 				servlets = StringImpl.trim(servlets);
 				if (StringImpl.length(servlets) == 0)
 				{
-					this.response.sendError(404);
+					this.response.sendError(HttpServletResponse.SC_NOT_FOUND);
 					return false;
 				}
 				int servlet_count = global::velmeren.lang.DString.dcount(servlets, ',');
@@ -260,7 +261,7 @@ namespace velmeren.fenvozo
 					}
 					catch (ClassNotFoundException)
 					{
-						this.response.sendError(404, fenvozo.local_strings.getLocalString("err.was_not_found", fenvozo.local_strings.getLocalString("Servlet"), servlet_name));
+						this.response.sendError(HttpServletResponse.SC_NOT_FOUND, fenvozo.local_strings.getLocalString("err.was_not_found", fenvozo.local_strings.getLocalString("Servlet"), servlet_name));
 						return false;
 					}
 					catch (javax.servlet.UnavailableException x)
@@ -275,10 +276,10 @@ namespace velmeren.fenvozo
 					}
 					if (this.servlet_instance == null)
 					{
-						this.response.sendError(404, fenvozo.local_strings.getLocalString("err.was_not_found", fenvozo.local_strings.getLocalString("Servlet"), servlet_name));
+						this.response.sendError(HttpServletResponse.SC_NOT_FOUND, fenvozo.local_strings.getLocalString("err.was_not_found", fenvozo.local_strings.getLocalString("Servlet"), servlet_name));
 						return false;
 					}
-					this.response.setStatus(200);
+					this.response.setStatus(HttpServletResponse.SC_OK);
 					if (this.servlet_chain_index != 0)
 					{
 						sbyte[] data = byteArrayOutputStream.toByteArray();
@@ -295,8 +296,8 @@ namespace velmeren.fenvozo
 					}
 					byteArrayOutputStream.reset();
 					this.response.responseOutputStream._init(byteArrayOutputStream);
-					this.request.whichInputStream = 0;
-					this.response.whichOutputStream = 0;
+					this.request.whichInputStream = Request.NONE;
+					this.response.whichOutputStream = Response.NONE;
 					try
 					{
 						object servlet_lock = this.servlet_instance.servlet;
@@ -364,8 +365,8 @@ namespace velmeren.fenvozo
 					this.in_servlet_chain = false;
 					this.response.responseOutputStream._init(outputStream);
 				}
-				this.request.whichInputStream = 0;
-				this.response.whichOutputStream = 0;
+				this.request.whichInputStream = Request.NONE;
+				this.response.whichOutputStream = Response.NONE;
 				this.request.requestInputStream._init(inputStream);
 				this.request.requestInputStream.setBytesAvailable(bytesAvailable);
 			}
@@ -418,7 +419,7 @@ namespace velmeren.fenvozo
 				}
 				return this.process_servlet_chain(uri, servlet_uri, servlets);
 			}
-			this.response.sendError(501);
+			this.response.sendError(HttpServletResponse.SC_NOT_IMPLEMENTED);
 			return false;
 		}
 
@@ -443,7 +444,7 @@ namespace velmeren.fenvozo
 					}
 					catch (ClassNotFoundException)
 					{
-						this.response.sendError(404, fenvozo.local_strings.getLocalString("err.was_not_found", fenvozo.local_strings.getLocalString("Servlet"), mime_servlet));
+						this.response.sendError(HttpServletResponse.SC_NOT_FOUND, fenvozo.local_strings.getLocalString("err.was_not_found", fenvozo.local_strings.getLocalString("Servlet"), mime_servlet));
 						break;
 					}
 					catch (javax.servlet.UnavailableException x)
@@ -458,10 +459,10 @@ namespace velmeren.fenvozo
 					}
 					if (this.servlet_instance == null)
 					{
-						this.response.sendError(404, fenvozo.local_strings.getLocalString("err.was_not_found", fenvozo.local_strings.getLocalString("Servlet"), mime_servlet));
+						this.response.sendError(HttpServletResponse.SC_NOT_FOUND, fenvozo.local_strings.getLocalString("err.was_not_found", fenvozo.local_strings.getLocalString("Servlet"), mime_servlet));
 						break;
 					}
-					this.response.setStatus(200);
+					this.response.setStatus(HttpServletResponse.SC_OK);
 					sbyte[] data = bos.toByteArray();
 					this.request.requestInputStream._init(new java.io.ByteArrayInputStream(data));
 					this.request.requestInputStream.setBytesAvailable(data.Length);
@@ -475,8 +476,8 @@ namespace velmeren.fenvozo
 					}
 					bos.reset();
 					this.response.responseOutputStream._init(bos);
-					this.request.whichInputStream = 0;
-					this.response.whichOutputStream = 0;
+					this.request.whichInputStream = Request.NONE;
+					this.response.whichOutputStream = Response.NONE;
 					try
 					{
 						object servlet_lock = this.servlet_instance.servlet;
@@ -764,7 +765,7 @@ namespace velmeren.fenvozo
 				Session session = fenvozo.sessionStore.getSession(this.servlet_context, value);
 				if (session != null)
 				{
-					if (this.isSessionValid(value, session, 2))
+					if (this.isSessionValid(value, session, Constants.SESSION_SOURCE_COOKIE))
 					{
 						return session;
 					}
@@ -783,17 +784,17 @@ namespace velmeren.fenvozo
 				this.request.session = this.getUrlSession();
 				if (this.request.session == null)
 				{
-					this.request.session_source = 0;
+					this.request.session_source = Constants.SESSION_SOURCE_UNKNOWN;
 				}
 				else
 				{
-					this.request.session_source = 1;
+					this.request.session_source = Constants.SESSION_SOURCE_URL;
 					this.request.session.access();
 				}
 			}
 			else
 			{
-				this.request.session_source = 2;
+				this.request.session_source = Constants.SESSION_SOURCE_COOKIE;
 				this.request.session.access();
 			}
 		}
@@ -982,7 +983,7 @@ namespace velmeren.fenvozo
 		private bool nextRequest()
 		{
 			string line;
-			this.response.iStatus = 200;
+			this.response.iStatus = HttpServletResponse.SC_OK;
 			this.request.getServerProtocolVersion(0);
 			try
 			{
@@ -1153,7 +1154,7 @@ namespace velmeren.fenvozo
 			{
 				return null;
 			}
-			if (this.isSessionValid(this.url_session_id, session, 1))
+			if (this.isSessionValid(this.url_session_id, session, Constants.SESSION_SOURCE_URL))
 			{
 				return session;
 			}

@@ -93,7 +93,7 @@ namespace velmeren.fenvozo {
 			String url = _url;
 			if (com.ms.vjsharp.lang.StringImpl.charAt(url, 0) == '#') return url;
 			if (handler.request.session == null) return url;
-			if (handler.request.session.session_source != 1) return url;
+			if (handler.request.session.session_source != Constants.SESSION_SOURCE_URL) return url;
 			if (!handler.request.session.isValid()) return url;
 			try {
 				URL testUrl = new URL(url);
@@ -114,7 +114,7 @@ namespace velmeren.fenvozo {
 		public String encodeURL(String url)
 		{
 			if (handler.request.session == null) return url;
-			if (handler.request.session.session_source != 1) return url;
+			if (handler.request.session.session_source != Constants.SESSION_SOURCE_URL) return url;
 			if (!handler.request.session.isValid()) return url;
 			return _encodeURL(url);
 		}
@@ -159,14 +159,14 @@ namespace velmeren.fenvozo {
 		{
 			setHeader("Location", location);
 			handler.request.location = location;
-			sendMessage(302, null);
+			sendMessage(HttpServletResponse.SC_MOVED_TEMPORARILY, null);
 		}
 
 		public void sendRedirect(String location, bool permanent) 
 		{
 			setHeader("Location", location);
 			handler.request.location = location;
-			sendMessage(permanent ? 301 : 302, null);
+			sendMessage(permanent ? 301 : HttpServletResponse.SC_MOVED_TEMPORARILY, null);
 		}
 
 		public void sendError(int errorcode) 
@@ -342,7 +342,7 @@ namespace velmeren.fenvozo {
 					this.clearCookie(fenvozo.sessionName);
 					this.clearCookie("fenvozoServerID");
 				} else if (handler.request.session.isValid()) {
-					if (handler.request.session.session_source != 1) {
+					if (handler.request.session.session_source != Constants.SESSION_SOURCE_URL) {
 						Utils.addCookie(handler, cookies, fenvozo.sessionName, handler.request.session.id);
 					}
 					if (fenvozo.sessionStore.isDistributed() && handler.request.session.canSerialize()) {
@@ -622,7 +622,7 @@ namespace velmeren.fenvozo {
 		{
 			responseWriter = null;
 			whichOutputStream = NONE;
-			iStatus = 200;
+			iStatus = HttpServletResponse.SC_OK;
 			if (handler.in_servlet_chain) {
 				((ByteArrayOutputStream) responseOutputStream.getOutputStream()).reset();
 			}
@@ -635,7 +635,7 @@ namespace velmeren.fenvozo {
 			headersSent = false;
 			whichOutputStream = NONE;
 			responseWriter = null;
-			iStatus = 200;
+			iStatus = HttpServletResponse.SC_OK;
 			item = null;
 			locale = fenvozo.default_locale;
 			send_session_id = true;
