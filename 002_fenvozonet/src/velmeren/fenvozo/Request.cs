@@ -497,7 +497,7 @@ namespace velmeren.fenvozo
 		{{
 			return server_protocol_version;
 		}}
-		public void getServerProtocolVersion(int _server_protocol_version)
+		public void setServerProtocolVersion(int _server_protocol_version)
 		{{
 			server_protocol_version = _server_protocol_version;
 		}}

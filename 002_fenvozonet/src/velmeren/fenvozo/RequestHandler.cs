@@ -984,7 +984,7 @@ namespace velmeren.fenvozo
 		{
 			string line;
 			this.response.iStatus = HttpServletResponse.SC_OK;
-			this.request.getServerProtocolVersion(0);
+			this.request.setServerProtocolVersion(0);
 			try
 			{
 				do
@@ -1002,7 +1002,7 @@ namespace velmeren.fenvozo
 				this.request.request_method = words[0];
 				this.request.raw_request_uri = words.Length > 1 ? words[1] : "/";
 				this.request.server_protocol = words.Length > 2 ? words[2] : "HTTP/0.9";
-				this.request.getServerProtocolVersion(fenvozo.server_protocol_version == 0 ? 0 : Utils.parseServerProtocolVersion(this.request.server_protocol));
+				this.request.setServerProtocolVersion(fenvozo.server_protocol_version == 0 ? 0 : Utils.parseServerProtocolVersion(this.request.server_protocol));
 				int count = 0;
 				while (StringImpl.length(line = this.request.requestInputStream._readHeader(false)) > 0)
 				{
