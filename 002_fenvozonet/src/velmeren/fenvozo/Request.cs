@@ -277,7 +277,7 @@ namespace velmeren.fenvozo
 			url.append(scheme);
 			url.append("://");
 			String s = getServerName();
-			if (com.ms.vjsharp.lang.StringImpl.indexOf(s, (char) 58) == (- 1))
+			if (com.ms.vjsharp.lang.StringImpl.indexOf(s, ':') == (- 1))
 			{{
 				url.append(s);
 			}}
@@ -575,7 +575,7 @@ namespace velmeren.fenvozo
 			}}
 			else
 			{{
-				int slash_pos = com.ms.vjsharp.lang.StringImpl.lastIndexOf(script_name, (char) 47);
+				int slash_pos = com.ms.vjsharp.lang.StringImpl.lastIndexOf(script_name, '/');
 				if (slash_pos == (- 1))
 				{{
 					path = Utils.concatURIs("/", path);
