@@ -88,9 +88,8 @@ namespace velmeren.fenvozo {
 			return encodeRedirectURL(url);
 		}
 
-		public String encodeRedirectURL(String _url)
+		public String encodeRedirectURL(String url)
 		{
-			String url = _url;
 			if (com.ms.vjsharp.lang.StringImpl.charAt(url, 0) == '#') return url;
 			if (handler.request.session == null) return url;
 			if (handler.request.session.session_source != Constants.SESSION_SOURCE_URL) return url;
@@ -551,8 +550,7 @@ namespace velmeren.fenvozo {
 		public void removeCookie(String id)
 		{
 			int size = this.cookies.size();
-			int count = 0;
-			for (int i = count, index = 0; i < size; i++) {
+			for (int i = 0, index = 0; i < size; i++) {
 				Cookie cookie = (Cookie) this.cookies.elementAt(index);
 				if (com.ms.vjsharp.lang.StringImpl.equals(cookie.getName(), id)) {
 					this.cookies.removeElementAt(index);
