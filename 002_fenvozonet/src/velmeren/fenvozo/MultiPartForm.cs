@@ -75,8 +75,8 @@ namespace velmeren.fenvozo
             Object values;
             java.io.ByteArrayOutputStream pre_buffer = new java.io.ByteArrayOutputStream();
             java.util.Hashtable hash = new java.util.Hashtable();
-            sbyte[] buffer = new sbyte[8192];
-            sbyte[] pre_line = new sbyte[8192];
+            sbyte[] buffer = new sbyte[Constants.BUF_SIZE];
+            sbyte[] pre_line = new sbyte[Constants.BUF_SIZE];
             int max_line_size = buffer.Length;
             javax.servlet.ServletInputStream sis = _request.getInputStream();
             if ((bytes_read = sis.readLine(buffer, 0, max_line_size)) < 0)
@@ -97,12 +97,8 @@ namespace velmeren.fenvozo
                         contentDisposition_was_found = true;
                         break;
                     }
-                    {
-                        int next_bytes_read = sis.readLine(buffer, 0, max_line_size);
-                        bytes_read = next_bytes_read;
-                        if (next_bytes_read < 0)
-                            break;
-                    }
+                    if ((bytes_read = sis.readLine(buffer, 0, max_line_size)) < 0)
+                        break;
                 }
                 if (!contentDisposition_was_found)
                     throw new java.lang.Exception(fenvozo.local_strings.getLocalString("err.unexpected_end_of_input_stream_while_searching_for_content"));
