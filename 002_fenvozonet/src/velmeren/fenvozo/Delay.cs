@@ -21,7 +21,7 @@ namespace velmeren.fenvozo {
             seconds = _seconds;
             if (seconds != - 1) {
                 start_time = java.lang.System.currentTimeMillis();
-                end_time = start_time + seconds * 1000L;
+                end_time = start_time + seconds * (long) Constants.SECOND;
             }
         }
 
@@ -30,7 +30,7 @@ namespace velmeren.fenvozo {
             if (seconds == - 1) {
                 return - 1;
             }
-            int seconds_remaining = (int) ((end_time - java.lang.System.currentTimeMillis()) / 1000);
+            int seconds_remaining = (int) ((end_time - java.lang.System.currentTimeMillis()) / Constants.SECOND);
             if (seconds_remaining > 0) {
                 return seconds_remaining;
             }

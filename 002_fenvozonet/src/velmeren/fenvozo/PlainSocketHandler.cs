@@ -17,7 +17,7 @@ namespace velmeren.fenvozo
             else
             {
                 if (backlog == - 1)
-                    backlog = 50;
+                    backlog = Constants.DEFAULT_BACKLOG;
                 return new java.net.ServerSocket(port, backlog, java.net.InetAddress.getByName(ip_address));
             }
         }
