@@ -57,7 +57,7 @@ public sealed class RequestInputStream : ServletInputStream {
     public int _read(sbyte[] bytes, int offset, int length) {
         int read = @is.read(bytes, offset, length);
         if ((read > 0)) {
-            bytesRead += ((long)(read));
+            bytesRead += read;
             if (((request.handler.debug_log_request_os != null) 
                 && !(@is is ByteArrayInputStream))) {
                 request.handler.debug_log_request_os.write(bytes, offset, read);
@@ -96,11 +96,7 @@ public sealed class RequestInputStream : ServletInputStream {
 
 
     public string _readLine() {
-        int initialSize = 1024;
-        if ((initialSize < 0)) {
-            throw new java.lang.NegativeArraySizeException();
-        }
-        sbyte[] buffer = new sbyte[initialSize];
+        sbyte[] buffer = new sbyte[1024];
         int bOffset = 0;
         int length = 1024;
         while (true) {
@@ -142,7 +138,7 @@ public sealed class RequestInputStream : ServletInputStream {
     public int _readLine(sbyte[] buffer, int sOffset, int length) {
         int read = Utils.readLine(@is, buffer, sOffset, length);
         if ((read > 0)) {
-            bytesRead += ((long)(read));
+            bytesRead += read;
             if (((request.handler.debug_log_request_os != null) 
                 && !(@is is ByteArrayInputStream))) {
                 request.handler.debug_log_request_os.write(buffer, sOffset, read);
@@ -158,13 +154,7 @@ public sealed class RequestInputStream : ServletInputStream {
         sbyte[] buffer;
         if ((fenvozo.max_request_header_length == -1)) {
             size = 1024;
-            int initialSize = 1024;
-            if ((initialSize < 0)) {
-                throw new java.lang.NegativeArraySizeException();
-            }
-            else {
-                buffer = new sbyte[initialSize];
-            }
+            buffer = new sbyte[size];
         }
         else {
             size = fenvozo.max_request_header_length;
@@ -186,7 +176,7 @@ public sealed class RequestInputStream : ServletInputStream {
                             // mark where is the beginning of the line
                             int i = (bOffset - c);
                             // replace the leading white space character with a space
-                            buffer[i++] = ((sbyte)(((int)(' '))));
+                            buffer[i++] = (sbyte)' ';
                             // remove other white space at the beginning of the line
                             bool shouldAppendLine = false;
                             {
