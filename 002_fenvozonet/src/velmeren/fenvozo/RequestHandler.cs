@@ -815,16 +815,7 @@ namespace velmeren.fenvozo
 		[JavaFlags(0x14)]
 		public bool canKeepAlive()
 		{
-			int result;
-			if (!fenvozo.keepAlive || fenvozo.server_protocol_version == 0)
-			{
-				result = 0;
-			}
-			else
-			{
-				result = 1;
-			}
-			return result != 0;
+			return fenvozo.keepAlive && fenvozo.server_protocol_version != 0;
 		}
 
 		[JavaFlags(0x12), JavaThrownExceptions("1;java/io/IOException;")]
