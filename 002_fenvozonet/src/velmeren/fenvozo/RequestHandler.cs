@@ -157,16 +157,16 @@ namespace velmeren.fenvozo
 			catch (javax.servlet.UnavailableException ex)
 			{
 				string servlet_name = this.servlet_instance.config.name;
-				int unavailable_seconds2 = ex.getUnavailableSeconds();
-				ServletManager.unavailable_servlets.put(servlet_name, new Delay(unavailable_seconds2));
+				int unavailable_seconds = ex.getUnavailableSeconds();
+				ServletManager.unavailable_servlets.put(servlet_name, new Delay(unavailable_seconds));
 				this.response.iStatus = 503;
 				if (ex.isPermanent())
 				{
 					ServletManager.unloadServlet(this.servlet_context, servlet_name);
 				}
-				if (unavailable_seconds2 >= 0)
+				if (unavailable_seconds >= 0)
 				{
-					this.response.setIntHeader("Retry-After", unavailable_seconds2);
+					this.response.setIntHeader("Retry-After", unavailable_seconds);
 				}
 				throw;
 			}
@@ -321,16 +321,16 @@ namespace velmeren.fenvozo
 					catch (javax.servlet.UnavailableException ex)
 					{
 						string unavailable_name = this.servlet_instance.config.name;
-						int unavailable_seconds2 = ex.getUnavailableSeconds();
-						ServletManager.unavailable_servlets.put(unavailable_name, new Delay(unavailable_seconds2));
+						int unavailable_seconds = ex.getUnavailableSeconds();
+						ServletManager.unavailable_servlets.put(unavailable_name, new Delay(unavailable_seconds));
 						this.response.iStatus = 503;
 						if (ex.isPermanent())
 						{
 							ServletManager.unloadServlet(this.servlet_context, unavailable_name);
 						}
-						if (unavailable_seconds2 >= 0)
+						if (unavailable_seconds >= 0)
 						{
-							this.response.setIntHeader("Retry-After", unavailable_seconds2);
+							this.response.setIntHeader("Retry-After", unavailable_seconds);
 						}
 						throw;
 					}
@@ -501,16 +501,16 @@ namespace velmeren.fenvozo
 					catch (javax.servlet.UnavailableException ex)
 					{
 						string servlet_name = this.servlet_instance.config.name;
-						int unavailable_seconds2 = ex.getUnavailableSeconds();
-						ServletManager.unavailable_servlets.put(servlet_name, new Delay(unavailable_seconds2));
+						int unavailable_seconds = ex.getUnavailableSeconds();
+						ServletManager.unavailable_servlets.put(servlet_name, new Delay(unavailable_seconds));
 						this.response.iStatus = 503;
 						if (ex.isPermanent())
 						{
 							ServletManager.unloadServlet(this.servlet_context, servlet_name);
 						}
-						if (unavailable_seconds2 >= 0)
+						if (unavailable_seconds >= 0)
 						{
-							this.response.setIntHeader("Retry-After", unavailable_seconds2);
+							this.response.setIntHeader("Retry-After", unavailable_seconds);
 						}
 						throw;
 					}
