@@ -102,7 +102,7 @@ namespace velmeren.fenvozo
 			inputRead = false;
 			cookies = null;
 			servletReader = null;
-			session_source = 0;
+			session_source = Constants.SESSION_SOURCE_UNKNOWN;
 			session = null;
 			whichInputStream = Request.NONE;
 			handler = _handler;
@@ -277,7 +277,7 @@ namespace velmeren.fenvozo
 			url.append(scheme);
 			url.append("://");
 			String s = getServerName();
-			if (com.ms.vjsharp.lang.StringImpl.indexOf(s, (char) 58) == (- 1))
+			if (com.ms.vjsharp.lang.StringImpl.indexOf(s, ':') == (- 1))
 			{{
 				url.append(s);
 			}}
@@ -322,7 +322,7 @@ namespace velmeren.fenvozo
 		[JavaFlags(17)]
 		public bool isRequestedSessionIdFromCookie()
 		{{
-			return (session_source == 2?1:0) != 0;
+			return session_source == Constants.SESSION_SOURCE_COOKIE;
 		}}
 		[JavaFlags(17)]
 		public bool isRequestedSessionIdFromUrl()
@@ -332,7 +332,7 @@ namespace velmeren.fenvozo
 		[JavaFlags(17)]
 		public bool isRequestedSessionIdFromURL()
 		{{
-			return (session_source == 1?1:0) != 0;
+			return session_source == Constants.SESSION_SOURCE_URL;
 		}}
 		[JavaFlags(17)]
 		public System.Object getAttribute(String name)
@@ -497,7 +497,7 @@ namespace velmeren.fenvozo
 		{{
 			return server_protocol_version;
 		}}
-		public void getServerProtocolVersion(int _server_protocol_version)
+		public void setServerProtocolVersion(int _server_protocol_version)
 		{{
 			server_protocol_version = _server_protocol_version;
 		}}
@@ -575,7 +575,7 @@ namespace velmeren.fenvozo
 			}}
 			else
 			{{
-				int slash_pos = com.ms.vjsharp.lang.StringImpl.lastIndexOf(script_name, (char) 47);
+				int slash_pos = com.ms.vjsharp.lang.StringImpl.lastIndexOf(script_name, '/');
 				if (slash_pos == (- 1))
 				{{
 					path = Utils.concatURIs("/", path);
@@ -655,7 +655,7 @@ namespace velmeren.fenvozo
 				return null;
 			}}
 			session = fenvozo.sessionStore.createSession(handler);
-			session_source = 0;
+			session_source = Constants.SESSION_SOURCE_UNKNOWN;
 			return session;
 		}}
 		public int getContentLength()
@@ -818,7 +818,7 @@ namespace velmeren.fenvozo
 			inputRead = false;
 			cookies = null;
 			servletReader = null;
-			session_source = 0;
+			session_source = Constants.SESSION_SOURCE_UNKNOWN;
 			session = null;
 			whichInputStream = Request.NONE;
 			auth_type = auth_user = auth_password = location = null;

@@ -4,6 +4,7 @@ using System.Threading;
 using com.ms.vjsharp.cor;
 using com.ms.vjsharp.lang;
 using java.lang;
+using javax.servlet.http;
 using velmeren.lang;
 
 namespace velmeren.fenvozo
@@ -54,10 +55,9 @@ namespace velmeren.fenvozo
 		[JavaFlags(0x4)]
 		public RequestHandler(java.net.ServerSocket _server_socket)
 		{
-			RequestHandler _this = this;
 			this.request = new Request(this);
 			this.response = new Response(this);
-			_this.reset_keep_alive();
+			this.reset_keep_alive();
 			this.server_socket = _server_socket;
 		}
 
@@ -72,8 +72,7 @@ namespace velmeren.fenvozo
 		[JavaFlags(0x12), JavaThrownExceptions("1;java/lang/Exception;")]
 		private void processRequest()
 		{
-			RequestHandler _this = this;
-			if (_this.canKeepAlive())
+			if (this.canKeepAlive())
 			{
 				if (fenvozo.keepAliveTimeoutMillis == -1)
 				{
@@ -85,14 +84,14 @@ namespace velmeren.fenvozo
 				}
 				this.keepAliveRequests = fenvozo.keepAliveRequests;
 			}
-			_this.init();
+			this.init();
 			while (!fenvozo.stop_request_processor)
 			{
-				if (!_this.nextRequest())
+				if (!this.nextRequest())
 				{
 					break;
 				}
-				if (!_this.canKeepAlive() || !this.keepAlive)
+				if (!this.canKeepAlive() || !this.keepAlive)
 				{
 					break;
 				}
@@ -102,12 +101,11 @@ namespace velmeren.fenvozo
 		[JavaFlags(0x12), JavaThrownExceptions("1;java/lang/Exception;")]
 		private bool process_servlet(string path_info, string script_name, string servlet)
 		{
-			RequestHandler _this = this;
 			this.request.path_info = path_info;
 			this.request.script_name = script_name;
 			if (servlet == null)
 			{
-				this.response.sendError(404);
+				this.response.sendError(HttpServletResponse.SC_NOT_FOUND);
 				return false;
 			}
 			try
@@ -116,7 +114,7 @@ namespace velmeren.fenvozo
 			}
 			catch (ClassNotFoundException)
 			{
-				this.response.sendError(404, fenvozo.local_strings.getLocalString("err.was_not_found", fenvozo.local_strings.getLocalString("Servlet"), servlet));
+				this.response.sendError(HttpServletResponse.SC_NOT_FOUND, fenvozo.local_strings.getLocalString("err.was_not_found", fenvozo.local_strings.getLocalString("Servlet"), servlet));
 				return false;
 			}
 			catch (javax.servlet.UnavailableException x)
@@ -131,11 +129,11 @@ namespace velmeren.fenvozo
 			}
 			if (this.servlet_instance == null)
 			{
-				this.response.sendError(404, fenvozo.local_strings.getLocalString("err.was_not_found", fenvozo.local_strings.getLocalString("Servlet"), servlet));
+				this.response.sendError(HttpServletResponse.SC_NOT_FOUND, fenvozo.local_strings.getLocalString("err.was_not_found", fenvozo.local_strings.getLocalString("Servlet"), servlet));
 				return false;
 			}
-			_this.processExpect();
-			this.response.setStatus(200);
+			this.processExpect();
+			this.response.setStatus(HttpServletResponse.SC_OK);
 			try
 			{
 				object servlet_lock = this.servlet_instance.servlet;
@@ -159,16 +157,16 @@ namespace velmeren.fenvozo
 			catch (javax.servlet.UnavailableException ex)
 			{
 				string servlet_name = this.servlet_instance.config.name;
-				int unavailable_seconds2 = ex.getUnavailableSeconds();
-				ServletManager.unavailable_servlets.put(servlet_name, new Delay(unavailable_seconds2));
+				int unavailable_seconds = ex.getUnavailableSeconds();
+				ServletManager.unavailable_servlets.put(servlet_name, new Delay(unavailable_seconds));
 				this.response.iStatus = 503;
 				if (ex.isPermanent())
 				{
 					ServletManager.unloadServlet(this.servlet_context, servlet_name);
 				}
-				if (unavailable_seconds2 >= 0)
+				if (unavailable_seconds >= 0)
 				{
-					this.response.setIntHeader("Retry-After", unavailable_seconds2);
+					this.response.setIntHeader("Retry-After", unavailable_seconds);
 				}
 				throw;
 			}
@@ -179,7 +177,6 @@ namespace velmeren.fenvozo
 		[JavaFlags(0x12), JavaThrownExceptions("1;java/lang/Exception;")]
 		private bool process_servlet(string uri)
 		{
-			RequestHandler _this = this;
 			string filter_uri = ServletManager.findFilter(uri);
 			if (filter_uri != null)
 			{
@@ -200,7 +197,7 @@ namespace velmeren.fenvozo
 				{
 					filter_uri = Utils.concatURIs("/", StringImpl.substring(filter_uri, StringImpl.length(this.servlet_context.uri)));
 				}
-				return _this.process_servlet(uri, filter_uri, filter_servlet);
+				return this.process_servlet(uri, filter_uri, filter_servlet);
 			}
 			string servlet_uri = ServletManager.findServlet(uri);
 			if (servlet_uri != null)
@@ -222,17 +219,16 @@ namespace velmeren.fenvozo
 				{
 					servlet_uri = Utils.concatURIs("/", StringImpl.substring(servlet_uri, StringImpl.length(this.servlet_context.uri)));
 				}
-				return _this.process_servlet(uri, servlet_uri, servlet);
+				return this.process_servlet(uri, servlet_uri, servlet);
 			}
-			this.response.sendError(501);
+			this.response.sendError(HttpServletResponse.SC_NOT_IMPLEMENTED);
 			return false;
 		}
 
 		[JavaFlags(0x12), JavaThrownExceptions("1;java/lang/Exception;")]
 		private bool process_servlet_chain(string path_info, string script_name, string servlets)
 		{
-			RequestHandler _this = this;
-			_this.processExpect();
+			this.processExpect();
 			java.io.InputStream inputStream = this.request.requestInputStream.getInputStream();
 			java.io.OutputStream outputStream = this.response.responseOutputStream.getOutputStream();
 			long bytesAvailable = this.request.requestInputStream.getBytesAvailable();
@@ -242,13 +238,13 @@ namespace velmeren.fenvozo
 				this.request.script_name = script_name;
 				if (servlets == null)
 				{
-					this.response.sendError(404);
+					this.response.sendError(HttpServletResponse.SC_NOT_FOUND);
 					return false;
 				}
 				servlets = StringImpl.trim(servlets);
 				if (StringImpl.length(servlets) == 0)
 				{
-					this.response.sendError(404);
+					this.response.sendError(HttpServletResponse.SC_NOT_FOUND);
 					return false;
 				}
 				int servlet_count = global::velmeren.lang.DString.dcount(servlets, ',');
@@ -265,7 +261,7 @@ namespace velmeren.fenvozo
 					}
 					catch (ClassNotFoundException)
 					{
-						this.response.sendError(404, fenvozo.local_strings.getLocalString("err.was_not_found", fenvozo.local_strings.getLocalString("Servlet"), servlet_name));
+						this.response.sendError(HttpServletResponse.SC_NOT_FOUND, fenvozo.local_strings.getLocalString("err.was_not_found", fenvozo.local_strings.getLocalString("Servlet"), servlet_name));
 						return false;
 					}
 					catch (javax.servlet.UnavailableException x)
@@ -280,10 +276,10 @@ namespace velmeren.fenvozo
 					}
 					if (this.servlet_instance == null)
 					{
-						this.response.sendError(404, fenvozo.local_strings.getLocalString("err.was_not_found", fenvozo.local_strings.getLocalString("Servlet"), servlet_name));
+						this.response.sendError(HttpServletResponse.SC_NOT_FOUND, fenvozo.local_strings.getLocalString("err.was_not_found", fenvozo.local_strings.getLocalString("Servlet"), servlet_name));
 						return false;
 					}
-					this.response.setStatus(200);
+					this.response.setStatus(HttpServletResponse.SC_OK);
 					if (this.servlet_chain_index != 0)
 					{
 						sbyte[] data = byteArrayOutputStream.toByteArray();
@@ -300,8 +296,8 @@ namespace velmeren.fenvozo
 					}
 					byteArrayOutputStream.reset();
 					this.response.responseOutputStream._init(byteArrayOutputStream);
-					this.request.whichInputStream = 0;
-					this.response.whichOutputStream = 0;
+					this.request.whichInputStream = Request.NONE;
+					this.response.whichOutputStream = Response.NONE;
 					try
 					{
 						object servlet_lock = this.servlet_instance.servlet;
@@ -325,16 +321,16 @@ namespace velmeren.fenvozo
 					catch (javax.servlet.UnavailableException ex)
 					{
 						string unavailable_name = this.servlet_instance.config.name;
-						int unavailable_seconds2 = ex.getUnavailableSeconds();
-						ServletManager.unavailable_servlets.put(unavailable_name, new Delay(unavailable_seconds2));
+						int unavailable_seconds = ex.getUnavailableSeconds();
+						ServletManager.unavailable_servlets.put(unavailable_name, new Delay(unavailable_seconds));
 						this.response.iStatus = 503;
 						if (ex.isPermanent())
 						{
 							ServletManager.unloadServlet(this.servlet_context, unavailable_name);
 						}
-						if (unavailable_seconds2 >= 0)
+						if (unavailable_seconds >= 0)
 						{
-							this.response.setIntHeader("Retry-After", unavailable_seconds2);
+							this.response.setIntHeader("Retry-After", unavailable_seconds);
 						}
 						throw;
 					}
@@ -352,7 +348,7 @@ namespace velmeren.fenvozo
 				}
 				if (this.in_servlet_chain)
 				{
-					_this.process_mime_chain(byteArrayOutputStream);
+					this.process_mime_chain(byteArrayOutputStream);
 				}
 				this.response.responseOutputStream._init(outputStream);
 				this.in_servlet_chain = false;
@@ -369,8 +365,8 @@ namespace velmeren.fenvozo
 					this.in_servlet_chain = false;
 					this.response.responseOutputStream._init(outputStream);
 				}
-				this.request.whichInputStream = 0;
-				this.response.whichOutputStream = 0;
+				this.request.whichInputStream = Request.NONE;
+				this.response.whichOutputStream = Response.NONE;
 				this.request.requestInputStream._init(inputStream);
 				this.request.requestInputStream.setBytesAvailable(bytesAvailable);
 			}
@@ -379,7 +375,6 @@ namespace velmeren.fenvozo
 		[JavaFlags(0x12), JavaThrownExceptions("1;java/lang/Exception;")]
 		private bool process_servlet_chain(string uri)
 		{
-			RequestHandler _this = this;
 			string filter_uri = ServletManager.findFilter(uri);
 			if (filter_uri != null)
 			{
@@ -400,7 +395,7 @@ namespace velmeren.fenvozo
 				{
 					filter_uri = Utils.concatURIs("/", StringImpl.substring(filter_uri, StringImpl.length(this.servlet_context.uri)));
 				}
-				return _this.process_servlet_chain(uri, filter_uri, filter_servlets);
+				return this.process_servlet_chain(uri, filter_uri, filter_servlets);
 			}
 			string servlet_uri = ServletManager.findServlet(uri);
 			if (servlet_uri != null)
@@ -422,9 +417,9 @@ namespace velmeren.fenvozo
 				{
 					servlet_uri = Utils.concatURIs("/", StringImpl.substring(servlet_uri, StringImpl.length(this.servlet_context.uri)));
 				}
-				return _this.process_servlet_chain(uri, servlet_uri, servlets);
+				return this.process_servlet_chain(uri, servlet_uri, servlets);
 			}
-			this.response.sendError(501);
+			this.response.sendError(HttpServletResponse.SC_NOT_IMPLEMENTED);
 			return false;
 		}
 
@@ -449,7 +444,7 @@ namespace velmeren.fenvozo
 					}
 					catch (ClassNotFoundException)
 					{
-						this.response.sendError(404, fenvozo.local_strings.getLocalString("err.was_not_found", fenvozo.local_strings.getLocalString("Servlet"), mime_servlet));
+						this.response.sendError(HttpServletResponse.SC_NOT_FOUND, fenvozo.local_strings.getLocalString("err.was_not_found", fenvozo.local_strings.getLocalString("Servlet"), mime_servlet));
 						break;
 					}
 					catch (javax.servlet.UnavailableException x)
@@ -464,10 +459,10 @@ namespace velmeren.fenvozo
 					}
 					if (this.servlet_instance == null)
 					{
-						this.response.sendError(404, fenvozo.local_strings.getLocalString("err.was_not_found", fenvozo.local_strings.getLocalString("Servlet"), mime_servlet));
+						this.response.sendError(HttpServletResponse.SC_NOT_FOUND, fenvozo.local_strings.getLocalString("err.was_not_found", fenvozo.local_strings.getLocalString("Servlet"), mime_servlet));
 						break;
 					}
-					this.response.setStatus(200);
+					this.response.setStatus(HttpServletResponse.SC_OK);
 					sbyte[] data = bos.toByteArray();
 					this.request.requestInputStream._init(new java.io.ByteArrayInputStream(data));
 					this.request.requestInputStream.setBytesAvailable(data.Length);
@@ -481,8 +476,8 @@ namespace velmeren.fenvozo
 					}
 					bos.reset();
 					this.response.responseOutputStream._init(bos);
-					this.request.whichInputStream = 0;
-					this.response.whichOutputStream = 0;
+					this.request.whichInputStream = Request.NONE;
+					this.response.whichOutputStream = Response.NONE;
 					try
 					{
 						object servlet_lock = this.servlet_instance.servlet;
@@ -506,16 +501,16 @@ namespace velmeren.fenvozo
 					catch (javax.servlet.UnavailableException ex)
 					{
 						string servlet_name = this.servlet_instance.config.name;
-						int unavailable_seconds2 = ex.getUnavailableSeconds();
-						ServletManager.unavailable_servlets.put(servlet_name, new Delay(unavailable_seconds2));
+						int unavailable_seconds = ex.getUnavailableSeconds();
+						ServletManager.unavailable_servlets.put(servlet_name, new Delay(unavailable_seconds));
 						this.response.iStatus = 503;
 						if (ex.isPermanent())
 						{
 							ServletManager.unloadServlet(this.servlet_context, servlet_name);
 						}
-						if (unavailable_seconds2 >= 0)
+						if (unavailable_seconds >= 0)
 						{
-							this.response.setIntHeader("Retry-After", unavailable_seconds2);
+							this.response.setIntHeader("Retry-After", unavailable_seconds);
 						}
 						throw;
 					}
@@ -753,7 +748,6 @@ namespace velmeren.fenvozo
 		[JavaFlags(0x12), JavaThrownExceptions("1;java/lang/Exception;")]
 		private Session getCookieSession()
 		{
-			RequestHandler _this = this;
 			javax.servlet.http.Cookie[] cookies = this.request.cookies;
 			if (cookies == null || cookies.Length == 0)
 			{
@@ -771,7 +765,7 @@ namespace velmeren.fenvozo
 				Session session = fenvozo.sessionStore.getSession(this.servlet_context, value);
 				if (session != null)
 				{
-					if (_this.isSessionValid(value, session, 2))
+					if (this.isSessionValid(value, session, Constants.SESSION_SOURCE_COOKIE))
 					{
 						return session;
 					}
@@ -784,24 +778,23 @@ namespace velmeren.fenvozo
 		[JavaFlags(0x12), JavaThrownExceptions("1;java/lang/Exception;")]
 		private void setSession()
 		{
-			RequestHandler _this = this;
-			this.request.session = _this.getCookieSession();
+			this.request.session = this.getCookieSession();
 			if (this.request.session == null)
 			{
-				this.request.session = _this.getUrlSession();
+				this.request.session = this.getUrlSession();
 				if (this.request.session == null)
 				{
-					this.request.session_source = 0;
+					this.request.session_source = Constants.SESSION_SOURCE_UNKNOWN;
 				}
 				else
 				{
-					this.request.session_source = 1;
+					this.request.session_source = Constants.SESSION_SOURCE_URL;
 					this.request.session.access();
 				}
 			}
 			else
 			{
-				this.request.session_source = 2;
+				this.request.session_source = Constants.SESSION_SOURCE_COOKIE;
 				this.request.session.access();
 			}
 		}
@@ -822,16 +815,7 @@ namespace velmeren.fenvozo
 		[JavaFlags(0x14)]
 		public bool canKeepAlive()
 		{
-			int result;
-			if (!fenvozo.keepAlive || fenvozo.server_protocol_version == 0)
-			{
-				result = 0;
-			}
-			else
-			{
-				result = 1;
-			}
-			return result != 0;
+			return fenvozo.keepAlive && fenvozo.server_protocol_version != 0;
 		}
 
 		[JavaFlags(0x12), JavaThrownExceptions("1;java/io/IOException;")]
@@ -989,10 +973,9 @@ namespace velmeren.fenvozo
 		[JavaFlags(0x12), JavaThrownExceptions("1;java/lang/Exception;")]
 		private bool nextRequest()
 		{
-			RequestHandler _this = this;
 			string line;
-			this.response.iStatus = 200;
-			this.request.getServerProtocolVersion(0);
+			this.response.iStatus = HttpServletResponse.SC_OK;
+			this.request.setServerProtocolVersion(0);
 			try
 			{
 				do
@@ -1010,7 +993,7 @@ namespace velmeren.fenvozo
 				this.request.request_method = words[0];
 				this.request.raw_request_uri = words.Length > 1 ? words[1] : "/";
 				this.request.server_protocol = words.Length > 2 ? words[2] : "HTTP/0.9";
-				this.request.getServerProtocolVersion(fenvozo.server_protocol_version == 0 ? 0 : Utils.parseServerProtocolVersion(this.request.server_protocol));
+				this.request.setServerProtocolVersion(fenvozo.server_protocol_version == 0 ? 0 : Utils.parseServerProtocolVersion(this.request.server_protocol));
 				int count = 0;
 				while (StringImpl.length(line = this.request.requestInputStream._readHeader(false)) > 0)
 				{
@@ -1035,8 +1018,8 @@ namespace velmeren.fenvozo
 				this.keepAlive = false;
 				this.response.sendError(this.response.iStatus);
 				this.response.flush();
-				_this.log();
-				_this._wrapup();
+				this.log();
+				this._wrapup();
 				return false;
 			}
 			try
@@ -1099,17 +1082,17 @@ namespace velmeren.fenvozo
 						this.keepAlive = false;
 					}
 					this.servlet_context = ServletContextManager.getServletContext(this.request.request_uri);
-					if (_this.canAccess(this.request.request_uri))
+					if (this.canAccess(this.request.request_uri))
 					{
 						this.isAuthenticated = this.realm_instance != null;
-						_this.setSession();
+						this.setSession();
 						if (fenvozo.servlet_chaining)
 						{
-							_this.process_servlet_chain(this.request.request_uri);
+							this.process_servlet_chain(this.request.request_uri);
 						}
 						else
 						{
-							_this.process_servlet(this.request.request_uri);
+							this.process_servlet(this.request.request_uri);
 						}
 					}
 				}
@@ -1131,14 +1114,14 @@ namespace velmeren.fenvozo
 				}
 			}
 			this.response.flush();
-			_this.log();
+			this.log();
 			if (this.keepAlive)
 			{
 				while (this.request.requestInputStream.skip(Constants.BUF_SIZE) > 0)
 				{
 				}
 			}
-			_this._wrapup();
+			this._wrapup();
 			return true;
 		}
 
@@ -1153,7 +1136,6 @@ namespace velmeren.fenvozo
 		[JavaFlags(0x12), JavaThrownExceptions("1;java/lang/Exception;")]
 		private Session getUrlSession()
 		{
-			RequestHandler _this = this;
 			if (this.url_session_id == null)
 			{
 				return null;
@@ -1163,7 +1145,7 @@ namespace velmeren.fenvozo
 			{
 				return null;
 			}
-			if (_this.isSessionValid(this.url_session_id, session, 1))
+			if (this.isSessionValid(this.url_session_id, session, Constants.SESSION_SOURCE_URL))
 			{
 				return session;
 			}
