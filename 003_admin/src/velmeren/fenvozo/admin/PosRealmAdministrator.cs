@@ -56,101 +56,101 @@ namespace velmeren.fenvozo.admin
 			base.init(_parameters);
 			
 			long capacity;
-			System.Object[] tempObject;
-			tempObject = (System.Object[]) _parameters.get("acls_store");
-			if (tempObject == null)
+			System.Object[] values;
+			values = (System.Object[]) _parameters.get("acls_store");
+			if (values == null)
 				acls_object_store = Utils.concatPaths(BASEDIR, "/acls.store");
 			else
-				acls_object_store = ((System.String[]) tempObject)[0];
+				acls_object_store = ((System.String[]) values)[0];
 			acls_object_store = Utils.getAbsolutePath(acls_object_store);
 			if (!velmeren.xpos.ObjectStore.exists(acls_object_store))
 			{
-				tempObject = (System.Object[]) _parameters.get("acls_capacity");
-				if (tempObject == null)
+				values = (System.Object[]) _parameters.get("acls_capacity");
+				if (values == null)
 					capacity = 1024;
 				else
 				{
-					capacity = java.lang.Long.parseLong(((System.String[]) tempObject)[0]);
+					capacity = java.lang.Long.parseLong(((System.String[]) values)[0]);
 					if (capacity < 1)
 						throw new java.lang.IllegalArgumentException("acls_capacity must be at least 1: " + capacity);
 				}
 				velmeren.xpos.ObjectStore.create(acls_object_store, capacity, - 1, - 1, - 1, 16, 16, false);
 			}
 			
-			tempObject = (System.Object[]) _parameters.get("groups_store");
-			if (tempObject == null)
+			values = (System.Object[]) _parameters.get("groups_store");
+			if (values == null)
 				groups_object_store = Utils.concatPaths(BASEDIR, "/groups.store");
 			else
-				groups_object_store = ((System.String[]) tempObject)[0];
+				groups_object_store = ((System.String[]) values)[0];
 			groups_object_store = Utils.getAbsolutePath(groups_object_store);
 			if (!velmeren.xpos.ObjectStore.exists(groups_object_store))
 			{
-				tempObject = (System.Object[]) _parameters.get("groups_capacity");
-				if (tempObject == null)
+				values = (System.Object[]) _parameters.get("groups_capacity");
+				if (values == null)
 					capacity = 1024;
 				else
 				{
-					capacity = java.lang.Long.parseLong(((System.String[]) tempObject)[0]);
+					capacity = java.lang.Long.parseLong(((System.String[]) values)[0]);
 					if (capacity < 1)
 						throw new java.lang.IllegalArgumentException("groups_capacity must be at least 1: " + capacity);
 				}
 				velmeren.xpos.ObjectStore.create(groups_object_store, capacity, - 1, - 1, - 1, 16, 16, false);
 			}
 			
-			tempObject = (System.Object[]) _parameters.get("computers_store");
-			if (tempObject == null)
+			values = (System.Object[]) _parameters.get("computers_store");
+			if (values == null)
 				computers_object_store = Utils.concatPaths(BASEDIR, "/computers.store");
 			else
-				computers_object_store = ((System.String[]) tempObject)[0];
+				computers_object_store = ((System.String[]) values)[0];
 			computers_object_store = Utils.getAbsolutePath(computers_object_store);
 			if (!velmeren.xpos.ObjectStore.exists(computers_object_store))
 			{
-				tempObject = (System.Object[]) _parameters.get("computers_capacity");
-				if (tempObject == null)
+				values = (System.Object[]) _parameters.get("computers_capacity");
+				if (values == null)
 					capacity = 1024;
 				else
 				{
-					capacity = java.lang.Long.parseLong(((System.String[]) tempObject)[0]);
+					capacity = java.lang.Long.parseLong(((System.String[]) values)[0]);
 					if (capacity < 1)
 						throw new java.lang.IllegalArgumentException("computers_capacity must be at least 1: " + capacity);
 				}
 				velmeren.xpos.ObjectStore.create(computers_object_store, capacity, - 1, - 1, - 1, 32, 16, false);
 			}
 			
-			tempObject = (System.Object[]) _parameters.get("rights_store");
-			if (tempObject == null)
+			values = (System.Object[]) _parameters.get("rights_store");
+			if (values == null)
 				rights_object_store = Utils.concatPaths(BASEDIR, "/rights.store");
 			else
-				rights_object_store = ((System.String[]) tempObject)[0];
+				rights_object_store = ((System.String[]) values)[0];
 			rights_object_store = Utils.getAbsolutePath(rights_object_store);
 			if (!velmeren.xpos.ObjectStore.exists(rights_object_store))
 			{
-				tempObject = (System.Object[]) _parameters.get("rights_capacity");
-				if (tempObject == null)
+				values = (System.Object[]) _parameters.get("rights_capacity");
+				if (values == null)
 					capacity = 16;
 				else
 				{
-					capacity = java.lang.Long.parseLong(((System.String[]) tempObject)[0]);
+					capacity = java.lang.Long.parseLong(((System.String[]) values)[0]);
 					if (capacity < 1)
 						throw new java.lang.IllegalArgumentException("rights_capacity must be at least 1: " + capacity);
 				}
 				velmeren.xpos.ObjectStore.create(rights_object_store, capacity, - 1, - 1, - 1, 8, 1, false);
 			}
 			
-			tempObject = (System.Object[]) _parameters.get("users_store");
-			if (tempObject == null)
+			values = (System.Object[]) _parameters.get("users_store");
+			if (values == null)
 				users_object_store = Utils.concatPaths(BASEDIR, "/users.store");
 			else
-				users_object_store = ((System.String[]) tempObject)[0];
+				users_object_store = ((System.String[]) values)[0];
 			users_object_store = Utils.getAbsolutePath(users_object_store);
 			if (!velmeren.xpos.ObjectStore.exists(users_object_store))
 			{
-				tempObject = (System.Object[]) _parameters.get("users_capacity");
-				if (tempObject == null)
+				values = (System.Object[]) _parameters.get("users_capacity");
+				if (values == null)
 					capacity = 1024;
 				else
 				{
-					capacity = java.lang.Long.parseLong(((System.String[]) tempObject)[0]);
+					capacity = java.lang.Long.parseLong(((System.String[]) values)[0]);
 					if (capacity < 1)
 						throw new java.lang.IllegalArgumentException("users_capacity must be at least 1: " + capacity);
 				}
