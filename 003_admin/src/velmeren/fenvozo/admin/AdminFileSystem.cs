@@ -30,20 +30,20 @@ namespace velmeren.fenvozo.admin
 			{
 				basedir = basedir.Substring(0, basedir.Length - 1);
 			}
-			java.io.File fileInfo = new java.io.File(basedir);
-			string fullName = fileInfo.getCanonicalPath();
+			java.io.File directory = new java.io.File(basedir);
+			string fullName = directory.getCanonicalPath();
 			template = velmeren.lang.DString.replace(template, "%basedir%", fullName);
 			fullName = AdminFileSystem.getShortName(fullName);
 			template = velmeren.lang.DString.replace(template, "%name%", fullName);
 			obj = sessionData.get("filename");
 			if (obj != null)
 			{
-				string template2 = AdminUtils.getTemplate("./filesys_open.tf");
+				string openTemplate = AdminUtils.getTemplate("./filesys_open.tf");
 				string filename = (string)obj;
-				template2 = velmeren.lang.DString.replace(template2, "%filename%", filename);
-				template2 = velmeren.lang.DString.replace(template2, "%basedir%", Utils.encodeURL(basedir));
-				template2 = velmeren.lang.DString.replace(template2, "%key%", filename);
-				obj = template2;
+				openTemplate = velmeren.lang.DString.replace(openTemplate, "%filename%", filename);
+				openTemplate = velmeren.lang.DString.replace(openTemplate, "%basedir%", Utils.encodeURL(basedir));
+				openTemplate = velmeren.lang.DString.replace(openTemplate, "%key%", filename);
+				obj = openTemplate;
 				sessionData.remove("filename");
 			}
 			else
@@ -66,17 +66,17 @@ namespace velmeren.fenvozo.admin
 			}
 			context.response.setDateHeader("Date", java.lang.System.currentTimeMillis());
 			java.io.PrintWriter writer = context.response.getWriter();
-			int num = template.IndexOf("%list%");
-			if (num == -1)
+			int index = template.IndexOf("%list%");
+			if (index == -1)
 			{
 				writer.print(template);
 			}
 			else
 			{
-				writer.print(template.Substring(0, num));
+				writer.print(template.Substring(0, index));
 			}
 			writer.flush();
-			string template3 = AdminUtils.getTemplate("./filesys_item.tf");
+			string itemTemplate = AdminUtils.getTemplate("./filesys_item.tf");
 			obj = sessionData.get("items");
 			string[] items;
 			if (obj != null)
@@ -88,7 +88,7 @@ namespace velmeren.fenvozo.admin
 				items = null;
 			}
 			string key = "..";
-			string item = velmeren.lang.DString.replace(template3, "%key%", key);
+			string item = velmeren.lang.DString.replace(itemTemplate, "%key%", key);
 			item = velmeren.lang.DString.replace(item, "%basedir%", basedir);
 			item = velmeren.lang.DString.replace(item, "%name%", "..");
 			item = velmeren.lang.DString.replace(item, "%size%", "&nbsp;");
@@ -104,27 +104,26 @@ namespace velmeren.fenvozo.admin
 				item = velmeren.lang.DString.replace(item, "%checked%", "");
 			}
 			writer.print(item);
-			string[] files = fileInfo.list();
+			string[] files = directory.list();
 			if (files != null && files.Length > 0)
 			{
 				java.text.DateFormat dateTimeInstance = java.text.DateFormat.getDateTimeInstance(java.text.DateFormat.SHORT, java.text.DateFormat.SHORT, context.request.getLocale());
 				velmeren.lang.QuickSortStringArray quickSortStringArray = new velmeren.lang.QuickSortStringArray();
 				files = quickSortStringArray.sortIgnoreCase(files);
 				StringBuilder stringBuilder = new StringBuilder();
-				int num2 = files.Length;
-				for (int i = 0; i < num2; i++)
+				for (int i = 0; i < files.Length; i++)
 				{
 					fullName = files[i];
 					stringBuilder.Append('I');
 					stringBuilder.Append(fullName);
 					key = stringBuilder.ToString();
 					stringBuilder.Length = 0;
-					item = velmeren.lang.DString.replace(template3, "%key%", key);
+					item = velmeren.lang.DString.replace(itemTemplate, "%key%", key);
 					item = velmeren.lang.DString.replace(item, "%basedir%", basedir);
 					fullName = AdminFileSystem.getShortName(fullName);
 					item = velmeren.lang.DString.replace(item, "%name%", fullName);
-					java.io.File fileInfo2 = new java.io.File(fileInfo, files[i]);
-					if (fileInfo2.isDirectory())
+					java.io.File file = new java.io.File(directory, files[i]);
+					if (file.isDirectory())
 					{
 						item = velmeren.lang.DString.replace(item, "%size%", "&nbsp;");
 						item = velmeren.lang.DString.replace(item, "%type%", "DIR");
@@ -132,11 +131,11 @@ namespace velmeren.fenvozo.admin
 					}
 					else
 					{
-						item = velmeren.lang.DString.replace(item, "%size%", fileInfo2.length().ToString());
+						item = velmeren.lang.DString.replace(item, "%size%", file.length().ToString());
 						item = velmeren.lang.DString.replace(item, "%type%", "&nbsp;");
 						item = velmeren.lang.DString.replace(item, "%link%", files[i]);
 					}
-					item = velmeren.lang.DString.replace(item, "%modified%", dateTimeInstance.format(new java.util.Date(fileInfo2.lastModified())));
+					item = velmeren.lang.DString.replace(item, "%modified%", dateTimeInstance.format(new java.util.Date(file.lastModified())));
 					if (AdminFileSystem.contains(items, key))
 					{
 						item = velmeren.lang.DString.replace(item, "%checked%", "CHECKED");
@@ -154,15 +153,14 @@ namespace velmeren.fenvozo.admin
 				if (logicalDrives != null)
 				{
 					StringBuilder stringBuilder2 = new StringBuilder();
-					int num3 = logicalDrives.Length;
-					for (int j = 0; j < num3; j++)
+					for (int j = 0; j < logicalDrives.Length; j++)
 					{
 						fullName = logicalDrives[j];
 						stringBuilder2.Append('D');
 						stringBuilder2.Append(fullName);
 						key = stringBuilder2.ToString();
 						stringBuilder2.Length = 0;
-						item = velmeren.lang.DString.replace(template3, "%key%", key);
+						item = velmeren.lang.DString.replace(itemTemplate, "%key%", key);
 						item = velmeren.lang.DString.replace(item, "%basedir%", basedir);
 						item = velmeren.lang.DString.replace(item, "%name%", fullName);
 						item = velmeren.lang.DString.replace(item, "%size%", "&nbsp;");
@@ -181,7 +179,7 @@ namespace velmeren.fenvozo.admin
 					}
 				}
 			}
-			writer.print(template.Substring(num + "%list%".Length));
+			writer.print(template.Substring(index + "%list%".Length));
 			sessionData.remove("items");
 			sessionData.remove("nbasedir");
 		}
@@ -628,19 +626,19 @@ namespace velmeren.fenvozo.admin
 		{
 			string basedir = context.request.getParameter("basedir");
 			string path = context.request.getParameter("key");
-			java.io.File fileInfo = new java.io.File(basedir, path);
+			java.io.File file = new java.io.File(basedir, path);
 			context.response.reset();
 			context.response.setContentType(fenvozo.getMimeType(path));
-			context.response.setContentLength((int)fileInfo.length());
+			context.response.setContentLength((int)file.length());
 			java.io.OutputStream outputStream = context.response.getOutputStream();
 			sbyte[] buffer = new sbyte[8192];
-			java.io.BufferedInputStream bufferedStream = new java.io.BufferedInputStream(new java.io.FileInputStream(fileInfo));
+			java.io.BufferedInputStream bufferedStream = new java.io.BufferedInputStream(new java.io.FileInputStream(file));
 			try
 			{
-				int num;
-				while ((num = bufferedStream.read(buffer)) != -1)
+				int count;
+				while ((count = bufferedStream.read(buffer)) != -1)
 				{
-					outputStream.write(buffer, 0, num);
+					outputStream.write(buffer, 0, count);
 				}
 			}
 			finally
@@ -657,47 +655,47 @@ namespace velmeren.fenvozo.admin
 			string item = ((string[])sessionData.remove("items"))[0];
 			if (item.Equals(".."))
 			{
-				int num = basedir.LastIndexOf(Path.DirectorySeparatorChar);
-				if (num == -1)
+				int index = basedir.LastIndexOf(Path.DirectorySeparatorChar);
+				if (index == -1)
 				{
 					basedir = Path.DirectorySeparatorChar.ToString();
 				}
-				else if (num > 0)
+				else if (index > 0)
 				{
-					basedir = basedir.Substring(0, num + 1);
+					basedir = basedir.Substring(0, index + 1);
 				}
 				else
 				{
 					basedir = Path.DirectorySeparatorChar.ToString();
 				}
-				java.io.File fileInfo = new java.io.File(basedir);
-				sessionData.put("basedir", fileInfo.getCanonicalPath());
+				java.io.File directory = new java.io.File(basedir);
+				sessionData.put("basedir", directory.getCanonicalPath());
 				return;
 			}
 			char c = item[0];
 			item = item.Substring(1);
 			if (c == 'D')
 			{
-				java.io.File fileInfo2 = new java.io.File(item);
-				if (!fileInfo2.exists())
+				java.io.File drive = new java.io.File(item);
+				if (!drive.exists())
 				{
 					context.error_message.append(AdminServlet.local_strings.getLocalString("err.item_was_not_found", item));
 				}
-				else if (fileInfo2.isDirectory())
+				else if (drive.isDirectory())
 				{
-					sessionData.put("basedir", fileInfo2.getCanonicalPath());
+					sessionData.put("basedir", drive.getCanonicalPath());
 				}
 				return;
 			}
-			java.io.File fileInfo3 = new java.io.File(basedir, item);
-			if (!fileInfo3.exists())
+			java.io.File file = new java.io.File(basedir, item);
+			if (!file.exists())
 			{
 				context.error_message.append(AdminServlet.local_strings.getLocalString("err.item_was_not_found", item));
 				return;
 			}
-			if (fileInfo3.isDirectory())
+			if (file.isDirectory())
 			{
-				sessionData.put("basedir", fileInfo3.getCanonicalPath());
+				sessionData.put("basedir", file.getCanonicalPath());
 				return;
 			}
 			sessionData.put("filename", item);
@@ -733,47 +731,47 @@ namespace velmeren.fenvozo.admin
 			}
 			if (item.Equals(".."))
 			{
-				int num = nbasedir.LastIndexOf(Path.DirectorySeparatorChar);
-				if (num == -1)
+				int index = nbasedir.LastIndexOf(Path.DirectorySeparatorChar);
+				if (index == -1)
 				{
 					nbasedir = Path.DirectorySeparatorChar.ToString();
 				}
-				else if (num > 0)
+				else if (index > 0)
 				{
-					nbasedir = nbasedir.Substring(0, num + 1);
+					nbasedir = nbasedir.Substring(0, index + 1);
 				}
 				else
 				{
 					nbasedir = Path.DirectorySeparatorChar.ToString();
 				}
-				java.io.File fileInfo = new java.io.File(nbasedir);
-				sessionData.put("nbasedir", fileInfo.getCanonicalPath());
+				java.io.File directory = new java.io.File(nbasedir);
+				sessionData.put("nbasedir", directory.getCanonicalPath());
 				return;
 			}
 			char c = item[0];
 			item = item.Substring(1);
 			if (c == 'D')
 			{
-				java.io.File fileInfo2 = new java.io.File(item);
-				if (!fileInfo2.exists())
+				java.io.File drive = new java.io.File(item);
+				if (!drive.exists())
 				{
 					context.error_message.append(AdminServlet.local_strings.getLocalString("err.item_was_not_found", item));
 				}
-				else if (fileInfo2.isDirectory())
+				else if (drive.isDirectory())
 				{
-					sessionData.put("nbasedir", fileInfo2.getCanonicalPath());
+					sessionData.put("nbasedir", drive.getCanonicalPath());
 				}
 				return;
 			}
-			java.io.File fileInfo3 = new java.io.File(nbasedir, item);
-			if (!fileInfo3.exists())
+			java.io.File file = new java.io.File(nbasedir, item);
+			if (!file.exists())
 			{
 				context.error_message.append(AdminServlet.local_strings.getLocalString("err.item_was_not_found", item));
 				return;
 			}
-			if (fileInfo3.isDirectory())
+			if (file.isDirectory())
 			{
-				sessionData.put("nbasedir", fileInfo3.getCanonicalPath());
+				sessionData.put("nbasedir", file.getCanonicalPath());
 				return;
 			}
 			context.error_message.append(AdminServlet.local_strings.getLocalString("err.unable_to_open_file", item));
@@ -791,8 +789,7 @@ namespace velmeren.fenvozo.admin
 			StringBuilder stringBuilder = new StringBuilder(AdminServlet.local_strings.getLocalString("html_filesys.delete"));
 			stringBuilder.Append("<br>\n"); // the heading on a line of its own, above the items
 			string[] items = (string[])sessionData.get("items");
-			int num = items.Length;
-			for (int i = 0; i < num; i++)
+			for (int i = 0; i < items.Length; i++)
 			{
 				string shortName = AdminFileSystem.getShortName(Utils.concatPaths(basedir, items[i].Substring(1)));
 				stringBuilder.Append(shortName);
@@ -823,13 +820,13 @@ namespace velmeren.fenvozo.admin
 			string basedir = context.request.getParameter("basedir");
 			string[] items = (string[])sessionData.get("items");
 			bool subdirectories;
-			string text = context.request.getParameter("subdirectories");
-			if (text == null)
+			string value = context.request.getParameter("subdirectories");
+			if (value == null)
 			{
 				subdirectories = false;
-				text = "n";
+				value = "n";
 			}
-			else if (text.Equals("y", StringComparison.OrdinalIgnoreCase))
+			else if (value.Equals("y", StringComparison.OrdinalIgnoreCase))
 			{
 				subdirectories = true;
 			}
@@ -837,23 +834,22 @@ namespace velmeren.fenvozo.admin
 			{
 				subdirectories = false;
 			}
-			sessionData.put("subdirectories", text);
-			ArrayList arrayList = new ArrayList();
-			int num = items.Length;
-			for (int i = 0; i < num; i++)
+			sessionData.put("subdirectories", value);
+			ArrayList failed = new ArrayList();
+			for (int i = 0; i < items.Length; i++)
 			{
 				string item = items[i];
 				string path = item.Substring(1);
-				java.io.File fileInfo = new java.io.File(basedir, path);
-				if (subdirectories && fileInfo.isDirectory())
+				java.io.File file = new java.io.File(basedir, path);
+				if (subdirectories && file.isDirectory())
 				{
-					AdminFileSystem.delete(fileInfo);
+					AdminFileSystem.delete(file);
 				}
-				fileInfo.delete();
-				if (fileInfo.exists())
+				file.delete();
+				if (file.exists())
 				{
-					arrayList.Add(item);
-					if (fileInfo.isDirectory())
+					failed.Add(item);
+					if (file.isDirectory())
 					{
 						context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.unable_to_delete_directory", Utils.concatPaths(basedir, path)));
 					}
@@ -865,14 +861,12 @@ namespace velmeren.fenvozo.admin
 			}
 			if (context.error_message.length() > 0)
 			{
-				if (arrayList.Count > 0)
+				if (failed.Count > 0)
 				{
-					int num2 = arrayList.Count;
-					items = new string[num2];
-					int num3 = arrayList.Count;
-					for (int i = 0; i < num3; i++)
+					items = new string[failed.Count];
+					for (int i = 0; i < failed.Count; i++)
 					{
-						items[i] = (string)arrayList[i];
+						items[i] = (string)failed[i];
 					}
 					sessionData.put("items", items);
 				}
@@ -983,8 +977,7 @@ namespace velmeren.fenvozo.admin
 			context.response.setDateHeader("Date", java.lang.System.currentTimeMillis());
 			StringBuilder stringBuilder = new StringBuilder(AdminServlet.local_strings.getLocalString("html_filesys." + action));
 			stringBuilder.Append("<br>\n");
-			int num = items.Length;
-			for (int i = 0; i < num; i++)
+			for (int i = 0; i < items.Length; i++)
 			{
 				shortName = AdminFileSystem.getShortName(Utils.concatPaths(basedir, items[i].Substring(1)));
 				stringBuilder.Append(shortName);
@@ -1003,40 +996,39 @@ namespace velmeren.fenvozo.admin
 				template = velmeren.lang.DString.replace(template, "%end_option%", "-->");
 			}
 			java.io.PrintWriter writer = context.response.getWriter();
-			int num2 = template.IndexOf("%list%");
-			if (num2 == -1)
+			int index = template.IndexOf("%list%");
+			if (index == -1)
 			{
 				writer.print(template);
 			}
 			else
 			{
-				writer.print(template.Substring(0, num2));
+				writer.print(template.Substring(0, index));
 			}
 			writer.flush();
-			string template2 = AdminUtils.getTemplate("./filesys_diritem.tf");
-			string item = velmeren.lang.DString.replace(template2, "%value%", "..");
+			string itemTemplate = AdminUtils.getTemplate("./filesys_diritem.tf");
+			string item = velmeren.lang.DString.replace(itemTemplate, "%value%", "..");
 			item = velmeren.lang.DString.replace(item, "%basedir%", basedir);
 			item = velmeren.lang.DString.replace(item, "%nbasedir%", nbasedir);
 			item = velmeren.lang.DString.replace(item, "%operation%", action);
 			item = velmeren.lang.DString.replace(item, "%name%", "..");
 			writer.print(item);
-			java.io.File fileInfo = new java.io.File(nbasedir);
-			string[] files = fileInfo.list();
+			java.io.File directory = new java.io.File(nbasedir);
+			string[] files = directory.list();
 			if (files != null && files.Length > 0)
 			{
 				velmeren.lang.QuickSortStringArray quickSortStringArray = new velmeren.lang.QuickSortStringArray();
 				files = quickSortStringArray.sortIgnoreCase(files);
 				stringBuilder.Length = 0;
-				int num3 = files.Length;
-				for (int i = 0; i < num3; i++)
+				for (int i = 0; i < files.Length; i++)
 				{
-					java.io.File fileInfo2 = new java.io.File(nbasedir, files[i]);
-					if (fileInfo2.isDirectory())
+					java.io.File file = new java.io.File(nbasedir, files[i]);
+					if (file.isDirectory())
 					{
 						shortName = files[i];
 						stringBuilder.Append('I');
 						stringBuilder.Append(shortName);
-						item = velmeren.lang.DString.replace(template2, "%value%", stringBuilder.ToString());
+						item = velmeren.lang.DString.replace(itemTemplate, "%value%", stringBuilder.ToString());
 						item = velmeren.lang.DString.replace(item, "%basedir%", basedir);
 						item = velmeren.lang.DString.replace(item, "%nbasedir%", nbasedir);
 						item = velmeren.lang.DString.replace(item, "%operation%", action);
@@ -1053,13 +1045,12 @@ namespace velmeren.fenvozo.admin
 				if (logicalDrives != null)
 				{
 					stringBuilder.Length = 0;
-					int num4 = logicalDrives.Length;
-					for (int j = 0; j < num4; j++)
+					for (int j = 0; j < logicalDrives.Length; j++)
 					{
 						shortName = logicalDrives[j];
 						stringBuilder.Append('D');
 						stringBuilder.Append(shortName);
-						item = velmeren.lang.DString.replace(template2, "%value%", stringBuilder.ToString());
+						item = velmeren.lang.DString.replace(itemTemplate, "%value%", stringBuilder.ToString());
 						item = velmeren.lang.DString.replace(item, "%basedir%", basedir);
 						item = velmeren.lang.DString.replace(item, "%nbasedir%", nbasedir);
 						item = velmeren.lang.DString.replace(item, "%operation%", action);
@@ -1069,27 +1060,27 @@ namespace velmeren.fenvozo.admin
 					}
 				}
 			}
-			writer.print(template.Substring(num2 + "%list%".Length));
+			writer.print(template.Substring(index + "%list%".Length));
 		}
 
 		private static void preserveValues(AdminContext context, string action)
 		{
 			context.setForm("filesys");
 			java.util.Hashtable sessionData = AdminUtils.getSessionData(context);
-			string text = context.request.getParameter("overwrite");
-			if (text == null)
+			string value = context.request.getParameter("overwrite");
+			if (value == null)
 			{
-				text = "n";
+				value = "n";
 			}
-			sessionData.put("overwrite", text);
+			sessionData.put("overwrite", value);
 			if (action.Equals("copy"))
 			{
-				text = context.request.getParameter("subdirectories");
-				if (text == null)
+				value = context.request.getParameter("subdirectories");
+				if (value == null)
 				{
-					text = "n";
+					value = "n";
 				}
-				sessionData.put("subdirectories", text);
+				sessionData.put("subdirectories", value);
 			}
 		}
 
@@ -1102,19 +1093,18 @@ namespace velmeren.fenvozo.admin
 			{
 				return;
 			}
-			int num = files.Length;
-			for (int i = 0; i < num; i++)
+			for (int i = 0; i < files.Length; i++)
 			{
 				string name = files[i];
-				java.io.File fileInfo = new java.io.File(from, name);
-				java.io.File fileInfo2 = new java.io.File(to, name);
-				if (fileInfo.isDirectory())
+				java.io.File source = new java.io.File(from, name);
+				java.io.File target = new java.io.File(to, name);
+				if (source.isDirectory())
 				{
-					AdminFileSystem.copyDirectory(fileInfo, fileInfo2);
+					AdminFileSystem.copyDirectory(source, target);
 				}
 				else
 				{
-					AdminFileSystem.copyFile(fileInfo, fileInfo2);
+					AdminFileSystem.copyFile(source, target);
 				}
 			}
 		}
@@ -1126,16 +1116,15 @@ namespace velmeren.fenvozo.admin
 			{
 				return;
 			}
-			int num = files.Length;
-			for (int i = 0; i < num; i++)
+			for (int i = 0; i < files.Length; i++)
 			{
 				string name = files[i];
-				java.io.File fileInfo = new java.io.File(file, name);
-				if (fileInfo.isDirectory())
+				java.io.File child = new java.io.File(file, name);
+				if (child.isDirectory())
 				{
-					AdminFileSystem.delete(fileInfo);
+					AdminFileSystem.delete(child);
 				}
-				fileInfo.delete();
+				child.delete();
 			}
 		}
 
@@ -1161,8 +1150,7 @@ namespace velmeren.fenvozo.admin
 			{
 				return false;
 			}
-			int num = items.Length;
-			for (int i = 0; i < num; i++)
+			for (int i = 0; i < items.Length; i++)
 			{
 				if (items[i].Equals(item))
 				{
@@ -1189,33 +1177,32 @@ namespace velmeren.fenvozo.admin
 				return false;
 			}
 			sessionData.put("basedir", basedir);
-			int num;
+			int count;
 			string[] items = context.request.getParameterValues("key");
 			if (items == null)
 			{
-				num = 0;
+				count = 0;
 			}
 			else
 			{
-				num = items.Length;
+				count = items.Length;
 			}
-			if (num == 0 && must_have != 0)
+			if (count == 0 && must_have != 0)
 			{
 				context.error_message.append(AdminServlet.local_strings.getLocalString("err.an_item_was_not_selected"));
 				return false;
 			}
-			if (num > 1 && must_have == 1)
+			if (count > 1 && must_have == 1)
 			{
 				context.error_message.append(AdminServlet.local_strings.getLocalString("err.too_many_items_were_selected"));
 				return false;
 			}
 			if (items != null)
 			{
-				ArrayList arrayList = new ArrayList();
+				ArrayList accepted = new ArrayList();
 				if (!all_items)
 				{
-					int num2 = items.Length;
-					for (int i = 0; i < num2; i++)
+					for (int i = 0; i < items.Length; i++)
 					{
 						string item = items[i];
 						if (item.Equals(".."))
@@ -1230,15 +1217,13 @@ namespace velmeren.fenvozo.admin
 						}
 						else
 						{
-							arrayList.Add(item);
+							accepted.Add(item);
 						}
 					}
-					int num3 = arrayList.Count;
-					items = new string[num3];
-					int num4 = arrayList.Count;
-					for (int i = 0; i < num4; i++)
+					items = new string[accepted.Count];
+					for (int i = 0; i < accepted.Count; i++)
 					{
-						items[i] = (string)arrayList[i];
+						items[i] = (string)accepted[i];
 					}
 				}
 				sessionData.put("items", items);
@@ -1262,25 +1247,25 @@ namespace velmeren.fenvozo.admin
 		{
 			if (name.Length > ITEMLEN)
 			{
-				int num = name.LastIndexOf(Path.DirectorySeparatorChar);
-				if (num == -1)
+				int index = name.LastIndexOf(Path.DirectorySeparatorChar);
+				if (index == -1)
 				{
 					name = name.Substring(0, 38) + "..";
 				}
 				else
 				{
-					string directory = name.Substring(0, num);
-					string filename = name.Substring(num + 1);
-					int num2 = 20;
-					if (directory.Length > num2 && filename.Length > num2)
+					string directory = name.Substring(0, index);
+					string filename = name.Substring(index + 1);
+					int half = 20;
+					if (directory.Length > half && filename.Length > half)
 					{
-						name = directory.Substring(0, num2 - 3) + ".." + Path.DirectorySeparatorChar + filename.Substring(0, num2 - 2) + "..";
+						name = directory.Substring(0, half - 3) + ".." + Path.DirectorySeparatorChar + filename.Substring(0, half - 2) + "..";
 					}
-					else if (directory.Length > num2)
+					else if (directory.Length > half)
 					{
 						name = directory.Substring(0, ITEMLEN - filename.Length - 3) + ".." + Path.DirectorySeparatorChar + filename;
 					}
-					else if (filename.Length > num2)
+					else if (filename.Length > half)
 					{
 						name = directory + Path.DirectorySeparatorChar + filename.Substring(0, ITEMLEN - directory.Length - 3) + "..";
 					}
@@ -1304,13 +1289,13 @@ namespace velmeren.fenvozo.admin
 			}
 			string name = fileUpload.remoteFilePath.Replace('\\', '/');
 			name = name.Substring(name.LastIndexOf('/') + 1);
-			java.io.File fileInfo = new java.io.File(basedir, name);
-			if (fileInfo.exists() && !overwrite.Equals("y", StringComparison.OrdinalIgnoreCase))
+			java.io.File file = new java.io.File(basedir, name);
+			if (file.exists() && !overwrite.Equals("y", StringComparison.OrdinalIgnoreCase))
 			{
 				context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.already_exists", "File", name));
 				return false;
 			}
-			java.io.OutputStream outputStream = new java.io.BufferedOutputStream(new java.io.FileOutputStream(fileInfo));
+			java.io.OutputStream outputStream = new java.io.BufferedOutputStream(new java.io.FileOutputStream(file));
 			try
 			{
 				outputStream.write(fileUpload.buffer, 0, fileUpload.buffer.Length);
@@ -1335,14 +1320,14 @@ namespace velmeren.fenvozo.admin
 			}
 			newName = newName.Trim();
 			string name = ((string[])sessionData.get("items"))[0].Substring(1);
-			java.io.File fileInfo = new java.io.File(basedir, name);
-			java.io.File fileInfo2 = new java.io.File(basedir, newName);
-			if (fileInfo2.exists())
+			java.io.File file = new java.io.File(basedir, name);
+			java.io.File newFile = new java.io.File(basedir, newName);
+			if (newFile.exists())
 			{
 				context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.already_exists", "Item", newName));
 				return false;
 			}
-			if (!fileInfo.renameTo(fileInfo2))
+			if (!file.renameTo(newFile))
 			{
 				context.error_message.append(AdminServlet.local_strings.getLocalString("err.unable_to_rename_item", name));
 				return false;
@@ -1366,54 +1351,53 @@ namespace velmeren.fenvozo.admin
 			}
 			sessionData.put("nbasedir", nbasedir);
 			string[] items = (string[])sessionData.get("items");
-			ArrayList arrayList = new ArrayList();
-			int num = items.Length;
-			for (int i = 0; i < num; i++)
+			ArrayList failed = new ArrayList();
+			for (int i = 0; i < items.Length; i++)
 			{
 				string name = items[i].Substring(1);
-				java.io.File fileInfo = new java.io.File(basedir, name);
-				java.io.File fileInfo2 = new java.io.File(nbasedir, name);
+				java.io.File source = new java.io.File(basedir, name);
+				java.io.File target = new java.io.File(nbasedir, name);
 				bool done;
-				if (fileInfo.getCanonicalPath().Equals(fileInfo2.getCanonicalPath()) || (fileInfo2.exists() && !overwrite))
+				if (source.getCanonicalPath().Equals(target.getCanonicalPath()) || (target.exists() && !overwrite))
 				{
 					done = false;
 				}
 				else if (op.Equals("move"))
 				{
-					if (fileInfo2.exists() && !fileInfo2.isDirectory())
+					if (target.exists() && !target.isDirectory())
 					{
-						fileInfo2.delete();
+						target.delete();
 					}
-					done = fileInfo.renameTo(fileInfo2);
+					done = source.renameTo(target);
 				}
-				else if (fileInfo.isDirectory())
+				else if (source.isDirectory())
 				{
 					if (subdirectories)
 					{
-						AdminFileSystem.copyDirectory(fileInfo, fileInfo2);
+						AdminFileSystem.copyDirectory(source, target);
 					}
 					else
 					{
-						fileInfo2.mkdirs();
-						AdminArchives.copyFiles(fileInfo, fileInfo2);
+						target.mkdirs();
+						AdminArchives.copyFiles(source, target);
 					}
 					done = true;
 				}
 				else
 				{
-					AdminFileSystem.copyFile(fileInfo, fileInfo2);
+					AdminFileSystem.copyFile(source, target);
 					done = true;
 				}
 				if (!done)
 				{
-					arrayList.Add(items[i]);
+					failed.Add(items[i]);
 					context.error_message.append(AdminServlet.local_strings.getLocalString("err.unable_to_" + op + "_item", name));
 					context.error_message.append("<br>");
 				}
 			}
-			if (arrayList.Count > 0)
+			if (failed.Count > 0)
 			{
-				sessionData.put("items", (string[])arrayList.ToArray(typeof(string)));
+				sessionData.put("items", (string[])failed.ToArray(typeof(string)));
 				return false;
 			}
 			return true;
