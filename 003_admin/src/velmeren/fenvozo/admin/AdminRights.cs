@@ -21,19 +21,19 @@ namespace velmeren.fenvozo.admin
         public static void doRights(AdminContext context)
         {
             context.setForm("rights");
-            if (AdminUtils.doListAction(context) != false)
+            if (AdminUtils.doListAction(context))
             {
                 return;
             }
-            if (StringImpl.equals(context.action, "add") != false)
+            if (StringImpl.equals(context.action, "add"))
             {
                 displayRightEntry(context);
             }
             else
             {
-                if (StringImpl.equals(context.action, "edit") != false)
+                if (StringImpl.equals(context.action, "edit"))
                 {
-                    if (AdminUtils.doEdit(context) != false)
+                    if (AdminUtils.doEdit(context))
                     {
                         parseRightEntry(context);
                         displayRightEntry(context);
@@ -41,7 +41,7 @@ namespace velmeren.fenvozo.admin
                 }
                 else
                 {
-                    if (StringImpl.equals(context.action, "change") != false)
+                    if (StringImpl.equals(context.action, "change"))
                     {
                         AdminUtils.changeRealm(context);
                         AdminUtils.displayList(context);
@@ -87,15 +87,15 @@ namespace velmeren.fenvozo.admin
             {
                 action = "ok";
             }
-            if (StringImpl.equals(action, "help") != false)
+            if (StringImpl.equals(action, "help"))
             {
                 AdminUtils.help(context, "rights", "#entry");
             }
             else
             {
-                if (StringImpl.equals(action, "ok") != false)
+                if (StringImpl.equals(action, "ok"))
                 {
-                    if (verifyRightEntry(context) != false)
+                    if (verifyRightEntry(context))
                     {
                         updateRightEntry(context);
                         displayRights(context);
@@ -104,7 +104,7 @@ namespace velmeren.fenvozo.admin
                 }
                 else
                 {
-                    if (StringImpl.equals(action, "cancel") != false)
+                    if (StringImpl.equals(action, "cancel"))
                     {
                         displayRights(context);
                         return;
@@ -156,7 +156,7 @@ namespace velmeren.fenvozo.admin
                 }
                 else
                 {
-                    if (StringImpl.equals(key, access_right) != false)
+                    if (StringImpl.equals(key, access_right))
                     {
                         data.put("access_right", access_right);
                     }
@@ -244,7 +244,7 @@ namespace velmeren.fenvozo.admin
                 int[] field_lengths = new int[FIELD_COUNT];
                 field_lengths[0] = ACCESS_RIGHT_LENGTH;
                 string[] fields = new string[FIELD_COUNT];
-                if (headers != false)
+                if (headers)
                 {
                     fields[0] = "Access_Right";
                     line = AdminRealms.buildLine(file_format, fields, field_lengths);
@@ -255,7 +255,7 @@ namespace velmeren.fenvozo.admin
                 java.util.Hashtable entry = new java.util.Hashtable();
                 int count = 0;
                 java.util.Enumeration keys = sessionData.keys();
-                while (keys.hasMoreElements() == true)
+                while (keys.hasMoreElements())
                 {
                     string key = (string)keys.nextElement();
                     entry.put("key", key);
@@ -286,7 +286,7 @@ namespace velmeren.fenvozo.admin
             field_names[0] = "access_right";
             int[] field_lengths = new int[FIELD_COUNT];
             field_lengths[0] = ACCESS_RIGHT_LENGTH;
-            if (AdminRealms.parseLine(context, file_format, line, field_names, field_lengths) == false)
+            if (!AdminRealms.parseLine(context, file_format, line, field_names, field_lengths))
             {
                 return false;
             }
@@ -308,7 +308,7 @@ namespace velmeren.fenvozo.admin
             }
             if (AdminUtils.getFormEntry(context, "rights", (string)obj) != null)
             {
-                if (overwrite == false)
+                if (!overwrite)
                 {
                     context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.already_exists"
                                                                                           , "access_right"
