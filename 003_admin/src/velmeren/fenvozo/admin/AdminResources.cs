@@ -23,19 +23,19 @@ namespace velmeren.fenvozo.admin
         public static void doResources(AdminContext context)
         {
             context.setForm("resources");
-            if (AdminUtils.doListAction(context) != false)
+            if (AdminUtils.doListAction(context))
             {
                 return;
             }
-            if (StringImpl.equals(context.action, "add") != false)
+            if (StringImpl.equals(context.action, "add"))
             {
                 displayResourceEntry(context);
             }
             else
             {
-                if (StringImpl.equals(context.action, "edit") != false)
+                if (StringImpl.equals(context.action, "edit"))
                 {
-                    if (AdminUtils.doEdit(context) != false)
+                    if (AdminUtils.doEdit(context))
                     {
                         parseResourceEntry(context);
                         displayResourceEntry(context);
@@ -69,10 +69,10 @@ namespace velmeren.fenvozo.admin
                                                        , context.response);
             adminContext.setForm("realms");
             java.util.Hashtable sessionData = AdminUtils.getSessionData(adminContext);
-            string[] array = new string[sessionData.size()];
+            string[] realms = new string[sessionData.size()];
             java.util.Enumeration keys = sessionData.keys();
             string key;
-            while (keys.hasMoreElements() == true)
+            while (keys.hasMoreElements())
             {
                 key = (string)keys.nextElement();
                 string label = key;
@@ -82,7 +82,7 @@ namespace velmeren.fenvozo.admin
                 }
                 stringBuffer.append("<option value = \"");
                 stringBuffer.append(encodeHtml(key));
-                if (StringImpl.equals(key, realm) != false)
+                if (StringImpl.equals(key, realm))
                 {
                     stringBuffer.append("\" SELECTED>");
                 }
@@ -91,13 +91,12 @@ namespace velmeren.fenvozo.admin
                     stringBuffer.append("\">");
                 }
                 stringBuffer.append(encodeHtml(label));
-                array = AdminUtils.insert(array, stringBuffer.ToString());
+                realms = AdminUtils.insert(realms, stringBuffer.ToString());
                 stringBuffer.setLength(0);
             }
-            int length2 = array.Length;
-            for (int i = 0; i < length2; i++)
+            for (int i = 0; i < realms.Length; i++)
             {
-                stringBuffer.append(array[i]);
+                stringBuffer.append(realms[i]);
                 stringBuffer.append('\n');
             }
             text = DString.replace(text, "%realms%", stringBuffer.ToString());
@@ -112,14 +111,14 @@ namespace velmeren.fenvozo.admin
             {
                 obj = "";
             }
-            string text2 = (string)obj;
+            string selected_acls = (string)obj;
             adminContext = new AdminContext(context.request, context.response);
             adminContext.setForm("acls");
-            java.util.Hashtable sessionData2 = AdminUtils.getSessionData(adminContext);
-            string[] array2 = new string[sessionData2.size()];
+            java.util.Hashtable aclData = AdminUtils.getSessionData(adminContext);
+            string[] acls = new string[aclData.size()];
             stringBuffer.setLength(0);
-            keys = sessionData2.keys();
-            while (keys.hasMoreElements() == true)
+            keys = aclData.keys();
+            while (keys.hasMoreElements())
             {
                 key = (string)keys.nextElement();
                 string label = key;
@@ -129,8 +128,8 @@ namespace velmeren.fenvozo.admin
                 }
                 stringBuffer.append("<option value = \"");
                 stringBuffer.append(encodeHtml(key));
-                int num = DString.find(text2, ',', key);
-                if (num == -1)
+                int index = DString.find(selected_acls, ',', key);
+                if (index == -1)
                 {
                     stringBuffer.append("\">");
                 }
@@ -139,13 +138,12 @@ namespace velmeren.fenvozo.admin
                     stringBuffer.append("\" SELECTED>");
                 }
                 stringBuffer.append(encodeHtml(label));
-                array2 = AdminUtils.insert(array2, stringBuffer.ToString());
+                acls = AdminUtils.insert(acls, stringBuffer.ToString());
                 stringBuffer.setLength(0);
             }
-            length2 = array2.Length;
-            for (int i = 0; i < length2; i++)
+            for (int i = 0; i < acls.Length; i++)
             {
-                stringBuffer.append(array2[i]);
+                stringBuffer.append(acls[i]);
                 stringBuffer.append('\n');
             }
             text = DString.replace(text, "%acls%", stringBuffer.ToString());
@@ -168,15 +166,15 @@ namespace velmeren.fenvozo.admin
             {
                 action = "ok";
             }
-            if (StringImpl.equals(action, "help") != false)
+            if (StringImpl.equals(action, "help"))
             {
                 AdminUtils.help(context, "resources", "#entry");
             }
             else
             {
-                if (StringImpl.equals(action, "ok") != false)
+                if (StringImpl.equals(action, "ok"))
                 {
-                    if (verifyResourceEntry(context) != false)
+                    if (verifyResourceEntry(context))
                     {
                         updateResourceEntry(context);
                         displayResources(context);
@@ -185,12 +183,12 @@ namespace velmeren.fenvozo.admin
                 }
                 else
                 {
-                    if (StringImpl.equals(action, "cancel") != false)
+                    if (StringImpl.equals(action, "cancel"))
                     {
                         displayResources(context);
                         return;
                     }
-                    if (StringImpl.equals(action, "change") != false)
+                    if (StringImpl.equals(action, "change"))
                     {
                         changeResourceRealm(context);
                     }
@@ -254,7 +252,7 @@ namespace velmeren.fenvozo.admin
                 }
                 else
                 {
-                    if (StringImpl.equals(key, text) != false)
+                    if (StringImpl.equals(key, text))
                     {
                         data.put("alias", text);
                     }
@@ -343,7 +341,7 @@ namespace velmeren.fenvozo.admin
                 }
                 else
                 {
-                    if (StringImpl.equals(key, text) != false)
+                    if (StringImpl.equals(key, text))
                     {
                         data.put("alias", text);
                     }
@@ -459,7 +457,7 @@ namespace velmeren.fenvozo.admin
                 field_lengths[1] = TYPE_LENGTH;
                 field_lengths[2] = NAME_LENGTH;
                 string[] fields = new string[FIELD_COUNT];
-                if (headers != false)
+                if (headers)
                 {
                     fields[0] = "URI";
                     fields[1] = "Type";
@@ -472,7 +470,7 @@ namespace velmeren.fenvozo.admin
                 java.util.Hashtable entry = new java.util.Hashtable();
                 count = 0;
                 java.util.Enumeration keys = sessionData.keys();
-                while (keys.hasMoreElements() == true)
+                while (keys.hasMoreElements())
                 {
                     string key = (string)keys.nextElement();
                     entry.put("key", key);
@@ -522,7 +520,7 @@ namespace velmeren.fenvozo.admin
             field_lengths[0] = URI_LENGTH;
             field_lengths[1] = TYPE_LENGTH;
             field_lengths[2] = NAME_LENGTH;
-            if (AdminRealms.parseLine(context, file_format, line, field_names, field_lengths) == false)
+            if (!AdminRealms.parseLine(context, file_format, line, field_names, field_lengths))
             {
                 return false;
             }
@@ -534,8 +532,8 @@ namespace velmeren.fenvozo.admin
                                                                                       , encodeHtml(line)));
                 return false;
             }
-            string text = StringImpl.trim((string)obj);
-            if (StringImpl.length(text) == 0)
+            string uri = StringImpl.trim((string)obj);
+            if (StringImpl.length(uri) == 0)
             {
                 context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.was_not_found"
                                                                                       , "uri"
@@ -550,8 +548,8 @@ namespace velmeren.fenvozo.admin
                                                                                       , encodeHtml(line)));
                 return false;
             }
-            string text2 = StringImpl.trim((string)obj);
-            if (StringImpl.length(text2) == 0)
+            string acl = StringImpl.trim((string)obj);
+            if (StringImpl.length(acl) == 0)
             {
                 context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.was_not_found"
                                                                                       , "type"
@@ -566,31 +564,31 @@ namespace velmeren.fenvozo.admin
                                                                                       , encodeHtml(line)));
                 return false;
             }
-            string text3 = StringImpl.trim((string)obj);
-            if (StringImpl.length(text3) == 0)
+            string name = StringImpl.trim((string)obj);
+            if (StringImpl.length(name) == 0)
             {
                 context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.was_not_found"
                                                                                       , "name"
                                                                                       , encodeHtml(line)));
                 return false;
             }
-            text2 = new java.lang.StringBuffer().append(new java.lang.StringBuffer().append(text2).append(".").ToString()).append(text3).ToString();
-            if (AdminUtils.getFormEntry(context, "resources", text) != null)
+            acl = new java.lang.StringBuffer().append(new java.lang.StringBuffer().append(acl).append(".").ToString()).append(name).ToString();
+            if (AdminUtils.getFormEntry(context, "resources", uri) != null)
             {
-                if (overwrite == false)
+                if (!overwrite)
                 {
                     context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.already_exists"
                                                                                           , "uri"
-                                                                                          , encodeHtml(text)));
+                                                                                          , encodeHtml(uri)));
                     return false;
                 }
             }
             string last_key = (string)context.data.get("key");
             string last_value = (string)context.data.get("value");
-            if (StringImpl.equals(text, last_key) != false)
+            if (StringImpl.equals(uri, last_key))
             {
-                last_value = new java.lang.StringBuffer().append(new java.lang.StringBuffer().append(last_value).append(",").ToString()).append(text2).ToString();
-                text2 = last_value;
+                last_value = new java.lang.StringBuffer().append(new java.lang.StringBuffer().append(last_value).append(",").ToString()).append(acl).ToString();
+                acl = last_value;
             }
             else
             {
@@ -601,8 +599,8 @@ namespace velmeren.fenvozo.admin
                     updateResourceEntry(context);
                 }
             }
-            context.data.put("key", text);
-            context.data.put("value", text2);
+            context.data.put("key", uri);
+            context.data.put("value", acl);
             return true;
         }
 
