@@ -80,18 +80,18 @@ namespace velmeren.fenvozo.admin
 			java.util.Hashtable ht = AdminUtils.getSessionData(ac);
 			System.String[] entries = new System.String[ht.size()];
 			
-			System.String htemp;
+			System.String key;
 			java.util.Enumeration keyEnum = ht.keys();
 			while (keyEnum.hasMoreElements())
 			{
-				htemp = (System.String) keyEnum.nextElement();
-				temp = htemp;
+				key = (System.String) keyEnum.nextElement();
+				temp = key;
 				if (temp.Length > 50)
 					temp = StringSupport.Substring(temp, 0, 50);
 				
-				index = DString.find(users,',', htemp);
+				index = DString.find(users,',', key);
 				option.Append("<option value = \"");
-				option.Append(escapeHtml(htemp));
+				option.Append(escapeHtml(key));
 				if (index == - 1)
 				{
 					option.Append("\">");
@@ -156,64 +156,64 @@ namespace velmeren.fenvozo.admin
 		
 		public static bool verifyGroupEntry(AdminContext context)
 		{
-			java.util.Hashtable data = getGroupEntry(context, AdminUtils.getFormData(context, "groups"));
+			java.util.Hashtable groupEntry = getGroupEntry(context, AdminUtils.getFormData(context, "groups"));
 			
 			context.error_message.setLength(0);
 			
-			java.util.Hashtable Values = context.data;
+			java.util.Hashtable data = context.data;
 
             System.Object obj;
-            System.String ExistingKey;
+            System.String key;
 
             obj = "";
-            ExistingKey = "";
+            key = "";
 
-            System.String TempKey;
+            System.String group;
 			
 			// Preexisting Key
 			if ((obj = context.request.getParameter("key")) != null)
 			{
-				ExistingKey = (System.String) obj;
-				Values.put("key", ExistingKey);
+				key = (System.String) obj;
+				data.put("key", key);
 			}
 			
 			// Group Name
 			if ((obj = context.request.getParameter("group")) == null)
 			{
 				context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.is_required", "Group"));
-				if ((obj = data.get("group")) != null)
+				if ((obj = groupEntry.get("group")) != null)
 				{
-					Values.put("group", obj);
+					data.put("group", obj);
 				}
 			}
 			else
 			{
-				TempKey = StringSupport.Trim((System.String) obj);
-				if (StringSupport.Length(TempKey) == 0)
+				group = StringSupport.Trim((System.String) obj);
+				if (StringSupport.Length(group) == 0)
 				{
 					context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.is_required", "Group"));
-					if ((obj = data.get("group")) != null)
+					if ((obj = groupEntry.get("group")) != null)
 					{
-						Values.put("group", obj);
+						data.put("group", obj);
 					}
 				}
 				else
 				{
-					if (StringSupport.Equals(ExistingKey, TempKey))
+					if (StringSupport.Equals(key, group))
 					{
-						Values.put("group", TempKey);
+						data.put("group", group);
 					}
-					else if (AdminUtils.getFormEntry(context, "groups", TempKey) != null)
+					else if (AdminUtils.getFormEntry(context, "groups", group) != null)
 					{
-						context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.already_exists", "Group", escapeHtml(TempKey)));
-						if ((obj = data.get("group")) != null)
+						context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.already_exists", "Group", escapeHtml(group)));
+						if ((obj = groupEntry.get("group")) != null)
 						{
-							Values.put("group", obj);
+							data.put("group", obj);
 						}
 					}
 					else
 					{
-						Values.put("group", TempKey);
+						data.put("group", group);
 					}
 				}
 			}
@@ -221,9 +221,9 @@ namespace velmeren.fenvozo.admin
 			if ((obj = context.request.getParameterValues("users")) == null)
 			{
 				context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.are_required", "Users"));
-				if ((obj = data.get("users")) != null)
+				if ((obj = groupEntry.get("users")) != null)
 				{
-					Values.put("users", obj);
+					data.put("users", obj);
 				}
 			}
 			else
@@ -232,15 +232,14 @@ namespace velmeren.fenvozo.admin
 				if (temp.Length == 0)
 				{
 					context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.are_required", "Users"));
-					if ((obj = data.get("users")) != null)
+					if ((obj = groupEntry.get("users")) != null)
 					{
-						Values.put("users", obj);
+						data.put("users", obj);
 					}
 				}
 				else
 				{
-					TempKey = AdminUtils.array_to_string(temp);
-					Values.put("users", TempKey);
+					data.put("users", AdminUtils.array_to_string(temp));
 				}
 			}
 			if (context.error_message.length() > 0)
@@ -252,23 +251,23 @@ namespace velmeren.fenvozo.admin
 		
 		public static void  updateGroupEntry(AdminContext context)
 		{
-			java.util.Hashtable Values = context.data;
-			System.Object orig_group = Values.get("key");
-			System.String group = (System.String) Values.get("group");
-			System.String users = (System.String) Values.get("users");
+			java.util.Hashtable data = context.data;
+			System.Object orig_group = data.get("key");
+			System.String group = (System.String) data.get("group");
+			System.String users = (System.String) data.get("users");
 			
-			Values = AdminUtils.getSessionData(context, "groups");
+			data = AdminUtils.getSessionData(context, "groups");
 			if (orig_group != null)
-				Values.remove(orig_group);
+				data.remove(orig_group);
 			
-			Values.put(group, users);
-			AdminUtils.putSessionData(context, "groups", Values);
+			data.put(group, users);
+			AdminUtils.putSessionData(context, "groups", data);
 		}
 		
 		public static void  parseGroupEntry(AdminContext context)
 		{
-			java.util.Hashtable Values = context.data;
-			getGroupEntry(context, Values);
+			java.util.Hashtable data = context.data;
+			getGroupEntry(context, data);
 		}
 		
 		public static java.util.Hashtable getGroupEntry(AdminContext context, java.util.Hashtable ht)
