@@ -55,18 +55,18 @@ namespace velmeren.fenvozo.admin
 			
 			html = DString.replace(html, "%error_message%", context.error_message.ToString());
 			
-			System.Object oTemp;
-			if (null == (oTemp = data.get("hostname")))
-				oTemp = "";
-			temp = (System.String) oTemp;
+			System.Object obj;
+			if (null == (obj = data.get("hostname")))
+				obj = "";
+			temp = (System.String) obj;
 			html = DString.replace(html, "%hostname%", escapeHtml(temp));
-			if (null == (oTemp = data.get("root_directory")))
-				oTemp = "";
-			temp = (System.String) oTemp;
+			if (null == (obj = data.get("root_directory")))
+				obj = "";
+			temp = (System.String) obj;
 			html = DString.replace(html, "%root_directory%", escapeHtml(temp));
-			if (null == (oTemp = data.get("key")))
-				oTemp = "";
-			temp = (System.String) oTemp;
+			if (null == (obj = data.get("key")))
+				obj = "";
+			temp = (System.String) obj;
 			html = DString.replace(html, "%key%", escapeHtml(temp));
 			
 			AdminUtils.sendItem(context, html);

@@ -55,18 +55,18 @@ namespace velmeren.fenvozo.admin
 			System.String temp;
 			
 			html = DString.replace(html, "%error_message%", context.error_message.ToString());
-			System.Object oTemp;
-			if (null == (oTemp = data.get("locale")))
-				oTemp = "";
-			temp = (System.String) oTemp;
+			System.Object obj;
+			if (null == (obj = data.get("locale")))
+				obj = "";
+			temp = (System.String) obj;
 			html = DString.replace(html, "%locale%", escapeHtml(temp));
-			if (null == (oTemp = data.get("encoding")))
-				oTemp = "";
-			temp = (System.String) oTemp;
+			if (null == (obj = data.get("encoding")))
+				obj = "";
+			temp = (System.String) obj;
 			html = DString.replace(html, "%encoding%", escapeHtml(temp));
-			if (null == (oTemp = data.get("key")))
-				oTemp = "";
-			temp = (System.String) oTemp;
+			if (null == (obj = data.get("key")))
+				obj = "";
+			temp = (System.String) obj;
 			html = DString.replace(html, "%key%", escapeHtml(temp));
 			
 			AdminUtils.sendItem(context, html);
