@@ -237,29 +237,29 @@ namespace velmeren.fenvozo.admin
 
 			String extension = (String)ht["extension"];
 
-			StringBuilder bhtml = new StringBuilder();
-			bhtml.Append((String)ht["content_type"]);
-			bhtml.Append('&');
+			StringBuilder entry = new StringBuilder();
+			entry.Append((String)ht["content_type"]);
+			entry.Append('&');
 			Object o = ht["icon"];
 			if (o != null) {
-				bhtml.Append(((String)o).Trim());
+				entry.Append(((String)o).Trim());
 			}
-			bhtml.Append('&');
+			entry.Append('&');
 			o = ht["type"];
 			if (o != null) {
-				bhtml.Append(((String)o).Trim());
+				entry.Append(((String)o).Trim());
 			}
 			// trim trailing '&'s, in case type isn't specified
-			if (bhtml[bhtml.Length-1] == '&')
-				bhtml.Length = bhtml.Length - 1;
-			if (bhtml[bhtml.Length-1] == '&')
-				bhtml.Length = bhtml.Length - 1;
+			if (entry[entry.Length-1] == '&')
+				entry.Length = entry.Length - 1;
+			if (entry[entry.Length-1] == '&')
+				entry.Length = entry.Length - 1;
 
 			ht = AdminUtils.getSessionData(context, "mimetypes");
 			if (key != null) {
 				ht.Remove(key);
 			}
-			ht[extension] = bhtml.ToString();
+			ht[extension] = entry.ToString();
 			AdminUtils.putSessionData(context, "mimetypes", ht);
 		}
 		public static void parseMimeTypeEntry(AdminContext context)

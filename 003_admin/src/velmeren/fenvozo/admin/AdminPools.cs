@@ -144,36 +144,36 @@ namespace velmeren.fenvozo.admin
 
 			String pool = (String)ht["pool"];
 
-			StringBuilder bhtml = new StringBuilder();
-			bhtml.Append("driver=");
-			bhtml.Append((String)ht["driver"]);
-			bhtml.Append("&url=");
-			bhtml.Append((String)ht["url"]);
+			StringBuilder entry = new StringBuilder();
+			entry.Append("driver=");
+			entry.Append((String)ht["driver"]);
+			entry.Append("&url=");
+			entry.Append((String)ht["url"]);
 
 			Object o = ht["username"];
 			if (o != null) {
-				bhtml.Append("&user=");
-				bhtml.Append((String)o);
+				entry.Append("&user=");
+				entry.Append((String)o);
 			}
 			o = ht["password"];
 			if (o != null) {
-				bhtml.Append("&password=");
-				bhtml.Append((String)o);
+				entry.Append("&password=");
+				entry.Append((String)o);
 			}
 			o = ht["init_size"];
 			if (o != null) {
-				bhtml.Append("&init_size=");
-				bhtml.Append((String)o);
+				entry.Append("&init_size=");
+				entry.Append((String)o);
 			}
 			o = ht["max_size"];
 			if (o != null) {
-				bhtml.Append("&max_size=");
-				bhtml.Append((String)o);
+				entry.Append("&max_size=");
+				entry.Append((String)o);
 			}
 			o = ht["timeout"];
 			if (o != null) {
-				bhtml.Append("&timeout=");
-				bhtml.Append((String)o);
+				entry.Append("&timeout=");
+				entry.Append((String)o);
 			}
 			o = ht["parameters"];
 			if (o != null) {
@@ -181,8 +181,8 @@ namespace velmeren.fenvozo.admin
 				if (parameters.Length > 0) {
 					parameters = DString.replace(parameters, "\n", "&");
 					parameters = DString.replace(parameters, "\r", "");
-					bhtml.Append('&');
-					bhtml.Append(parameters);
+					entry.Append('&');
+					entry.Append(parameters);
 				}
 			}
 
@@ -190,7 +190,7 @@ namespace velmeren.fenvozo.admin
 			if (key != null) {
 				ht.Remove(key);
 			}
-			ht[pool] = bhtml.ToString();
+			ht[pool] = entry.ToString();
 			AdminUtils.putSessionData(context, "pools", ht);
 		}
 		public static void parsePoolEntry(AdminContext context)
