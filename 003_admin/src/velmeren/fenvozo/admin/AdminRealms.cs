@@ -269,7 +269,7 @@ namespace velmeren.fenvozo.admin {
             string str = (string)context.data.get("realm");
             template = DString.replace(template, "%realm%", encodeHtml(str));
 
-            Object tmp = (string)context.data.get("headers");
+            Object tmp = context.data.get("headers");
             if ( tmp == null )
                 tmp = "n";
             str = (string)tmp;
@@ -287,7 +287,7 @@ namespace velmeren.fenvozo.admin {
             string str = (string)context.data.get("realm");
             template = DString.replace(template, "%realm%", encodeHtml(str));
 
-            Object tmp = (string)context.data.get("overwrite");
+            Object tmp = context.data.get("overwrite");
             if ( tmp == null )
                 tmp = "n";
             str = (string)tmp;
@@ -297,7 +297,7 @@ namespace velmeren.fenvozo.admin {
                 template = DString.replace(template, "%overwrite%", "");
             } //if overwrite
             
-            tmp = (string)context.data.get("headers");
+            tmp = context.data.get("headers");
             if ( tmp == null )
                 tmp = "n";
             str = (string)tmp;
