@@ -107,32 +107,32 @@ namespace velmeren.fenvozo.admin
 		
 		public static bool verifyHostEntry(AdminContext context)
 		{
-			java.util.Hashtable data = getHostEntry(context, AdminUtils.getFormData(context, "hosts"));
+			java.util.Hashtable hostEntry = getHostEntry(context, AdminUtils.getFormData(context, "hosts"));
 			
 			context.error_message.setLength(0);
 			
-			java.util.Hashtable Values = context.data;
+			java.util.Hashtable data = context.data;
             System.String FieldValue;
-            System.String ExistingKey;
+            System.String key;
             System.String TempValue;
 
 			// Preexisting Key
             FieldValue = "";
-			ExistingKey = "";
+			key = "";
 
             if ((FieldValue = context.request.getParameter("key")) != null)
 			{
-                ExistingKey = FieldValue;
-				Values.put("key", ExistingKey);
+                key = FieldValue;
+				data.put("key", key);
 			}
 
 			// Hostname
             if ((FieldValue = context.request.getParameter("hostname")) == null)
 			{
 				context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.is_required", "Hostname"));
-                if ((FieldValue = (System.String)data.get("hostname")) != null)
+                if ((FieldValue = (System.String)hostEntry.get("hostname")) != null)
 				{
-                    Values.put("hostname", FieldValue);
+                    data.put("hostname", FieldValue);
 				}
 			}
 			else
@@ -141,28 +141,28 @@ namespace velmeren.fenvozo.admin
                 if (StringSupport.Length(TempValue) == 0)
 				{
 					context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.is_required", "Hostname"));
-                    if ((FieldValue = (System.String)data.get("hostname")) != null)
+                    if ((FieldValue = (System.String)hostEntry.get("hostname")) != null)
 					{
-                        Values.put("hostname", FieldValue);
+                        data.put("hostname", FieldValue);
 					}
 				}
 				else
 				{
-                    if (StringSupport.Equals(ExistingKey, TempValue))
+                    if (StringSupport.Equals(key, TempValue))
 					{
-                        Values.put("hostname", TempValue);
+                        data.put("hostname", TempValue);
 					}
                     else if (AdminUtils.getFormEntry(context, "hosts", TempValue) != null)
 					{
                         context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.already_exists", "Hostname", escapeHtml(TempValue)));
-                        if ((FieldValue = (System.String)data.get("hostname")) != null)
+                        if ((FieldValue = (System.String)hostEntry.get("hostname")) != null)
 						{
-                            Values.put("hostname", FieldValue);
+                            data.put("hostname", FieldValue);
 						}
 					}
 					else
 					{
-                        Values.put("hostname", TempValue);
+                        data.put("hostname", TempValue);
 					}
 				}
 			}
@@ -170,9 +170,9 @@ namespace velmeren.fenvozo.admin
 			if ((FieldValue = context.request.getParameter("root_directory")) == null)
 			{
 				context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.is_required", "Root Directory"));
-                if ((FieldValue = (System.String)data.get("root_directory")) != null)
+                if ((FieldValue = (System.String)hostEntry.get("root_directory")) != null)
 				{
-                    Values.put("root_directory", FieldValue);
+                    data.put("root_directory", FieldValue);
 				}
 			}
 			else
@@ -181,9 +181,9 @@ namespace velmeren.fenvozo.admin
                 if (StringSupport.Length(TempValue) == 0)
 				{
 					context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.is_required", "Root Directory"));
-                    if ((FieldValue = (System.String)data.get("root_directory")) != null)
+                    if ((FieldValue = (System.String)hostEntry.get("root_directory")) != null)
 					{
-                        Values.put("root_directory", FieldValue);
+                        data.put("root_directory", FieldValue);
 					}
 				}
 				else
@@ -200,7 +200,7 @@ namespace velmeren.fenvozo.admin
 					}
 					else
 					{
-                        Values.put("root_directory", StringSupport.Trim(FieldValue));
+                        data.put("root_directory", StringSupport.Trim(FieldValue));
 					}
 				}
 			}
@@ -212,23 +212,23 @@ namespace velmeren.fenvozo.admin
 		
 		public static void  updateHostEntry(AdminContext context)
 		{
-			java.util.Hashtable Values = context.data;
-			System.Object orig_host = Values.get("key");
-			System.String host = (System.String) Values.get("hostname");
-			System.String entry = (System.String) Values.get("root_directory");
+			java.util.Hashtable data = context.data;
+			System.Object orig_host = data.get("key");
+			System.String host = (System.String) data.get("hostname");
+			System.String entry = (System.String) data.get("root_directory");
 			
-			Values = AdminUtils.getSessionData(context, "hosts");
+			data = AdminUtils.getSessionData(context, "hosts");
 			if (orig_host != null)
-				Values.remove(orig_host);
+				data.remove(orig_host);
 			
-			Values.put(host, entry);
-			AdminUtils.putSessionData(context, "hosts", Values);
+			data.put(host, entry);
+			AdminUtils.putSessionData(context, "hosts", data);
 		}
 
 		public static void  parseHostEntry(AdminContext context)
 		{
-			java.util.Hashtable Values = context.data;
-			getHostEntry(context, Values);
+			java.util.Hashtable data = context.data;
+			getHostEntry(context, data);
 		}
 
 		public static java.util.Hashtable getHostEntry(AdminContext context, java.util.Hashtable ht)

@@ -107,30 +107,30 @@ namespace velmeren.fenvozo.admin
 		
 		public static bool verifyLocaleEntry(AdminContext context)
 		{
-			java.util.Hashtable data = getLocaleEntry(context, AdminUtils.getFormData(context, "locales"));
+			java.util.Hashtable localeEntry = getLocaleEntry(context, AdminUtils.getFormData(context, "locales"));
 			
 			context.error_message.setLength(0);
 			
-			java.util.Hashtable Values = context.data;
+			java.util.Hashtable data = context.data;
 			System.String FieldValue;
 			System.String TempValue;
-            System.String ExistingKey;
+            System.String key;
 			
-            ExistingKey = "";
+            key = "";
 			// Preexisting Key
             if ((FieldValue = context.request.getParameter("key")) != null)
 			{
-                ExistingKey = FieldValue;
-				Values.put("key", ExistingKey);
+                key = FieldValue;
+				data.put("key", key);
 			}
 			
 			// Locale
             if ((FieldValue = context.request.getParameter("locale")) == null)
 			{
 				context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.is_required", "Locale"));
-                if ((FieldValue = (System.String)data.get("locale")) != null)
+                if ((FieldValue = (System.String)localeEntry.get("locale")) != null)
 				{
-                    Values.put("locale", FieldValue);
+                    data.put("locale", FieldValue);
 				}
 			}
 			else
@@ -139,28 +139,28 @@ namespace velmeren.fenvozo.admin
                 if (StringSupport.Length(TempValue) == 0)
 				{
 					context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.is_required", "Locale"));
-                    if ((FieldValue = (System.String)data.get("locale")) != null)
+                    if ((FieldValue = (System.String)localeEntry.get("locale")) != null)
 					{
-                        Values.put("locale", FieldValue);
+                        data.put("locale", FieldValue);
 					}
 				}
 				else
 				{
-                    if (StringSupport.Equals(ExistingKey, TempValue))
+                    if (StringSupport.Equals(key, TempValue))
 					{
-                        Values.put("locale", TempValue);
+                        data.put("locale", TempValue);
 					}
                     else if (AdminUtils.getFormEntry(context, "locales", TempValue) != null)
 					{
                         context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.already_exists", "Locale", escapeHtml(TempValue)));
-                        if ((FieldValue = (System.String)data.get("locale")) != null)
+                        if ((FieldValue = (System.String)localeEntry.get("locale")) != null)
 						{
-                            Values.put("locale", FieldValue);
+                            data.put("locale", FieldValue);
 						}
 					}
 					else
 					{
-                        Values.put("locale", TempValue);
+                        data.put("locale", TempValue);
 					}
 				}
 			}
@@ -169,9 +169,9 @@ namespace velmeren.fenvozo.admin
             if ((FieldValue = context.request.getParameter("encoding")) == null)
 			{
 				context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.is_required", "Encoding"));
-                if ((FieldValue = (System.String)data.get("encoding")) != null)
+                if ((FieldValue = (System.String)localeEntry.get("encoding")) != null)
 				{
-                    Values.put("encoding", FieldValue);
+                    data.put("encoding", FieldValue);
 				}
 			}
 			else
@@ -180,14 +180,14 @@ namespace velmeren.fenvozo.admin
                 if (StringSupport.Length(TempValue) == 0)
 				{
 					context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.is_required", "Encoding"));
-                    if ((FieldValue = (System.String)data.get("encoding")) != null)
+                    if ((FieldValue = (System.String)localeEntry.get("encoding")) != null)
 					{
-                        Values.put("encoding", FieldValue);
+                        data.put("encoding", FieldValue);
 					}
 				}
 				else
 				{
-                    Values.put("encoding", FieldValue);
+                    data.put("encoding", FieldValue);
 				}
 			}
 			if (context.error_message.length() > 0)
@@ -199,23 +199,23 @@ namespace velmeren.fenvozo.admin
 		
 		public static void  updateLocaleEntry(AdminContext context)
 		{
-			java.util.Hashtable Values = context.data;
-			System.Object orig_locale = Values.get("key");
-			System.String locale = (System.String) Values.get("locale");
-			System.String encoding = (System.String) Values.get("encoding");
+			java.util.Hashtable data = context.data;
+			System.Object orig_locale = data.get("key");
+			System.String locale = (System.String) data.get("locale");
+			System.String encoding = (System.String) data.get("encoding");
 			
-			Values = AdminUtils.getSessionData(context, "locales");
+			data = AdminUtils.getSessionData(context, "locales");
 			if (orig_locale != null)
-				Values.remove(orig_locale);
+				data.remove(orig_locale);
 			
-			Values.put(locale, encoding);
-			AdminUtils.putSessionData(context, "locales", Values);
+			data.put(locale, encoding);
+			AdminUtils.putSessionData(context, "locales", data);
 		}
 		
 		public static void  parseLocaleEntry(AdminContext context)
 		{
-			java.util.Hashtable Values = context.data;
-			getLocaleEntry(context, Values);
+			java.util.Hashtable data = context.data;
+			getLocaleEntry(context, data);
 		}
 		
 		public static java.util.Hashtable getLocaleEntry(AdminContext context, java.util.Hashtable ht)
