@@ -54,8 +54,8 @@ namespace velmeren.fenvozo.admin
         {
             context.setForm("resource_entry");
             java.util.Hashtable data = context.data;
-            string text = AdminUtils.getTemplate(context.template);
-            text = DString.replace(text, "%error_message%", context.error_message.ToString());
+            string template = AdminUtils.getTemplate(context.template);
+            template = DString.replace(template, "%error_message%", context.error_message.ToString());
             Object obj = data.get("realm");
             if (obj == null)
             {
@@ -63,7 +63,7 @@ namespace velmeren.fenvozo.admin
             }
             string realm = (string)obj;
             AdminUtils.putRealm(context, realm);
-            text = DString.replace(text, "%realm%", encodeHtml(realm));
+            template = DString.replace(template, "%realm%", encodeHtml(realm));
             java.lang.StringBuffer stringBuffer = new java.lang.StringBuffer();
             AdminContext adminContext = new AdminContext(context.request
                                                        , context.response);
@@ -99,13 +99,13 @@ namespace velmeren.fenvozo.admin
                 stringBuffer.append(realms[i]);
                 stringBuffer.append('\n');
             }
-            text = DString.replace(text, "%realms%", stringBuffer.ToString());
+            template = DString.replace(template, "%realms%", stringBuffer.ToString());
             obj = data.get("alias");
             if (obj == null)
             {
                 obj = "";
             }
-            text = DString.replace(text, "%alias%", encodeHtml((string)obj));
+            template = DString.replace(template, "%alias%", encodeHtml((string)obj));
             obj = data.get("acls");
             if (obj == null)
             {
@@ -146,14 +146,14 @@ namespace velmeren.fenvozo.admin
                 stringBuffer.append(acls[i]);
                 stringBuffer.append('\n');
             }
-            text = DString.replace(text, "%acls%", stringBuffer.ToString());
+            template = DString.replace(template, "%acls%", stringBuffer.ToString());
             obj = data.get("key");
             if (obj == null)
             {
                 obj = "";
             }
-            text = DString.replace(text, "%key%", encodeHtml((string)obj));
-            AdminUtils.sendItem(context, text);
+            template = DString.replace(template, "%key%", encodeHtml((string)obj));
+            AdminUtils.sendItem(context, template);
         }
 
         [JavaThrownExceptions("2;java/io/IOException;javax/servlet/ServletException;")]
@@ -396,14 +396,14 @@ namespace velmeren.fenvozo.admin
         {
             java.util.Hashtable data = context.data;
             Object obj = data.get("key");
-            string text = (string)data.get("alias");
-            string text2 = new java.lang.StringBuffer().append(new java.lang.StringBuffer().append(AdminUtils.getRealm(context)).append('&').ToString()).append((string)data.get("acls")).ToString();
+            string alias = (string)data.get("alias");
+            string entry = new java.lang.StringBuffer().append(new java.lang.StringBuffer().append(AdminUtils.getRealm(context)).append('&').ToString()).append((string)data.get("acls")).ToString();
             data = AdminUtils.getSessionData(context, "resources");
             if (obj != null)
             {
                 data.remove(obj);
             }
-            data.put(text, text2);
+            data.put(alias, entry);
             AdminUtils.putSessionData(context, "resources", data);
         }
 
@@ -422,14 +422,14 @@ namespace velmeren.fenvozo.admin
             {
                 return ht;
             }
-            string text = (string)obj;
-            ht.put("key", text);
-            ht.put("alias", text);
-            string text2 = (string)ht.get("entry");
-            int num = StringImpl.indexOf(text2, '&');
-            string value = StringImpl.substring(text2, 0, num);
+            string key = (string)obj;
+            ht.put("key", key);
+            ht.put("alias", key);
+            string entry = (string)ht.get("entry");
+            int index = StringImpl.indexOf(entry, '&');
+            string value = StringImpl.substring(entry, 0, index);
             ht.put("realm", value);
-            value = StringImpl.substring(text2, num + 1);
+            value = StringImpl.substring(entry, index + 1);
             ht.put("acls", value);
             return ht;
         }

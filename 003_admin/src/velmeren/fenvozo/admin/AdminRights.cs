@@ -60,21 +60,21 @@ namespace velmeren.fenvozo.admin
         {
             context.setForm("right_entry");
             java.util.Hashtable data = context.data;
-            string text = AdminUtils.getTemplate(context.template);
-            text = DString.replace(text, "%error_message%", context.error_message.ToString());
+            string template = AdminUtils.getTemplate(context.template);
+            template = DString.replace(template, "%error_message%", context.error_message.ToString());
             Object obj = data.get("access_right");
             if (obj == null)
             {
                 obj = "";
             }
-            text = DString.replace(text, "%access_right%", encodeHtml((string)obj));
+            template = DString.replace(template, "%access_right%", encodeHtml((string)obj));
             obj = data.get("key");
             if (obj == null)
             {
                 obj = "";
             }
-            text = DString.replace(text, "%key%", encodeHtml((string)obj));
-            AdminUtils.sendItem(context, text);
+            template = DString.replace(template, "%key%", encodeHtml((string)obj));
+            AdminUtils.sendItem(context, template);
         }
 
         [JavaThrownExceptions("2;java/io/IOException;javax/servlet/ServletException;")]
@@ -298,8 +298,8 @@ namespace velmeren.fenvozo.admin
                                                                                       , line));
                 return false;
             }
-            string text = StringImpl.trim((string)obj);
-            if (StringImpl.length(text) == 0)
+            string access_right = StringImpl.trim((string)obj);
+            if (StringImpl.length(access_right) == 0)
             {
                 context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.was_not_found"
                                                                                       , "access_right"
