@@ -202,7 +202,7 @@ namespace velmeren.fenvozo.admin
         public static void changeResourceRealm(AdminContext context)
         {
             java.util.Hashtable data = context.data;
-            string text;
+            string alias;
             java.util.Hashtable entry;
             string key = "";
             Object obj = context.request.getParameter("key");
@@ -241,8 +241,8 @@ namespace velmeren.fenvozo.admin
             }
             else
             {
-                text = StringImpl.trim((string)obj);
-                if (StringImpl.length(text) == 0)
+                alias = StringImpl.trim((string)obj);
+                if (StringImpl.length(alias) == 0)
                 {
                     obj = entry.get("alias");
                     if (obj != null)
@@ -252,13 +252,13 @@ namespace velmeren.fenvozo.admin
                 }
                 else
                 {
-                    if (StringImpl.equals(key, text))
+                    if (StringImpl.equals(key, alias))
                     {
-                        data.put("alias", text);
+                        data.put("alias", alias);
                     }
                     else
                     {
-                        if (AdminUtils.getFormEntry(context, "resources", text) != null)
+                        if (AdminUtils.getFormEntry(context, "resources", alias) != null)
                         {
                             obj = entry.get("alias");
                             if (obj != null)
@@ -268,7 +268,7 @@ namespace velmeren.fenvozo.admin
                         }
                         else
                         {
-                            data.put("alias", text);
+                            data.put("alias", alias);
                         }
                     }
                 }
@@ -284,8 +284,8 @@ namespace velmeren.fenvozo.admin
             }
             else
             {
-                string[] array = (string[])obj;
-                if (array.Length == 0)
+                string[] acls = (string[])obj;
+                if (acls.Length == 0)
                 {
                     obj = entry.get("acls");
                     if (obj != null)
@@ -295,8 +295,7 @@ namespace velmeren.fenvozo.admin
                 }
                 else
                 {
-                    text = AdminUtils.array_to_string(array);
-                    data.put("acls", text);
+                    data.put("acls", AdminUtils.array_to_string(acls));
                 }
             }
         }
@@ -308,7 +307,7 @@ namespace velmeren.fenvozo.admin
             java.util.Hashtable resourceEntry = getResourceEntry(context, AdminUtils.getFormData(context, "resources"));
             context.error_message.setLength(0);
             java.util.Hashtable data = context.data;
-            string text;
+            string alias;
             string key = "";
             Object obj = context.request.getParameter("key");
             if (obj != null)
@@ -329,8 +328,8 @@ namespace velmeren.fenvozo.admin
             }
             else
             {
-                text = StringImpl.trim((string)obj);
-                if (StringImpl.length(text) == 0)
+                alias = StringImpl.trim((string)obj);
+                if (StringImpl.length(alias) == 0)
                 {
                     context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.is_required", "Alias"));
                     obj = resourceEntry.get("alias");
@@ -341,17 +340,17 @@ namespace velmeren.fenvozo.admin
                 }
                 else
                 {
-                    if (StringImpl.equals(key, text))
+                    if (StringImpl.equals(key, alias))
                     {
-                        data.put("alias", text);
+                        data.put("alias", alias);
                     }
                     else
                     {
-                        if (AdminUtils.getFormEntry(context, "resources", text) != null)
+                        if (AdminUtils.getFormEntry(context, "resources", alias) != null)
                         {
                             context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.already_exists"
                                                                                                   , "Resource"
-                                                                                                  , encodeHtml(text)));
+                                                                                                  , encodeHtml(alias)));
                             obj = resourceEntry.get("alias");
                             if (obj != null)
                             {
@@ -360,7 +359,7 @@ namespace velmeren.fenvozo.admin
                         }
                         else
                         {
-                            data.put("alias", text);
+                            data.put("alias", alias);
                         }
                     }
                 }
@@ -372,15 +371,14 @@ namespace velmeren.fenvozo.admin
             }
             else
             {
-                string[] array = (string[])obj;
-                if (array.Length == 0)
+                string[] acls = (string[])obj;
+                if (acls.Length == 0)
                 {
                     data.put("acls", "");
                 }
                 else
                 {
-                    text = AdminUtils.array_to_string(array);
-                    data.put("acls", text);
+                    data.put("acls", AdminUtils.array_to_string(acls));
                 }
             }
             if (context.error_message.length() > 0)
