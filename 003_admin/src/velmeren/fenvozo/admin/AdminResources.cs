@@ -23,19 +23,19 @@ namespace velmeren.fenvozo.admin
         public static void doResources(AdminContext context)
         {
             context.setForm("resources");
-            if (AdminUtils.doListAction(context) != false)
+            if (AdminUtils.doListAction(context))
             {
                 return;
             }
-            if (StringImpl.equals(context.action, "add") != false)
+            if (StringImpl.equals(context.action, "add"))
             {
                 displayResourceEntry(context);
             }
             else
             {
-                if (StringImpl.equals(context.action, "edit") != false)
+                if (StringImpl.equals(context.action, "edit"))
                 {
-                    if (AdminUtils.doEdit(context) != false)
+                    if (AdminUtils.doEdit(context))
                     {
                         parseResourceEntry(context);
                         displayResourceEntry(context);
@@ -54,8 +54,8 @@ namespace velmeren.fenvozo.admin
         {
             context.setForm("resource_entry");
             java.util.Hashtable data = context.data;
-            string text = AdminUtils.getTemplate(context.template);
-            text = DString.replace(text, "%error_message%", context.error_message.ToString());
+            string template = AdminUtils.getTemplate(context.template);
+            template = DString.replace(template, "%error_message%", context.error_message.ToString());
             Object obj = data.get("realm");
             if (obj == null)
             {
@@ -63,16 +63,16 @@ namespace velmeren.fenvozo.admin
             }
             string realm = (string)obj;
             AdminUtils.putRealm(context, realm);
-            text = DString.replace(text, "%realm%", encodeHtml(realm));
+            template = DString.replace(template, "%realm%", encodeHtml(realm));
             java.lang.StringBuffer stringBuffer = new java.lang.StringBuffer();
             AdminContext adminContext = new AdminContext(context.request
                                                        , context.response);
             adminContext.setForm("realms");
             java.util.Hashtable sessionData = AdminUtils.getSessionData(adminContext);
-            string[] array = new string[sessionData.size()];
+            string[] realms = new string[sessionData.size()];
             java.util.Enumeration keys = sessionData.keys();
             string key;
-            while (keys.hasMoreElements() == true)
+            while (keys.hasMoreElements())
             {
                 key = (string)keys.nextElement();
                 string label = key;
@@ -82,7 +82,7 @@ namespace velmeren.fenvozo.admin
                 }
                 stringBuffer.append("<option value = \"");
                 stringBuffer.append(encodeHtml(key));
-                if (StringImpl.equals(key, realm) != false)
+                if (StringImpl.equals(key, realm))
                 {
                     stringBuffer.append("\" SELECTED>");
                 }
@@ -91,35 +91,34 @@ namespace velmeren.fenvozo.admin
                     stringBuffer.append("\">");
                 }
                 stringBuffer.append(encodeHtml(label));
-                array = AdminUtils.insert(array, stringBuffer.ToString());
+                realms = AdminUtils.insert(realms, stringBuffer.ToString());
                 stringBuffer.setLength(0);
             }
-            int length2 = array.Length;
-            for (int i = 0; i < length2; i++)
+            for (int i = 0; i < realms.Length; i++)
             {
-                stringBuffer.append(array[i]);
+                stringBuffer.append(realms[i]);
                 stringBuffer.append('\n');
             }
-            text = DString.replace(text, "%realms%", stringBuffer.ToString());
+            template = DString.replace(template, "%realms%", stringBuffer.ToString());
             obj = data.get("alias");
             if (obj == null)
             {
                 obj = "";
             }
-            text = DString.replace(text, "%alias%", encodeHtml((string)obj));
+            template = DString.replace(template, "%alias%", encodeHtml((string)obj));
             obj = data.get("acls");
             if (obj == null)
             {
                 obj = "";
             }
-            string text2 = (string)obj;
+            string selected_acls = (string)obj;
             adminContext = new AdminContext(context.request, context.response);
             adminContext.setForm("acls");
-            java.util.Hashtable sessionData2 = AdminUtils.getSessionData(adminContext);
-            string[] array2 = new string[sessionData2.size()];
+            java.util.Hashtable aclData = AdminUtils.getSessionData(adminContext);
+            string[] acls = new string[aclData.size()];
             stringBuffer.setLength(0);
-            keys = sessionData2.keys();
-            while (keys.hasMoreElements() == true)
+            keys = aclData.keys();
+            while (keys.hasMoreElements())
             {
                 key = (string)keys.nextElement();
                 string label = key;
@@ -129,8 +128,8 @@ namespace velmeren.fenvozo.admin
                 }
                 stringBuffer.append("<option value = \"");
                 stringBuffer.append(encodeHtml(key));
-                int num = DString.find(text2, ',', key);
-                if (num == -1)
+                int index = DString.find(selected_acls, ',', key);
+                if (index == -1)
                 {
                     stringBuffer.append("\">");
                 }
@@ -139,23 +138,22 @@ namespace velmeren.fenvozo.admin
                     stringBuffer.append("\" SELECTED>");
                 }
                 stringBuffer.append(encodeHtml(label));
-                array2 = AdminUtils.insert(array2, stringBuffer.ToString());
+                acls = AdminUtils.insert(acls, stringBuffer.ToString());
                 stringBuffer.setLength(0);
             }
-            length2 = array2.Length;
-            for (int i = 0; i < length2; i++)
+            for (int i = 0; i < acls.Length; i++)
             {
-                stringBuffer.append(array2[i]);
+                stringBuffer.append(acls[i]);
                 stringBuffer.append('\n');
             }
-            text = DString.replace(text, "%acls%", stringBuffer.ToString());
+            template = DString.replace(template, "%acls%", stringBuffer.ToString());
             obj = data.get("key");
             if (obj == null)
             {
                 obj = "";
             }
-            text = DString.replace(text, "%key%", encodeHtml((string)obj));
-            AdminUtils.sendItem(context, text);
+            template = DString.replace(template, "%key%", encodeHtml((string)obj));
+            AdminUtils.sendItem(context, template);
         }
 
         [JavaThrownExceptions("2;java/io/IOException;javax/servlet/ServletException;")]
@@ -168,15 +166,15 @@ namespace velmeren.fenvozo.admin
             {
                 action = "ok";
             }
-            if (StringImpl.equals(action, "help") != false)
+            if (StringImpl.equals(action, "help"))
             {
                 AdminUtils.help(context, "resources", "#entry");
             }
             else
             {
-                if (StringImpl.equals(action, "ok") != false)
+                if (StringImpl.equals(action, "ok"))
                 {
-                    if (verifyResourceEntry(context) != false)
+                    if (verifyResourceEntry(context))
                     {
                         updateResourceEntry(context);
                         displayResources(context);
@@ -185,12 +183,12 @@ namespace velmeren.fenvozo.admin
                 }
                 else
                 {
-                    if (StringImpl.equals(action, "cancel") != false)
+                    if (StringImpl.equals(action, "cancel"))
                     {
                         displayResources(context);
                         return;
                     }
-                    if (StringImpl.equals(action, "change") != false)
+                    if (StringImpl.equals(action, "change"))
                     {
                         changeResourceRealm(context);
                     }
@@ -204,7 +202,7 @@ namespace velmeren.fenvozo.admin
         public static void changeResourceRealm(AdminContext context)
         {
             java.util.Hashtable data = context.data;
-            string text;
+            string alias;
             java.util.Hashtable entry;
             string key = "";
             Object obj = context.request.getParameter("key");
@@ -243,8 +241,8 @@ namespace velmeren.fenvozo.admin
             }
             else
             {
-                text = StringImpl.trim((string)obj);
-                if (StringImpl.length(text) == 0)
+                alias = StringImpl.trim((string)obj);
+                if (StringImpl.length(alias) == 0)
                 {
                     obj = entry.get("alias");
                     if (obj != null)
@@ -254,13 +252,13 @@ namespace velmeren.fenvozo.admin
                 }
                 else
                 {
-                    if (StringImpl.equals(key, text) != false)
+                    if (StringImpl.equals(key, alias))
                     {
-                        data.put("alias", text);
+                        data.put("alias", alias);
                     }
                     else
                     {
-                        if (AdminUtils.getFormEntry(context, "resources", text) != null)
+                        if (AdminUtils.getFormEntry(context, "resources", alias) != null)
                         {
                             obj = entry.get("alias");
                             if (obj != null)
@@ -270,7 +268,7 @@ namespace velmeren.fenvozo.admin
                         }
                         else
                         {
-                            data.put("alias", text);
+                            data.put("alias", alias);
                         }
                     }
                 }
@@ -286,8 +284,8 @@ namespace velmeren.fenvozo.admin
             }
             else
             {
-                string[] array = (string[])obj;
-                if (array.Length == 0)
+                string[] acls = (string[])obj;
+                if (acls.Length == 0)
                 {
                     obj = entry.get("acls");
                     if (obj != null)
@@ -297,8 +295,7 @@ namespace velmeren.fenvozo.admin
                 }
                 else
                 {
-                    text = AdminUtils.array_to_string(array);
-                    data.put("acls", text);
+                    data.put("acls", AdminUtils.array_to_string(acls));
                 }
             }
         }
@@ -310,7 +307,7 @@ namespace velmeren.fenvozo.admin
             java.util.Hashtable resourceEntry = getResourceEntry(context, AdminUtils.getFormData(context, "resources"));
             context.error_message.setLength(0);
             java.util.Hashtable data = context.data;
-            string text;
+            string alias;
             string key = "";
             Object obj = context.request.getParameter("key");
             if (obj != null)
@@ -331,8 +328,8 @@ namespace velmeren.fenvozo.admin
             }
             else
             {
-                text = StringImpl.trim((string)obj);
-                if (StringImpl.length(text) == 0)
+                alias = StringImpl.trim((string)obj);
+                if (StringImpl.length(alias) == 0)
                 {
                     context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.is_required", "Alias"));
                     obj = resourceEntry.get("alias");
@@ -343,17 +340,17 @@ namespace velmeren.fenvozo.admin
                 }
                 else
                 {
-                    if (StringImpl.equals(key, text) != false)
+                    if (StringImpl.equals(key, alias))
                     {
-                        data.put("alias", text);
+                        data.put("alias", alias);
                     }
                     else
                     {
-                        if (AdminUtils.getFormEntry(context, "resources", text) != null)
+                        if (AdminUtils.getFormEntry(context, "resources", alias) != null)
                         {
                             context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.already_exists"
                                                                                                   , "Resource"
-                                                                                                  , encodeHtml(text)));
+                                                                                                  , encodeHtml(alias)));
                             obj = resourceEntry.get("alias");
                             if (obj != null)
                             {
@@ -362,7 +359,7 @@ namespace velmeren.fenvozo.admin
                         }
                         else
                         {
-                            data.put("alias", text);
+                            data.put("alias", alias);
                         }
                     }
                 }
@@ -374,15 +371,14 @@ namespace velmeren.fenvozo.admin
             }
             else
             {
-                string[] array = (string[])obj;
-                if (array.Length == 0)
+                string[] acls = (string[])obj;
+                if (acls.Length == 0)
                 {
                     data.put("acls", "");
                 }
                 else
                 {
-                    text = AdminUtils.array_to_string(array);
-                    data.put("acls", text);
+                    data.put("acls", AdminUtils.array_to_string(acls));
                 }
             }
             if (context.error_message.length() > 0)
@@ -398,14 +394,14 @@ namespace velmeren.fenvozo.admin
         {
             java.util.Hashtable data = context.data;
             Object obj = data.get("key");
-            string text = (string)data.get("alias");
-            string text2 = new java.lang.StringBuffer().append(new java.lang.StringBuffer().append(AdminUtils.getRealm(context)).append('&').ToString()).append((string)data.get("acls")).ToString();
+            string alias = (string)data.get("alias");
+            string entry = new java.lang.StringBuffer().append(new java.lang.StringBuffer().append(AdminUtils.getRealm(context)).append('&').ToString()).append((string)data.get("acls")).ToString();
             data = AdminUtils.getSessionData(context, "resources");
             if (obj != null)
             {
                 data.remove(obj);
             }
-            data.put(text, text2);
+            data.put(alias, entry);
             AdminUtils.putSessionData(context, "resources", data);
         }
 
@@ -424,14 +420,14 @@ namespace velmeren.fenvozo.admin
             {
                 return ht;
             }
-            string text = (string)obj;
-            ht.put("key", text);
-            ht.put("alias", text);
-            string text2 = (string)ht.get("entry");
-            int num = StringImpl.indexOf(text2, '&');
-            string value = StringImpl.substring(text2, 0, num);
+            string key = (string)obj;
+            ht.put("key", key);
+            ht.put("alias", key);
+            string entry = (string)ht.get("entry");
+            int index = StringImpl.indexOf(entry, '&');
+            string value = StringImpl.substring(entry, 0, index);
             ht.put("realm", value);
-            value = StringImpl.substring(text2, num + 1);
+            value = StringImpl.substring(entry, index + 1);
             ht.put("acls", value);
             return ht;
         }
@@ -459,7 +455,7 @@ namespace velmeren.fenvozo.admin
                 field_lengths[1] = TYPE_LENGTH;
                 field_lengths[2] = NAME_LENGTH;
                 string[] fields = new string[FIELD_COUNT];
-                if (headers != false)
+                if (headers)
                 {
                     fields[0] = "URI";
                     fields[1] = "Type";
@@ -472,7 +468,7 @@ namespace velmeren.fenvozo.admin
                 java.util.Hashtable entry = new java.util.Hashtable();
                 count = 0;
                 java.util.Enumeration keys = sessionData.keys();
-                while (keys.hasMoreElements() == true)
+                while (keys.hasMoreElements())
                 {
                     string key = (string)keys.nextElement();
                     entry.put("key", key);
@@ -522,7 +518,7 @@ namespace velmeren.fenvozo.admin
             field_lengths[0] = URI_LENGTH;
             field_lengths[1] = TYPE_LENGTH;
             field_lengths[2] = NAME_LENGTH;
-            if (AdminRealms.parseLine(context, file_format, line, field_names, field_lengths) == false)
+            if (!AdminRealms.parseLine(context, file_format, line, field_names, field_lengths))
             {
                 return false;
             }
@@ -534,8 +530,8 @@ namespace velmeren.fenvozo.admin
                                                                                       , encodeHtml(line)));
                 return false;
             }
-            string text = StringImpl.trim((string)obj);
-            if (StringImpl.length(text) == 0)
+            string uri = StringImpl.trim((string)obj);
+            if (StringImpl.length(uri) == 0)
             {
                 context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.was_not_found"
                                                                                       , "uri"
@@ -550,8 +546,8 @@ namespace velmeren.fenvozo.admin
                                                                                       , encodeHtml(line)));
                 return false;
             }
-            string text2 = StringImpl.trim((string)obj);
-            if (StringImpl.length(text2) == 0)
+            string acl = StringImpl.trim((string)obj);
+            if (StringImpl.length(acl) == 0)
             {
                 context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.was_not_found"
                                                                                       , "type"
@@ -566,31 +562,31 @@ namespace velmeren.fenvozo.admin
                                                                                       , encodeHtml(line)));
                 return false;
             }
-            string text3 = StringImpl.trim((string)obj);
-            if (StringImpl.length(text3) == 0)
+            string name = StringImpl.trim((string)obj);
+            if (StringImpl.length(name) == 0)
             {
                 context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.was_not_found"
                                                                                       , "name"
                                                                                       , encodeHtml(line)));
                 return false;
             }
-            text2 = new java.lang.StringBuffer().append(new java.lang.StringBuffer().append(text2).append(".").ToString()).append(text3).ToString();
-            if (AdminUtils.getFormEntry(context, "resources", text) != null)
+            acl = new java.lang.StringBuffer().append(new java.lang.StringBuffer().append(acl).append(".").ToString()).append(name).ToString();
+            if (AdminUtils.getFormEntry(context, "resources", uri) != null)
             {
-                if (overwrite == false)
+                if (!overwrite)
                 {
                     context.error_message.append(AdminServlet.local_strings.getLocalString("html_err.already_exists"
                                                                                           , "uri"
-                                                                                          , encodeHtml(text)));
+                                                                                          , encodeHtml(uri)));
                     return false;
                 }
             }
             string last_key = (string)context.data.get("key");
             string last_value = (string)context.data.get("value");
-            if (StringImpl.equals(text, last_key) != false)
+            if (StringImpl.equals(uri, last_key))
             {
-                last_value = new java.lang.StringBuffer().append(new java.lang.StringBuffer().append(last_value).append(",").ToString()).append(text2).ToString();
-                text2 = last_value;
+                last_value = new java.lang.StringBuffer().append(new java.lang.StringBuffer().append(last_value).append(",").ToString()).append(acl).ToString();
+                acl = last_value;
             }
             else
             {
@@ -601,8 +597,8 @@ namespace velmeren.fenvozo.admin
                     updateResourceEntry(context);
                 }
             }
-            context.data.put("key", text);
-            context.data.put("value", text2);
+            context.data.put("key", uri);
+            context.data.put("value", acl);
             return true;
         }
 
