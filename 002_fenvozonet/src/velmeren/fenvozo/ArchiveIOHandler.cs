@@ -61,34 +61,34 @@ namespace velmeren.fenvozo
       {
         absolute = false;
       }
-      bool flag;
+      bool stripped;
       do
       {
         if (t.Length == 0)
         {
-          flag = false;
+          stripped = false;
         }
         else if (t[0] == '/')
         {
           t = t.Substring(1);
-          flag = true;
+          stripped = true;
         }
         else if (t.StartsWith("./", StringComparison.Ordinal))
         {
           t = t.Substring(2);
-          flag = true;
+          stripped = true;
         }
         else if (t.StartsWith("../", StringComparison.Ordinal))
         {
           t = t.Substring(3);
-          flag = true;
+          stripped = true;
         }
         else
         {
-          flag = false;
+          stripped = false;
         }
       }
-      while (flag);
+      while (stripped);
       path = t;
       File tfile = new File(archive);
       zip_file = new ZipFile(tfile);
@@ -162,19 +162,19 @@ namespace velmeren.fenvozo
       while (e.hasMoreElements())
       {
         ZipEntry ze = (ZipEntry) e.nextElement();
-        string eze = ze.getName();
-        string pze = eze.ToLower();
-        if (pze.StartsWith(p, StringComparison.Ordinal) && (pze.Length > l))
+        string name = ze.getName();
+        string lower = name.ToLower();
+        if (lower.StartsWith(p, StringComparison.Ordinal) && (lower.Length > l))
         {
-          eze = eze.Substring(l);
-          int i = eze.IndexOf('/');
+          name = name.Substring(l);
+          int i = name.IndexOf('/');
           if (i == -1)
           {
-            v.addElement(eze);
+            v.addElement(name);
           }
-          else if (i == (eze.Length - 1))
+          else if (i == (name.Length - 1))
           {
-            v.addElement(eze.Substring(0, i));
+            v.addElement(name.Substring(0, i));
           }
         }
       }
