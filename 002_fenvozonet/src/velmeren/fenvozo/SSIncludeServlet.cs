@@ -508,7 +508,7 @@ namespace velmeren.fenvozo
 		private java.util.Hashtable getEnvironmentalVariables(ParseContext context)
 		{
 			Request request = context.request;
-			java.util.Hashtable hashtable = CgiServlet.getEnvironmentalVariables(request);
+			java.util.Hashtable env = CgiServlet.getEnvironmentalVariables(request);
 
 			Object obj;
 			String[] HEADERS = CgiServlet.HEADERS;
@@ -516,26 +516,26 @@ namespace velmeren.fenvozo
 			for (int i = 0; i < max; i++)
 			{
 				String var = HEADERS[i];
-				obj = hashtable.get(var);
+				obj = env.get(var);
 				if (obj == null)
-					hashtable.put(var, "");
+					env.put(var, "");
 			}
 
 			String uri = request.getRequestURI();
-			hashtable.put("DOCUMENT_URI", uri);
-			hashtable.put("URL", uri);
+			env.put("DOCUMENT_URI", uri);
+			env.put("URL", uri);
 
 			uri = request.getRealPath(uri).Replace('/', java.io.File.separatorChar).Replace('\\', java.io.File.separatorChar);
-			hashtable.put("DOCUMENT_NAME", uri);
+			env.put("DOCUMENT_NAME", uri);
 			IOHandler handler = IOManager.getHandler(uri);
-			hashtable.put("LAST_MODIFIED", new java.util.Date(handler.lastModified()));
+			env.put("LAST_MODIFIED", new java.util.Date(handler.lastModified()));
 
-			obj = hashtable.get("QUERY_STRING");
+			obj = env.get("QUERY_STRING");
 			if (obj != null)
-				hashtable.put("QUERY_STRING_UNESCAPED", Utils.
+				env.put("QUERY_STRING_UNESCAPED", Utils.
 					decodeURL((String) obj, context.charset));
 
-			return hashtable;
+			return env;
 		}
 
 		private void outputError(ParseContext context, String msg)
@@ -674,9 +674,9 @@ namespace velmeren.fenvozo
 				buffer.append("'");
 			}
 
-			java.text.SimpleDateFormat format2 = new java.text.SimpleDateFormat(buffer.ToString());
+			java.text.SimpleDateFormat dateFormat = new java.text.SimpleDateFormat(buffer.ToString());
 
-			return format2.format(_dt);
+			return dateFormat.format(_dt);
 		}
 
 	}
