@@ -9,39 +9,39 @@ namespace velmeren.fenvozo
         public override void  init(java.util.Hashtable _parameters)
         {
             base.init(_parameters);
-            System.String tempName;
+            System.String templateName;
             java.util.Hashtable templates = Utils.getConfig("./templates.ini");
             System.Object templateObj = _parameters.get("access_log_header_template");
             if (templateObj != null)
             {
-                tempName = ((System.String[]) templateObj)[0];
-                templateObj = templates.get(tempName);
+                templateName = ((System.String[]) templateObj)[0];
+                templateObj = templates.get(templateName);
                 if (templateObj == null)
-                    throw new java.lang.Exception(fenvozo.local_strings.getLocalString("err.was_not_found", "access_log_header_template", tempName));
+                    throw new java.lang.Exception(fenvozo.local_strings.getLocalString("err.was_not_found", "access_log_header_template", templateName));
                 this.accessLogHeaderTemplate = (System.String) templateObj;
             }
             templateObj = _parameters.get("access_log_template");
             if (templateObj == null)
             {
-                tempName = "default";
+                templateName = "default";
             }
             else
             {
-                tempName = ((System.String[]) templateObj)[0];
+                templateName = ((System.String[]) templateObj)[0];
             }
-            if (StringImpl.equalsIgnoreCase(tempName, "none"))
+            if (StringImpl.equalsIgnoreCase(templateName, "none"))
             {
                 this.accessLogTemplate = null;
                 return ;
             }
-            templateObj = templates.get(tempName);
+            templateObj = templates.get(templateName);
             if (templateObj == null)
             {
                 templateObj = templates.get("default");
             }
             if (templateObj == null)
             {
-                throw new java.lang.Exception(fenvozo.local_strings.getLocalString("err.was_not_found", "access_log_template", tempName));
+                throw new java.lang.Exception(fenvozo.local_strings.getLocalString("err.was_not_found", "access_log_template", templateName));
             }
             this.accessLogTemplate = (System.String) templateObj;
         }
