@@ -40,11 +40,11 @@ namespace velmeren.fenvozo
       errorslog.print("] ");
       errorslog.println(entry.message);
 
-      CharArrayWriter _caw = new CharArrayWriter();
-      PrintWriter _pw = new PrintWriter(_caw);
+      CharArrayWriter writer = new CharArrayWriter();
+      PrintWriter printer = new PrintWriter(writer);
 
-      Utils.printStackTrace(_pw, entry.error);
-      errorslog.println(_caw.ToString());
+      Utils.printStackTrace(printer, entry.error);
+      errorslog.println(writer.ToString());
       errorslog.flush();
     }
   }
