@@ -136,8 +136,8 @@ namespace velmeren.fenvozo {
 			if (com.ms.vjsharp.lang.StringImpl.length(abs_path) > 0) {
 				index = com.ms.vjsharp.lang.StringImpl.indexOf(abs_path, ';');
 				if (index != -1) {
-					int i_index = com.ms.vjsharp.lang.StringImpl.indexOf(abs_path, fenvozo.sessionName, index);
-					if (i_index != -1) {
+					int session_index = com.ms.vjsharp.lang.StringImpl.indexOf(abs_path, fenvozo.sessionName, index);
+					if (session_index != -1) {
 						abs_path = com.ms.vjsharp.lang.StringImpl.substring(abs_path, 0, index);
 					}
 				}
