@@ -176,9 +176,9 @@ namespace velmeren.fenvozo
 						if (use_redirect) {
 							string uri = _request.getRequestURI();
 
-							int i1 = uri.IndexOf('?');
-							if (i1 != -1) {
-								uri = uri.Substring(0, i1);
+							int query_index = uri.IndexOf('?');
+							if (query_index != -1) {
+								uri = uri.Substring(0, query_index);
 							}
 
 							string new_uri = Utils.normalizeURI(uri);
@@ -627,11 +627,11 @@ namespace velmeren.fenvozo
 
 			buf.append('.');
 			buf.append(default_language);
-			int m1b = buf.length();
+			int lang_len = buf.length();
 
 			buf.append('.');
 			buf.append(default_charset);
-			int m2b = buf.length();
+			int charset_len = buf.length();
 
 			if (fenvozo.default_content_encoding != null) {
 				buf.append(fenvozo.default_content_encoding[1]);
@@ -646,7 +646,7 @@ namespace velmeren.fenvozo
 					}
 					return io_handler7;
 				}
-				buf.setLength(m2b);
+				buf.setLength(charset_len);
 			}
 
 			// Check for default charset and language
@@ -661,7 +661,7 @@ namespace velmeren.fenvozo
 				}
 				return io_handler7a;
 			}
-			buf.setLength(m1b);
+			buf.setLength(lang_len);
 
 			// Check for default language and encoding
 
@@ -678,7 +678,7 @@ namespace velmeren.fenvozo
 					}
 					return io_handler8;
 				}
-				buf.setLength(m1b);
+				buf.setLength(lang_len);
 			}
 
 			// Check for default language
@@ -1128,11 +1128,11 @@ namespace velmeren.fenvozo
 
 			buf.append('.');
 			buf.append(default_language);
-			int m1a = buf.length();
+			int lang_len = buf.length();
 
 			buf.append('.');
 			buf.append(default_charset);
-			int m2a = buf.length();
+			int charset_len = buf.length();
 
 			if (fenvozo.default_content_encoding != null) {
 				buf.append(fenvozo.default_content_encoding[1]);
@@ -1147,7 +1147,7 @@ namespace velmeren.fenvozo
 					}
 					return io_handler7;
 				}
-				buf.setLength(m2a);
+				buf.setLength(charset_len);
 			}
 
 			IOHandler io_handler7a = IOManager.getHandler(base_handler, buf.ToString());
@@ -1160,7 +1160,7 @@ namespace velmeren.fenvozo
 				}
 				return io_handler7a;
 			}
-			buf.setLength(m1a);
+			buf.setLength(lang_len);
 
 			if (fenvozo.default_content_encoding != null) {
 				buf.append(fenvozo.default_content_encoding[1]);
@@ -1175,7 +1175,7 @@ namespace velmeren.fenvozo
 					}
 					return io_handler8;
 				}
-				buf.setLength(m1a);
+				buf.setLength(lang_len);
 			}
 
 			IOHandler io_handler9 = IOManager.getHandler(base_handler, buf.ToString());
