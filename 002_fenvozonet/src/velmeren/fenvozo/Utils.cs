@@ -1264,7 +1264,7 @@ namespace velmeren.fenvozo
 			java.util.Locale locale;
 
 			int main_length;
-			int lengthx, lengthy;
+			int language_length, charset_length;
 
 			int i, j, k;
 
@@ -1313,7 +1313,7 @@ namespace velmeren.fenvozo
 								
 								buffer.Append('.');
 								buffer.Append(charset);
-								lengthx = buffer.Length;
+								charset_length = buffer.Length;
 								
 								for (jj = 0; jj < encodings_size; jj++)
 								{
@@ -1340,7 +1340,7 @@ namespace velmeren.fenvozo
 												return target;
 											}
 											
-											buffer.Length = lengthx;
+											buffer.Length = charset_length;
 										}
 									}
 								}
@@ -1458,7 +1458,7 @@ namespace velmeren.fenvozo
 					
 					buffer.Append('.');
 					buffer.Append(charset);
-					lengthx = buffer.Length;
+					charset_length = buffer.Length;
 					
 					for (kk = 0; kk < encodings_size; kk++)
 					{
@@ -1484,7 +1484,7 @@ namespace velmeren.fenvozo
 									return target;
 								}
 								
-								buffer.Length = lengthx;
+								buffer.Length = charset_length;
 							}
 						}
 					}
@@ -1568,11 +1568,11 @@ namespace velmeren.fenvozo
 					
 					buffer.Append('.');
 					buffer.Append(default_language);
-					lengthx = buffer.Length;
+					language_length = buffer.Length;
 					
 					buffer.Append('.');
 					buffer.Append(default_charset);
-					lengthy = buffer.Length;
+					charset_length = buffer.Length;
 					
 					if (fenvozo.default_content_encoding != null)
 					{
@@ -1588,7 +1588,7 @@ namespace velmeren.fenvozo
 							return target;
 						}
 						
-						buffer.Length = lengthy;
+						buffer.Length = charset_length;
 					}
 					
 					target = IOManager.getHandler(buffer.ToString());
@@ -1601,7 +1601,7 @@ namespace velmeren.fenvozo
 						return target;
 					}
 					
-					buffer.Length = lengthx;
+					buffer.Length = language_length;
 					
 					if (fenvozo.default_content_encoding != null)
 					{
@@ -1617,7 +1617,7 @@ namespace velmeren.fenvozo
 							return target;
 						}
 						
-						buffer.Length = lengthx;
+						buffer.Length = language_length;
 					}
 					
 					target = IOManager.getHandler(buffer.ToString());
@@ -1663,11 +1663,11 @@ namespace velmeren.fenvozo
 			
 			buffer.Append('.');
 			buffer.Append(default_language);
-			lengthx = buffer.Length;
+			language_length = buffer.Length;
 
 			buffer.Append('.');
 			buffer.Append(default_charset);
-			lengthy = buffer.Length;
+			charset_length = buffer.Length;
 
 			if (fenvozo.default_content_encoding != null)
 			{
@@ -1683,7 +1683,7 @@ namespace velmeren.fenvozo
 					return target;
 				}
 				
-				buffer.Length = lengthy;
+				buffer.Length = charset_length;
 			}
 
 			target = IOManager.getHandler(buffer.ToString());
@@ -1696,7 +1696,7 @@ namespace velmeren.fenvozo
 				return target;
 			}
 			
-			buffer.Length = lengthx;
+			buffer.Length = language_length;
 			
 			if (fenvozo.default_content_encoding != null)
 			{
@@ -1712,7 +1712,7 @@ namespace velmeren.fenvozo
 					return target;
 				}
 				
-				buffer.Length = lengthx;				
+				buffer.Length = language_length;				
 			}
 			
 			target = IOManager.getHandler(buffer.ToString());
