@@ -609,12 +609,12 @@ namespace velmeren.fenvozo
 				char c = com.ms.vjsharp.lang.StringImpl.charAt(_name, j);
 				if (initial)
 				{{
-					c = (char) Character.toUpperCase(c);
+					c = Character.toUpperCase(c);
 					initial = false;
 				}}
 				else
 				{{
-					c = (char) Character.toLowerCase(c);
+					c = Character.toLowerCase(c);
 				}}
 				name.append(c);
 				if (c == '-')

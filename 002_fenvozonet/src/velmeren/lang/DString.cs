@@ -335,7 +335,7 @@ public sealed class DString {
         int fields = dcount(@string, delimiter);
         for (int index = offset; index < fields; index++)
         {
-            if (StringImpl.equals(extract(@string, delimiter, index), (object)substring))
+            if (StringImpl.equals(extract(@string, delimiter, index), substring))
             {
                 return index;
             }
@@ -349,7 +349,7 @@ public sealed class DString {
         int fields = dcount(@string, delimiter);
         for (int index = offset; index < fields; index++)
         {
-            if (StringImpl.equals(extract(@string, delimiter, index), (object)substring))
+            if (StringImpl.equals(extract(@string, delimiter, index), substring))
             {
                 return index;
             }
