@@ -12,8 +12,8 @@ public sealed partial class ServletTagServlet
     private const string BTAG = "<servlet";
     private const string ETAG = "</servlet>";
 
-    private static readonly int BTAG_LENGTH = (BTAG).Length;
-    private static readonly int ETAG_LENGTH = (ETAG).Length;
+    private static readonly int BTAG_LENGTH = BTAG.Length;
+    private static readonly int ETAG_LENGTH = ETAG.Length;
 
 	public ServletTagServlet()
 	{

@@ -46,7 +46,7 @@ public abstract class SessionStore
 	{
 		string timestamp = Long.toHexString(java.lang.System.currentTimeMillis());
 		StringBuffer buffer = new StringBuffer();
-		int length = (timestamp).Length;
+		int length = timestamp.Length;
 		while (buffer.length() < length)
 		{
 			buffer.append(Long.toHexString(this.random.nextLong()));
@@ -55,8 +55,8 @@ public abstract class SessionStore
 		buffer.setLength(0);
 		for (int index = 0; index < length; index++)
 		{
-			buffer.append((randomDigits)[index]);
-			buffer.append((timestamp)[index]);
+			buffer.append(randomDigits[index]);
+			buffer.append(timestamp[index]);
 		}
 		return buffer.ToString();
 	}
