@@ -78,7 +78,7 @@ namespace velmeren.fenvozo
 
 			// Handle cache
 			response.setDateHeader("Date", java.lang.System.currentTimeMillis());
-			response.setDateHeader("Last-Modified", (long) handler.lastModified());
+			response.setDateHeader("Last-Modified", handler.lastModified());
 
 			context.charset = response.getCharacterEncoding();
 			if (context.charset == null)
