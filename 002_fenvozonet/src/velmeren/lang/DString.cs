@@ -45,7 +45,7 @@ public sealed class DString {
         }
         while (index < length)
         {
-            if (((int)StringImpl.charAt(@string, index)) == ((int)delimiter))
+            if (StringImpl.charAt(@string, index) == delimiter)
             {
                 matches++;
                 index++;
@@ -224,7 +224,7 @@ public sealed class DString {
         justification = Character.toLowerCase(justification);
         while (buffer.length() < size)
         {
-            if (((int)justification) == ((int)'r'))
+            if (justification == 'r')
             {
                 buffer.insert(0, delimiter);
             }
@@ -233,7 +233,7 @@ public sealed class DString {
                 buffer.append(delimiter);
             }
         }
-        if (((int)justification) == ((int)'r'))
+        if (justification == 'r')
         {
             return StringImpl.substring(buffer.ToString(), buffer.length() - size, buffer.length());
         }
@@ -247,7 +247,7 @@ public sealed class DString {
         justification = Character.toLowerCase(justification);
         while (buffer.length() < size)
         {
-            if (((int)justification) == ((int)'r'))
+            if (justification == 'r')
             {
                 buffer.insert(0, delimiter);
             }
@@ -256,7 +256,7 @@ public sealed class DString {
                 buffer.append(delimiter);
             }
         }
-        if (((int)justification) == ((int)'r'))
+        if (justification == 'r')
         {
             return StringImpl.substring(buffer.ToString(), buffer.length() - size, buffer.length());
         }
@@ -275,7 +275,7 @@ public sealed class DString {
         int start = 0;
         while (start < length)
         {
-            if (((int)StringImpl.charAt(@string, start)) != ((int)' '))
+            if (StringImpl.charAt(@string, start) != ' ')
             {
 
                 break;
@@ -285,7 +285,7 @@ public sealed class DString {
         int end = length - 1;
         while (end >= start)
         {
-            if (((int)StringImpl.charAt(@string, end)) != ((int)' '))
+            if (StringImpl.charAt(@string, end) != ' ')
             {
 
                 break;
@@ -299,7 +299,7 @@ public sealed class DString {
         {
             c = StringImpl.charAt(@string, index);
 
-            if (((int)c) == ((int)' '))
+            if (c == ' ')
             {
                 if (!(after_space))
                 {
@@ -409,7 +409,7 @@ public sealed class DString {
         int end = length - 1;
         while (end >= 0)
         {
-            if (((int)StringImpl.charAt(@string, end)) != ((int)' '))
+            if (StringImpl.charAt(@string, end) != ' ')
             {
 
                 break;
@@ -431,7 +431,7 @@ public sealed class DString {
         int start = 0;
         while (start < length)
         {
-            if (((int)StringImpl.charAt(@string, start)) != ((int)' '))
+            if (StringImpl.charAt(@string, start) != ' ')
             {
 
                 break;
@@ -454,7 +454,7 @@ public sealed class DString {
         int start = 0;
         while (start < length)
         {
-            if (((int)StringImpl.charAt(@string, start)) != ((int)' '))
+            if (StringImpl.charAt(@string, start) != ' ')
             {
 
                 break;
@@ -464,7 +464,7 @@ public sealed class DString {
         int end = length - 1;
         while (end >= start)
         {
-            if (((int)StringImpl.charAt(@string, end)) != ((int)' '))
+            if (StringImpl.charAt(@string, end) != ' ')
             {
 
                 break;
