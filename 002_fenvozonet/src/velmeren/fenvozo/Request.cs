@@ -52,27 +52,27 @@ namespace velmeren.fenvozo
 		[JavaFlags(0)]
 		public Vector locales;
 		[JavaFlags(0)]
-		public new bool locales_parsed;
+		public bool locales_parsed;
 		[JavaFlags(0)]
 		public Vector charsets;
 		[JavaFlags(0)]
-		public new bool charsets_parsed;
+		public bool charsets_parsed;
 		[JavaFlags(0)]
-		public new String[] accept_content_types;
+		public String[] accept_content_types;
 		[JavaFlags(0)]
-		public new bool accept_content_types_parsed;
+		public bool accept_content_types_parsed;
 		[JavaFlags(0)]
-		public new String[] accept_content_encodings;
+		public String[] accept_content_encodings;
 		[JavaFlags(0)]
-		public new bool accept_content_encodings_parsed;
+		public bool accept_content_encodings_parsed;
 		[JavaFlags(4)]
 		public Hashtable attributes;
 		[JavaFlags(4)]
 		public Hashtable headers;
 		[JavaFlags(4)]
 		public Hashtable @params;
-		new bool parse_params;
-		new bool inputRead;
+		bool parse_params;
+		bool inputRead;
 		[JavaFlags(4)]
 		public RequestInputStream requestInputStream;
 		[JavaFlags(4)]
@@ -82,13 +82,13 @@ namespace velmeren.fenvozo
 		[JavaFlags(4)]
 		public Session session;
 		[JavaFlags(4)]
-		public new int whichInputStream;
+		public int whichInputStream;
 		[JavaFlags(28)]
-		public const int NONE = (int) 0;
+		public const int NONE = 0;
 		[JavaFlags(28)]
-		public const int SERVLET_READER = (int) 1;
+		public const int SERVLET_READER = 1;
 		[JavaFlags(28)]
-		public const int SERVLET_INPUT_STREAM = (int) 2;
+		public const int SERVLET_INPUT_STREAM = 2;
 		[JavaFlags(4)]
 		public RequestHandler handler;
 		[JavaFlags(4)]
@@ -177,7 +177,7 @@ namespace velmeren.fenvozo
 			String s = getHeader(name);
 			if (s == null)
 			{{
-				return (- (long) 1);
+				return -1;
 			}}
 			return Utils.parseDate(s);
 		}}
@@ -340,17 +340,17 @@ namespace velmeren.fenvozo
 			return attributes.get(name);
 		}}
 		[JavaFlags(17)]
-		public new Enumeration getAttributeNames()
+		public Enumeration getAttributeNames()
 		{{
 			return attributes.keys();
 		}}
 		[JavaFlags(17)]
-		public new void setAttribute(String name, System.Object obj)
+		public void setAttribute(String name, System.Object obj)
 		{{
 			attributes.put(name, obj);
 		}}
 		[JavaFlags(17)]
-		public new void removeAttribute(String name)
+		public void removeAttribute(String name)
 		{{
 			attributes.remove(name);
 		}}
